@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class PointToChild : MonoBehaviour
+{
+public GameObject thing; 
+public void Main ()
+{
+
+}
+}

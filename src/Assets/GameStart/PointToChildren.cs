@@ -1,0 +1,11 @@
+using UnityEngine;
+[System.Serializable]
+public class PointToChildren : MonoBehaviour
+{
+public GameObject[] things;
+    
+public void Main ()
+{
+
+}
+}

@@ -1,0 +1,7 @@
+[System.Serializable]
+public class Booleans
+{
+	public bool[] y;
+	public Booleans()
+        { }
+}

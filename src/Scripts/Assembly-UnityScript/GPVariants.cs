@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class GPVariants
+{
+    public Variant[] v;
+
+    public GPVariants()
+    {
+    }
+}

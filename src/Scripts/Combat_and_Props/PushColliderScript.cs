@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+using UnityScript;
+using UnityScript.Lang;
+
+[Serializable]
+public class PushColliderScript : MonoBehaviour
+{
+    public virtual void OnTriggerStay(Collider other)
+    {
+        if (other.gameObject.layer == 16)
+        {
+            UnityRuntimeServices.Invoke(((EnemyColliderScript)other.gameObject.GetComponent(typeof(EnemyColliderScript))).enemyGeneralBehaviour, "SetPushVector", new object[]{charCont.velocity}, typeof(MonoBehaviour));
+        }
+    }
+
+    public CharacterController charCont;
+}

@@ -1,0 +1,588 @@
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public partial class Inventory : MonoBehaviour
+{
+    public int tossedInItemHatchPos = 1000;
+    public GameObject itemHatchColliderGO;
+    public ParticleSystem itemHatchParticles;
+    public Color[] qualityColors;
+    public GameObject[] qualityBoxPrefabs;
+    private static ItemArrays arrays;
+    public GameObject hPBarCollider;
+    public GameObject mPBarCollider;
+    public GameObject charsheetMeleeCollider;
+    public GameObject charsheetRangedCollider;
+    public GameObject charsheetStrCollider;
+    public GameObject charsheetDexCollider;
+    public GameObject charsheetIntCollider;
+    public GameObject charsheetXPCollider;
+    public GameObject databases;
+    public GameObject worldItemObjects;
+    public GameObject inventoryItemObjects;
+    public GameObject charsheetItemObjects;
+    public GameObject shopItemObjects;
+    public Texture2D texOccupied;
+    public Texture2D texAvailable;
+    public Texture2D texUnavailable;
+    public GameObject inventoryGameObject;
+    public GameObject charSheetGameObject;
+    public GameObject hotBarGameObject;
+    public GameObject shopGameObject;
+    public GameObject itemHatchGameObject;
+    public GameObject stashGameObject;
+    public GameObject equipmentSlotsObject;
+    public GameObject squaresBaseObject;
+    public GameObject shopSquaresBaseObject;
+    public static AudioSource shopAudio;
+    public GameObject player;
+    public GameObject armStructure;
+    public AudioClip itemDropSound;
+    public AudioClip itemDragSound;
+    public AudioClip drinkSound;
+    public Camera hUDCam;
+    public GameObject[] hotKeyNumbers;
+    public GameObject[] hotKeyRedXs;
+    public GUIText[] hotKeyTexts;
+    private ItemFunctions itemFunctions;
+    private float itemZLocation = 5;
+    private float itemTossSpeed = 100;
+    public GameObject spriteUprArmChest;
+    public GameObject spriteForearmChest;
+    public GameObject spriteForearmHands;
+    public GameObject spriteHandPalmsideHands;
+    public GameObject spriteInHandShortsword;
+    public GameObject spriteInHandLongsword;
+    public GameObject spriteInHandMace;
+    public GameObject spriteInHandAxe;
+    public GameObject spriteInHandWand;
+    public GameObject craftingSheetCollider;
+    public GameObject craftingSheetButtons;
+    public GameObject craftingSheet;
+    public GameObject inventoryUI;
+    public GameObject inHandSpriteLongblade;
+    public GameObject inHandSpriteShortblade;
+    public GameObject inHandSpriteShaft;
+    public GameObject inHandSpriteMaceHead;
+    public GameObject inHandSpriteAxeHead;
+    public GameObject componentBase;
+    public GameObject componentHolder;
+    public Squares[] shopSquares;
+    public Squares[] squares;
+    public Squares[] texts;
+    private int[,] grid;
+    private int[,] shopGrid;
+    public static int[] equipmentSlots;
+    public GameObject[] equipmentSlotsObjects;
+    public GameObject[] equipmentOncharObjects;
+    public int[] typeUses;
+    public static int[] hotKeys;
+    private GameObject[] hotKeyItemSprites;
+    public static string[] hotKeyItemNames;
+    private int[] hotKeyConsumableCateg;
+    public int meleeWeaponSlotType;
+    private int sizeX = 7;
+    private int sizeY = 5;
+    private int shopSizeX = 7;
+    private int shopSizeY = 10;
+    public int slotsAmount = 13;
+    private Vector3 squareSize;
+    private Vector3[] slotSizes;
+    private PopUpScroll popUpScroll;
+    private CharacterData characterData;
+    private ArmMove armMove;
+    private MessageText messageText;
+    private Crafting crafting;
+    private WorldFunctions worldFunctions;
+    private KeyboardInterface keyboardInterface;
+    private GlobalGameControls globalGameControls;
+    public GameObject hUD;
+    private Item equippedWeaponItem;
+    private float partZDisplacement = 0.001f;
+    public GameObject[] inventoryItemPrefabsFreeCrafted;
+    public int[] itemTypeWorthMultipliers;
+    private float shopBuyVocalsRate = 0.4f;
+    private float shopSellVocalsRate = 0.25f;
+    public bool currentLastItemHasPos;
+    public Vector3 currentLastItemWorldPos;
+    public int draggedItem;
+    private GameObject draggedObject;
+    private Vector2 draggedItemRayDisplacement;
+    private int draggedIndex;
+    private float dragZDisplacement = -10;
+    private Vector2 squareOfOccupyingItem;
+    public GameObject minimapColliderGO;
+    public GameObject minimapMarker;
+    private Ray mouseRay;
+    private RaycastHit mouseRayHit;
+    private int layerMask = 1572864;
+    private GameObject hitObject;
+    private GameObject prevHitObject;
+    private int availability;
+    private Ray dropRay;
+    private RaycastHit dropRayHit;
+    public Camera hudCam;
+    private Vector3 mouseDragPosition;
+    private bool clickedThisFrame;
+    private bool mouseEnterTrigger;
+    private int mousedItemID;
+    private Item mousedItem;
+    public static bool mouseOnShopGrid;
+    private int clickedSlot = -3;
+    private int specialPopUp;
+    private int previousSpecialPopUp;
+    private int previousMousedItemID;
+    private float inHandPartSpacing = 0.01f;
+    public GameObject[] particleSystemsFire;
+    public GameObject[] particleSystemsIce;
+    public GameObject[] particleSystemsLightning;
+    public GameObject particleSystemCursedLongsword;
+    public Renderer rendererMaceSprite;
+    private int cracksTherePropID;
+    private int cracksTexPropID;
+    public Texture2D[] cracksTextures;
+    public GameObject crumbleDecayParticlesPrefab;
+    public GameObject crumbleDestroyParticlesPrefab;
+    public Material maceSpriteMatNormal;
+    public Material maceSpriteMatCracks;
+    public GameObject[] spectralFXForWeapons;
+    private float eQLevel;
+    private bool enchantmentMode;
+    private Item currentEnchantmentItem;
+    private int currentEnchantmentInstanceID = -1;
+    private int currentEnchantmentInstanceIndex = -1;
+    public static bool enchModeTransmute;
+    public Texture2D cursorTexNormal;
+    public Texture2D cursorTexEnch;
+    public GameObject enchantFXPrefabMagicInvItem;
+    public GameObject enchantFXPrefabOilInvItem;
+    public GameObject enchantFXPrefabGoldInvItem;
+    public GameObject cooldownableHotkeySpritePrefab;
+    public float grenadeCooldown = 2f;
+    private float currentGrenadeCD;
+    private GameObject selectionFrame;
+    private Vector3 currentCSelection = new Vector3(-100, -100, -100);
+    private Vector2 currentVirtualMouseScreenPos;
+    private Vector3 currentCTargetSelection = new Vector3(-100, -100, -100);
+
+    public void Initiate()
+    {
+        worldFunctions = GetComponent<WorldFunctions>();
+        globalGameControls = GetComponent<GlobalGameControls>();
+        slotSizes = new Vector3[equipmentSlotsObjects.Length];
+        for (int i = 0; i < equipmentSlotsObjects.Length; i++)
+        {
+            slotSizes[i] = equipmentSlotsObjects[i].collider.bounds.size;
+        }
+        keyboardInterface = (KeyboardInterface)hUD.GetComponent<KeyboardInterface>();
+        crafting = GetComponent<Crafting>();
+        armMove = (ArmMove)armStructure.GetComponent<ArmMove>();
+        itemFunctions = GetComponent<ItemFunctions>();
+        grid = (int[,])Array.CreateInstance(typeof(int), new int[] {sizeX, sizeY}, new int[] {0, 0});
+        shopGrid = (int[,])Array.CreateInstance(typeof(int), new int[] {shopSizeX, shopSizeY}, new int[] {0, 0});
+        equipmentSlots = new int[slotsAmount];
+        squareSize = squares[0].y[0].renderer.bounds.size;
+        hotKeys = new int[11];
+        hotKeyItemSprites = new GameObject[11];
+        hotKeyItemNames = new string[11];
+        hotKeyConsumableCateg = new int[11];
+        for (int i = 0; i < hotKeyItemNames.Length; i++) hotKeyItemNames[i] = "NIL";
+        var globalFunctions = GameObject.Find("GlobalFunctions");
+        popUpScroll = (PopUpScroll)globalFunctions.GetComponent<PopUpScroll>();
+        characterData = (CharacterData)globalFunctions.GetComponent<CharacterData>();
+        messageText = (MessageText)globalFunctions.GetComponent<MessageText>();
+        UpdateCharacterImage();
+        cracksTherePropID = Shader.PropertyToID("_CracksThere");
+        cracksTexPropID = Shader.PropertyToID("_CracksTex");
+    } 
+    
+    public void SetItemArrays(ItemArrays iA)
+    {
+        arrays = iA;
+    }
+    
+    public int ArrayFindItem(UnityScript.Lang.Array array, int iD)
+    {
+        if (array.length == 1) return 0;
+        for (int i = 0; i <= array.length - 1; i++)
+        {
+            if ((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Boo.Lang.Runtime.RuntimeServices.GetProperty(array[i], "iD"), iD))) return i;
+        }
+        return -1;
+    }
+    
+    public Vector2 FindSquareByObject(GameObject @object)
+    {
+        if (Equals(@object.transform.parent, squaresBaseObject.transform))
+        {
+            for (int i = 0; i < sizeX; i++)
+            {
+                for (int j = 0; j < sizeY; j++)
+                {
+                    if (Equals(@object, squares[i].y[j])) return new Vector2(i, j);
+                }
+            }
+        }
+        else if (Equals(@object.transform.parent, shopSquaresBaseObject.transform))
+        {
+            for (int i = 0; i < shopSizeX; i++)
+            {
+                for (int j = 0; j < shopSizeY; j++)
+                {
+                    if (Equals(@object, shopSquares[i].y[j])) return new Vector2(i, j);
+                }
+            }
+        }
+
+        return new Vector2(-1, -1);
+    }
+    
+    public int FindSlotByObject(UnityEngine.GameObject @object)
+    {
+        if (Equals(@object.transform.parent, squaresBaseObject.transform)) return -1;
+        for (int i = 0; i < equipmentSlotsObjects.Length; i++)
+        {
+            if (Equals(equipmentSlotsObjects[i], @object)) return i;
+        }
+        return -2;
+    }
+    
+    public int FindHotkeyByObject(GameObject @object)
+    {
+        if (!Equals(@object.transform.parent, hotBarGameObject.transform)) return -1;
+        for (int i = 0; i < hotKeyNumbers.Length; i++)
+        {
+            if (Equals(hotKeyNumbers[i], @object)) return i;
+        }
+        return -2;
+    }
+    
+    public int FindHotkeyByID(int iD)
+    {
+        for (int i = 0; i < hotKeys.Length; i++)
+        {
+            if (hotKeys[i] == iD) return i;
+        }
+        return -2;
+    }
+    
+    public void SetMeleeWeaponSlotType()
+    {
+        if (ArrayFindItem(arrays.inventoryItems, equipmentSlots[3]) >= 0)
+        {
+            equippedWeaponItem = (Item)Boo.Lang.Runtime.RuntimeServices.Coerce(
+                Boo.Lang.Runtime.RuntimeServices.GetProperty(
+                    arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, equipmentSlots[3])], "item"), typeof(Item));
+            meleeWeaponSlotType = equippedWeaponItem.type;
+            if (meleeWeaponSlotType == 0)
+            {
+                meleeWeaponSlotType = -10;
+                equippedWeaponItem = null;
+            }
+        }
+        else
+        {
+            meleeWeaponSlotType = -10;
+            equippedWeaponItem = null;
+        }
+    }
+    
+    public Item GetEquippedItem(int type)
+    {
+        var slot = FittingSlot(type);
+        if (slot == -1 || slot == 100)
+        {
+            if (type == 20 || type == 22 || type == 23 || type == 11)
+                slot = 3;
+            else
+                return null;
+        }
+        if (equipmentSlots[slot] <= 0) return null;
+        return (Item)Boo.Lang.Runtime.RuntimeServices.Coerce(
+            Boo.Lang.Runtime.RuntimeServices.GetProperty(
+                arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, equipmentSlots[slot])], "item"), typeof(Item));
+    }
+    
+    public Item GetEquippedItemBySlot(int slot)
+    {
+        if (equipmentSlots[slot] <= 0) return null;
+        return (Item)Boo.Lang.Runtime.RuntimeServices.Coerce(
+            Boo.Lang.Runtime.RuntimeServices.GetProperty(
+                arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, equipmentSlots[slot])], "item"), typeof(Item));
+    }
+    
+    public Item GetEquippedWeaponItem()
+    {
+        return equippedWeaponItem;
+    }
+    
+    public bool IsGridHereActuallyClear(int x, int y, int dimX, int dimY)
+    {
+        if (x + dimX > sizeX) return false;
+        if (y + dimY > sizeY) return false;
+        for (int i = x; i < x + dimX; i++)
+        {
+            for (int j = y; j < y + dimY; j++)
+            {
+                if (grid[i, j] != 0) return false;
+            }
+        }
+        return true;
+    }
+    
+    public float GetFCYDisplacement(int type)
+    {
+        switch (type)
+        {
+            case 1: return 3.2f;
+            case 2: return 2.032f;
+            case 3: return 2.032f;
+            case 16: return -0.5f;
+            default: return 0;
+        }
+    }
+    
+    public Vector3 GetFCScaling(int type)
+    {
+        switch (type)
+        {
+            case 1: return new Vector3(0.3251789f, 0.3251789f, 0.3251789f);
+            case 2: return new Vector3(0.378599f, 0.378599f, 0.378599f);
+            case 3: return new Vector3(0.378599f, 0.378599f, 0.378599f);
+            case 16: return new Vector3(0.3103769f, 0.3103769f, 0.3103769f);
+            default: return new Vector3();
+        }
+    }
+    
+    public void AddItem(Item item, int positionX, int positionY, bool scaleToMatchY, int fixedID, bool toShop)
+    {
+        ItemInstance itmInst = null;
+        itmInst = new ItemInstance();
+        GameObject dummy = null;
+        Item overlayingItem = null;
+        if (positionX >= 0 && !toShop && grid[positionX, positionY] != 0)
+        {
+            overlayingItem = (Item)Boo.Lang.Runtime.RuntimeServices.Coerce(
+                Boo.Lang.Runtime.RuntimeServices.GetProperty(
+                    arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, grid[positionX, positionY])], "item"),
+                typeof(Item));
+        }
+        if (GetItemsAreStackable(item, overlayingItem) && item.textureIndex >= 0)
+        {
+            if (inventoryGameObject.activeInHierarchy) texts[(int)(positionX + item.inventoryDimensions.x - 1)].y[(int)(positionY + item.inventoryDimensions.y - 1)].SetActive(true);
+            texts[(int)(positionX + item.inventoryDimensions.x - 1)].y[(int)(positionY + item.inventoryDimensions.y - 1)].guiText.text = item.charges.ToString();
+            overlayingItem.charges += item.charges;
+        }
+        else
+        {
+            if (positionX >= 0 && !toShop) {
+                if (!IsGridHereActuallyClear(positionX, positionY, (int)item.inventoryDimensions.x, (int)item.inventoryDimensions.y))
+                {
+                    print("--------------------------- AddItem() - GRID AT " + positionX + "," + positionY + " NOT ACTUALLY CLEAR for item " + item.name);
+                    AddItemAuto(item);
+                    return;
+                }
+            }
+            
+            var offset = Vector3.zero;
+            offset.y -= squareSize.y * (item.inventoryDimensions.y - 1) / 2;
+            offset.x -= squareSize.x * (item.inventoryDimensions.x - 1) / 2;
+            float spriteScaler = default(float);
+            var spriteSize =
+                arrays.inventoryItemPrefabs[item.type].transform.Find("sprite").renderer.bounds.size;
+            if (scaleToMatchY)
+                spriteScaler = item.inventoryDimensions.y * squareSize.y / spriteSize.y;
+            else
+                spriteScaler = item.inventoryDimensions.x * squareSize.x / spriteSize.x;
+            if (item.type == 13)
+                spriteScaler = item.inventoryDimensions.x * squareSize.x / spriteSize.x;
+            if ((item).freeCrafted)
+            {
+                dummy = new GameObject();
+                dummy.transform.localScale = Vector3.one;
+                if (toShop)
+                    dummy.transform.rotation = squares[0].y[0].transform.rotation;
+                else
+                    dummy.transform.rotation = squares[positionX].y[positionY].transform.rotation;
+                dummy.transform.localScale = (UnityEngine.Vector3) Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Division", dummy.transform.localScale, Boo.Lang.Runtime.RuntimeServices.GetSlice(crafting, "relativeScalings", new object[]{item.type}));
+                dummy.transform.localScale *= spriteScaler;
+                dummy.transform.localScale =
+                    (UnityEngine.Vector3) Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Multiply", dummy.transform.localScale, crafting.inventoryExtraScaling);
+                GameObject groupChild = null;
+
+                int cMapIdx = 0;
+                
+                foreach (CraftingMapItem cMapElem in item.craftingMap) {
+                    groupChild = (GameObject)UnityEngine.Object.Instantiate(
+                        arrays.inventoryItemPrefabs[cMapElem.type], dummy.transform.position,
+                        dummy.transform.rotation);
+                    groupChild.transform.parent = dummy.transform;
+                    {
+                        var localEulerAngles = groupChild.transform.localEulerAngles;
+                        localEulerAngles.z = cMapElem.rotation;
+                        groupChild.transform.localEulerAngles = localEulerAngles;
+                    }
+                    {
+                        var localScale = groupChild.transform.localScale;
+                        localScale.x = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(
+                            Boo.Lang.Runtime.RuntimeServices.GetSlice(crafting, "relativeScalings", new object[]{cMapElem.type}));
+                        groupChild.transform.localScale = localScale;
+                    }
+                    {
+                        var localScale = groupChild.transform.localScale;
+                        localScale.y = Boo.Lang.Runtime.RuntimeServices.UnboxSingle(
+                            Boo.Lang.Runtime.RuntimeServices.GetSlice(crafting, "relativeScalings", new object[]{cMapElem.type}));
+                        groupChild.transform.localScale = localScale;
+                    }
+                    {
+                        var localPosition = groupChild.transform.localPosition;
+                        localPosition.x = -cMapElem.position.x;
+                        groupChild.transform.localPosition = localPosition;
+                    }
+                    {
+                        var localPosition = groupChild.transform.localPosition;
+                        localPosition.y = cMapElem.position.y;
+                        groupChild.transform.localPosition = localPosition;
+                    }
+                    groupChild.transform.Find("sprite").renderer.material.mainTexture = cMapElem.item.textures[0];
+                    {
+                        var localPosition = groupChild.transform.localPosition;
+                        localPosition.z = cMapIdx * -0.01f;
+                        groupChild.transform.localPosition = localPosition;
+                    }
+                    cMapIdx++;
+                }
+            }
+            else
+            {
+                if (positionX < 0)
+                    dummy = (GameObject) UnityEngine.Object.Instantiate(arrays.inventoryItemPrefabs[item.type],
+                        Vector3.zero, shopSquares[0].y[0].transform.rotation);
+                else if (toShop) {
+                    dummy = (GameObject)UnityEngine.Object.Instantiate(arrays.inventoryItemPrefabs[item.type],
+                        Vector3.zero, shopSquares[positionX].y[positionY].transform.rotation);
+                }
+                else {
+                    dummy = (GameObject)UnityEngine.Object.Instantiate(arrays.inventoryItemPrefabs[item.type],
+                        Vector3.zero, squares[positionX].y[positionY].transform.rotation);
+                }
+            }
+            int qualityBoxPrefabIndex = default(int);
+            GameObject qualityBoxDummy = null;
+            
+            Color qualityColorDummy = default(Color);
+            if (positionX >= 0)
+                if (toShop)
+                {
+                    dummy.transform.position = shopSquares[positionX].y[positionY].transform.position;
+                    if (item.tier >= 2)
+                    {
+                        qualityBoxPrefabIndex = (int) (item.inventoryDimensions.x * item.inventoryDimensions.y);
+                        qualityBoxDummy =
+                            (GameObject) UnityEngine.Object.Instantiate(
+                                qualityBoxPrefabs[qualityBoxPrefabIndex - 1],
+                                shopSquares[positionX].y[positionY].transform.position,
+                                shopSquares[positionX].y[positionY].transform.rotation);
+                        qualityBoxDummy.transform.parent = shopSquares[positionX].y[positionY].transform;
+                        qualityColorDummy = qualityColors[item.tier - 2];
+                        qualityBoxDummy.transform.Find("s").gameObject.renderer.material.SetColor("_Color",
+                            qualityColorDummy);
+                    }
+                }
+                else
+                {
+                    dummy.transform.position = squares[positionX].y[positionY].transform.position;
+                    if (item.tier >= 2)
+                    {
+                        qualityBoxPrefabIndex = (int) (item.inventoryDimensions.x * item.inventoryDimensions.y);
+                        qualityBoxDummy =
+                            (GameObject) UnityEngine.Object.Instantiate(
+                                qualityBoxPrefabs[qualityBoxPrefabIndex - 1],
+                                squares[positionX].y[positionY].transform.position,
+                                squares[positionX].y[positionY].transform.rotation);
+                        qualityBoxDummy.transform.parent = squares[positionX].y[positionY].transform;
+                        qualityColorDummy = qualityColors[item.tier - 2];
+                        qualityBoxDummy.transform.Find("s").gameObject.renderer.material.SetColor("_Color",
+                            qualityColorDummy);
+                    }
+                }
+            else
+                dummy.transform.position = shopSquares[0].y[0].transform.position;
+
+            if ((item).freeCrafted)
+            {
+                {
+                    var localPosition = dummy.transform.localPosition;
+                    localPosition.y = localPosition.y + GetFCYDisplacement((item).type);
+                    dummy.transform.localPosition = localPosition;
+                }
+                dummy.transform.localScale = GetFCScaling((item).type);
+            }
+
+            dummy.transform.Translate(offset);
+            if (!(item).freeCrafted)            
+                dummy.transform.localScale = arrays.inventoryItemPrefabs[item.type].transform.localScale * spriteScaler;
+            if (toShop)
+                dummy.transform.parent = shopItemObjects.transform;
+            else
+                dummy.transform.parent = inventoryItemObjects.transform;
+            {
+                var localPosition = dummy.transform.localPosition;
+                localPosition.z = localPosition.z - itemZLocation;
+                dummy.transform.localPosition = localPosition;
+            }
+            itmInst.item = item.Clone();
+
+            if (positionX >= 0)
+                if (toShop) itmInst.position = new Vector3(positionX, positionY, 14);
+                else itmInst.position = new Vector3(positionX, positionY, -1);
+            else
+                itmInst.position = new Vector3(positionX, positionY, 14);
+
+            if (fixedID < 0)
+            {
+                characterData.activeCharacter.itemSpawnCount = (int)characterData.activeCharacter.itemSpawnCount + 1;
+                itmInst.iD = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(characterData.activeCharacter.itemSpawnCount);
+            }
+            else
+                itmInst.iD = fixedID;
+            dummy.name = item.name + "_" + itmInst.iD;
+            if (!(item).freeCrafted)
+                dummy.transform.Find("sprite").renderer.material.mainTexture = item.textures[0];
+            itmInst.@object = dummy;
+            if (toShop)
+                ((UnityScript.Lang.Array) Boo.Lang.Runtime.RuntimeServices.GetProperty(
+                    Boo.Lang.Runtime.RuntimeServices.GetProperty(worldFunctions, "activeFloor"), "shopItems")).Push(itmInst);
+            else
+                arrays.inventoryItems.Push(itmInst);
+            if (positionX >= 0)
+            {
+                for (int i = 0; i < item.inventoryDimensions.x; i++)
+                {
+                    for (int j = 0; j < item.inventoryDimensions.y; j++)
+                    {
+                        if (toShop) {
+                            shopSquares[positionX + i].y[positionY + j].renderer.enabled = true;
+                            shopSquares[positionX + i].y[positionY + j].renderer.material
+                                .mainTexture = texOccupied;
+                            shopGrid[(positionX + i), (positionY + j)] = itmInst.iD;
+                        }
+                        else {
+                            squares[positionX + i].y[positionY + j].renderer.enabled = true;
+                            squares[positionX + i].y[positionY + j].renderer.material
+                                .mainTexture = texOccupied;
+                            grid[(positionX + i), (positionY + j)] = itmInst.iD;
+                        }
+                    }
+                }
+            }
+        }
+        if (dummy) {
+            currentLastItemWorldPos = dummy.transform.position;
+        }
+        FlushTexts(0);
+        FlushTexts(1);
+        FlushTexts(2);
+    }
+}

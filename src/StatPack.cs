@@ -1,0 +1,7 @@
+[System.Serializable]
+public class StatPack
+{
+	public StatVonSteam stt;
+	public float val;
+	public bool unique = false;
+}
