@@ -8,7 +8,7 @@ public partial class CharacterData : MonoBehaviour
 	{
 		var discount = 1.0f;
 		if (HasGoldenTongue()) {
-			if (!globalGameControls.worldFunctions.activeFloor.goldenTongueUsed) { return 0; }
+			if (!WorldFunctions.activeFloor.goldenTongueUsed) { return 0; }
 			discount -= skillArrays.trees[5].skills[3].stages[1].GetValue(activeCharacter.skills[5].y[3], 0);
 		}
 		
@@ -664,6 +664,32 @@ public partial class CharacterData : MonoBehaviour
 	public virtual float GetLightSwingKnockbackMulti()
 	{
 		return globalGameControls.lightSwingKnockbackMultis[armMove.ItemTypeToIndex(inventory.meleeWeaponSlotType)];
+	}
+	
+	// settings[0]: 1 = harder than the easiest difficulty, 0 = easy mode
+	public virtual void ChangeDifficulty(int[] settings)
+	{
+		activeCharacter.eZMode = settings[0] == 0;
+	}
+	
+	// walks the player straight ahead for a while (the ending's cutscene)
+	public virtual IEnumerator DoWalk(float walkTime)
+	{
+		var t = 0.0f;
+		while (t < walkTime) {
+			characterController.Move(player.transform.forward * globalGameControls.walkSpeed * Time.deltaTime);
+			yield return new WaitForEndOfFrame();
+			t += Time.deltaTime;
+		}
+	}
+	
+	// a severed head may burst
+	public virtual void MaybeMakeHeadExplode(GameObject head)
+	{
+		if (UnityEngine.Random.value < headExplodeChance) {
+			var exploder = (GameObject)Instantiate(globalGameControls.headExploderPrefab, head.transform.position, head.transform.rotation);
+			exploder.transform.parent = head.transform;
+		}
 	}
 	
 }

@@ -6,10 +6,49 @@ using UnityScript.Lang;
 
 public partial class GlobalGameControls : MonoBehaviour
 {
+    public virtual System.Collections.IEnumerator InitializeGameForStart() { return new lb(this).GetEnumerator(); }
+
+    public virtual System.Collections.IEnumerator LoadVeteranFile(string fileName) { return new LoadVeteranFileGenerator(fileName, this).GetEnumerator(); }
+
+    public virtual System.Collections.IEnumerator RestartAfterDeath() { return new RestartAfterDeathGenerator(this).GetEnumerator(); }
+
+    public virtual System.Collections.IEnumerator StartNewGame(NewCharData newCharData) { return new StartNewGameGenerator(newCharData, this).GetEnumerator(); }
+
+    public virtual System.Collections.IEnumerator LoadSavedGame() { return new LoadSavedGameGenerator(this).GetEnumerator(); }
+
+    public virtual System.Collections.IEnumerator BeginPlayWhenLoaded() { return new BeginPlayWhenLoadedGenerator(this).GetEnumerator(); }
+
     internal sealed partial class lb : GenericGenerator<object>
     {
+        internal GlobalGameControls self;
+
+        public lb(GlobalGameControls self_)
+        {
+            self = self_;
+        }
+
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
+        {
+            return new lc(self);
+        }
+
         internal sealed partial class lc : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
+            internal int blm;
+
+            internal object bln;
+
+            internal object blo;
+
+            internal object blp;
+
+            internal GlobalGameControls blq;
+
+            public lc(GlobalGameControls self_)
+            {
+                blq = self_;
+            }
+
             public override bool MoveNext()
             {
                 switch (_state)

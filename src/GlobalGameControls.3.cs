@@ -9,6 +9,8 @@ using UnityScript.Lang;
 
 public partial class GlobalGameControls : MonoBehaviour
 {
+  public virtual IEnumerator FloorLoad() { return new me(this).GetEnumerator(); }
+
   internal sealed partial class lw : GenericGenerator<YieldInstruction>
   {
     [Serializable]

@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class Inventory : MonoBehaviour
 {
 	//Overrides
-	override public int HasSilverKey ()
+	public virtual int HasSilverKey ()
 	{
 		var silverKey = -1000;
 
@@ -17,7 +17,7 @@ public partial class Inventory : MonoBehaviour
 		return silverKey;
 	}
 
-	override public int HasCopperKey ()
+	public virtual int HasCopperKey ()
 	{
 		var copperKey = -1000;
 
@@ -31,7 +31,7 @@ public partial class Inventory : MonoBehaviour
 		return copperKey;
 	}
 
-	override public int HasBossKey ()
+	public virtual int HasBossKey ()
 	{
 		var goldKey = -1000;
 
@@ -45,14 +45,14 @@ public partial class Inventory : MonoBehaviour
 		return goldKey;
 	}
 
-	override public void UseKey (int iD)
+	public virtual void UseKey (int iD)
 	{
 		string name = ((dynamic)arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, iD)]).item.name;
 		((dynamic)messageText).SpawnNoticeText(name.ToUpper() + " USED", 100);
 		RemoveItem(iD);
 	}
 
-	override public int HasAmazonQueen (bool dead)
+	public virtual int HasAmazonQueen (bool dead)
 	{
 		var queen = -1000;
 
@@ -68,12 +68,12 @@ public partial class Inventory : MonoBehaviour
 		return queen;
 	}
 
-	override public void RemoveAmazonQueen (int iD)
+	public virtual void RemoveAmazonQueen (int iD)
 	{
 		RemoveItem(iD);
 	}
 
-	override public void FindAndRemoveAmazonQueen ()
+	public virtual void FindAndRemoveAmazonQueen ()
 	{
 		var queen = HasAmazonQueen(true);
 		if (queen > -1000)
@@ -86,7 +86,7 @@ public partial class Inventory : MonoBehaviour
 		}
 	}
 
-	override public int HasJellymanFlask (int blueOrGreen)
+	public virtual int HasJellymanFlask (int blueOrGreen)
 	{
 		var flask = -1000;
 		var texIndex = -6;
@@ -104,16 +104,16 @@ public partial class Inventory : MonoBehaviour
 		return flask;
 	}
 
-	override public void PlaySoundShopGreet ()
+	public virtual void PlaySoundShopGreet ()
 	{
 		if (!shopAudio.isPlaying)
 		{
 			AudioClip clip = null;
-			if (!((dynamic)worldFunctions).activeFloor.shopInitialized &&
+			if (!WorldFunctions.activeFloor.shopInitialized &&
 			    ((dynamic)characterData).activeCharacter.floor > 1)
-				clip = ((dynamic)globalGameControls).sounds.shopKnownGreeting[Random.Range(0, (int)((dynamic)globalGameControls).sounds.shopKnownGreeting.length)];
+				clip = globalGameControls.sounds.shopKnownGreeting[Random.Range(0, globalGameControls.sounds.shopKnownGreeting.Length)];
 			else
-				clip = ((dynamic)globalGameControls).sounds.shopGreeting[Random.Range(0, (int)((dynamic)globalGameControls).sounds.shopGreeting.length)];
+				clip = globalGameControls.sounds.shopGreeting[Random.Range(0, globalGameControls.sounds.shopGreeting.Length)];
 
 			shopAudio.loop = false;
 			shopAudio.Stop();
@@ -121,58 +121,58 @@ public partial class Inventory : MonoBehaviour
 		}
 	}
 
-	override public void PlaySoundShopGoodbye ()
+	public virtual void PlaySoundShopGoodbye ()
 	{
 		if (!shopAudio.isPlaying)
 		{
-			AudioClip clip = ((dynamic)globalGameControls).sounds.shopGoodbye[Random.Range(0, (int)((dynamic)globalGameControls).sounds.shopGoodbye.length)];
+			AudioClip clip = globalGameControls.sounds.shopGoodbye[Random.Range(0, globalGameControls.sounds.shopGoodbye.Length)];
 			shopAudio.loop = false;
 			shopAudio.Stop();
 			shopAudio.PlayOneShot(clip);
 		}
 	}
 
-	override public void PlaySoundShopBuy ()
+	public virtual void PlaySoundShopBuy ()
 	{
 		if (!shopAudio.isPlaying)
 		{
-			AudioClip clip = ((dynamic)globalGameControls).sounds.shopBuy[Random.Range(0, (int)((dynamic)globalGameControls).sounds.shopBuy.length)];
+			AudioClip clip = globalGameControls.sounds.shopBuy[Random.Range(0, globalGameControls.sounds.shopBuy.Length)];
 			shopAudio.loop = false;
 			shopAudio.Stop();
 			shopAudio.PlayOneShot(clip);
 		}
 	}
 
-	override public void PlaySoundShopSell ()
+	public virtual void PlaySoundShopSell ()
 	{
 		if (!shopAudio.isPlaying)
 		{
-			AudioClip clip = ((dynamic)globalGameControls).sounds.shopSell[Random.Range(0, (int)((dynamic)globalGameControls).sounds.shopSell.length)];
+			AudioClip clip = globalGameControls.sounds.shopSell[Random.Range(0, globalGameControls.sounds.shopSell.Length)];
 			shopAudio.loop = false;
 			shopAudio.Stop();
 			shopAudio.PlayOneShot(clip);
 		}
 	}
 
-	override public string AddRandomItemToInventory (int tier)
+	public virtual string AddRandomItemToInventory (int tier)
 	{
 		var itemNumber = itemFunctions.CreateRandomSingle(tier);
-		int itemIndex = ArrayFindItem((UnityScript.Lang.Array)((dynamic)worldFunctions).activeFloor.worldItems, itemNumber);
-		var name = (string)((dynamic)worldFunctions).activeFloor.worldItems[itemIndex].item.name;
-		AddItemAuto((Item)((dynamic)worldFunctions).activeFloor.worldItems[itemIndex].item);
+		int itemIndex = ArrayFindItem((UnityScript.Lang.Array)WorldFunctions.activeFloor.worldItems, itemNumber);
+		var name = ((ItemInstance)WorldFunctions.activeFloor.worldItems[itemIndex]).item.name;
+		AddItemAuto(((ItemInstance)WorldFunctions.activeFloor.worldItems[itemIndex]).item);
 		RemoveWorldItem(itemIndex);
 		return name;
 	}
 
-	override public void GamepadControl ()
+	public virtual void GamepadControl ()
 	{
 
 	}
 
-	override public void Update ()
+	public virtual void Update ()
 	{
 		DragNDrop();
 	}
 
-	override public void Main () { }
+	public virtual void Main () { }
 }

@@ -29,9 +29,9 @@ public class Steps : UnityEngine.MonoBehaviour
 
     public void FixedUpdate()
     {
-        if (inputLocalDirection.x != 0 || inputLocalDirection.z != 0 && globalGameControls.inGameControls)
+        if (inputLocalDirection.x != 0 || inputLocalDirection.z != 0 && GlobalGameControls.inGameControls)
         {
-        if (controller.isGrounded && !globalGameControls.textInput)
+        if (controller.isGrounded && !GlobalGameControls.textInput)
         {
         if (inputLocalDirection.z > 0)
         {

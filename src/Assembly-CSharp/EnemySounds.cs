@@ -4,15 +4,15 @@ using UnityEngine;
 [Serializable]
 public class EnemySounds
 {
-	public AudioClip[] step;
+	public AudioClip[] step = new AudioClip[0];
 
-	public AudioClip[] attack;
+	public AudioClip[] attack = new AudioClip[0];
 
-	public AudioClip[] attackSpecial;
+	public AudioClip[] attackSpecial = new AudioClip[0];
 
-	public AudioClip[] takeDmgVocals;
+	public AudioClip[] takeDmgVocals = new AudioClip[0];
 
-	public AudioClip[] die;
+	public AudioClip[] die = new AudioClip[0];
 
-	public AudioClip[] takeParry;
+	public AudioClip[] takeParry = new AudioClip[0];
 }

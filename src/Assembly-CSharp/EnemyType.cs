@@ -22,6 +22,8 @@ public class EnemyType
 
 	public GameObject shotPrefab;
 
+	public GameObject propGround;
+
 	public GameObject muzzleFlashPrefab;
 
 	public GameObject bloodSpatterPrefab;
@@ -135,6 +137,7 @@ public class EnemyType
 		atkTimeMultiMinMax = Vector2.one;
 		atkIntvMultiMinMax = Vector2.one;
 		mvSpdMultiMinMax = Vector2.one;
+		sounds = new EnemySounds();
 	}
 
 	public virtual EnemyType Clone()

@@ -35,6 +35,11 @@ public class JSPath : MonoBehaviour
 		gameObject.SendMessage("FindJSPath", array);
 	}
 
+	public virtual void FindJSPath(Vector3[] startAndEnd)
+	{
+		GetJSPath(WaypointPathfinder.Instance.FindPath(startAndEnd[0], startAndEnd[1]));
+	}
+
 	public virtual void Main()
 	{
 	}

@@ -11,6 +11,9 @@ public class Character
 	public World world;
 	public int activeRoomIndex;
 	public int activeCorridorIndex;
+	public float currentHunger;
+	public float currentHealth;
+	public int gold;
 	
 	public int accumDLevel;
 	public bool eZMode;

@@ -179,7 +179,7 @@ public class ItemArrays : MonoBehaviour
 	
 	public virtual Item FindWorldItem(int iD)
 	{
-		foreach (ItemInstance iI in worldFunctions.activeFloor.worldItems)
+		foreach (ItemInstance iI in WorldFunctions.activeFloor.worldItems)
 		{
 			if (iI.iD == iD)
 			{
@@ -191,7 +191,7 @@ public class ItemArrays : MonoBehaviour
 
 	public virtual ItemInstance FindWorldItemInstance(int iD)
 	{
-		foreach (ItemInstance iI in worldFunctions.activeFloor.worldItems)
+		foreach (ItemInstance iI in WorldFunctions.activeFloor.worldItems)
 		{
 			if (iI.iD == iD)
 			{

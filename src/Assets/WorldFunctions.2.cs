@@ -4,7 +4,7 @@ using UnityScript.Lang;
 
 public partial class WorldFunctions : MonoBehaviour
 {
-    public override void AddObjectsAndEnemiesToCorridor(Floor floor, Corridor corridor, WorldParameters worldParameters, int x, int y)
+    public virtual void AddObjectsAndEnemiesToCorridor(Floor floor, Corridor corridor, WorldParameters worldParameters, int x, int y)
     {
         int floorOnlyVars = 0;
         int wallOnlyVars = 0;
@@ -355,7 +355,7 @@ public partial class WorldFunctions : MonoBehaviour
             currentCockroaches.Push(new Vector4(x, y, 92, 92));
     }
 
-    public override Array GetCornerOrientations(Floor floor, int x, int y)
+    public virtual Array GetCornerOrientations(Floor floor, int x, int y)
     {
         Array result = new Array();
         if (floor.grid[x, y + 1] == 4)
@@ -374,7 +374,7 @@ public partial class WorldFunctions : MonoBehaviour
         }
         return result;
     }
-    public override Array GetSpikeTrapOrientations(Floor floor, int x, int y)
+    public virtual Array GetSpikeTrapOrientations(Floor floor, int x, int y)
     {
         Array result = new Array();
         if (floor.grid[x - 1, y] == 6 && (slopeGrid[x - 1, y] == 0 || slopeGrid[x - 1, y] == 10))
@@ -393,7 +393,7 @@ public partial class WorldFunctions : MonoBehaviour
         }
         return result;
     }
-    public override Array GetPendulumOrientations(Floor floor, int x, int y)
+    public virtual Array GetPendulumOrientations(Floor floor, int x, int y)
     {
         Array result = new Array();
         if (floor.grid[x - 1, y] == 6 && floor.grid[x + 1, y] == 6 && floor.grid[x, y + 1] == 4 && floor.grid[x, y - 1] == 4)
@@ -403,7 +403,7 @@ public partial class WorldFunctions : MonoBehaviour
         return result;
     }
 
-    public override Array GetShadowShooterOrientations(Floor floor, int x, int y)
+    public virtual Array GetShadowShooterOrientations(Floor floor, int x, int y)
     {
         Array result = new Array();
         int x_aux = 0;
@@ -504,11 +504,11 @@ public partial class WorldFunctions : MonoBehaviour
         return result;
     }
 
-    public override bool CanBeChallengeRoom(Floor floor, Room room)
+    public virtual bool CanBeChallengeRoom(Floor floor, Room room)
     {
         return CanBeChallengeRoomActual(room) && room.comboPartners.length <= 0;
     }
-    public override bool CanBeChallengeRoomActual(Room room)
+    public virtual bool CanBeChallengeRoomActual(Room room)
     {
         return !(room.detailType.architectureType == ArchitectureType.SpikesRoom 
         || (room.detailType.architectureType == ArchitectureType.Chasms && (room.gameplayVariant == Variant.RangedOnly 

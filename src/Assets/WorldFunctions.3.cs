@@ -2,7 +2,7 @@ using System;
 
 public partial class WorldFunctions : UnityEngine.MonoBehaviour
 {
-	public override bool InitializeLibrary(Room room)
+	public virtual bool InitializeLibrary(Room room)
 	{
 		int result;
 		if (room.auxArray == null)
@@ -41,7 +41,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
 		}
 		return result != 0;
 	}
-	public override void RepositionClimbingCabinets(Floor floor, Room room)
+	public virtual void RepositionClimbingCabinets(Floor floor, Room room)
 	{
 		for (int i = 0; Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", i, UnityScript.Lang.UnityRuntimeServices.GetProperty(room.auxArray[1], "length"))); i += 2)
 		{

@@ -32,7 +32,7 @@ public partial class WorldFunctions : MonoBehaviour
 			}
 			else
 			{
-				return UnityEngine.Random.Range(0, enemyArrays.enemyTypesPremade.length);
+				return UnityEngine.Random.Range(0, enemyArrays.enemyTypesPremade.Length);
 			}
 
 			result = (int)floor.nMESpawnRates[0].x;
@@ -83,7 +83,7 @@ public partial class WorldFunctions : MonoBehaviour
 			}
 			else
 			{
-				return UnityEngine.Random.Range(0, enemyArrays.enemyTypesPremade.length);
+				return UnityEngine.Random.Range(0, enemyArrays.enemyTypesPremade.Length);
 			}
 
 			if (allowedNMETypes.Length == 0)
@@ -290,7 +290,7 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			int storyProg = characterData.activeCharacter.storyProgress;
 			var activeCharacter = characterData.activeCharacter;
-			activeCharacter.storyProgress = Mathf.Clamp(characterData.activeCharacter.storyProgress + 1, 0, characterData.races[characterData.activeCharacter.raceIndex].storyTexts.length - 1);
+			activeCharacter.storyProgress = Mathf.Clamp(characterData.activeCharacter.storyProgress + 1, 0, characterData.races[characterData.activeCharacter.raceIndex].storyTexts.Length - 1);
 			characterData.activeCharacter = activeCharacter;
 
 			if (characterData.activeCharacter.storyProgress != storyProg)
@@ -308,19 +308,19 @@ public partial class WorldFunctions : MonoBehaviour
 		globalGameControls.keyboardInterface.DisableMouseLook();
 		globalGameControls.mainMenu.SetActive(true);
 		globalGameControls.timedLoadingScreenRuntime();
-		globalGameControls.mainMenuFunctions.JustShowStoryScreen();
+		GlobalGameControls.mainMenuFunctions.JustShowStoryScreen();
 		globalGameControls.SetMainMenuInactiveWhenReady();
 		floorGenerated = false;
 		floorLoaded = false;
 
-		while (globalGameControls.mainMenuFunctions.startLoadingNow != true)
+		while (GlobalGameControls.mainMenuFunctions.startLoadingNow != true)
 		{
 			yield return new WaitForEndOfFrame();
 		}
 
 		if (Mathf.Max(characterData.activeCharacter.floor + 1, 0) < activeWorld.floors.length)
 		{
-			GenerateNewFloor(activeWorld.parameters, characterData.activeCharacter.floor + 1, characterData.activeCharacter.floor.seed);
+			GenerateNewFloor(activeWorld.parameters, characterData.activeCharacter.floor + 1, ((Floor)activeWorld.floors[characterData.activeCharacter.floor + 1]).seed);
 			activeWorld.floors[characterData.activeCharacter.floor + 1] = generatedFloor;
 
 			yield return new WaitForEndOfFrame();
@@ -354,13 +354,13 @@ public partial class WorldFunctions : MonoBehaviour
 		yield return StartCoroutine(LoadActiveFloor(true));
 
 		floorLoaded = true;
-		globalGameControls.inventory.PopulateShop();
+		GlobalGameControls.inventory.PopulateShop();
 		globalGameControls.keyboardInterface.EnableMouseLook();
 	}
 
 	private IEnumerator RegenPrevFloor()
 	{
-		globalGameControls.messageText.SpawnNoticeText("IT'S JAMMED... NO WAY TO GO BUT UP.", 130);
+		GlobalGameControls.messageText.SpawnNoticeText("IT'S JAMMED... NO WAY TO GO BUT UP.", 130);
 
 		yield break;
 	}
@@ -374,9 +374,9 @@ public partial class WorldFunctions : MonoBehaviour
 
 		yield return StartCoroutine(LoadWorld(world));
 
-		if (globalGameControls.mustMakeNewFloorForOldSavegame)
+		if (GlobalGameControls.mustMakeNewFloorForOldSavegame)
 		{
-			globalGameControls.mustMakeNewFloorForOldSavegame = false;
+			GlobalGameControls.mustMakeNewFloorForOldSavegame = false;
 		}
 		else
 		{

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityScript.Lang;
 
-[System.Serializable]
 public partial class WorldFunctions : MonoBehaviour {
 	public Transform roomArchitecture;
 	public Transform rooms;

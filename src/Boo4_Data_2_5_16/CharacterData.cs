@@ -195,7 +195,7 @@ public partial class CharacterData : MonoBehaviour
         DetachCamera();
 
        //dissapear hands
-        armMove.StartSheathe();
+        armMove.StartCoroutine(armMove.StartSheathe());
         armMove.HolsterWand();
         keyboardInterface.DeactivateBoth();
         keyboardInterface.DisableMouseLook();
@@ -379,7 +379,7 @@ public partial class CharacterData : MonoBehaviour
 
 
 
-    public virtual float GetHypotheticalMaxMana(int hypoLevel) { return hypoLevel > attEstMaxPerLevel.Length ? IntToMP(itemFunctions.GetAttributeMaxEstForLevel(hypoLevel-1)) + 100 : IntToMP( (int) attEstMaxPerLevel[hypoLevel-1]) + 100; }
+    public virtual float GetHypotheticalMaxMana(int hypoLevel) { return hypoLevel > attEstMaxPerLevel.Length ? IntToMP((int)itemFunctions.GetAttributeMaxEstForLevel(hypoLevel-1)) + 100 : IntToMP( (int) attEstMaxPerLevel[hypoLevel-1]) + 100; }
 
 	public virtual float ArmToMinusDmg(int arm) {
         float returnDmg;
@@ -669,10 +669,10 @@ print("taking away less because accumDLevel = " + activeCharacter.accumDLevel);
 
         for(int q2 = 0; q2 < arrays.inventoryItems.length; q2++){
 
-            tempItemPosZ = (int)arrays.inventoryItems[q2].position.z;
+            tempItemPosZ = (int)((ItemInstance)arrays.inventoryItems[q2]).position.z;
 
             if(tempItemPosZ <= 11 && tempItemPosZ >= 1){
-                SubtractItemData(arrays.inventoryItems[q2].item);
+                SubtractItemData(((ItemInstance)arrays.inventoryItems[q2]).item);
             }
 
         }

@@ -23,18 +23,17 @@ public partial class WorldFunctions : MonoBehaviour
     Array currentExtraCobwebs;
     public int corridorSystemRecursionLimit = 15;
     public GameObject worldLights;
-    public FloorMaker floorMaker;
     [NonSerialized]
     public static World activeWorld;
     [NonSerialized]
     public static Floor activeFloor;
-    Component characterData;
+    CharacterData characterData;
     WorldArrays worldArrays;
-    Component globalGameControls;
+    GlobalGameControls globalGameControls;
     Component enemyFunctions;
-    Component enemyArrays;
+    EnemyArrays enemyArrays;
     Component itemFunctions;
-    Component minimap;
+    Minimap minimap;
     Component pathfinding;
     [NonSerialized]
     public static int bossroomCollapseStage;
@@ -50,8 +49,6 @@ public partial class WorldFunctions : MonoBehaviour
     public Transform roomColliders;
     public Transform corridorColliders;
     public Transform corridorLights;
-    public Transform roomArchitecture;
-    public Transform rooms;
     public Transform corridors;
     public Transform worldItemObjects;
     public GameObject testSquare;
@@ -115,7 +112,6 @@ public partial class WorldFunctions : MonoBehaviour
     bool[] comboCeilingsDone;
     bool[] comboMasterStuffDone;
     int currentOrientation;
-    public GameObject[] codeScrollPrefabs;
     public AnimationCurve outerRoomPriorityCurve;
     int[,] upperGrid;
     Array currentPowerWOIPosNeeded;
@@ -144,13 +140,11 @@ public partial class WorldFunctions : MonoBehaviour
     int maxGenRtr = 1000;
     bool hasSecretPassageAlready;
     int[,] windowRows;
-    Array roofBeamsToConstruct;
     int[,] noUpperWallGrid;
     bool rerollFloorGlobal;
     Vector4 setSecretEntranceLater;
     ushort[,] noRailGrid;
     Array currentSecretBookPositions;
-    Vector4 currentCodeScrollPosition;
     Vector4 secretBookPosition;
     public bool doingTutorial;
     public bool doingBossRoom;
@@ -187,7 +181,6 @@ public partial class WorldFunctions : MonoBehaviour
     RoomDetailTypeRates[] roomDetailTypeRatesByFloorType;
     int maxEntrances = 300;
     Vector2[] dirIncs = new Vector2[4] { new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, -1), new Vector2(-1, 0) };
-    int[,] auxGrid;
     public GameObject boundsColliderPrefab;
     int currentCopperKeyAmount;
     Vector3[] auxPosis;

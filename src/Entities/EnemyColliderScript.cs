@@ -15,7 +15,7 @@ public class EnemyColliderScript : MonoBehaviour
 	public int bloodSpatterType;
 	public bool head;
 	public int maxSpatters = 5;
-	public Component enemyGeneralBehaviour;
+	public dynamic enemyGeneralBehaviour;
 	public GameObject enemyBaseObject;
 	private GameObject[] weaponPoints;
 	private Component globalGameControls;

@@ -8,6 +8,8 @@ public enum HintBreak {
     Bombable,
     Pickup,
     AnyKey,
+    StartParry,
+    Equip,
 }
 
 [System.Serializable]

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-[System.Serializable]
 public partial class WorldFunctions : MonoBehaviour {
 	
 	public virtual Vector2 CreateUpperEntranceAndExit(

@@ -711,7 +711,7 @@ public partial class WorldFunctions : MonoBehaviour
 					
 					center = P(room.originX + rndX, room.originY + rndY, 0);
 					
-					int trueOrient = Mathf.RoundToInt(PosAt(posArray, rnd).z - wO.orientation);
+					int trueOrient = Mathf.RoundToInt(PosAt(posArray, rnd).z - (int)wO.orientation);
 					
 					AddWorldObjectInstance(room, center, Quaternion.Euler(0, trueOrient, 0), wO, 7, true, new Vector2(room.originX + rndX, room.originY + rndY), null);
 					assignedGrid[rndX, rndY] = 4;
@@ -738,7 +738,7 @@ public partial class WorldFunctions : MonoBehaviour
 					
 					center = P(room.originX + rndX, room.originY + rndY, 0);
 					
-					int trueOrient = Mathf.RoundToInt(PosAt(posArray, rnd).z - wO.orientation);
+					int trueOrient = Mathf.RoundToInt(PosAt(posArray, rnd).z - (int)wO.orientation);
 					
 					AddWorldObjectInstance(room, center, Quaternion.Euler(0, trueOrient, 0), wO, 7, true, new Vector2(room.originX + rndX, room.originY + rndY), null);
 					assignedGrid[rndX, rndY] = 4;
@@ -837,7 +837,7 @@ public partial class WorldFunctions : MonoBehaviour
 			if (room.masterGrid != null)
 				center.y += 100*UnityScript.Lang.UnityBuiltins.parseFloat(UnityScript.Lang.UnityBuiltins.parseFloat(room.masterGrid[(int)wallPos.x,(int)wallPos.y])/2f);
 			
-			r1 = Mathf.RoundToInt(wallPos.z - wO.orientation);
+			r1 = Mathf.RoundToInt(wallPos.z - (int)wO.orientation);
 			
 			AddWorldObjectInstance(room, center, Quaternion.Euler(0, r1, 0), wO, r0, universalObject, new Vector2(room.originX + wallPos.x, room.originY + wallPos.y), null);
 			assignedGrid[(int)wallPos.x, (int)wallPos.y] = 3; //wall hugging object
@@ -905,7 +905,7 @@ public partial class WorldFunctions : MonoBehaviour
 			else
 			{
 				if (largePos.z >= 0)
-					quat = Quaternion.Euler(0, largePos.z - wO.orientation, 0);
+					quat = Quaternion.Euler(0, largePos.z - (int)wO.orientation, 0);
 				else
 				{
 					posX = UnityEngine.Random.Range(0, 360);

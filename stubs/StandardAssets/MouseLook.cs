@@ -6,7 +6,8 @@ public class MouseLook : MonoBehaviour
 {
 	public enum RotationAxes { MouseXAndY = 0, MouseX = 1, MouseY = 2 }
 	public RotationAxes axes = RotationAxes.MouseXAndY;
-	public float sensitivityX = 15, sensitivityY = 15;
+	public float sensitivityX = 15;
+	public float sensitivityY = 15;
 	public float minimumY = -60, maximumY = 60;
 	float rotationY;
 

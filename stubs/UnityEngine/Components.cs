@@ -316,7 +316,7 @@ namespace UnityEngine
 			velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
 			return CollisionFlags.None;
 		}
-		public bool SimpleMove(Vector3 speed) { Move(speed * Time.deltaTime); return isGrounded; }
+		public bool SimpleMove(Vector3 speed) { speed.y = 0; Move(speed * Time.deltaTime); return isGrounded; }
 	}
 	public partial class ControllerColliderHit
 	{

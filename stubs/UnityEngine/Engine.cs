@@ -287,7 +287,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
-					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && !t.Namespace.StartsWith("UnityEngine")) continue;
+					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && !(t.Namespace ?? "").StartsWith("UnityEngine")) continue;
 					if (!Serializable(f.FieldType)) continue;
 					f.SetValue(to, CloneValue(f.GetValue(from), map));
 				}

@@ -12,21 +12,21 @@ public partial class WorldFunctions : MonoBehaviour{
 			if(sqrLightDistance < Mathf.Pow(((dynamic)globalGameControls).nmeSpawnInvisDistance, 2)){
 				if(((dynamic)unspawnedMarkers[i]).born)
 					if(((dynamic)unspawnedMarkers[i]).dead)
-						((dynamic)enemyFunctions).SpawnCorpse(unspawnedMarkers[i]);
+						((dynamic)enemyFunctions).SpawnCorpse((WorldNMEMarker)unspawnedMarkers[i]);
 					else
-						((dynamic)enemyFunctions).SpawnBorn(unspawnedMarkers[i]);
+						((dynamic)enemyFunctions).SpawnBorn((WorldNMEMarker)unspawnedMarkers[i]);
 				else
-					((dynamic)enemyFunctions).CreateAndSpawn(unspawnedMarkers[i]);
+					((dynamic)enemyFunctions).CreateAndSpawn((WorldNMEMarker)unspawnedMarkers[i]);
 				unspawnedMarkers.RemoveAt(i);
  			}
 			else if(sqrLightDistance < Mathf.Pow(((dynamic)globalGameControls).nmeSpawnDistance, 2) && Physics.Raycast(((dynamic)unspawnedMarkers[i]).position, (playerTransform.position - ((dynamic)unspawnedMarkers[i]).position).normalized, out lightRayHit, ((dynamic)globalGameControls).nmeSpawnDistance, lightRayLayerMask) && lightRayHit.transform.gameObject.layer == 9){
 				if(((dynamic)unspawnedMarkers[i]).born)
 					if(((dynamic)unspawnedMarkers[i]).dead)
-						((dynamic)enemyFunctions).SpawnCorpse(unspawnedMarkers[i]);
+						((dynamic)enemyFunctions).SpawnCorpse((WorldNMEMarker)unspawnedMarkers[i]);
 					else
-						((dynamic)enemyFunctions).SpawnBorn(unspawnedMarkers[i]);
+						((dynamic)enemyFunctions).SpawnBorn((WorldNMEMarker)unspawnedMarkers[i]);
 				else
-					((dynamic)enemyFunctions).CreateAndSpawn(unspawnedMarkers[i]);
+					((dynamic)enemyFunctions).CreateAndSpawn((WorldNMEMarker)unspawnedMarkers[i]);
 				unspawnedMarkers.RemoveAt(i);
 			}	
 		}
@@ -155,7 +155,7 @@ public partial class WorldFunctions : MonoBehaviour{
 		didTheseJustNow[room.arrayIndex] = true;
 		var rli = 0;
 		for(rli = 0; rli < room.lightWOIs.length; rli++)
-			(room.lightWOIs[rli] as Transform).gameObject.SetActive((true));
+			(room.lightWOIs[rli] as WorldObjectInstance).gameObject.SetActive((true));
 		room.active = true;
 		room.switchoffables.SetActive(true);
 		room.switchonables.SetActive(false);
@@ -173,7 +173,7 @@ public partial class WorldFunctions : MonoBehaviour{
 				else
 					DisableRoomLights(activeFloor.rooms[(int)room.comboPartners[q]], false);
 		for(var rli = 0; rli < room.lightWOIs.length; rli++)
-			(room.lightWOIs[rli] as Transform).gameObject.SetActive((false));
+			(room.lightWOIs[rli] as WorldObjectInstance).gameObject.SetActive((false));
 		room.active = false;
 		room.switchoffables.SetActive(false);
 		room.switchonables.SetActive(true);
@@ -188,7 +188,7 @@ public partial class WorldFunctions : MonoBehaviour{
 	public virtual void EnableCorridorLights (Corridor corridor)
 	{
 		for(var i = 0; i < corridor.lightWOIs.length; i++)
-			(corridor.lightWOIs[i] as Transform).gameObject.SetActive(true);
+			(corridor.lightWOIs[i] as WorldObjectInstance).gameObject.SetActive(true);
 	}
 	
 	public virtual Vector3 PlayerGridPos ()

@@ -7,7 +7,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 	public virtual void  changeAnimSetFPS ( int   newFPS  )
 	{
 		anim.activeAnimation.fps = newFPS;
-		for (int i = 0; i < anim.activeAnimationSet.animations.length; i++) {
+		for (int i = 0; i < anim.activeAnimationSet.animations.Length; i++) {
 			anim.activeAnimationSet.animations[ i ].fps = newFPS;
 		}
 		anim.SetAnimationFrameTime ();
@@ -452,7 +452,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 			transform.eulerAngles = e;
 		}
 		if (instance.aggro != 0 && !disengaged) {
-			if (characterData.waypointArea == waypointArea) {
+			if (characterData.GetWaypointArea() == waypointArea) {
 				if (PlayerReachable ()) {
 					safetyDistanceActual = instance.enemyType.attackRange * 0.9f;
 				}  else {
@@ -657,7 +657,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 		) { //common conditions
 			if (isDodger) {
 				if (dodgeReady && !moving) {
-					return globalGameControls.swingCharged || globalGameControls.mediumSwingCharged;
+					return GlobalGameControls.swingCharged || GlobalGameControls.mediumSwingCharged;
 				}
 			}  else {
 				if (!((player.transform.position - transform.position).sqrMagnitude >= Mathf.Pow (instance.enemyType.attackRange * 0.4f, 2))) {

@@ -280,6 +280,42 @@ public partial class PopUpScroll : MonoBehaviour
         UnrollScroll();
     }
 
+    // Breaks the text into lines of at most currentLineCharLimit characters, at spaces where it can;
+    // currentParsedStringLines is then the number of lines.
+    public virtual string ParseString(string text)
+    {
+        if (text == null) text = "";
+        string result = "";
+        string line = "";
+        currentParsedStringLines = 1;
+        string[] words = text.Split(' ');
+        for (int i = 0; i < words.Length; i++)
+        {
+            string word = words[i];
+            while (word.Length > currentLineCharLimit)
+            {
+                if (line.Length > 0)
+                {
+                    result += line + "\n";
+                    currentParsedStringLines++;
+                    line = "";
+                }
+                result += word.Substring(0, currentLineCharLimit) + "\n";
+                currentParsedStringLines++;
+                word = word.Substring(currentLineCharLimit);
+            }
+            if (line.Length == 0) line = word;
+            else if (line.Length + 1 + word.Length <= currentLineCharLimit) line += " " + word;
+            else
+            {
+                result += line + "\n";
+                currentParsedStringLines++;
+                line = word;
+            }
+        }
+        return result + line;
+    }
+
     public virtual void UnrollScroll()
     {
         GUIText guiText1 = text1.GetComponent<GUIText>();
@@ -581,7 +617,7 @@ public partial class PopUpScroll : MonoBehaviour
             else if (attIndex >= 20 && attIndex <= 30)
             {
                 modifierLines.Push(modifier.attribute + " " + globalGameControls.GetCurveAt(item.damageMin).ToString("#"));
-                grenadeKnockback = characterData.magicShooter.GetGrenadeKnockback(modifier.attEnum);
+                grenadeKnockback = CharacterData.magicShooter.GetGrenadeKnockback(modifier.attEnum);
                 if (grenadeKnockback > 0) modifierLines.Push("Knockback " + grenadeKnockback);
             }
             else if (modifier.attEnum == MoAtt.enchBladeDmgLim || modifier.attEnum == MoAtt.enchMaceKnockbackLim)
@@ -740,9 +776,9 @@ public partial class PopUpScroll : MonoBehaviour
                 skillLines.Push(" ");
                 text4lines++;
             }
-            if (inventory.mouseOnShopGrid)
+            if (Inventory.mouseOnShopGrid)
             {
-                if (!globalGameControls.worldFunctions.activeFloor.goldenTongueUsed && characterData.HasGoldenTongue()) skillLines.Push("FREE");
+                if (!WorldFunctions.activeFloor.goldenTongueUsed && characterData.HasGoldenTongue()) skillLines.Push("FREE");
                 else skillLines.Push("Price " + inventory.GetWorth(item));
                 text4lines++;
             }
@@ -752,7 +788,7 @@ public partial class PopUpScroll : MonoBehaviour
                 text4lines++;
             }
         }
-        else if (inventory.enchModeTransmute && inventory.IsEnchantableType(item.type))
+        else if (Inventory.enchModeTransmute && inventory.IsEnchantableType(item.type))
         {
             if (text4lines == 0)
             {
@@ -1010,7 +1046,7 @@ public partial class PopUpScroll : MonoBehaviour
                 if (currentContentScreenHeight > Screen.height)
                 {
                     currentMWScrollHeight = Mathf.Clamp(currentMWScrollHeight + Input.GetAxis("Mouse ScrollWheel") * mWScrollSpeed, Screen.height - currentContentScreenHeight, 0f);
-                    mouseWheelhintGO.SetActive(globalGameControls.showHints);
+                    mouseWheelhintGO.SetActive(GlobalGameControls.showHints);
                 }
                 else
                 {

@@ -82,7 +82,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 			instance.worldNMEMarker.eulerAngles = transform.eulerAngles;
 			instance.worldNMEMarker.dead = true;
 			instance.worldNMEMarker.headless = true;
-			if (instance.weaponWielder)
+			if (instance.enemyType.weaponWielder)
 				weaponDropPosition = weaponObjects[0].transform.position;
 			if (isOrc || isZombie)
 				orcArmStructure.SetActive (false);//Death to orcarm
@@ -179,18 +179,18 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		GiveXP ();
 		RemoveChallengeRoomNME ();
 		
-		if (!globalGameControls.racesUnlocked[3]) {
+		if (!GlobalGameControls.racesUnlocked[3]) {
 			int freePrefab;
 			if (instance.enemyType.typeID == 3) {
 				if (Random.value < globalGameControls.jellymanFlaskBlueRate) {
-					freePrefab = globalGameControls.inventory.HasJellymanFlask (1);
+					freePrefab = GlobalGameControls.inventory.HasJellymanFlask (1);
 					if (freePrefab == -1000)
 						itemFunctions.SpawnJellymanFlask (ownPosition, 1);
 				}
 			}
 			else if (instance.enemyType.typeID == 6)
 				if (Random.value < globalGameControls.jellymanFlaskBlueRate) {
-					freePrefab = globalGameControls.inventory.HasJellymanFlask (2);
+					freePrefab = GlobalGameControls.inventory.HasJellymanFlask (2);
 					if (freePrefab == -1000)
 						itemFunctions.SpawnJellymanFlask (ownPosition, 2);
 				}
@@ -210,7 +210,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		else 
 			showPosition = headColliderObject.transform.position;
 		showPosition = Camera.main.WorldToScreenPoint (showPosition);
-		int gotXP = characterData.AddXP (globalGameControls.GetXPYield (instance.enemyType.baseXP * globalGameControls.nMEXPMulti));
+		int gotXP = characterData.AddXP ((int)globalGameControls.GetXPYield (instance.enemyType.baseXP * globalGameControls.nMEXPMulti));
 		//Above here we calculate the XP
 		messageText.SpawnRisingText (new Vector2 (showPosition.x, showPosition.y - (Screen.height * 0.06f)), "+" + gotXP.ToString ("#") + " XP", 7, false, 80);
 	}
@@ -241,7 +241,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		StopSpellcast ();
 		if (isBoss) {
 			//Boss Die Stuff
-			globalGameControls.bossIsDead = true;
+			GlobalGameControls.bossIsDead = true;
 			globalGameControls.ReparentShadowBeamAnchor (transform.parent);
 			globalGameControls.MakePrinceFlee ();
 			bossHPBarScript.GoTo (0);
@@ -250,7 +250,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 			SpawnAudioSource (globalGameControls.sounds.curseBroken);
 		}
 		GroupAggro ();
-		if (globalGameControls.spiderBossActive && instance.enemyType.typeID == 17)
+		if (GlobalGameControls.spiderBossActive && instance.enemyType.typeID == 17)
 			globalGameControls.BossDecreaseSpiderlingCount ();
 	}
 	
@@ -275,7 +275,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		float timer = 0.0f;
 		while (timer < instance.explosionTime) {
 			yield return new WaitForEndOfFrame ();
-			if (globalGameControls.inGameControls)
+			if (GlobalGameControls.inGameControls)
 				timer += Time.deltaTime;
 		}
 		Explode ();
@@ -403,7 +403,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 	}
 	
 	public virtual  void  ChartWayToPlayer (){
-		if (characterData.waypointArea == waypointArea) {
+		if (characterData.GetWaypointArea() == waypointArea) {
 			if (PlayerReachable ()) {
 				waypointPath.Clear ();
 				doingPathfinding = false;

@@ -35,7 +35,7 @@ public partial class Inventory : MonoBehaviour
     public GameObject equipmentSlotsObject;
     public GameObject squaresBaseObject;
     public GameObject shopSquaresBaseObject;
-    public static AudioSource shopAudio;
+    public AudioSource shopAudio;
     public GameObject player;
     public GameObject armStructure;
     public AudioClip itemDropSound;
@@ -111,6 +111,7 @@ public partial class Inventory : MonoBehaviour
     private Vector2 draggedItemRayDisplacement;
     private int draggedIndex;
     private float dragZDisplacement = -10;
+    private Vector3 dragOrigin;
     private Vector2 squareOfOccupyingItem;
     public GameObject minimapColliderGO;
     public GameObject minimapMarker;
@@ -584,5 +585,455 @@ public partial class Inventory : MonoBehaviour
         FlushTexts(0);
         FlushTexts(1);
         FlushTexts(2);
+    }
+
+    // ---- moving items in the bag, the equipment slots and the hatch
+
+    // Takes an item up onto the mouse: frees its squares (or its equipment slot) and remembers where it was.
+    public virtual void StartDragging(int iD)
+    {
+        int index = ArrayFindItem(arrays.inventoryItems, iD);
+        if (index < 0 || ((ItemInstance)arrays.inventoryItems[index]).iD != iD) return;
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[index];
+        Vector3 pos = inst.position;
+        if (pos.z == -1)
+        {
+            for (int i = (int)pos.x; i < pos.x + inst.item.inventoryDimensions.x && i < sizeX; i++)
+            {
+                for (int j = (int)pos.y; j < pos.y + inst.item.inventoryDimensions.y && j < sizeY; j++)
+                {
+                    if (grid[i, j] == iD) grid[i, j] = 0;
+                }
+            }
+            foreach (Transform child in squares[(int)pos.x].y[(int)pos.y].transform) Destroy(child.gameObject);
+        }
+        else if (pos.z >= 0 && pos.z < equipmentSlots.Length && equipmentSlots[(int)pos.z] == iD)
+        {
+            equipmentSlots[(int)pos.z] = 0;
+        }
+        dragOrigin = pos;
+        inst.position.z = 12;
+        SetDragged(iD);
+        if (draggedObject)
+        {
+            Vector3 localPosition = draggedObject.transform.localPosition;
+            localPosition.z += dragZDisplacement;
+            draggedObject.transform.localPosition = localPosition;
+        }
+        player.audio.PlayOneShot(itemDragSound);
+        FlushTexts(0);
+        FlushGridBacking(0);
+    }
+
+    // The item on the mouse; the drop ray is cast from its first square, which sits off its middle.
+    public virtual void SetDragged(int iD)
+    {
+        draggedItem = iD;
+        draggedIndex = ArrayFindItem(arrays.inventoryItems, iD);
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[draggedIndex];
+        draggedObject = inst.@object;
+        draggedItemRayDisplacement = Vector2.zero;
+        if (draggedObject)
+        {
+            Vector3 offset = Vector3.zero;
+            offset.x -= squareSize.x * (inst.item.inventoryDimensions.x - 1) / 2;
+            offset.y -= squareSize.y * (inst.item.inventoryDimensions.y - 1) / 2;
+            Vector3 middle = draggedObject.transform.position;
+            Vector3 firstSquare = middle - draggedObject.transform.rotation * offset;
+            Vector3 screenMiddle = hudCam.WorldToScreenPoint(middle);
+            Vector3 screenFirstSquare = hudCam.WorldToScreenPoint(firstSquare);
+            draggedItemRayDisplacement = new Vector2(screenMiddle.x - screenFirstSquare.x, screenMiddle.y - screenFirstSquare.y);
+        }
+    }
+
+    // Whether the dragged item (dimX x dimY) can go to bag square x, y: -1 not there, 0 over more than one
+    // item, 1 free, 2 over exactly one item (squareOfOccupyingItem is one of its squares): a swap or a stack.
+    public virtual int CheckAvailability(int x, int y, int slot, int dimX, int dimY)
+    {
+        if (x < 0 || y < 0) return -1;
+        if (x + dimX > sizeX || y + dimY > sizeY) return -1;
+        int occupying = 0;
+        for (int i = x; i < x + dimX; i++)
+        {
+            for (int j = y; j < y + dimY; j++)
+            {
+                int id = grid[i, j];
+                if (id == 0 || id == draggedItem) continue;
+                if (occupying == 0)
+                {
+                    occupying = id;
+                    squareOfOccupyingItem = new Vector2(i, j);
+                }
+                else if (id != occupying) return 0;
+            }
+        }
+        if (occupying == 0) return 1;
+        return 2;
+    }
+
+    // Shows where the dragged item would go: its squares in the "available" or "unavailable" texture.
+    public virtual void SetGridBacking(int which, int x, int y, int dimX, int dimY, int availability)
+    {
+        if (which != 0 || x < 0 || y < 0) return;
+        Texture2D tex = texUnavailable;
+        if (availability == 1 || availability == 2) tex = texAvailable;
+        for (int i = x; i < x + dimX && i < sizeX; i++)
+        {
+            for (int j = y; j < y + dimY && j < sizeY; j++)
+            {
+                squares[i].y[j].renderer.enabled = true;
+                squares[i].y[j].renderer.material.mainTexture = tex;
+            }
+        }
+    }
+
+    // Back to the plain backing: the occupied squares of the bag (0) or the shop (14) marked, the others clear.
+    public virtual void FlushGridBacking(int which)
+    {
+        if (which == 0)
+        {
+            for (int i = 0; i < sizeX; i++)
+            {
+                for (int j = 0; j < sizeY; j++)
+                {
+                    squares[i].y[j].renderer.enabled = grid[i, j] != 0;
+                    squares[i].y[j].renderer.material.mainTexture = texOccupied;
+                }
+            }
+        }
+        else if (which == 14)
+        {
+            for (int i = 0; i < shopSizeX; i++)
+            {
+                for (int j = 0; j < shopSizeY; j++)
+                {
+                    shopSquares[i].y[j].renderer.enabled = shopGrid[i, j] != 0;
+                    shopSquares[i].y[j].renderer.material.mainTexture = texOccupied;
+                }
+            }
+        }
+    }
+
+    // The charges of each stack in the bag (0), written at the stack's last square.
+    public virtual void FlushTexts(int which)
+    {
+        if (which != 0) return;
+        for (int i = 0; i < sizeX; i++)
+        {
+            for (int j = 0; j < sizeY; j++) texts[i].y[j].SetActive(false);
+        }
+        for (int k = 0; k < arrays.inventoryItems.length; k++)
+        {
+            ItemInstance inst = (ItemInstance)arrays.inventoryItems[k];
+            if (inst.position.z != -1 || inst.item.charges <= 0) continue;
+            int x = (int)(inst.position.x + inst.item.inventoryDimensions.x - 1);
+            int y = (int)(inst.position.y + inst.item.inventoryDimensions.y - 1);
+            if (x < 0 || y < 0 || x >= sizeX || y >= sizeY) continue;
+            texts[x].y[y].SetActive(true);
+            texts[x].y[y].guiText.text = inst.item.charges.ToString();
+        }
+    }
+
+    public virtual void FlushAll()
+    {
+        FlushGridBacking(0);
+        FlushGridBacking(14);
+        FlushTexts(0);
+    }
+
+    // Puts the dragged item down: on bag square x, y (slot -1; onto a stack of the same kind it joins the
+    // stack), or into equipment slot `slot`.
+    public virtual void Place(int x, int y, int slot)
+    {
+        if (draggedItem == 0) return;
+        int iD = draggedItem;
+        int index = ArrayFindItem(arrays.inventoryItems, iD);
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[index];
+        Item item = inst.item;
+        GameObject obj = inst.@object;
+        if (slot < 0)
+        {
+            if (grid[x, y] != 0 && grid[x, y] != iD)
+            {
+                ItemInstance target = (ItemInstance)arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, grid[x, y])];
+                if (GetItemsAreStackable(item, target.item))
+                {
+                    target.item.charges += item.charges;
+                    RemoveItem(iD);
+                    draggedItem = 0;
+                    draggedObject = null;
+                    player.audio.PlayOneShot(itemDropSound);
+                    FlushTexts(0);
+                    FlushGridBacking(0);
+                    UpdateHotkeyText(0, 0);
+                    return;
+                }
+            }
+            inst.position = new Vector3(x, y, -1);
+            for (int i = 0; i < item.inventoryDimensions.x; i++)
+            {
+                for (int j = 0; j < item.inventoryDimensions.y; j++)
+                {
+                    grid[x + i, y + j] = iD;
+                    squares[x + i].y[y + j].renderer.enabled = true;
+                    squares[x + i].y[y + j].renderer.material.mainTexture = texOccupied;
+                }
+            }
+            if (obj)
+            {
+                obj.transform.parent = inventoryItemObjects.transform;
+                obj.transform.rotation = squares[x].y[y].transform.rotation;
+                obj.transform.position = squares[x].y[y].transform.position;
+                Vector3 offset = Vector3.zero;
+                offset.y -= squareSize.y * (item.inventoryDimensions.y - 1) / 2;
+                offset.x -= squareSize.x * (item.inventoryDimensions.x - 1) / 2;
+                if (item.freeCrafted)
+                {
+                    Vector3 fcPosition = obj.transform.localPosition;
+                    fcPosition.y += GetFCYDisplacement(item.type);
+                    obj.transform.localPosition = fcPosition;
+                    obj.transform.localScale = GetFCScaling(item.type);
+                }
+                else
+                {
+                    Vector3 spriteSize = arrays.inventoryItemPrefabs[item.type].transform.Find("sprite").renderer.bounds.size;
+                    float spriteScaler = item.inventoryDimensions.y * squareSize.y / spriteSize.y;
+                    if (item.type == 13) spriteScaler = item.inventoryDimensions.x * squareSize.x / spriteSize.x;
+                    obj.transform.localScale = arrays.inventoryItemPrefabs[item.type].transform.localScale * spriteScaler;
+                }
+                obj.transform.Translate(offset);
+                Vector3 localPosition = obj.transform.localPosition;
+                localPosition.z -= itemZLocation;
+                obj.transform.localPosition = localPosition;
+            }
+            if (item.tier >= 2)
+            {
+                int qualityBoxPrefabIndex = (int)(item.inventoryDimensions.x * item.inventoryDimensions.y);
+                GameObject qualityBox = (GameObject)Instantiate(qualityBoxPrefabs[qualityBoxPrefabIndex - 1], squares[x].y[y].transform.position, squares[x].y[y].transform.rotation);
+                qualityBox.transform.parent = squares[x].y[y].transform;
+                qualityBox.transform.Find("s").gameObject.renderer.material.SetColor("_Color", qualityColors[item.tier - 2]);
+            }
+        }
+        else
+        {
+            equipmentSlots[slot] = iD;
+            inst.position = new Vector3(0, 0, slot);
+            if (obj)
+            {
+                obj.transform.position = equipmentSlotsObjects[slot].transform.position;
+                obj.transform.Translate(0, 0, itemZLocation);
+                if (!item.freeCrafted)
+                {
+                    Vector3 itemSize = obj.transform.Find("sprite").renderer.bounds.size;
+                    float originalProportion = obj.transform.localScale.x / obj.transform.localScale.y;
+                    float modifier = slotSizes[slot].y / itemSize.y;
+                    Vector3 scale = obj.transform.localScale;
+                    scale.y = scale.y * modifier;
+                    scale.x = scale.y * originalProportion;
+                    obj.transform.localScale = scale;
+                }
+            }
+        }
+        draggedItem = 0;
+        draggedObject = null;
+        player.audio.PlayOneShot(itemDropSound);
+        FlushTexts(0);
+    }
+
+    // The dragged item goes onto bag square x, y and the one item that lay there is taken up instead.
+    public virtual void Swap(int x, int y, int slot)
+    {
+        int placing = draggedItem;
+        int other = grid[(int)squareOfOccupyingItem.x, (int)squareOfOccupyingItem.y];
+        StartDragging(other);
+        SetDragged(placing);
+        Place(x, y, slot);
+        SetDragged(other);
+    }
+
+    // The dragged item goes back where it was taken from, or else into the first free place of the bag,
+    // or else (the bag is full) onto the floor.
+    public virtual void PlaceBackInBag()
+    {
+        if (draggedItem == 0) return;
+        int iD = draggedItem;
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[ArrayFindItem(arrays.inventoryItems, iD)];
+        int dimX = (int)inst.item.inventoryDimensions.x;
+        int dimY = (int)inst.item.inventoryDimensions.y;
+        if (dragOrigin.z == -1 && IsGridHereActuallyClear((int)dragOrigin.x, (int)dragOrigin.y, dimX, dimY))
+        {
+            Place((int)dragOrigin.x, (int)dragOrigin.y, -1);
+            return;
+        }
+        Vector2 pos = FindFittingPosInBag(dimX, dimY);
+        if (pos.x >= 0 && pos.y >= 0 && IsGridHereActuallyClear((int)pos.x, (int)pos.y, dimX, dimY))
+        {
+            Place((int)pos.x, (int)pos.y, -1);
+            return;
+        }
+        InventoryIsFull();
+        DropItem(inst.item.Clone());
+        RemoveItem(iD);
+        draggedItem = 0;
+    }
+
+    // Takes an item out of the inventory (wherever it is) and gives it back.
+    public virtual Item RemoveItem(int iD)
+    {
+        int index = ArrayFindItem(arrays.inventoryItems, iD);
+        if (index < 0 || ((ItemInstance)arrays.inventoryItems[index]).iD != iD) return null;
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[index];
+        ClearItemSlot(iD, false);
+        if (draggedItem == iD)
+        {
+            draggedItem = 0;
+            draggedObject = null;
+        }
+        if (inst.position.z == -1)
+        {
+            foreach (Transform child in squares[(int)inst.position.x].y[(int)inst.position.y].transform) Destroy(child.gameObject);
+        }
+        if (inst.@object) Destroy(inst.@object);
+        arrays.inventoryItems.RemoveAt(index);
+        FlushTexts(0);
+        FlushGridBacking(0);
+        return inst.item;
+    }
+
+    // Takes an item out of the shop and gives it back.
+    public virtual Item RemoveItemFromShop(int iD)
+    {
+        UnityScript.Lang.Array shopItems = WorldFunctions.activeFloor.shopItems;
+        int index = ArrayFindItem(shopItems, iD);
+        if (index < 0 || ((ItemInstance)shopItems[index]).iD != iD) return null;
+        ItemInstance inst = (ItemInstance)shopItems[index];
+        ClearItemSlot(iD, true);
+        if (inst.@object) Destroy(inst.@object);
+        shopItems.RemoveAt(index);
+        return inst.item;
+    }
+
+    // Takes an item out of the floor's world items, with its object.
+    public virtual void RemoveWorldItem(int index)
+    {
+        ItemInstance inst = (ItemInstance)WorldFunctions.activeFloor.worldItems[index];
+        if (inst.@object) Destroy(inst.@object);
+        WorldFunctions.activeFloor.worldItems.RemoveAt(index);
+    }
+
+    // Drops an item on the floor in front of the player.
+    public virtual void DropItem(Item item)
+    {
+        int iD = itemFunctions.Create(item);
+        GameObject dropped = itemFunctions.Spawn(player.transform.position, iD);
+        if (dropped && dropped.rigidbody) dropped.rigidbody.AddForce(player.transform.forward * itemTossSpeed, ForceMode.Impulse);
+        player.audio.PlayOneShot(itemDropSound);
+    }
+
+    // An item thrown into the item hatch stays with the character: it waits in the start chest of the next game.
+    public virtual void TossIntoItemHatch(int index)
+    {
+        ItemInstance inst = (ItemInstance)arrays.inventoryItems[index];
+        if (inst.position.z >= 0 && inst.position.z <= 10)
+        {
+            characterData.SubtractItemData(inst.item);
+            characterData.UpdateCharsheet();
+            if (inst.position.z == 3)
+            {
+                meleeWeaponSlotType = -10;
+                equippedWeaponItem = null;
+                armMove.SendMessage("Sheathe");
+            }
+            else if (inst.position.z == 6) armMove.SendMessage("HolsterWand");
+        }
+        ClearItemSlot(inst.iD, false);
+        if (draggedItem == inst.iD)
+        {
+            draggedItem = 0;
+            draggedObject = null;
+        }
+        if (inst.position.z == -1)
+        {
+            foreach (Transform child in squares[(int)inst.position.x].y[(int)inst.position.y].transform) Destroy(child.gameObject);
+        }
+        if (inst.@object) Destroy(inst.@object);
+        inst.@object = null;
+        inst.position = new Vector3(0, 0, tossedInItemHatchPos);
+        if (itemHatchParticles) itemHatchParticles.Play();
+        CheckHotkeysAndClearIfTossed(inst.item);
+        UpdateHotkeyText(0, 0);
+        FlushTexts(0);
+        FlushGridBacking(0);
+    }
+
+    // After the equipment changed: the bag's items whose requirements the character no longer meets are
+    // tinted red, the others shown plain.
+    public virtual System.Collections.IEnumerator ScanForRequirements()
+    {
+        yield return new WaitForEndOfFrame();
+        for (int i = 0; i < arrays.inventoryItems.length; i++)
+        {
+            ItemInstance inst = (ItemInstance)arrays.inventoryItems[i];
+            if (inst.position.z != -1 || !inst.@object) continue;
+            Color tint = characterData.MeetsRequirements(inst.item, GetEquippedItem(inst.item.type)) ? Color.white : Color.red;
+            foreach (Renderer r in inst.@object.GetComponentsInChildren<Renderer>()) r.material.color = tint;
+        }
+    }
+
+    // The equipment on the player's arms: the weapon (or the parts of a free-crafted one) and the wand in
+    // hand, the chest armour's sleeves and the gloves.
+    public virtual void UpdateCharacterImage()
+    {
+        Item weapon = equippedWeaponItem;
+        bool crafted = weapon != null && weapon.freeCrafted;
+        spriteInHandShortsword.SetActive(meleeWeaponSlotType == 1 && !crafted);
+        spriteInHandAxe.SetActive(meleeWeaponSlotType == 2 && !crafted);
+        spriteInHandMace.SetActive(meleeWeaponSlotType == 3 && !crafted);
+        spriteInHandLongsword.SetActive(meleeWeaponSlotType == 16 && !crafted);
+        if (weapon != null && !crafted && weapon.textures.Length > 0)
+        {
+            GameObject inHand = null;
+            if (meleeWeaponSlotType == 1) inHand = spriteInHandShortsword;
+            else if (meleeWeaponSlotType == 2) inHand = spriteInHandAxe;
+            else if (meleeWeaponSlotType == 3) inHand = spriteInHandMace;
+            else if (meleeWeaponSlotType == 16) inHand = spriteInHandLongsword;
+            if (inHand) inHand.renderer.material.mainTexture = weapon.textures[0];
+        }
+        DestroyInHandComponents();
+        if (crafted)
+        {
+            for (int i = 0; i < weapon.craftingMap.Length; i++)
+            {
+                CraftingMapItem part = weapon.craftingMap[i];
+                GameObject prototype = null;
+                if (part.type == 11) prototype = inHandSpriteLongblade;
+                else if (part.type == 20) prototype = inHandSpriteShortblade;
+                else if (part.type == 24) prototype = inHandSpriteShaft;
+                else if (part.type == 23) prototype = inHandSpriteMaceHead;
+                else if (part.type == 22) prototype = inHandSpriteAxeHead;
+                else continue;
+                GameObject piece = (GameObject)Instantiate(prototype, componentHolder.transform.position, componentHolder.transform.rotation);
+                piece.transform.parent = componentHolder.transform;
+                piece.transform.localPosition = new Vector3(part.position.x, part.position.y, i * -inHandPartSpacing);
+                Vector3 angles = piece.transform.localEulerAngles;
+                angles.z = part.rotation;
+                piece.transform.localEulerAngles = angles;
+                piece.SetActive(true);
+                if (part.item.textures.Length > 0) piece.renderer.material.mainTexture = part.item.textures[0];
+            }
+        }
+        Item wand = GetEquippedItemBySlot(6);
+        spriteInHandWand.SetActive(wand != null);
+        if (wand != null && wand.textures.Length > 0) spriteInHandWand.renderer.material.mainTexture = wand.textures[0];
+        Item chest = GetEquippedItemBySlot(2);
+        spriteUprArmChest.SetActive(chest != null && chest.textures.Length > 1);
+        spriteForearmChest.SetActive(chest != null && chest.textures.Length > 2);
+        if (chest != null && chest.textures.Length > 1) spriteUprArmChest.renderer.material.mainTexture = chest.textures[1];
+        if (chest != null && chest.textures.Length > 2) spriteForearmChest.renderer.material.mainTexture = chest.textures[2];
+        Item gloves = GetEquippedItemBySlot(10);
+        spriteForearmHands.SetActive(gloves != null && gloves.textures.Length > 1);
+        spriteHandPalmsideHands.SetActive(gloves != null && gloves.textures.Length > 2);
+        if (gloves != null && gloves.textures.Length > 1) spriteForearmHands.renderer.material.mainTexture = gloves.textures[1];
+        if (gloves != null && gloves.textures.Length > 2) spriteHandPalmsideHands.renderer.material.mainTexture = gloves.textures[2];
     }
 }

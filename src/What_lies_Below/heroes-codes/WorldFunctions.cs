@@ -1,8 +1,5 @@
 using UnityEngine;
 public partial class WorldFunctions : MonoBehaviour {
-	private static object PropertyOf(object target, string name){
-		return UnityScript.Lang.UnityRuntimeServices.GetProperty(target, name);
-	}
 	private float ControlValue(string name){
 		return System.Convert.ToSingle(PropertyOf(globalGameControls, name));
 	}

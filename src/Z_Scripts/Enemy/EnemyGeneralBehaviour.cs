@@ -50,7 +50,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 	private GameObject globalFunctions;
 
 	[System.NonSerialized]
-	public static Component characterData;
+	public static CharacterData characterData;
 
 	public GameObject bloodSpatter;
 
@@ -64,19 +64,19 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 
 	private GameObject databases;
 
-	private Component itemArrays;
+	private ItemArrays itemArrays;
 
 	private Component enemyArrays;
 
-	private Component worldFunctions;
+	private WorldFunctions worldFunctions;
 
 	private JSPath jSPath;
 
 	public GameObject sprite;
 
-	private Component anim;
+	private anim_character anim;
 
-	private Component messageText;
+	private MessageText messageText;
 
 	private CharacterController characterController;
 
@@ -130,20 +130,20 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 
 	public GameObject[] weaponColliderObjectsL;
 
-	private Component orcCombatBehaviour;
+	private OrcCombatBehaviour orcCombatBehaviour;
 
 	private SkullBehaviour skullBehaviour;
 
 	public GameObject pointer;
 
-	private Component keyboardInterface;
+	private KeyboardInterface keyboardInterface;
 
 	public GameObject hUD;
 
-	private Component itemFunctions;
+	private ItemFunctions itemFunctions;
 
 	[System.NonSerialized]
-	public static Component globalGameControls;
+	public static GlobalGameControls globalGameControls;
 
 	public RangedFX rangedFX;
 

@@ -119,21 +119,21 @@ public partial class WorldFunctions : MonoBehaviour
 		}
 		else if(room.detailType.architectureType == ArchitectureType.Study) {
 			if(
-                System.Convert.ToInt32(room.auxArray[0][11]) == 1
+                System.Convert.ToInt32(((Array)room.auxArray[0])[11]) == 1
                 ) {
-				goodSpecialSpots[0] = P(System.Convert.ToInt32(room.auxArray[0][0]),
-					System.Convert.ToInt32(room.auxArray[0][1]), 1);
+				goodSpecialSpots[0] = P(System.Convert.ToInt32(((Array)room.auxArray[0])[0]),
+					System.Convert.ToInt32(((Array)room.auxArray[0])[1]), 1);
 				
 				goodSpecialSpots[1] = goodSpecialSpots[0];
 			}
 			else {
-				goodSpecialSpots[0] = P(System.Convert.ToInt32(room.auxArray[0][24]),
-					System.Convert.ToInt32(room.auxArray[0][25]),0);
+				goodSpecialSpots[0] = P(System.Convert.ToInt32(((Array)room.auxArray[0])[24]),
+					System.Convert.ToInt32(((Array)room.auxArray[0])[25]),0);
                 
-                if(System.Convert.ToInt32(room.auxArray[0][3]) == 3 
-                    || System.Convert.ToInt32(room.auxArray[0][3]) == 0) {
+                if(System.Convert.ToInt32(((Array)room.auxArray[0])[3]) == 3 
+                    || System.Convert.ToInt32(((Array)room.auxArray[0])[3]) == 0) {
                     goodSpecialSpots[1] =
-                        P(System.Convert.ToInt32(room.auxArray[0][21]), System.Convert.ToInt32(room.auxArray[0][22]), 1);
+                        P(System.Convert.ToInt32(((Array)room.auxArray[0])[21]), System.Convert.ToInt32(((Array)room.auxArray[0])[22]), 1);
 
                     cornerHeights[1] = 1;
                 }
@@ -203,10 +203,10 @@ public partial class WorldFunctions : MonoBehaviour
 	        }
 
 	        if (room.detailType.architectureType == ArchitectureType.Library
-	            && System.Convert.ToInt32(room.auxArray[0][0]) == 0)
+	            && System.Convert.ToInt32(((Array)room.auxArray[0])[0]) == 0)
 	        {
-	            if (System.Convert.ToInt32(room.auxArray[0][1]) > 0
-	                || System.Convert.ToInt32(room.auxArray[0][2]) > 0)
+	            if (System.Convert.ToInt32(((Array)room.auxArray[0])[1]) > 0
+	                || System.Convert.ToInt32(((Array)room.auxArray[0])[2]) > 0)
 	            {
 	                eligiblePositions.Clear();
 	                eligiblePositions = new Array();
@@ -351,13 +351,13 @@ public partial class WorldFunctions : MonoBehaviour
 		}
 		
 		if(room.detailType.architectureType == ArchitectureType.Study) {
-            forceBeamMe = System.Convert.ToInt32(room.auxArray[0][11]) == 1;
+            forceBeamMe = System.Convert.ToInt32(((Array)room.auxArray[0])[11]) == 1;
 			
 			forceSentrySpotIfPossible = forceBeamMe;
 
-            forcedSentryType = System.Convert.ToInt32(room.auxArray[0][3]);
+            forcedSentryType = System.Convert.ToInt32(((Array)room.auxArray[0])[3]);
 
-            forcedSentryOrientation = System.Convert.ToInt32(room.auxArray[0][2]);
+            forcedSentryOrientation = System.Convert.ToInt32(((Array)room.auxArray[0])[2]);
 		}
 		
 		if(wantsMage || wantsSentry || mageTypeOffset == 2 || mageTypeOffset == 3) {
@@ -406,10 +406,10 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 			}
 			else if(room.detailType.architectureType == ArchitectureType.Study
-				&& System.Convert.ToInt32(room.auxArray[0][11]) == 0
+				&& System.Convert.ToInt32(((Array)room.auxArray[0])[11]) == 0
 				) {
-				goodSpecialSpots[0] = P(System.Convert.ToInt32(room.auxArray[0][24]),
-					System.Convert.ToInt32(room.auxArray[0][25]),0);
+				goodSpecialSpots[0] = P(System.Convert.ToInt32(((Array)room.auxArray[0])[24]),
+					System.Convert.ToInt32(((Array)room.auxArray[0])[25]),0);
 			}
 		}
 		
@@ -439,7 +439,7 @@ public partial class WorldFunctions : MonoBehaviour
 
                 var sentryTypes = new int[] {0, 1, 2, 3, 5};
 				if(room.detailType.architectureType == ArchitectureType.Study &&
-                    System.Convert.ToInt32(room.auxArray[0][11]) == 0
+                    System.Convert.ToInt32(((Array)room.auxArray[0])[11]) == 0
                    ) {
 					sentryTypes = new [] {0, 1, 2, 3};
 				}
@@ -497,7 +497,7 @@ public partial class WorldFunctions : MonoBehaviour
 						}
 						
 					}
-					else if(System.Convert.ToInt32(room.auxArray[0][11]) == 1) {
+					else if(System.Convert.ToInt32(((Array)room.auxArray[0])[11]) == 1) {
 						placementType = 14;
 					}
 					else {

@@ -105,7 +105,7 @@ public class Corridor : object {
 		if(this.worldNMEMarkers != null){
 			newC.worldNMEMarkers = new Array();
 			for(int i = 0; i < this.worldNMEMarkers.length ; i++){
-				newC.worldNMEMarkers.Push((this.worldNMEMarkers[i] as WorldObjectInstance).Clone(floor,enemyArrays));
+				newC.worldNMEMarkers.Push((this.worldNMEMarkers[i] as WorldNMEMarker).Clone(floor,enemyArrays));
 			}
 		}
 		

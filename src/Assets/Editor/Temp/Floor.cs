@@ -171,7 +171,7 @@ public class Floor : object {
 		
 		f.worldEnemies = new Array();
 		for(int i = 0; i < worldEnemies.length ; i++){
-			f.worldEnemies.Push((worldEnemies[i] as WorldObjectInstance).Clone(nmeTypes,enemyArrays));
+			f.worldEnemies.Push((worldEnemies[i] as EnemyInstance).Clone(nmeTypes,enemyArrays));
 		}
 		f.worldEnemyCount = worldEnemyCount;
 		

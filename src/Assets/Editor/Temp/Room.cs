@@ -132,7 +132,7 @@ public class Room : object {
 		if(this.worldNMEMarkers != null){
 			newRoom.worldNMEMarkers = new Array();
 			for(int i = 0; i < this.worldNMEMarkers.length ; i++){
-				newRoom.worldNMEMarkers.Push((this.worldNMEMarkers[i] as WorldObjectInstance).Clone(floor,enemyArrays));
+				newRoom.worldNMEMarkers.Push((this.worldNMEMarkers[i] as WorldNMEMarker).Clone(floor,enemyArrays));
 			}
 		}
 		

@@ -77,7 +77,7 @@ public class SatanPathfinding : MonoBehaviour {
 	
 
 	public virtual bool MakeWaypointsForLibraryUpper(Room room, Transform dungeonOrigin){
-		if(room.auxArray[0].Substring(0,1) == "1"){ //1 is upper!
+		if(((string)room.auxArray[0]).Substring(0,1) == "1"){ //1 is upper!
 			Component[,] wPGrid = new Component[room.sizeX,room.sizeY];
 			GameObject instastance = null;
 			
@@ -166,7 +166,7 @@ public class SatanPathfinding : MonoBehaviour {
 
 
 	public virtual bool MakeWaypointsForLibrary(Room room, Transform dungeonOrigin){
-		if(room.auxArray[0].Substring(0,1) != "2"){
+		if(((string)room.auxArray[0]).Substring(0,1) != "2"){
 			Component[,] wPGrid = new Component[room.sizeX,room.sizeY];
 			GameObject instastance = null;
 			
@@ -176,7 +176,7 @@ public class SatanPathfinding : MonoBehaviour {
 			int a=0, b=0;
 			Vector2 keyPosition = new Vector2(-1,-1);
 
-			if(room.auxArray[0].Substring(0,1) == "0"){
+			if(((string)room.auxArray[0]).Substring(0,1) == "0"){
 				if(room.sizeX == 3){
 					keyPosition.x = 1;
 				}else{
@@ -193,7 +193,7 @@ public class SatanPathfinding : MonoBehaviour {
 
 			int splitter = 0;
 			bool extraMaze = false;
-			if(room.auxArray[0].Substring(0,1) == "1"){
+			if(((string)room.auxArray[0]).Substring(0,1) == "1"){
 				if(room.sizeX > room.sizeY || room.sizeX+room.sizeY == 6){ //tall room or minimaze in the middle of small room, waypoints needs to be changed
 					extraMaze = true;
 				}else if(room.sizeY <= room.sizeX){
@@ -219,7 +219,7 @@ public class SatanPathfinding : MonoBehaviour {
 						tempComp.SendMessage("AddNeighbor", wPGrid[a-1,b]);
 					}
 					if(splitter == 0){
-						if(b > 0 && (room.miniMaze[a,b-1] || (room.auxArray[0].Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1)))){
+						if(b > 0 && (room.miniMaze[a,b-1] || (((string)room.auxArray[0]).Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1)))){
 							if(a!=keyPosition.x || (b-1)!=keyPosition.y){
 								if(wPGrid[a,b-1]){
 									wPGrid[a,b-1].SendMessage("AddNeighbor", tempComp);
@@ -229,7 +229,7 @@ public class SatanPathfinding : MonoBehaviour {
 						}
 					} else {
 						if(b > 1){ //wide room or smaller room with mini maze
-							if(room.miniMaze[a,(b-1+splitter)] || (room.auxArray[0].Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1))){
+							if(room.miniMaze[a,(b-1+splitter)] || (((string)room.auxArray[0]).Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1))){
 								if(a!=keyPosition.x || (b-1)!=keyPosition.y){
 									if(wPGrid[a,b-1]){
 										wPGrid[a,b-1].SendMessage("AddNeighbor", tempComp);
@@ -238,7 +238,7 @@ public class SatanPathfinding : MonoBehaviour {
 								}
 							}
 						} else if(b > 0){
-							if(room.miniMaze[a,b-1] || (room.auxArray[0].Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1))){
+							if(room.miniMaze[a,b-1] || (((string)room.auxArray[0]).Substring(0,1) == "1" && (a==0 || a==room.sizeX-1 || b==1 || b==room.sizeY-1))){
 								if(a!=keyPosition.x || (b-1)!=keyPosition.y){
 									if(wPGrid[a,b-1]){
 										wPGrid[a,b-1].SendMessage("AddNeighbor", tempComp);

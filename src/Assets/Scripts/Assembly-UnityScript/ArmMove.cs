@@ -9,6 +9,13 @@ public partial class ArmMove : MonoBehaviour
 {
     internal sealed partial class jr : GenericGenerator<WaitForEndOfFrame>
     {
+        internal ArmMove bik;
+
+        public jr(ArmMove self_)
+        {
+            bik = self_;
+        }
+
         public override IEnumerator<WaitForEndOfFrame> GetEnumerator()
         {
             if (bik.simpleSwingInProgress)

@@ -220,7 +220,7 @@ public virtual void Awake()
 	}
 
 	itemFunctions = (ItemFunctions)globalFunctions.GetComponent(typeof (ItemFunctions));
-	itemArrays = (Component)((GlobalGameControls)globalGameControls).itemArrays;
+	itemArrays = (ItemArrays)((GlobalGameControls)globalGameControls).itemArrays;
 	safetyDistanceActual = safetyDistance;
 
 }
@@ -237,12 +237,12 @@ public virtual void Start()
 	{
 		bossHPBarScript = (BossHPBarScript)((GlobalGameControls)globalGameControls).bossHPBarScript;
 		bossHPBarScript.enabled = true;
-		((GlobalGameControls)globalGameControls).bossEGB = this;
+		GlobalGameControls.bossEGB = this;
 		origRanges = new Vector2(instance.enemyType.sightRange, instance.enemyType.earshotRange);//hack to avoid this possibly propagating up
 		blind = true;
 		instance.enemyType.earshotRange = 0.1f;
 		((GlobalGameControls)globalGameControls).ActivateBossRoomShadowBeam(sprite.transform.Find("beamAnchor"));//a shadow beam that activates earshot as rangeid goes down, meaning the boss will act
-		((GlobalGameControls)globalGameControls).bossIsDead = false;
+		GlobalGameControls.bossIsDead = false;
 	}
 	
 	if(!isBlob)

@@ -146,8 +146,8 @@ public virtual void SetControllerInputActive(bool state)
 
 public virtual void SetWeaponsBaseDamage()
 {
-	itemsBaseDmgMin = new int[itemFunctions.templateItems.length];
-	itemsBaseDmgMax = new int[itemFunctions.templateItems.length];
+	itemsBaseDmgMin = new int[itemFunctions.templateItems.Length];
+	itemsBaseDmgMax = new int[itemFunctions.templateItems.Length];
 	
 	itemsBaseDmgMax[16] = (int)(meleeBaseDmg * basicMeleeDmgMultiByType[3] * (1 + dmgVarianceLongsword));
 	itemsBaseDmgMin[16] = (int)(meleeBaseDmg * basicMeleeDmgMultiByType[3] * (1 - dmgVarianceLongsword));
@@ -198,7 +198,7 @@ public virtual void BreakHintUse()
 
 public virtual void BreakHint(int breakType)
 {
-	if(showHints && hintsFunctions && hintsFunctions.activeHint != null && hintsFunctions.activeHint.breakType == breakType)
+	if(showHints && hintsFunctions && Hints.activeHint != null && (int)Hints.activeHint.breakType == breakType)
 		breakHint = true;
 }
 
@@ -415,6 +415,74 @@ public virtual void Awake()
 	noAttack = false;
 	
 	noMove = false;
+}
+
+// What InitiateGame sets up besides the game itself: the main menu's scenery and cameras, the camp
+// HUD and its texts, timers and flags of the story, the calorie meter.
+public Transform[] allWaters;
+public Transform[] spawnWaypoints;
+public GameObject cave1, cave2, endingSecrets, successDisplay, successDisplay2, failureDisplay, mainCamBefore, HUD, chosenOne, squadMinion;
+public GameObject campHUD, helpStatusHUD, glassesOfSecrets, bossHealth, textBox;
+public GameObject mainMenuCamera, cave1Camera, cave2Camera, successDisplay2Camera;
+public GameObject[] fire;
+public GUIText signboardText, inputText, errorText;
+public AudioSource stepSnd, stepSnd2;
+public Material[] mat;
+public AudioClip[] snd;
+public int clickMeUINum;
+public MovieTexture videoImg;
+public Transform mainMenuWeapon;
+public float mainMenuWeaponSpin = 1;
+public int TorchesAgainstTorchesMask;
+public bool testing1;
+public float atFullMinimum = 1;
+public float guiMessageTime = 5;
+private int activeDataFile;
+private float maxCalories;
+private bool cheat1, cheat2, cheat3, debug1, keys, loaded, levelStarted, activeCameraControllers, moveOn;
+private bool stillFighting, stillFightingBoss, stillFightingMiniboss, foughtFirstEnemy, foughtFirstEmu, shouldRestoreHUD;
+private int storyPlot, previousWeapon;
+private string guiMessage, guiMessage2;
+private float weaponTimer, emuScanTimer, dashTimer, dungeonDepthFloat;
+private float[] silly = new float[6];
+private float[] calorieBurn = new float[5];
+
+// the easiest difficulty is setting 0
+public virtual bool CheckIfHarderThanMin(int difficultySetting)
+{
+	return difficultySetting > 0;
+}
+
+public virtual float GetMaxCalories()
+{
+	return maxCalories;
+}
+
+public virtual float GetMaxHealth(bool withBonuses)
+{
+	return withBonuses ? characterData.GetMaxHP() : characterData.activeCharacter.maxHP;
+}
+
+public virtual IEnumerator GUIMessageClear()
+{
+	yield return new WaitForSeconds(guiMessageTime);
+	guiMessage = "";
+}
+
+public virtual void ShowHUD()
+{
+	HUD.SetActive(true);
+}
+
+public virtual void LoadMenuNow()
+{
+	mainMenu.SetActive(true);
+	videoImg.Play();
+}
+
+public virtual void RotateMainMenuWeapon()
+{
+	mainMenuWeapon.Rotate(0, mainMenuWeaponSpin, 0);
 }
 
 public virtual IEnumerator InitiateGame()

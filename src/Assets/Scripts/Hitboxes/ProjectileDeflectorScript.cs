@@ -21,7 +21,7 @@ public class ProjectileDeflectorScript : MonoBehaviour {
 		if (characterData.activeCharacter.skills [0].y [5] > 0) {
 			bool super = false;
 			if (characterData.activeCharacter.skills [0].y [5] >= globalGameControls.skillArrays.trees [0].skills [5].stages [1].minSkillLevel) {
-				if (armMove.swinging  && Random.value < globalGameControls.skillArrays.trees[0].skills[5].stages[1].GetValue(characterData.activeCharacter.skills [0].y [5], 0)) {
+				if (ArmMove.swinging  && Random.value < globalGameControls.skillArrays.trees[0].skills[5].stages[1].GetValue(characterData.activeCharacter.skills [0].y [5], 0)) {
 					ThrowBack (other);
 					super = true;
 				}
@@ -31,7 +31,7 @@ public class ProjectileDeflectorScript : MonoBehaviour {
 				}
 			}
 			if (!super) {
-				if (armMove.swinging || armMove.parrying) {
+				if (ArmMove.swinging || armMove.parrying) {
 					DeflectToRandom (other);
 				}
 			}

@@ -58,22 +58,22 @@ public partial class WorldFunctions : MonoBehaviour {
 		if(room.auxArray == null) return;
 		thePrefab = room.detailType.basePrefab;
 		position = P(room.originX + 1, room.originY + 1, 0);
-		if(room.auxArray[0][room.auxArray[0].Length - 1] == 1){
+		if(((dynamic)room.auxArray[0])[((dynamic)room.auxArray[0]).length - 1] == 1){
 			new_GameObject = Instantiate(thePrefab, position, Quaternion.identity);
 			new_GameObject.transform.parent = roomArchitecture;
 		}
 		rotation = Quaternion.identity;
 		int highestPoint = room.height + 1;
 		int islandEndHeightAdjustment = 0;
-		if(((room.auxArray[0][1] >= 0) || (room.auxArray[0][0] >= 0)))
+		if(((((dynamic)room.auxArray[0])[1] >= 0) || (((dynamic)room.auxArray[0])[0] >= 0)))
 			highestPoint++;
 		thePrefab = room.detailType.columnPrefabHTile;
 		for (int i =1; i < highestPoint; i++){
 			position = P(room.originX + 1, room.originY + 1, i);
 			if(i == room.height)
-				if(room.auxArray[0][2] >= 0){
+				if(((dynamic)room.auxArray[0])[2] >= 0){
 					thePrefab = room.detailType.columnPrefabTile;
-					switch(room.auxArray[0][2]){
+					switch(((dynamic)room.auxArray[0])[2]){
 					case 0:
 						islandEndHeightAdjustment = 0;
 						break;
@@ -140,25 +140,25 @@ public partial class WorldFunctions : MonoBehaviour {
 		new_GameObject.transform.parent = roomArchitecture;
 		var finalAngle = new float();
 		int sideshaftX = 0;
-		print("room.auxArray[1].length = " + room.auxArray[1].Length);
-		float previousAngle = room.auxArray[1][0] - 90;
+		print("((dynamic)room.auxArray[1]).length = " + ((dynamic)room.auxArray[1]).length);
+		float previousAngle = ((dynamic)room.auxArray[1])[0] - 90;
 		rotation = Quaternion.Euler(0,previousAngle,0);
-		for (int i = 1; i < room.auxArray[1].Length - 1; i++){
+		for (int i = 1; i < ((dynamic)room.auxArray[1]).length - 1; i++){
 			position = P(room.originX + 1, room.originY + 1, i - 1);
 			position.y += rockHeight;
-			thePrefab = room.detailType.additionalPrefabs[room.auxArray[1][i]];
+			thePrefab = room.detailType.additionalPrefabs[((dynamic)room.auxArray[1])[i]];
 			new_GameObject = Instantiate(thePrefab, position, rotation);
 			new_GameObject.transform.parent = roomArchitecture;
-			if(room.auxArray[1][i] == 0 || room.auxArray[1][i] == 3){
+			if(((dynamic)room.auxArray[1])[i] == 0 || ((dynamic)room.auxArray[1])[i] == 3){
 				previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-				if(room.auxArray[1][i + 1] == 2)
+				if(((dynamic)room.auxArray[1])[i + 1] == 2)
 					previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-			}else if(room.auxArray[1][i] == 1){
+			}else if(((dynamic)room.auxArray[1])[i] == 1){
 				previousAngle = Mathf.Repeat(previousAngle + 180, 360);
 			}
 			rotation = Quaternion.Euler(0,previousAngle,0);
-			if(i == room.height - 1 && room.auxArray[0][2] >= 0){
-				switch(room.auxArray[0][2]){
+			if(i == room.height - 1 && ((dynamic)room.auxArray[0])[2] >= 0){
+				switch(((dynamic)room.auxArray[0])[2]){
 				case 0: 
 					previousAngle = 90f;
 					break;
@@ -172,14 +172,14 @@ public partial class WorldFunctions : MonoBehaviour {
 					previousAngle = 0f;
 					break;
 				}
-				if(room.auxArray[1][i] == 2 || room.auxArray[1][i] == 3)
+				if(((dynamic)room.auxArray[1])[i] == 2 || ((dynamic)room.auxArray[1])[i] == 3)
 					previousAngle = previousAngle + 90f;
 			}
 		}
 		finalAngle = previousAngle;
 		int sideshaftY = 0;
-		if(room.auxArray[0][0] >= 0 || room.auxArray[0][1] >= 0){
-			var sideshaftDirection = Mathf.Max(room.auxArray[0][0],room.auxArray[0][1]);
+		if(((dynamic)room.auxArray[0])[0] >= 0 || ((dynamic)room.auxArray[0])[1] >= 0){
+			var sideshaftDirection = Mathf.Max(((dynamic)room.auxArray[0])[0],((dynamic)room.auxArray[0])[1]);
 			rotation = Quaternion.identity;
 			switch(sideshaftDirection){
 			case 0:
@@ -208,7 +208,7 @@ public partial class WorldFunctions : MonoBehaviour {
 			thePrefab = room.detailType.additionalPrefabs[10];
 			new_GameObject = Instantiate(thePrefab, position, rotation);
 			new_GameObject.transform.parent = roomArchitecture;
-			if(room.auxArray[0][0] >= 0){
+			if(((dynamic)room.auxArray[0])[0] >= 0){
 				position = P(sideshaftX,sideshaftY,room.height);
 				thePrefab = room.detailType.additionalPrefabs[16];
 				new_GameObject = Instantiate(thePrefab, position, rotation);
@@ -217,19 +217,19 @@ public partial class WorldFunctions : MonoBehaviour {
 				position = P(sideshaftX,sideshaftY,room.height + 1);
 				new_GameObject = Instantiate(thePrefab, position, rotation);
 				new_GameObject.transform.parent = roomArchitecture;
-				previousAngle = room.auxArray[2][0] - 90;
+				previousAngle = ((dynamic)room.auxArray[2])[0] - 90;
 				rotation = Quaternion.Euler(0,previousAngle,0);
 				for (int i = 1; i < 3; i++){
 					position = P(sideshaftX, sideshaftY, room.height - 1 + i);
 					position.y += rockHeight;
-					thePrefab = room.detailType.additionalPrefabs[room.auxArray[2][i]];
+					thePrefab = room.detailType.additionalPrefabs[((dynamic)room.auxArray[2])[i]];
 					new_GameObject = Instantiate(thePrefab, position, rotation);
 					new_GameObject.transform.parent = roomArchitecture;
-					if(room.auxArray[2][i] == 0 || room.auxArray[2][i] == 3){
+					if(((dynamic)room.auxArray[2])[i] == 0 || ((dynamic)room.auxArray[2])[i] == 3){
 						previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-						if(room.auxArray[2][i + 1] == 2)
+						if(((dynamic)room.auxArray[2])[i + 1] == 2)
 							previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-					}else if(room.auxArray[2][i] == 1){
+					}else if(((dynamic)room.auxArray[2])[i] == 1){
 						previousAngle = Mathf.Repeat(previousAngle + 180, 360);
 					}
 					rotation = Quaternion.Euler(0,previousAngle,0);
@@ -257,9 +257,9 @@ public partial class WorldFunctions : MonoBehaviour {
 					previousAngle = Mathf.Repeat(previousAngle + 90, 360);
 					rotation = Quaternion.Euler(0,previousAngle,0);
 				}
-				if(room.auxArray[0][2] >= 0){
+				if(((dynamic)room.auxArray[0])[2] >= 0){
 					print(".................................... main shaft end angle = " + finalAngle);
-					switch(room.auxArray[0][2]){
+					switch(((dynamic)room.auxArray[0])[2]){
 					case 0: 
 						previousAngle = 90;
 						if(finalAngle == 180) previousAngle = 270;
@@ -307,13 +307,13 @@ public partial class WorldFunctions : MonoBehaviour {
 			new_GameObject = Instantiate(thePrefab, position, rotation);
 			new_GameObject.transform.parent = roomArchitecture;
 		}
-		if(room.auxArray[0][2] >= 0){
+		if(((dynamic)room.auxArray[0])[2] >= 0){
 			position = P(room.originX + 1, room.originY + 1, room.height);
 			previousAngle = 0;
 			var entranceX = 0;
 			var entranceY = 0;
 			var entranceZ = room.height - 2;
-			switch(room.auxArray[0][2]){
+			switch(((dynamic)room.auxArray[0])[2]){
 			case 0:
 				entranceX = room.originX + 1;
 				entranceY = room.originY + 6;
@@ -347,22 +347,22 @@ public partial class WorldFunctions : MonoBehaviour {
 			thePrefab = room.detailType.additionalPrefabs[11];
 			new_GameObject = Instantiate(thePrefab, position, rotation);
 			new_GameObject.transform.parent = roomArchitecture;
-			if(room.auxArray[0][3] >= 0){
-				if(room.auxArray[0][3] == 0){
-					if(room.auxArray[0][2] == 0 || room.auxArray[0][2] == 2)
+			if(((dynamic)room.auxArray[0])[3] >= 0){
+				if(((dynamic)room.auxArray[0])[3] == 0){
+					if(((dynamic)room.auxArray[0])[2] == 0 || ((dynamic)room.auxArray[0])[2] == 2)
 						thePrefab = room.detailType.additionalPrefabs[14];
 					else
 						thePrefab = room.detailType.additionalPrefabs[15];
 				}else{
-					if(room.auxArray[0][2] == 0 || room.auxArray[0][2] == 2)
+					if(((dynamic)room.auxArray[0])[2] == 0 || ((dynamic)room.auxArray[0])[2] == 2)
 						thePrefab = room.detailType.additionalPrefabs[15];
 					else
 						thePrefab = room.detailType.additionalPrefabs[14];
 				}
 				new_GameObject = Instantiate(thePrefab, position, rotation);
 				new_GameObject.transform.parent = roomArchitecture;
-				if(room.auxArray[0][2] == 0 || room.auxArray[0][2] == 2){
-					if(room.auxArray[0][3] == 0){
+				if(((dynamic)room.auxArray[0])[2] == 0 || ((dynamic)room.auxArray[0])[2] == 2){
+					if(((dynamic)room.auxArray[0])[3] == 0){
 						entranceX -= 4;
 						previousAngle = 180;
 					}else{
@@ -370,7 +370,7 @@ public partial class WorldFunctions : MonoBehaviour {
 						previousAngle = 0f;
 					}
 				}else{
-					if(room.auxArray[0][3] == 0){
+					if(((dynamic)room.auxArray[0])[3] == 0){
 						entranceY += 4;
 						previousAngle = 270f;
 					}else{
@@ -382,20 +382,20 @@ public partial class WorldFunctions : MonoBehaviour {
 				for (int i = 1; i < 4; i++){
 					position = P(entranceX, entranceY, room.height - 1 + i);
 					position.y += rockHeight;
-					thePrefab = room.detailType.additionalPrefabs[room.auxArray[3][i]];
+					thePrefab = room.detailType.additionalPrefabs[((dynamic)room.auxArray[3])[i]];
 					new_GameObject = Instantiate(thePrefab, position, rotation);
 					new_GameObject.transform.parent = roomArchitecture;
-					if(room.auxArray[3][i] == 0 || room.auxArray[3][i] == 3){
+					if(((dynamic)room.auxArray[3])[i] == 0 || ((dynamic)room.auxArray[3])[i] == 3){
 						previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-						if(room.auxArray[3][i + 1] == 2)
+						if(((dynamic)room.auxArray[3])[i + 1] == 2)
 							previousAngle = Mathf.Repeat(previousAngle + 90, 360);
-					}else if(room.auxArray[3][i] == 1){
+					}else if(((dynamic)room.auxArray[3])[i] == 1){
 						previousAngle = Mathf.Repeat(previousAngle + 180, 360);
 					}
 					rotation = Quaternion.Euler(0,previousAngle,0);
 				}
 			}else{
-				thePrefab = room.detailType.additionalPrefabs[room.auxArray[0][4]];
+				thePrefab = room.detailType.additionalPrefabs[((dynamic)room.auxArray[0])[4]];
 				new_GameObject = Instantiate(thePrefab, position, rotation);
 				new_GameObject.transform.parent = roomArchitecture;
 			}

@@ -37,10 +37,10 @@ public partial class Inventory : MonoBehaviour
                         this.clickedThisFrame = true;
                         if (this.draggedItem > 0)
                         {
-                            this.draggedIndex = this.ArrayFindItem(this.arrays.inventoryItems, this.draggedItem);
-                            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "charges"), 1)) && Input.GetKey("left shift"))
+                            this.draggedIndex = this.ArrayFindItem(arrays.inventoryItems, this.draggedItem);
+                            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "charges"), 1)) && Input.GetKey("left shift"))
                             {
-                                object clonedItem = UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "Clone", new object[0], typeof(MonoBehaviour));
+                                object clonedItem = UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "Clone", new object[0], typeof(MonoBehaviour));
                                 if (!(clonedItem is Item))
                                 {
                                     clonedItem = RuntimeServices.Coerce(clonedItem, typeof(Item));
@@ -54,7 +54,7 @@ public partial class Inventory : MonoBehaviour
                                 newItem.charges--;
                                 this.AddItem(newItem, (int) gamePos.x, (int) gamePos.y, true, -11, false);
                                 remainingCharges = 1;
-                                draggedEntry = this.arrays.inventoryItems[this.draggedIndex];
+                                draggedEntry = arrays.inventoryItems[this.draggedIndex];
                                 draggedEntryItem = UnityRuntimeServices.GetProperty(draggedEntry, "item");
                                 RuntimeServices.SetProperty(draggedEntryItem, "charges", (object) remainingCharges);
                                 UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] {new UnityRuntimeServices.MemberValueTypeChange(draggedEntry, "item", draggedEntryItem)});
@@ -65,7 +65,7 @@ public partial class Inventory : MonoBehaviour
                     {
                         if ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.equipmentSlotsObject.transform)
                         {
-                            if ((this.equipmentSlots[this.FindSlotByObject(this.hitObject)] != 0) && !this.TryEnchanting(this.equipmentSlots[this.FindSlotByObject(this.hitObject)], true))
+                            if ((equipmentSlots[this.FindSlotByObject(this.hitObject)] != 0) && !this.TryEnchanting(equipmentSlots[this.FindSlotByObject(this.hitObject)], true))
                             {
                                 this.Unequip(this.FindSlotByObject(this.hitObject));
                             }
@@ -127,9 +127,9 @@ public partial class Inventory : MonoBehaviour
                             slot = this.FindSlotByObject(this.hitObject);
                             if ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.equipmentSlotsObject.transform)
                             {
-                                if ((this.equipmentSlots[slot] != 0) && (slot != -2))
+                                if ((equipmentSlots[slot] != 0) && (slot != -2))
                                 {
-                                    this.StartCoroutine_Auto(this.UseInventoryItem(this.equipmentSlots[slot]));
+                                    this.StartCoroutine_Auto(this.UseInventoryItem(equipmentSlots[slot]));
                                 }
                             }
                             else
@@ -194,13 +194,13 @@ public partial class Inventory : MonoBehaviour
                     {
                         this.AssignHotkey(0, this.mousedItemID);
                     }
-                    this.mouseOnShopGrid = false;
+                    mouseOnShopGrid = false;
                 }
                 else
                 {
                     if ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.equipmentSlotsObject.transform)
                     {
-                        this.mousedItemID = this.equipmentSlots[this.FindSlotByObject(this.hitObject)];
+                        this.mousedItemID = equipmentSlots[this.FindSlotByObject(this.hitObject)];
                         if (Input.GetButtonDown("Hotkey 1"))
                         {
                             this.AssignHotkey(1, this.mousedItemID);
@@ -241,7 +241,7 @@ public partial class Inventory : MonoBehaviour
                         {
                             this.AssignHotkey(0, this.mousedItemID);
                         }
-                        this.mouseOnShopGrid = false;
+                        mouseOnShopGrid = false;
                     }
                     else
                     {
@@ -249,11 +249,11 @@ public partial class Inventory : MonoBehaviour
                         {
                             gamePos = this.FindSquareByObject(this.hitObject);
                             this.mousedItemID = this.shopGrid[(int) gamePos.x, (int) gamePos.y];
-                            this.mouseOnShopGrid = true;
+                            mouseOnShopGrid = true;
                         }
                         else
                         {
-                            this.mouseOnShopGrid = false;
+                            mouseOnShopGrid = false;
                             this.mousedItemID = 0;
                             this.specialPopUp = 0;
                             hitObject = this.hitObject;
@@ -323,7 +323,7 @@ public partial class Inventory : MonoBehaviour
                 }
                 if (this.mousedItemID > 0)
                 {
-                    if (this.mouseOnShopGrid)
+                    if (mouseOnShopGrid)
                     {
                         object shopItems = UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.worldFunctions, "activeFloor"), "shopItems");
                         if (!(shopItems is UnityScript.Lang.Array))
@@ -340,7 +340,7 @@ public partial class Inventory : MonoBehaviour
                     }
                     else
                     {
-                        object inventoryItem = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.ArrayFindItem(this.arrays.inventoryItems, this.mousedItemID)], "item");
+                        object inventoryItem = UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.ArrayFindItem(arrays.inventoryItems, this.mousedItemID)], "item");
                         if (!(inventoryItem is Item))
                         {
                             inventoryItem = RuntimeServices.Coerce(inventoryItem, typeof(Item));
@@ -381,18 +381,18 @@ public partial class Inventory : MonoBehaviour
             dragPosition = this.draggedObject.transform.localPosition;
             dragPosition.y = this.mouseDragPosition.y;
             this.draggedObject.transform.localPosition = dragPosition;
-            this.draggedIndex = this.ArrayFindItem(this.arrays.inventoryItems, this.draggedItem);
+            this.draggedIndex = this.ArrayFindItem(arrays.inventoryItems, this.draggedItem);
             this.dropRay = this.hudCam.ScreenPointToRay(new Vector3(Input.mousePosition.x - this.draggedItemRayDisplacement.x, Input.mousePosition.y - this.draggedItemRayDisplacement.y, 0f));
             if (Physics.Raycast(this.dropRay, out this.dropRayHit, (float) 1000, this.layerMask))
             {
                 this.hitObject = this.dropRayHit.transform.gameObject;
-                this.availability = this.CheckAvailability((int) this.FindSquareByObject(this.hitObject).x, (int) this.FindSquareByObject(this.hitObject).y, this.FindSlotByObject(this.hitObject), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "y")));
+                this.availability = this.CheckAvailability((int) this.FindSquareByObject(this.hitObject).x, (int) this.FindSquareByObject(this.hitObject).y, this.FindSlotByObject(this.hitObject), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "y")));
                 if ((UnityEngine.Object) this.hitObject != (UnityEngine.Object) this.prevHitObject)
                 {
                     if ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.squaresBaseObject.transform)
                     {
                         this.FlushGridBacking(0);
-                        this.SetGridBacking(0, (int) this.FindSquareByObject(this.hitObject).x, (int) this.FindSquareByObject(this.hitObject).y, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "y")), this.availability);
+                        this.SetGridBacking(0, (int) this.FindSquareByObject(this.hitObject).x, (int) this.FindSquareByObject(this.hitObject).y, RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "inventoryDimensions"), "y")), this.availability);
                     }
                 }
                 this.prevHitObject = this.dropRayHit.transform.gameObject;
@@ -413,13 +413,13 @@ public partial class Inventory : MonoBehaviour
                                     if (this.availability == 2)
                                     {
                                         occupyingItem = null;
-                                        object occupyingItemData = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.ArrayFindItem(this.arrays.inventoryItems, this.grid[(int) this.squareOfOccupyingItem.x, (int) this.squareOfOccupyingItem.y])], "item");
+                                        object occupyingItemData = UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.ArrayFindItem(arrays.inventoryItems, this.grid[(int) this.squareOfOccupyingItem.x, (int) this.squareOfOccupyingItem.y])], "item");
                                         if (!(occupyingItemData is Item))
                                         {
                                             occupyingItemData = RuntimeServices.Coerce(occupyingItemData, typeof(Item));
                                         }
                                         occupyingItem = (Item) occupyingItemData;
-                                        object draggedItemData = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item");
+                                        object draggedItemData = UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item");
                                         if (!(draggedItemData is Item))
                                         {
                                             draggedItemData = RuntimeServices.Coerce(draggedItemData, typeof(Item));
@@ -441,9 +441,9 @@ public partial class Inventory : MonoBehaviour
                             if ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.equipmentSlotsObject.transform)
                             {
                                 this.clickedSlot = this.FindSlotByObject(this.hitObject);
-                                if (this.FittingSlot(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "type"))) == this.clickedSlot)
+                                if (this.FittingSlot(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "type"))) == this.clickedSlot)
                                 {
-                                    if (this.equipmentSlots[this.clickedSlot] == 0)
+                                    if (equipmentSlots[this.clickedSlot] == 0)
                                     {
                                         this.Equip(this.draggedItem, this.clickedSlot);
                                     }
@@ -464,9 +464,9 @@ public partial class Inventory : MonoBehaviour
                                 {
                                     if (((UnityEngine.Object) this.hitObject == (UnityEngine.Object) this.craftingSheetCollider) || ((UnityEngine.Object) this.hitObject.transform.parent == (UnityEngine.Object) this.craftingSheetButtons))
                                     {
-                                        if (this.typeUses[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "type"))] == 2)
+                                        if (this.typeUses[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "type"))] == 2)
                                         {
-                                            UnityRuntimeServices.Invoke(this.crafting, "AddComponent", new object[] {this.arrays.inventoryItems[this.draggedIndex]}, typeof(MonoBehaviour));
+                                            UnityRuntimeServices.Invoke(this.crafting, "AddComponent", new object[] {arrays.inventoryItems[this.draggedIndex]}, typeof(MonoBehaviour));
                                             this.PlaceBackInBag();
                                         }
                                     }
@@ -498,10 +498,10 @@ public partial class Inventory : MonoBehaviour
                 this.FlushGridBacking(14);
                 if (Input.GetMouseButtonDown(0))
                 {
-                    if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "charges"), 1)))
+                    if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "charges"), 1)))
                     {
-                        totalCharges = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item"), "charges"));
-                        object stackItemData = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item");
+                        totalCharges = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item"), "charges"));
+                        object stackItemData = UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item");
                         if (!(stackItemData is Item))
                         {
                             stackItemData = RuntimeServices.Coerce(stackItemData, typeof(Item));
@@ -517,10 +517,10 @@ public partial class Inventory : MonoBehaviour
                     {
                         if (this.craftingSheet.activeInHierarchy)
                         {
-                            UnityRuntimeServices.Invoke(this.crafting, "RemoveComponentByInstanceID", new object[] {UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "iD")}, typeof(MonoBehaviour));
+                            UnityRuntimeServices.Invoke(this.crafting, "RemoveComponentByInstanceID", new object[] {UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "iD")}, typeof(MonoBehaviour));
                             UnityRuntimeServices.Invoke(this.crafting, "CancelDisassemble", new object[0], typeof(MonoBehaviour));
                         }
-                        object droppedItemData = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[this.draggedIndex], "item");
+                        object droppedItemData = UnityRuntimeServices.GetProperty(arrays.inventoryItems[this.draggedIndex], "item");
                         if (!(droppedItemData is Item))
                         {
                             droppedItemData = RuntimeServices.Coerce(droppedItemData, typeof(Item));
@@ -694,9 +694,9 @@ public partial class Inventory : MonoBehaviour
         Transform parentTransform = default(Transform);
         object inventoryEntry = default(object);
         object itemObject = default(object);
-        i = this.ArrayFindItem(this.arrays.inventoryItems, iD);
-        int itemType = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[i], "item"), "type"));
-        if (!RuntimeServices.ToBool(UnityRuntimeServices.Invoke(this.characterData, "MeetsRequirements", new object[] {UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[i], "item"), null}, typeof(MonoBehaviour))))
+        i = this.ArrayFindItem(arrays.inventoryItems, iD);
+        int itemType = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(arrays.inventoryItems[i], "item"), "type"));
+        if (!RuntimeServices.ToBool(UnityRuntimeServices.Invoke(this.characterData, "MeetsRequirements", new object[] {UnityRuntimeServices.GetProperty(arrays.inventoryItems[i], "item"), null}, typeof(MonoBehaviour))))
         {
             UnityRuntimeServices.Invoke(this.messageText, "SpawnNoticeText", new object[] {"REQUIREMENTS NOT MET.", 85}, typeof(MonoBehaviour));
         }
@@ -721,7 +721,7 @@ public partial class Inventory : MonoBehaviour
                 if (slot == 3)
                 {
                     this.meleeWeaponSlotType = itemType;
-                    object equippedItem = UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[i], "item");
+                    object equippedItem = UnityRuntimeServices.GetProperty(arrays.inventoryItems[i], "item");
                     if (!(equippedItem is Item))
                     {
                         equippedItem = RuntimeServices.Coerce(equippedItem, typeof(Item));
@@ -736,12 +736,12 @@ public partial class Inventory : MonoBehaviour
                     }
                 }
                 parentTransform = this.charsheetItemObjects.transform;
-                inventoryEntry = this.arrays.inventoryItems[i];
+                inventoryEntry = arrays.inventoryItems[i];
                 itemObject = UnityRuntimeServices.GetProperty(inventoryEntry, "object");
                 object itemTransform = UnityRuntimeServices.GetProperty(itemObject, "transform");
                 RuntimeServices.SetProperty(itemTransform, "parent", parentTransform);
                 UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] {new UnityRuntimeServices.MemberValueTypeChange(itemObject, "transform", itemTransform), new UnityRuntimeServices.MemberValueTypeChange(inventoryEntry, "object", itemObject)});
-                UnityRuntimeServices.Invoke(this.characterData, "AddItemData", new object[] {UnityRuntimeServices.GetProperty(this.arrays.inventoryItems[i], "item")}, typeof(MonoBehaviour));
+                UnityRuntimeServices.Invoke(this.characterData, "AddItemData", new object[] {UnityRuntimeServices.GetProperty(arrays.inventoryItems[i], "item")}, typeof(MonoBehaviour));
                 UnityRuntimeServices.Invoke(this.characterData, "UpdateCharsheet", new object[0], typeof(MonoBehaviour));
                 this.StartCoroutine_Auto(this.ScanForRequirements());
                 if (itemType == 4)

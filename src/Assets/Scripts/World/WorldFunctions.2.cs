@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityScript.Lang;
 
-[System.Serializable]
 public partial class WorldFunctions : MonoBehaviour {
 
 		public void GenerateNewFloor(WorldParameters worldParameters, int number, int seed) {
@@ -32,10 +31,10 @@ public partial class WorldFunctions : MonoBehaviour {
 				}
 				if (globalGameControls.fixedFloorType >= 0)
 					floorTypeIndex = globalGameControls.fixedFloorType;
-				if (globalGameControls.cheatFloorTypeFancyDungeon) {
+				if (GlobalGameControls.cheatFloorTypeFancyDungeon) {
 					floorTypeIndex = 1;
 				}
-				else if (globalGameControls.cheatFloorTypeManagementDungeon) {
+				else if (GlobalGameControls.cheatFloorTypeManagementDungeon) {
 					floorTypeIndex = 2;
 				}
 	
@@ -605,7 +604,7 @@ public partial class WorldFunctions : MonoBehaviour {
 					MaybeSetStillApparatus(newFloor);
 					print ("------------------------- SECRET ENTRANCE " + newFloor.secretEntrance);
 					if (!(newFloor.secretEntrance.x <= 0))
-						minimap.AddSecretEntranceIcon(newFloor.secretEntrance.x, newFloor.secretEntrance.y);
+						minimap.AddSecretEntranceIcon((int)newFloor.secretEntrance.x, (int)newFloor.secretEntrance.y);
 				}
 				if (retr || rerollFloorGlobal) {
 					if (xp < maxGenRtr)

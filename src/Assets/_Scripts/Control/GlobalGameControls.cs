@@ -56,9 +56,9 @@ public partial class GlobalGameControls : MonoBehaviour {
 				break;
 		}
 		if (cheeveToUnlock == Cheeve.INVALID) return;
-		cheever.Unlock(cheeveToUnlock);
+		cheever.UnlockRace((int)raceIndex);
 		print("Race " + raceIndex + " unlocked.");
-		((dynamic)messageText).SpawnNoticeText("YOU HAVE UNLOCKED A NEW CHARACTER: " + ((dynamic)characterData).races[raceIndex].name.ToUpper(), 300);
+		((dynamic)messageText).SpawnNoticeText("YOU HAVE UNLOCKED A NEW CHARACTER: " + ((dynamic)characterData).races[(int)raceIndex].name.ToUpper(), 300);
 	}
 	public virtual	bool	GetRaceUnlockerPlaced (RaceIndex raceIndex) {
 		
@@ -103,6 +103,15 @@ public partial class GlobalGameControls : MonoBehaviour {
 		GameObject	sPaw = (GameObject)(Instantiate(sasquatchPawPrefab, pos, Quaternion.identity));
 		sPaw.transform.parent = worldItemsParent;
 		sPaw.rigidbody.AddForce(new Vector3(Random.Range(-50, 50), 50, Random.Range(-50, 50)), ForceMode.Impulse);
+	}
+	
+	// an enemy's prop (its propGround), dropped where it stood, among the floor's temporary things
+	public virtual IEnumerator SpawnProp (GameObject prop, Vector3 pos, Quaternion rot) {
+		
+		yield return new WaitForEndOfFrame();
+		if (!prop) yield break;
+		GameObject spawnedProp = (GameObject)(Instantiate(prop, pos, rot));
+		spawnedProp.transform.parent = temporaryStorage;
 	}
 	
 	public 	virtual	void	StartBossroom () {
@@ -193,6 +202,60 @@ public partial class GlobalGameControls : MonoBehaviour {
 		StartCoroutine(FinishGameActual());
 		
 	}
+	// The ending's cutscene (FinishGameActual): its camera, Ava's places and the fades of picture and sound.
+	public MouseLook mouseLookScript;
+	public Transform playerTransform;
+	[System.NonSerialized]
+	public static Camera overrideCam;
+	[System.NonSerialized]
+	public static AvaController avaController;
+	public AvaPosAndRot avaPosAndRot;
+	public Transform avaCustomizeSpot;
+	public float fadeInTime = 1;
+	
+	// fades to black, puts the override camera at camPos/camRot half way through, and back
+	public virtual void FadeCameraMaybe (float delay, Vector3 camPos, Quaternion camRot, float time) {
+		StartCoroutine(FadeCamera(delay, camPos, camRot, time));
+	}
+	public virtual IEnumerator FadeCamera (float delay, Vector3 camPos, Quaternion camRot, float time) {
+		yield return new WaitForSeconds(delay);
+		yield return StartCoroutine(FadeToBlackCutoff(time * 0.5f));
+		overrideCam.transform.position = camPos;
+		overrideCam.transform.rotation = camRot;
+		overrideCam.enabled = true;
+		Unblack();
+	}
+	public static void PlayFinshGameFadeSound (bool loud) {
+		GlobalGameControls gGC = (GlobalGameControls)FindObjectOfType(typeof(GlobalGameControls));
+		gGC.invulAudioSource.PlayOneShot(gGC.sounds.finishGameFade, loud ? 1 : 0.5f);
+	}
+	public static void PlayGameBeaten () {
+		GlobalGameControls gGC = (GlobalGameControls)FindObjectOfType(typeof(GlobalGameControls));
+		gGC.ChangeMusicTrack(gGC.sounds.musicGameBeaten);
+	}
+	public static void FadeFinishGame (float time) {
+		GlobalGameControls gGC = (GlobalGameControls)FindObjectOfType(typeof(GlobalGameControls));
+		gGC.StartCoroutine(gGC.FadeToBlackCutoff(time));
+	}
+	public virtual void AvaMoveToCustomizeActual () {
+		avaPosAndRot.transform.position = avaCustomizeSpot.position;
+		avaPosAndRot.transform.rotation = avaCustomizeSpot.rotation;
+	}
+	// brings the music's volume to volumeMulti of the set music volume over time
+	public virtual void FadeMixerFromAudioController (float volumeMulti, float time) {
+		StartCoroutine(FadeMusic(volumeMulti * musicVol, time));
+	}
+	public virtual IEnumerator FadeMusic (float volume, float time) {
+		float startVolume = musicAudioSource.volume;
+		float t = 0;
+		while (t < time) {
+			musicAudioSource.volume = Mathf.Lerp(startVolume, volume, t / time);
+			yield return null;
+			t += Time.deltaTime;
+		}
+		musicAudioSource.volume = volume;
+	}
+	
 	public virtual	IEnumerator	FinishGameActual	() {
 		
 		print("FinishGameActual");
@@ -328,62 +391,6 @@ public partial class GlobalGameControls : MonoBehaviour {
 		}
 	}
 
-	IEnumerator LoadItemArrays () {
-		
-		if (!itemArraysLoaded) {
-			if (!itemArrays) itemArrays = ((GameObject)(Instantiate(Resources.Load("DBs/DB-ItemArrays", typeof(GameObject))))).GetComponent<ItemArrays>();
-			((dynamic)crafting).SetItemArrays(itemArrays);
-			((dynamic)inventory).SetItemArrays(itemArrays);
-			((dynamic)characterData).SetItemArrays(itemArrays);
-			saveLoad.SetItemArrays(itemArrays);
-			((dynamic)enemyFunctions).SetItemArrays(itemArrays);
-			((dynamic)itemFunctions).SetItemArrays(itemArrays);
-			characterCreation.SetItemArrays(itemArrays);
-			playerDamageColliderScript.SetItemArrays(itemArrays);
-			
-			yield return Resources.UnloadUnusedAssets();
-			itemArraysLoaded = true;
-		}
-	}
-	
-	IEnumerator LoadNMEArrays () {
-		
-		if (!nMEArraysLoaded) {
-			if (!enemyArrays) enemyArrays = ((GameObject)(Instantiate(Resources.Load("DBs/DB-NMEArrays", typeof(GameObject))))).GetComponent<EnemyArrays>();
-			((dynamic)worldFunctions).SetNMEArrays(enemyArrays);
-			((dynamic)enemyFunctions).SetNMEArrays(enemyArrays);
-			saveLoad.SetNMEArrays(enemyArrays);
-			yield return Resources.UnloadUnusedAssets();
-			nMEArraysLoaded = true;
-		}
-	}
-	
-	IEnumerator LoadWorldArrays () {
-		
-		if (!worldArraysLoaded) {
-			if (!worldArrays) worldArrays = ((GameObject)(Instantiate(Resources.Load("DBs/DB-WorldArrays", typeof(GameObject))))).GetComponent<WorldArrays>();
-			((dynamic)worldFunctions).SetWorldArrays(worldArrays);
-			saveLoad.SetWorldArrays(worldArrays);
-			yield return Resources.UnloadUnusedAssets();
-			worldArraysLoaded = true;
-		}
-	}
-	
-	IEnumerator LoadSkillArrays () {
-		
-		if (!skillArraysLoaded) {
-			if (!skillArrays) skillArrays = ((GameObject)(Instantiate(Resources.Load("DBs/DB-SkillArrays", typeof(GameObject))))).GetComponent<SkillArrays>();
-			((dynamic)itemFunctions).SetSkillArrays(skillArrays);
-			((dynamic)characterData).SetSkillArrays(skillArrays);
-			skillButtonHandler.SetSkillArrays(skillArrays);
-			popUpScroll.SetSkillArrays(skillArrays);
-			keyboardInterface.SetSkillArrays(skillArrays);
-			
-			yield return Resources.UnloadUnusedAssets();
-			skillArraysLoaded = true;
-		}
-	}
-	
 	public	virtual	void	Main () {		
 	}
 	

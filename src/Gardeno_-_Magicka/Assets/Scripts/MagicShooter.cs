@@ -314,7 +314,7 @@ public class MagicShooter : MonoBehaviour
 			currentAccuracy += recoil.x;
 		}
 		
-		armMove.magicRecoil();
+		armMove.StartCoroutine(armMove.magicRecoil());
 		cameraSway.RecoilBob(recoil.x, recoil.y);
 		
 		StartCoroutine(DoLoadFXAndSound(characterData.activeCharacter.rangedDmgTyp));
@@ -485,13 +485,13 @@ public class MagicShooter : MonoBehaviour
 	
 	public virtual void GrabObject() {
 		if(!holdingObject) {
-			if(interactionRaycast.hitObject
-			   && interactionRaycast.hitObject.rigidbody) {
-				if(interactionRaycast.hitObject.layer == 14 || interactionRaycast.hitObject.layer == 31) {
-					if(interactionRaycast.hitObject.rigidbody.useGravity) {
-						if(interactionRaycast.hitObject.rigidbody.gameObject.GetComponent(typeof(PhysicsObjectBehaviour)))
-							if(interactionRaycast.hitObject.rigidbody.mass < characterData.GetMaxGrabWeight()) {
-								objectHeld = interactionRaycast.hitObject;
+			if(InteractionRaycast.hitObject
+			   && InteractionRaycast.hitObject.rigidbody) {
+				if(InteractionRaycast.hitObject.layer == 14 || InteractionRaycast.hitObject.layer == 31) {
+					if(InteractionRaycast.hitObject.rigidbody.useGravity) {
+						if(InteractionRaycast.hitObject.rigidbody.gameObject.GetComponent(typeof(PhysicsObjectBehaviour)))
+							if(InteractionRaycast.hitObject.rigidbody.mass < characterData.GetMaxGrabWeight()) {
+								objectHeld = InteractionRaycast.hitObject;
 								objectHeld.rigidbody.useGravity = false;
 								holdingObject = true;
 								StartCoroutine(MoveObjectToGrabPosition());
@@ -764,7 +764,7 @@ public class MagicShooter : MonoBehaviour
 						brokenSight = true;
 						newClosestVal = (foundColider.enemyGeneralBehaviour.instance.gameObject.transform.position-nextTarget).magnitude;
 						if(newClosestVal < closestNME || closest == null) {
-							closest = foundColider.enemyGeneralBehaviour;
+							closest = (EnemyGeneralBehaviour)foundColider.enemyGeneralBehaviour;
 							closestNME = newClosestVal;
 						}
 					}
@@ -975,7 +975,7 @@ public class MagicShooter : MonoBehaviour
 	}
 	
 	public virtual void FixedUpdate () {
-		if(globalGameControls.inGameControls) {
+		if(GlobalGameControls.inGameControls) {
 			if(cameraSway.inputLocalDirection.z > 0 || Mathf.Abs(cameraSway.inputLocalDirection.x) > 0) {
 				if(Input.GetButton("Run")) {
 					if(armMove.sheathed == -2) {
@@ -1151,7 +1151,7 @@ public class MagicShooter : MonoBehaviour
 	}
 
 	public virtual void Update(){
-		if(globalGameControls.inGameControls) {
+		if(GlobalGameControls.inGameControls) {
 			if(cameraSway.inputLocalDirection.z > 0
 				|| Mathf.Abs(cameraSway.inputLocalDirection.x) > 0) {
 				if(Input.GetButton("Run")) {

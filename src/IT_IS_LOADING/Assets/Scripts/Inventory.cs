@@ -154,10 +154,10 @@ public partial class Inventory : MonoBehaviour
     
     public virtual void BuyItem(int iD, bool drag)
     {
-        int _i = ArrayFindItem(((WorldFunctions)worldFunctions).activeFloor.shopItems, iD);
+        int _i = ArrayFindItem(WorldFunctions.activeFloor.shopItems, iD);
         if (_i > -1)
         {
-            ItemInstance _inst = (ItemInstance)((WorldFunctions)worldFunctions).activeFloor.shopItems[_i];
+            ItemInstance _inst = (ItemInstance)WorldFunctions.activeFloor.shopItems[_i];
             
             Item _item = _inst.item;
             bool cool = false;
@@ -208,7 +208,7 @@ public partial class Inventory : MonoBehaviour
                 Vector3 mousePos = Input.mousePosition;
                 ((MessageText)messageText).SpawnJumpingText(new Vector2(mousePos.x, mousePos.y), UnityEngine.Random.Range(0.0003F, 0.0018F), "MONEY -" + cost, 0, false, 100);
                 ((CharacterData)characterData).activeCharacter.money -= cost;
-                ((WorldFunctions)worldFunctions).activeFloor.goldenTongueUsed = true;
+                WorldFunctions.activeFloor.goldenTongueUsed = true;
                 characterData.SendMessage("UpdateCharsheet");
             }
             else
@@ -361,8 +361,8 @@ public partial class Inventory : MonoBehaviour
 
     public virtual void PopulateShop()
     {
-        if (((WorldFunctions)worldFunctions).activeFloor == null) return;
-        if (((WorldFunctions)worldFunctions).activeFloor.shopInitialized)
+        if (WorldFunctions.activeFloor == null) return;
+        if (WorldFunctions.activeFloor.shopInitialized)
         {
             ClearShop();
             FlushGridBacking(14);
@@ -376,12 +376,12 @@ public partial class Inventory : MonoBehaviour
             }
             FlushGridBacking(14);
             UnityScript.Lang.Array _shopItems = new UnityScript.Lang.Array();
-            for (int k = 0; k < ((WorldFunctions)worldFunctions).activeFloor.shopItems.length; k++)
+            for (int k = 0; k < WorldFunctions.activeFloor.shopItems.length; k++)
             {
-                _shopItems.Push(((WorldFunctions)worldFunctions).activeFloor.shopItems[k]);
+                _shopItems.Push(WorldFunctions.activeFloor.shopItems[k]);
             }
-            int l = ((WorldFunctions)worldFunctions).activeFloor.shopItems.length;
-            ((WorldFunctions)worldFunctions).activeFloor.shopItems.Clear();
+            int l = WorldFunctions.activeFloor.shopItems.length;
+            WorldFunctions.activeFloor.shopItems.Clear();
             for (int m = 0; m < l; m++)
             {
                 ItemInstance _shopItem = (ItemInstance)_shopItems[m];
@@ -442,7 +442,7 @@ public partial class Inventory : MonoBehaviour
         }
         else
         {
-            AddItem(item, _k, _l, true, (int)(((WorldFunctions)worldFunctions).activeFloor.shopItems.length + 1), true);
+            AddItem(item, _k, _l, true, (int)(WorldFunctions.activeFloor.shopItems.length + 1), true);
             return true;
         }
     }
@@ -453,8 +453,8 @@ public partial class Inventory : MonoBehaviour
         ItemInstance _itemProp = null;
         if (isShop)
         {
-            _k = ArrayFindItem(((WorldFunctions)worldFunctions).activeFloor.shopItems, iD);
-            _itemProp = (ItemInstance)((WorldFunctions)worldFunctions).activeFloor.shopItems[_k];
+            _k = ArrayFindItem(WorldFunctions.activeFloor.shopItems, iD);
+            _itemProp = (ItemInstance)WorldFunctions.activeFloor.shopItems[_k];
         }
         else
         {

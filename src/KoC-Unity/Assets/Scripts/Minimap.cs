@@ -71,7 +71,7 @@ public class Minimap : MonoBehaviour
         foreach(Transform child in secretIconsParent.transform)
             Destroy(child.gameObject);
 
-        gGC.inventory.minimapMarker.SetActive(false);
+        GlobalGameControls.inventory.minimapMarker.SetActive(false);
     }
     public virtual void BuildMap(Floor floor)
     {
@@ -86,7 +86,7 @@ public class Minimap : MonoBehaviour
 
         if(worldFunctions.doingBossRoom)
         {
-            prefab = worldFunctions.activeFloor.type.bossMapPrefab;
+            prefab = WorldFunctions.activeFloor.type.bossMapPrefab;
             gOGrid[0,0] = (GameObject)Instantiate(prefab, Vector3.zero,Quaternion.identity);
             gOGrid[0,0].transform.parent = tilesParent;
             gOGrid[0,0].transform.localPosition = Vector3.zero;
@@ -248,7 +248,7 @@ public class Minimap : MonoBehaviour
     }
     public virtual bool IsCaveWall(int x, int y)
     {
-        Floor floor = worldFunctions.activeFloor;
+        Floor floor = WorldFunctions.activeFloor;
             if(floor.grid[x,y] == 3)
                 if(floor.rooms[floor.indexGrid[x,y]].detailType.architectureType == ArchitectureType.Cave)
                 {
@@ -435,7 +435,7 @@ public class Minimap : MonoBehaviour
     }
     public virtual bool Walkable(int x, int y)
     {
-        Floor floor = worldFunctions.activeFloor;
+        Floor floor = WorldFunctions.activeFloor;
 
             if(x >= floor.grid.GetLength(0) || x < 0)
                   return false;
@@ -495,7 +495,7 @@ public class Minimap : MonoBehaviour
         if(currentPrisonerChutePos.x >= 0)
             gOGrid[(int)currentPrisonerChutePos.x,(int)currentPrisonerChutePos.y].SetActive(true);
 
-        gGC.messageText.SpawnNoticeText("YOUR MAP HAS BEEN UPDATED.", 100);
+        GlobalGameControls.messageText.SpawnNoticeText("YOUR MAP HAS BEEN UPDATED.", 100);
         mapSecretParticles.Play();
     }
     public virtual void MakeSilverKeyIcon(Vector3 worldPos)
@@ -521,7 +521,7 @@ public class Minimap : MonoBehaviour
        gOGrid[(int)gridPos.x,(int)gridPos.y].transform.localScale = Vector3.one;
 
        currentSilverKeyPosition = new Vector2(gridPos.x,gridPos.y);
-       Floor floor = worldFunctions.activeFloor;
+       Floor floor = WorldFunctions.activeFloor;
        gOGrid[(int)gridPos.x,(int)gridPos.y].SetActive(floor.mapGrid[(int)gridPos.x,(int)gridPos.y]);
     }
     public virtual void DestroySilverKeyIcon()

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public partial class Inventory : MonoBehaviour {
-	IEnumerator ReAdd (int iD, Item item, int x, int y)
+	IEnumerator WaitThenAddItem (int iD, Item item, int x, int y)
 	{
 		yield return new WaitForEndOfFrame();
 		AddItem (item, x, y, true, -1, false);

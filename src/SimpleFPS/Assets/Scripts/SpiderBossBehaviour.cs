@@ -718,7 +718,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 		}
 	}
 
-	public virtual void TakeSackSmack() { }
+	public virtual void TakeSackSmack(Vector3 redundantPos) { }
 	public virtual void TakeSpectralBladesDmg()
 	{
 		if (!dying)

@@ -6,6 +6,9 @@ using Boo.Lang.Runtime;
 
 public partial class GlobalGameControls : MonoBehaviour
 {
+	private int totalDepth;
+	private int numFloorsIn;
+	public GameObject mainExit;
 	
 	public virtual IEnumerator SetMainMenuInactiveWhenReady( ) //   AS Coroutine
 	{
@@ -174,9 +177,9 @@ public partial class GlobalGameControls : MonoBehaviour
 	public virtual IEnumerator StartGame( NewCharData newCharData ) //   AS Coroutine
 	{
 		
-		totalDepth = (worldParameters.fixedHeight ? worldParameters.height : 10000);
+		totalDepth = (testWorldParameters.fixedHeight ? testWorldParameters.height : 10000);
 		
-		if((Boo.Lang.Runtime.RuntimeServices.ToBool(worldParameters.fixedHeight) && Boo.Lang.Runtime.RuntimeServices.ToBool(PlayerPrefs.GetInt("userFormat"))))
+		if((Boo.Lang.Runtime.RuntimeServices.ToBool(testWorldParameters.fixedHeight) && Boo.Lang.Runtime.RuntimeServices.ToBool(PlayerPrefs.GetInt("userFormat"))))
 		{
 			PlayerPrefs.SetInt("NGActiveFlaggedChar", PlayerPrefs.GetInt("NGPlusActiveFlaggedChar"));
 		}else{
@@ -215,7 +218,7 @@ public partial class GlobalGameControls : MonoBehaviour
         
 		StartCoroutine(worldFunctions.SpawnStoryScreen());
 		
-		InitializeGameForStart();
+		StartCoroutine(InitializeGameForStart());
 		
 		vocalsAudioSource.Play();
 		
@@ -445,8 +448,8 @@ public partial class GlobalGameControls : MonoBehaviour
 		testCharacter.skillsGainedByLevel = new UnityScript.Lang.Array();
 		
 		if(skipMainMenu){
-			testCharacter.raceIndex = UnityEngine.Random.Range(0,characterData.races.length);
-			testCharacter.head = UnityEngine.Random.Range(0,characterData.races[testCharacter.raceIndex].texHeads.length);
+			testCharacter.raceIndex = UnityEngine.Random.Range(0,characterData.races.Length);
+			testCharacter.head = UnityEngine.Random.Range(0,characterData.races[testCharacter.raceIndex].texHeads.Length);
 			
 			if(testCharacter.raceIndex == 5){
 				testCharacter.name = itemArrays.WordsWomen[UnityEngine.Random.Range(0,itemArrays.WordsWomen.Length)];

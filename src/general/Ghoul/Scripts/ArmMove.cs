@@ -11,7 +11,7 @@ public partial class ArmMove : MonoBehaviour
 			this.pressedButtonToSwing = true;
 			this.simpleSwingsRunning++;
 			this.simpleSwingInProgress = true;
-			this.runningStaticAnim = true;
+			runningStaticAnim = true;
 			this.sweepsThisSwing = 0;
 			this.setCursorPosition();
 			this.cursorGameObject.SetActive(true);
@@ -34,7 +34,7 @@ public partial class ArmMove : MonoBehaviour
 			this.isInChargeAnimation = true;
 			bool inMeleeReadyAnimation = false;
 			this.StopDoingSwing();
-			this.targeting = true;
+			targeting = true;
 			this.ssstage = 0;
 			string triggerNameCharge = null;
 			bool notPushing = false;
@@ -93,7 +93,7 @@ public partial class ArmMove : MonoBehaviour
 				triggerNameCharge = "StartChargeMace";
 			}
 			this.animator.speed = RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(this.characterData, "GetSimpleMeleeSpeedMulti", new object[0], typeof(MonoBehaviour)));
-			this.targeting = true;
+			targeting = true;
 			this.StartCoroutine_Auto(this.ChargeMedium());
 			this.animator.SetTrigger(triggerNameCharge);
 			this.isInMeleeReadyAnimation = false;
@@ -130,8 +130,8 @@ public partial class ArmMove : MonoBehaviour
 					this.isInChargedState = false;
 					this.simpleSwingInProgress = false;
 					this.simpleSwingsRunning--;
-					this.targeting = false;
-					this.runningStaticAnim = false;
+					targeting = false;
+					runningStaticAnim = false;
 					this.isInMeleeReadyAnimation = true;
 					this.firstSwingDone = true;
 					this.ResetStates();
@@ -153,7 +153,7 @@ public partial class ArmMove : MonoBehaviour
 			this.animator.SetBool("LetGoOfButton", true);
 			this.simpleSwingInProgress = true;
 			this.swingingForEnemyCollScript = true;
-			this.targeting = false;
+			targeting = false;
 			if (this.ssstage == 203)
 			{
 				this.StartCoroutine_Auto(this.StartLungeExtraColliderThing());
@@ -193,9 +193,9 @@ public partial class ArmMove : MonoBehaviour
 					this.animator.SetBool("DontGoToReadyNow", false);
 					this.whiteDotInMiddle.SetActive(true);
 					this.SetTrailRenderersEnabled(false);
-					this.targeting = false;
+					targeting = false;
 					this.chargeBreak = true;
-					this.runningStaticAnim = false;
+					runningStaticAnim = false;
 					this.firstSwingDone = true;
 					this.swingingForEnemyCollScript = false;
 					this.DecEnchChargeIfHit();
@@ -212,8 +212,8 @@ public partial class ArmMove : MonoBehaviour
 			}
 			this.simpleSwingInProgress = false;
 			this.simpleSwingsRunning--;
-			this.runningStaticAnim = false;
-			this.targeting = false;
+			runningStaticAnim = false;
+			targeting = false;
 			this.whiteDotInMiddle.SetActive(true);
 			this.chargeBreak = true;
 			this.firstSwingDone = true;
@@ -260,8 +260,8 @@ public partial class ArmMove : MonoBehaviour
 		this.whiteDotInMiddle.SetActive(true);
 		this.cursorGameObject.renderer.enabled = false;
 		RuntimeServices.SetProperty(this.globalGameControls, "noAttack", true);
-		this.runningStaticAnim = true;
-		this.targeting = true;
+		runningStaticAnim = true;
+		targeting = true;
 		this.simpleSwingInProgress = true;
 		int stage = 1;
 		bool left = false;
@@ -296,11 +296,11 @@ public partial class ArmMove : MonoBehaviour
 		if (this.justDidRightSwing)
 		{
 			left = true;
-			this.simpleSwingType = 1;
+			simpleSwingType = 1;
 		}
 		else
 		{
-			this.simpleSwingType = 0;
+			simpleSwingType = 0;
 			if (!this.doConnectionSwing)
 			{
 				this.StartCoroutine_Auto(this.ChargeMedium());
@@ -330,7 +330,7 @@ public partial class ArmMove : MonoBehaviour
 			if (stage == 1 && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(this.globalGameControls, "mediumSwingCharged")))
 			{
 				stage = 2;
-				this.simpleSwingType = 2;
+				simpleSwingType = 2;
 				this.FlipWeaponBackToNormal();
 				if (!this.doConnectionSwing && pleaseChargeHeavySwing == 0)
 				{
@@ -347,7 +347,7 @@ public partial class ArmMove : MonoBehaviour
 				stage = 3;
 				animation = this.animationSimpleHeavy;
 				graph = this.simpleHeavyAnimGraph;
-				this.simpleSwingType = 3;
+				simpleSwingType = 3;
 				this.FlipWeaponBackToNormal();
 				initStepsActual = (int)(this.sSInitialSteps * this.GetSSRuntimeMulti().x);
 				this.animator.SetTrigger("ChargeHeavySwing");
@@ -417,7 +417,7 @@ public partial class ArmMove : MonoBehaviour
 			{
 				this.mediumChargeSwing = false;
 			}
-			this.targeting = false;
+			targeting = false;
 			this.beenSwingingForABit = false;
 			this.setCursorPosition();
 			this.SetTrailRenderersEnabled(false);
@@ -440,10 +440,10 @@ public partial class ArmMove : MonoBehaviour
 			while (t < this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1 * this.animator.GetCurrentAnimatorStateInfo(0).length)
 			{
 				playbackTime = this.animator.GetCurrentAnimatorStateInfo(0).normalizedTime % 1 * this.animator.GetCurrentAnimatorStateInfo(0).length;
-				if (!(t <= this.GetSwingStartTime(this.simpleSwingType) / playbackTime - Time.deltaTime * 0.5f) && !(t >= this.GetSwingStartTime(this.simpleSwingType) / playbackTime + Time.deltaTime * 0.5f))
+				if (!(t <= this.GetSwingStartTime(simpleSwingType) / playbackTime - Time.deltaTime * 0.5f) && !(t >= this.GetSwingStartTime(simpleSwingType) / playbackTime + Time.deltaTime * 0.5f))
 				{
 					this.sweepsThisSwing = 0;
-					this.swinging = true;
+					swinging = true;
 					this.SetTrailRenderersEnabled(true);
 					this.SetActiveWeaponCollider();
 					this.swingingFrameCounter = 0;
@@ -464,9 +464,9 @@ public partial class ArmMove : MonoBehaviour
 						this.PlayAttackSound(false);
 					}
 				}
-				if (!(t <= this.GetSwingEndTime(this.simpleSwingType) / playbackTime - Time.deltaTime * 0.5f) && !(t >= this.GetSwingEndTime(this.simpleSwingType) / playbackTime + Time.deltaTime * 0.5f))
+				if (!(t <= this.GetSwingEndTime(simpleSwingType) / playbackTime - Time.deltaTime * 0.5f) && !(t >= this.GetSwingEndTime(simpleSwingType) / playbackTime + Time.deltaTime * 0.5f))
 				{
-					this.swinging = false;
+					swinging = false;
 					this.SetTrailRenderersEnabled(false);
 					this.swingingFrameCounter = this.swingingFrames + 1;
 				}
@@ -480,16 +480,16 @@ public partial class ArmMove : MonoBehaviour
 			}
 			this.swingingFrameCounter = this.swingingFrames + 1;
 			this.SetTrailRenderersEnabled(false);
-			this.swinging = false;
+			swinging = false;
 			if (this.superchargeSwing)
 			{
 				RuntimeServices.SetProperty(this.characterData, "stamSupercharged", false);
 				this.superchargeSwing = false;
 			}
-			if (this.simpleSwingType < 2)
+			if (simpleSwingType < 2)
 			{
 				this.lastSwingTimer = this.lastSwingConnectionTime;
-				if (this.simpleSwingType == 0)
+				if (simpleSwingType == 0)
 				{
 					this.justDidRightSwing = true;
 					this.justDidLeftSwing = false;
@@ -524,21 +524,21 @@ public partial class ArmMove : MonoBehaviour
 		{
 			this.clickedWhileSwinging = false;
 			this.doConnectionSwing = true;
-			this.runningStaticAnim = false;
+			runningStaticAnim = false;
 			RuntimeServices.SetProperty(this.globalGameControls, "noAttack", false);
 		}
 		else
 		{
 			if (this.justDidRightSwing || this.justDidLeftSwing)
 			{
-				this.runningStaticAnim = false;
+				runningStaticAnim = false;
 				RuntimeServices.SetProperty(this.globalGameControls, "noAttack", false);
 			}
 			this.clickedWhileSwinging = false;
 			this.doConnectionSwing = false;
 			if (!this.justDidRightSwing && !this.justDidLeftSwing)
 			{
-				this.runningStaticAnim = false;
+				runningStaticAnim = false;
 				RuntimeServices.SetProperty(this.globalGameControls, "noAttack", false);
 			}
 		}
@@ -549,7 +549,7 @@ public partial class ArmMove : MonoBehaviour
 	{
 		UnityRuntimeServices.Invoke(this.keyboardInterface, "EnableMouseLook", new object[0], typeof(MonoBehaviour));
 		this.whiteDotInMiddle.SetActive(false);
-		this.targeting = false;
+		targeting = false;
 		RuntimeServices.SetProperty(this.globalGameControls, "noAttack", true);
 		this.parrying = true;
 		this.simpleSwingInProgress = false;
@@ -721,6 +721,7 @@ public partial class ArmMove : MonoBehaviour
 		this.animator = (Animator)this.upperArmStructure.GetComponent(typeof(Animator));
 		this.ClearChargeDots();
 		this.SetTrailRenderersEnabled(false);
+		this.cursorStartPosition = this.cursorGameObject.transform.localPosition;
 		this.cursorGameObject.SetActive(false);
 		this.StartCoroutine_Auto(this.StartSheathe());
 	}

@@ -46,7 +46,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 		TakeRangedHit(pos, (pos - transform.position).normalized, dmgData2, true);
 	}
 
-	public virtual void TakeSackSmack()
+	public virtual void TakeSackSmack(Vector3 position)
 	{
 		DmgData dmgData = (DmgData)CallDynamic(characterData, "GetSackSmackDmg");
 		if ((!dying)) {

@@ -1,0 +1,23 @@
+using System;
+
+// A room's gameplay variant. The numbers are the ones PopulateRoomByVariant and NeedsElevatedSpot test:
+// sentries 1,2,6; mages 3,4,5,10,13,14; skulls 5,6,7,8,12; ranged types 2,4,14,15; melee types 1,3,7,9,14; 10 is TurretsAndMage.
+[System.Serializable]
+public enum Variant {
+	Default = 0,
+	SentryAndMelee = 1,
+	SentryAndRanged = 2,
+	MageAndMelee = 3,
+	MageAndRanged = 4,
+	MageAndSkulls = 5,
+	TurretsAndSkulls = 6,
+	MeleeAndSkulls = 7,
+	SkullsOnly = 8,
+	TurretsAndMelee = 9,
+	TurretsAndMage = 10,
+	Chargers = 11,
+	RangedAndSkulls = 12,
+	MageSummoner = 13,
+	MageAndMixed = 14,
+	RangedOnly = 15
+}

@@ -1,0 +1,41 @@
+// Stand-in for the engine (Unity): members that the enemies scripts use.
+namespace UnityEngine
+{
+	public partial class Collider
+	{
+		// A ray against this collider alone: where it enters the collider's bounds (the slab test), if it
+		// does within maxDistance; the normal is that of the face it enters through.
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+		{
+			hitInfo = default(RaycastHit);
+			Bounds b = bounds;
+			Vector3 o = ray.origin, d = ray.direction, mn = b.min, mx = b.max;
+			float tMin = 0, tMax = maxDistance;
+			Vector3 normal = Vector3.zero;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float oa = axis == 0 ? o.x : axis == 1 ? o.y : o.z;
+				float da = axis == 0 ? d.x : axis == 1 ? d.y : d.z;
+				float lo = axis == 0 ? mn.x : axis == 1 ? mn.y : mn.z;
+				float hi = axis == 0 ? mx.x : axis == 1 ? mx.y : mx.z;
+				if (Mathf.Abs(da) < 1e-8f)
+				{
+					if (oa < lo || oa > hi) return false;
+					continue;
+				}
+				float t1 = (lo - oa) / da, t2 = (hi - oa) / da;
+				float sign = -1;
+				if (t1 > t2) { float s = t1; t1 = t2; t2 = s; sign = 1; }
+				if (t1 > tMin)
+				{
+					tMin = t1;
+					normal = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
+				}
+				if (t2 < tMax) tMax = t2;
+				if (tMin > tMax) return false;
+			}
+			hitInfo = new RaycastHit { collider = this, point = ray.GetPoint(tMin), distance = tMin, normal = normal };
+			return true;
+		}
+	}
+}
