@@ -44,6 +44,8 @@ namespace UnityEngine
 		}
 		internal static void Register(GameObject g) { all.Add(g); }
 		internal static IEnumerable<GameObject> AllObjects() { return all.Where(g => !g.destroyed).ToList(); }
+		/// <summary>Every object of the scene, active or not (the host's view of the hierarchy).</summary>
+		public static List<GameObject> AllSceneObjects() { return AllObjects().ToList(); }
 
 		public static Type FindType(string name)
 		{
@@ -454,7 +456,12 @@ namespace UnityEngine
 		public static void Log(object message) { Console.WriteLine(message == null ? "Null" : message.ToString()); }
 		public static void LogWarning(object message) { Console.WriteLine("warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("error: " + message); }
-		public static void LogException(Exception e) { Console.WriteLine("exception: " + e); }
+		// The exception and where in the game it was thrown (the frames of the scripts, not the stand-ins').
+		public static void LogException(Exception e)
+		{
+			string where = string.Join(" < ", (e.StackTrace ?? "").Split('\n').Where(l => l.Contains(".cs:line") && !l.Contains("/stubs/")).Take(3).Select(l => l.Trim().Replace("at ", "")));
+			Console.WriteLine("exception: " + e.GetType().Name + ": " + e.Message + (where.Length > 0 ? " at " + where : ""));
+		}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0) { }
 		public static void Break() { }

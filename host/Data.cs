@@ -1,0 +1,25 @@
+// The game data that the inspector would hold (the databases): the plainest working form.
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene
+	{
+		static void Data(GlobalGameControls ggc)
+		{
+			GameObject databases = Obj("Databases", null);
+			ggc.databases = databases;
+			ggc.itemArrays = databases.AddComponent<ItemArrays>();
+			ggc.enemyArrays = databases.AddComponent<EnemyArrays>();
+			ggc.worldArrays = databases.AddComponent<WorldArrays>();
+			ggc.skillArrays = databases.AddComponent<SkillArrays>();
+			ggc.generateRandomWorld = true;
+			ggc.basicMeleeDmgMultiByType = new float[] { 1, 1.2f, 1.4f, 1.6f };
+
+			ItemFunctions itemFunctions = globalFunctions.GetComponent<ItemFunctions>();
+			itemFunctions.globalGameControls = ggc;
+			itemFunctions.templateItems = new Item[26];
+			for (int type = 0; type < 26; type++) itemFunctions.templateItems[type] = new Item { name = "Item type " + type, type = type, tier = 1 };
+		}
+	}
+}
