@@ -1,4 +1,6 @@
 // The game data that the inspector would hold (the databases): the plainest working form.
+// Each part of the game's data is in its own file: DataWorld.cs, DataCharacter.cs, DataItems.cs,
+// DataEnemies.cs, DataHUD.cs.
 using UnityEngine;
 
 namespace Host
@@ -20,6 +22,18 @@ namespace Host
 			itemFunctions.globalGameControls = ggc;
 			itemFunctions.templateItems = new Item[26];
 			for (int type = 0; type < 26; type++) itemFunctions.templateItems[type] = new Item { name = "Item type " + type, type = type, tier = 1 };
+
+			DataWorld(ggc);
+			DataCharacter(ggc);
+			DataItems(ggc);
+			DataEnemies(ggc);
+			DataHUD(ggc);
 		}
+
+		static partial void DataWorld(GlobalGameControls ggc);
+		static partial void DataCharacter(GlobalGameControls ggc);
+		static partial void DataItems(GlobalGameControls ggc);
+		static partial void DataEnemies(GlobalGameControls ggc);
+		static partial void DataHUD(GlobalGameControls ggc);
 	}
 }
