@@ -20,14 +20,13 @@ namespace Host
 
 			ItemFunctions itemFunctions = globalFunctions.GetComponent<ItemFunctions>();
 			itemFunctions.globalGameControls = ggc;
-			itemFunctions.templateItems = new Item[26];
-			for (int type = 0; type < 26; type++) itemFunctions.templateItems[type] = new Item { name = "Item type " + type, type = type, tier = 1 };
 
 			DataWorld(ggc);
 			DataCharacter(ggc);
 			DataItems(ggc);
 			DataEnemies(ggc);
 			DataHUD(ggc);
+			ggc.characterCreation.hUDCam = ggc.hUDCam;   // the character creation is seen by the HUD camera (DataHUD.cs)
 		}
 
 		static partial void DataWorld(GlobalGameControls ggc);

@@ -1,5 +1,5 @@
 // The host: does the engine's part. It builds the scene in code (Scene.cs), runs the frames and reads
-// typed commands, one a line, from standard input: wait N, click NAME, key NAME [N], type TEXT,
+// typed commands, one a line, from standard input: wait N, click NAME, key NAME [N], move X Y, type TEXT,
 // touch A B, show NAME, quit. At the end of input it quits.
 using System;
 using System.IO;
@@ -58,6 +58,13 @@ namespace Host
 					Engine.RunFrames(n);
 					break;
 				}
+				case "move":
+				{
+					string[] xy = arg.Split(' ');
+					if (xy.Length == 2 && float.TryParse(xy[0], out float x) && float.TryParse(xy[1], out float y)) Input.mousePosition = new Vector3(x, y, 0);
+					else Console.WriteLine("move needs X Y (screen pixels)");
+					break;
+				}
 				case "type":
 					Engine.typed = arg;
 					Engine.RunFrames(1);
@@ -80,7 +87,7 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					Console.WriteLine("unknown command: " + parts[0] + " (wait N, click NAME, key NAME [N], type TEXT, touch A B, show NAME, quit)");
+					Console.WriteLine("unknown command: " + parts[0] + " (wait N, click NAME, key NAME [N], move X Y, type TEXT, touch A B, show NAME, quit)");
 					break;
 			}
 			return true;
@@ -98,7 +105,8 @@ namespace Host
 		/// <summary>Prints an object's state and its components' public fields, as the engine's inspector shows them.</summary>
 		public static void Show(GameObject g)
 		{
-			Console.WriteLine(g.name + ": activeSelf=" + g.activeSelf + " activeInHierarchy=" + g.activeInHierarchy + " position=" + g.transform.position + " tag=" + g.tag);
+			Console.WriteLine(g.name + ": activeSelf=" + g.activeSelf + " activeInHierarchy=" + g.activeInHierarchy + " position=" + g.transform.position + " tag=" + g.tag
+				+ (g.transform.childCount > 0 ? " children=" + g.transform.childCount + " (" + g.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf) + " active)" : ""));
 			foreach (Component c in g.GetComponents(typeof(Component)))
 			{
 				if (c is Transform) continue;

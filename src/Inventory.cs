@@ -104,6 +104,17 @@ public partial class Inventory : MonoBehaviour
 		return flask;
 	}
 
+	// The shopkeeper (an InteractionHandler pointing here): greets, stocks the floor's shop on the first visit,
+	// and opens the shop beside the bag.
+	public virtual void Interact ()
+	{
+		PlaySoundShopGreet();
+		if (!WorldFunctions.activeFloor.shopInitialized) InitializeShop();
+		shopGameObject.SetActive(true);
+		keyboardInterface.ActivateInventory();
+		keyboardInterface.DisableMouseLook();
+	}
+
 	public virtual void PlaySoundShopGreet ()
 	{
 		if (!shopAudio.isPlaying)

@@ -201,6 +201,13 @@ public class ItemArrays : MonoBehaviour
 		return null;
 	}
 
+	// The object of the world item iD (an enemy's weapon), to be copied where it drops.
+	public virtual GameObject GetUnEquipCopy(string iD, Vector3 position)
+	{
+		Item item = FindWorldItem(int.Parse(iD));
+		return item == null ? null : worldItemPrefabs[item.type];
+	}
+
 	public virtual void Start()
 	{
 		meleeWeaponsRandomized = new UnityScript.Lang.Array();

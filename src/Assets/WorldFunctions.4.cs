@@ -307,9 +307,9 @@ public partial class WorldFunctions : MonoBehaviour
 		globalGameControls.loadingScreen.SetActive(true);
 		globalGameControls.keyboardInterface.DisableMouseLook();
 		globalGameControls.mainMenu.SetActive(true);
-		globalGameControls.timedLoadingScreenRuntime();
+		globalGameControls.StartCoroutine(globalGameControls.timedLoadingScreenRuntime());
 		GlobalGameControls.mainMenuFunctions.JustShowStoryScreen();
-		globalGameControls.SetMainMenuInactiveWhenReady();
+		globalGameControls.StartCoroutine(globalGameControls.SetMainMenuInactiveWhenReady());
 		floorGenerated = false;
 		floorLoaded = false;
 
@@ -330,7 +330,7 @@ public partial class WorldFunctions : MonoBehaviour
 		else
 		{
 			AddNewFloor();
-			globalGameControls.SaveWhenLoaded();
+			globalGameControls.StartCoroutine(globalGameControls.SaveWhenLoaded());
 
 			yield return new WaitForEndOfFrame();
 

@@ -28,7 +28,7 @@ public class KeyboardInterface : MonoBehaviour {
 	public float heavyBreathingAfter = 3;
 	public float heavyBreathingFor = 4;
 	public float placeOverGroundRayHeight = 500;
-	public float playerHeightOverGround = 50;
+	public float playerHeightOverGround = 6.9405f;	// as WorldFunctions.PutPlayerOnStartPos stands the player
 	public float jiggleTime = 0.3f;
 	public float jiggleAmount = 0.02f;
 	
@@ -224,6 +224,7 @@ public class KeyboardInterface : MonoBehaviour {
 	public virtual void DeactivateBoth () {
 		DeactivateInventory();
 		inventory.craftingSheet.SetActive(false);
+		if (inventory.shopGameObject.activeSelf) { inventory.shopGameObject.SetActive(false); inventory.PlaySoundShopGoodbye(); }
 	}
 	
 	public virtual void PopUpHotkeyNumbers () {
@@ -313,7 +314,7 @@ public class KeyboardInterface : MonoBehaviour {
 	
 	public virtual void PlaceCharacterOverGround () {
 		RaycastHit hit;
-		if (Physics.Raycast(player.transform.position + Vector3.up * placeOverGroundRayHeight, Vector3.down, out hit, placeOverGroundRayHeight * 2)) {
+		if (Physics.Raycast(player.transform.position + Vector3.up * placeOverGroundRayHeight, Vector3.down, out hit, placeOverGroundRayHeight * 2, ~(1 << player.layer))) {	// not the player's own collider
 			player.transform.position = hit.point + Vector3.up * playerHeightOverGround;
 		}
 	}

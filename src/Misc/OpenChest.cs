@@ -12,6 +12,7 @@ public class OpenChest : MonoBehaviour {
 	public Transform lootSpawnPoint;
 	public int lootBracket = 1;
 	public int lootAmountBracket = 1;
+	public bool playerStartChest;
 	public bool opened;
 
 	public virtual void Interact () {
@@ -24,6 +25,9 @@ public class OpenChest : MonoBehaviour {
 			chestBase.SetUsedCorridor();
 		else
 			chestBase.SetUsed();
-		GlobalGameControls.itemFunctions.SpawnRandomCluster(lootSpawnPoint.position, lootSpawnPoint.forward, lootBracket, lootAmountBracket);
+		if(playerStartChest)
+			GlobalGameControls.itemFunctions.SpawnPStartCluster(lootSpawnPoint.position, lootSpawnPoint.forward);
+		else
+			GlobalGameControls.itemFunctions.SpawnRandomCluster(lootSpawnPoint.position, lootSpawnPoint.forward, lootBracket, lootAmountBracket);
 	}
 }

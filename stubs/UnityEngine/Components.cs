@@ -143,6 +143,8 @@ namespace UnityEngine
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 s)
 		{
+			// orthographic: orthographicSize world units from the screen's centre to its top edge, at any depth
+			if (orthographic) return transform.TransformPoint(new Vector3((s.x - Screen.width / 2f) * orthographicSize / (Screen.height / 2f), (s.y - Screen.height / 2f) * orthographicSize / (Screen.height / 2f), s.z));
 			float f = Screen.height / 2f / Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 			return transform.TransformPoint(new Vector3((s.x - Screen.width / 2f) * s.z / f, (s.y - Screen.height / 2f) * s.z / f, s.z));
 		}
@@ -387,12 +389,13 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Hit(ray, Mathf.Infinity, -1, out hit); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float d) { return Hit(ray, d, -1, out hit); }
 		public static bool Raycast(Ray ray, out RaycastHit hit, float d, int mask) { return Hit(ray, d, mask, out hit); }
-		public static bool Raycast(Vector3 origin, Vector3 dir) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, float d) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, float d, int mask) { return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float d) { hit = default(RaycastHit); return false; }
-		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float d, int mask) { hit = default(RaycastHit); return false; }
+		// A ray from a point meets the colliders' boxes (ExtraEnemies.cs: Cast).
+		public static bool Raycast(Vector3 origin, Vector3 dir) { return Cast(origin, dir, Mathf.Infinity, DefaultRaycastLayers, out _); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float d) { return Cast(origin, dir, d, DefaultRaycastLayers, out _); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, float d, int mask) { return Cast(origin, dir, d, mask, out _); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit) { return Cast(origin, dir, Mathf.Infinity, DefaultRaycastLayers, out hit); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float d) { return Cast(origin, dir, d, DefaultRaycastLayers, out hit); }
+		public static bool Raycast(Vector3 origin, Vector3 dir, out RaycastHit hit, float d, int mask) { return Cast(origin, dir, d, mask, out hit); }
 		public static RaycastHit[] RaycastAll(Ray ray) { return Hit(ray, Mathf.Infinity, -1, out RaycastHit h) ? new[] { h } : new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float d) { return Hit(ray, d, -1, out RaycastHit h) ? new[] { h } : new RaycastHit[0]; }
 		public static RaycastHit[] RaycastAll(Ray ray, float d, int mask) { return Hit(ray, d, mask, out RaycastHit h) ? new[] { h } : new RaycastHit[0]; }

@@ -119,10 +119,11 @@ namespace UnityEngine
 		/// <summary>Calls a method by name as the engine's messages do; returns its result.</summary>
 		internal static object Call(object target, string name, params object[] args)
 		{
-			Try(target, name, args, out object result);
+			Try(target, name, args, out object result, true);
 			return result;
 		}
-		internal static bool Try(object target, string name, object[] args, out object result)
+		/// <summary>Calls a method by name; a message (asMessage) that returns an IEnumerator runs as a coroutine.</summary>
+		internal static bool Try(object target, string name, object[] args, out object result, bool asMessage)
 		{
 			result = null;
 			foreach (MethodInfo m in Methods(target.GetType(), name))
@@ -136,7 +137,7 @@ namespace UnityEngine
 				try { result = m.Invoke(target, a); }
 				catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
 				catch (ArgumentException) { continue; }
-				if (result is IEnumerator en && target is MonoBehaviour mb && (name == "Start" || name.StartsWith("On"))) StartCoroutine(mb, en, name);
+				if (asMessage && result is IEnumerator en && target is MonoBehaviour mb) StartCoroutine(mb, en, name);
 				return true;
 			}
 			return false;
@@ -145,7 +146,7 @@ namespace UnityEngine
 		{
 			bool any = false;
 			foreach (Component c in g.components.ToList())
-				if (c is MonoBehaviour && !c.destroyed && Try(c, method, value == null ? new object[0] : new[] { value }, out _)) any = true;
+				if (c is MonoBehaviour && !c.destroyed && Try(c, method, value == null ? new object[0] : new[] { value }, out _, true)) any = true;
 			return any;
 		}
 
@@ -338,7 +339,7 @@ namespace UnityEngine
 			foreach (GameObject g in all.ToList()) g.destroyed = true;
 			foreach (Component c in alive) c.destroyed = true;
 			all.Clear(); alive.Clear(); awoken.Clear(); started.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
-			held.Clear(); down.Clear(); up.Clear(); contacts.Clear();
+			held.Clear(); down.Clear(); up.Clear(); contacts.Clear(); Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			loading = false; quitRequested = false; pointerTarget = null; typed = "";
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1;
 			PlayerPrefs.Reload();
@@ -372,6 +373,9 @@ namespace UnityEngine
 				{
 					Send(c.Key, "OnTriggerEnter", cb, false);
 					Send(c.Value, "OnTriggerEnter", ca, false);
+					// the two stay overlapped for this physics step
+					Send(c.Key, "OnTriggerStay", cb, false);
+					Send(c.Value, "OnTriggerStay", ca, false);
 				}
 				else
 				{
@@ -412,7 +416,7 @@ namespace UnityEngine
 			{
 				if (!invokes.Contains(e) || Time.time < e.due - 1e-5f) continue;
 				if (e.repeat < 0) invokes.Remove(e); else e.due += Math.Max(e.repeat, Step);
-				if (!e.target.destroyed) Call(e.target, e.method);
+				if (!e.target.destroyed) Try(e.target, e.method, new object[0], out _, false);
 			}
 			RunCoroutines(c => !c.endOfFrame && !c.fixedStep && c.readyFrame <= Time.frameCount);
 			foreach (Behaviour b in Live()) if (started.Contains(b)) Call(b, "LateUpdate");

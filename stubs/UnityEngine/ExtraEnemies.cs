@@ -38,4 +38,38 @@ namespace UnityEngine
 			return true;
 		}
 	}
+
+	public partial class CharacterController
+	{
+		// The capsule's box: radius across, height tall, about its center.
+		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(new Vector3(radius * 2, height, radius * 2), transform.lossyScale)); } }
+	}
+
+	public partial class Animator
+	{
+		// The engine plays the current state: its normalizedTime (in loops) advances with time at the animator's speed.
+		void Update()
+		{
+			if (currentStateInfo.length > 0) currentStateInfo.normalizedTime += Time.deltaTime * speed / currentStateInfo.length;
+		}
+	}
+
+	public static partial class Physics
+	{
+		// A ray from a point: it meets the nearest enabled collider of an active object on the mask's layers whose
+		// box it enters; a collider that the ray starts inside is not met, as in the engine.
+		static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int mask, out RaycastHit hit)
+		{
+			hit = default(RaycastHit);
+			Ray ray = new Ray(origin, direction);
+			bool any = false;
+			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				if (!c.enabled || (mask & (1 << c.gameObject.layer)) == 0 || c.bounds.Contains(origin)) continue;
+				if (c.Raycast(ray, out RaycastHit h, maxDistance) && (!any || h.distance < hit.distance)) { hit = h; any = true; }
+			}
+			return any;
+		}
+	}
 }

@@ -201,7 +201,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
-			object r = Engine.Call(this, methodName, value == null ? new object[0] : new[] { value });
+			Engine.Try(this, methodName, value == null ? new object[0] : new[] { value }, out object r, false);
 			IEnumerator e = r as IEnumerator ?? (r as IEnumerable)?.GetEnumerator();
 			return e == null ? null : Engine.StartCoroutine(this, e, methodName);
 		}

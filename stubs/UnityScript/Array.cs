@@ -22,6 +22,9 @@ namespace UnityScript.Lang
 
 		public int length { get { return InnerList.Count; } }
 
+		// It holds nulls, as a JavaScript array does (CollectionBase would refuse them in IList.Add).
+		protected override void OnValidate(object value) { }
+
 		// Writing past the end grows the array, as in JavaScript.
 		public object this[int index]
 		{

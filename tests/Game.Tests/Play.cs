@@ -10,10 +10,11 @@ namespace Game.Tests
 {
 	public static class Play
 	{
-		public static string Run(string commands)
+		/// <summary>A fresh run (no saves, no PlayerPrefs), or with keepSaves a restart that finds the last run's.</summary>
+		public static string Run(string commands, bool keepSaves = false)
 		{
 			string saves = Application.persistentDataPath;
-			if (Directory.Exists(saves)) Directory.Delete(saves, true);
+			if (!keepSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
 			TextWriter before = Console.Out;
 			StringWriter output = new StringWriter();
 			Console.SetOut(output);

@@ -812,6 +812,16 @@ public partial class ArmMove : MonoBehaviour {
     {
         StartCoroutine (StartSSAnimatActual ());
     }
+    // the swing clips' animation events: the blade's hit window opens here and closes in StopDoingSwing
+    public virtual void StartDoingSwing ()
+    {
+        sweepsThisSwing = 0;
+        swinging = true;
+        SetTrailRenderersEnabled (true);
+        SetActiveWeaponCollider ();
+        swingingFrameCounter = 0;
+        PlayAttackSound (false);
+    }
     public virtual void StopDoingSwing ()
     {
         swinging = false;

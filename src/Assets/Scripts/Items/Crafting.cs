@@ -54,6 +54,15 @@ public class Crafting : MonoBehaviour
 		else if (disassembleNoButton && hitObject == disassembleNoButton) CancelDisassemble();
 	}
 
+	// The smithy's anvil (an InteractionHandler pointing here) opens the crafting sheet beside the bag.
+	public virtual void Interact()
+	{
+		KeyboardInterface keyboardInterface = ((GlobalGameControls)GetComponent(typeof(GlobalGameControls))).keyboardInterface;
+		keyboardInterface.ActivateCraftingSheet();
+		keyboardInterface.ActivateInventory();
+		keyboardInterface.DisableMouseLook();
+	}
+
 	// A component from the inventory is laid on the crafting sheet.
 	public virtual void AddComponent(ItemInstance itemInstance)
 	{

@@ -988,9 +988,11 @@ public partial class WorldFunctions : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 	}
 
-	// The stairs up (UseStairs, late-bound "FloorUp"): on to the next floor.
+	// The stairs up (UseStairs, late-bound "FloorUp"; also the restart after death): on to the next floor, behind
+	// GlobalGameControls' loading screen (FloorLoad, which ends in EnterFloor: "DUNGEON FLOOR n", controls back on).
 	public virtual void FloorUp()
 	{
+		globalGameControls.StartCoroutine(globalGameControls.FloorLoad());
 		StartCoroutine(RegenActiveFloor());
 	}
 

@@ -203,7 +203,7 @@ public partial class GlobalGameControls : MonoBehaviour
 		
 		numFloorsIn = 0;        
 		
-		mainMenu.SetActive(false);
+		mainMenu.SetActive(true);
 		
 		StartCoroutine(SetSoundEnabled(true));
 
@@ -219,6 +219,8 @@ public partial class GlobalGameControls : MonoBehaviour
 		StartCoroutine(worldFunctions.SpawnStoryScreen());
 		
 		StartCoroutine(InitializeGameForStart());
+		
+		StartCoroutine(FloorLoad());
 		
 		vocalsAudioSource.Play();
 		
@@ -440,6 +442,8 @@ public partial class GlobalGameControls : MonoBehaviour
 		}
 		
 		LoadUserOptions();
+		
+		LoadArrays();
 		
 		if(generateRandomWorld){
 			ClearDevObjects();

@@ -1,0 +1,211 @@
+// The fight's data that the inspector would hold, in its plainest working form: one plain sprite melee enemy
+// type (the rat: a flip-book sprite, a body and a head collider, an attack box, a corpse), the gold blob,
+// EnemyFunctions' scene fields, and the player's side of the fight: the weapon colliders of the arm, the
+// weapon points, the blood spatters and the sounds that a blow plays.
+using System;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene
+	{
+		static partial void DataEnemies(GlobalGameControls ggc)
+		{
+			WorldFunctions wf = ggc.worldFunctions;
+			if (!wf.worldEnemies) wf.worldEnemies = Obj("WorldEnemies", null);
+			EnemyFunctions ef = globalFunctions.GetComponent<EnemyFunctions>();
+			ef.globalFunctions = globalFunctions;
+			ef.databases = ggc.databases;
+			ef.worldEnemies = wf.worldEnemies;
+			ef.bloodPoolPrefabs = new[] { Prefab("BloodPool0"), Prefab("BloodPool1"), Prefab("BloodPool2") };
+			ef.meleeWeaponTypes = new[] { 1 };
+
+			// The enemies: the rat in every slot that the floors draw from, and the gold blob (the rare mob).
+			EnemyType rat = Enemy("Rat", 2, false, wf.worldEnemies.transform);
+			ggc.enemyArrays.enemyTypesPremade = Enumerable.Repeat(rat, 20).ToArray();
+			ggc.enemyArrays.goldBlob = Enemy("GoldBlob", 9, true, wf.worldEnemies.transform);
+			ggc.enemyArrays.goldBlob.baseXP = 50;
+
+			// A blow's blood: a spatter is a prefab with two directional particle systems.
+			ggc.bloodSpattersLight = new[] { Spatter("BloodSpatterLight") };
+
+			// A blow's strength by weapon kind (shortsword, longsword, axe, mace).
+			ggc.lightSwingDmgMultis = new float[] { 1, 1, 1, 1 };
+			ggc.lightSwingKnockbackMultis = new float[] { 1, 1, 1, 1 };
+			ggc.hookKnockbackMultis = new float[] { 1, 1, 1, 1 };
+			ggc.lungeDmgMultis = new float[] { 1, 1, 1, 1 };
+
+			// The player's side: a hit collider for each weapon kind (shortsword, longsword, axe, mace) on the
+			// player's weapon layer, each with the point where its blade meets.
+			ArmMove armMove = armStructure.GetComponent<ArmMove>();
+			ArmClips clips = armMove.upperArmStructure.AddComponent<ArmClips>();
+			clips.animator = armMove.upperArmStructure.GetComponent<Animator>();
+			clips.receiver = armStructure;
+			string[] weapons = { "Sword", "Longsword", "Axe", "Mace" };
+			armMove.weaponColliders = new GameObject[weapons.Length];
+			ggc.weaponPoints = new GameObject[weapons.Length];
+			Inventory inventory = globalFunctions.GetComponent<Inventory>();
+			inventory.particleSystemsFire = new GameObject[weapons.Length];
+			inventory.particleSystemsIce = new GameObject[weapons.Length];
+			inventory.particleSystemsLightning = new GameObject[weapons.Length];
+			inventory.spectralFXForWeapons = new GameObject[weapons.Length];
+			for (int i = 0; i < weapons.Length; i++)
+			{
+				GameObject c = Obj(weapons[i] + "Collider", armMove.upperArmStructure.transform);
+				c.transform.localPosition = new Vector3(0, 0, 40);
+				c.layer = 17;
+				c.AddComponent<BoxCollider>().size = new Vector3(10, 10, 60);
+				c.AddComponent<Rigidbody>().isKinematic = true;
+				ggc.weaponPoints[i] = Obj(weapons[i] + "Point", c.transform);
+				inventory.particleSystemsFire[i] = Obj(weapons[i] + "Fire", c.transform);
+				inventory.particleSystemsIce[i] = Obj(weapons[i] + "Ice", c.transform);
+				inventory.particleSystemsLightning[i] = Obj(weapons[i] + "Lightning", c.transform);
+				inventory.spectralFXForWeapons[i] = Obj(weapons[i] + "Spectral", c.transform);
+				c.SetActive(false);
+				armMove.weaponColliders[i] = c;
+			}
+
+			// The sounds a fight plays (the game's and each race's): one blank clip in each list that the code draws from at random.
+			Clips(ggc.sounds = ggc.sounds ?? new GameSounds());
+			foreach (PlayerRace race in ggc.characterData.races) Clips(race.sounds = race.sounds ?? new RaceSounds());
+		}
+
+		static void Clips(object sounds)
+		{
+			foreach (var f in sounds.GetType().GetFields().Where(f => f.FieldType == typeof(AudioClip[])))
+				if (!(f.GetValue(sounds) is AudioClip[] list) || list.Length == 0)
+					f.SetValue(sounds, new[] { new AudioClip { name = f.Name } });
+		}
+
+		/// <summary>A plain sprite melee enemy type: its live prefab, its corpse, its numbers.</summary>
+		static EnemyType Enemy(string name, int typeID, bool blob, Transform worldParent)
+		{
+			GameObject corpse = Prefab(name + "Corpse", typeof(BoxCollider), typeof(ConsumeScript));
+			return new EnemyType
+			{
+				typeID = typeID, name = name, worldParent = worldParent,
+				spawnRateCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 1)),
+				livePrefab = EnemyPrefab(name, blob), deadStandardPrefab = corpse, deadHeadlessPrefab = corpse, spikedPrefab = corpse,
+				headPrefab = Prefab(name + "Head", typeof(BoxCollider), typeof(Rigidbody)),
+				bloodSpatterPrefab = Spatter(name + "Blood"), boundsPrefab = Prefab(name + "Bounds", typeof(BoxCollider)),
+				baseHP = 1, baseBlockReaction = 50, baseSimpleParryRate = 0, baseBlockRecovery = 0.5f, baseHitRecovery = 0.5f,
+				baseAttackTime = 0.6f, baseAttackInterval = 1.5f, baseMovementSpeed = 150, critMultiplier = 2,
+				sightRange = 1000, sightRadius = 60, earshotRange = 300, attackRange = 100, framesToAggro = 10,
+				baseKnockback = 20, protoBaseDmg = 5, baseXP = 10, floorLevel = -20, rngdFireFrame = 3, confinedToFloorType = -1,
+			};
+		}
+
+		/// <summary>The live enemy: a character controller with the brain (EnemyGeneralBehaviour), a billboarded
+		/// flip-book sprite, a body and a head collider that the player's weapon meets, and the attack box.</summary>
+		static GameObject EnemyPrefab(string name, bool blob)
+		{
+			GameObject root = Prefab(name, typeof(CharacterController), typeof(JSPath), typeof(EnemyGeneralBehaviour));
+			root.layer = 13;
+			CharacterController cc = root.GetComponent<CharacterController>();
+			cc.height = 60;
+			cc.radius = 15;
+			EnemyGeneralBehaviour egb = root.GetComponent<EnemyGeneralBehaviour>();
+			egb.isBlob = egb.isRareMob = blob;
+
+			egb.billboardStructure = Obj("Billboard", root.transform);
+			egb.billboardStructure.AddComponent<BillboardCharacter>();
+			egb.sprite = Obj("Sprite", egb.billboardStructure.transform);
+			egb.sprite.AddComponent<MeshRenderer>();
+			anim_character anim = egb.sprite.AddComponent<anim_character>();
+			anim.animationSets = new[] { "idle", "run", "attack", "takeBodyHit", "takeHeadshotMiddle", "takeParry", "blockBreaker", "aboutToBlow", "dieStandard", "dieHeadshot" }
+				.Select(set => new anim_character.AnimationSet
+				{
+					name = set, soundCues = new int[0],
+					animations = new[] { new anim_character.SpriteAnimation { fps = 8, frames = set == "attack" ? 6 : 4, textures = new Texture[0] } },
+				}).ToArray();
+
+			GameObject body = Part("Body", root, new Vector3(0, 0, 0), new Vector3(30, 60, 30), false);
+			GameObject head = Part("Head", root, new Vector3(0, 25, 0), new Vector3(20, 20, 20), true);
+			egb.colliderObjects = new[] { body, head };
+			egb.headColliderObject = egb.headCollider = head;
+
+			GameObject attackBox = Obj("AttackBox", root.transform);
+			attackBox.transform.localPosition = new Vector3(0, 0, 70);
+			BoxCollider box = attackBox.AddComponent<BoxCollider>();
+			box.size = new Vector3(60, 60, 60);
+			box.isTrigger = true;
+			attackBox.AddComponent<SimpleMeleeAttackBoxScript>().enemyBaseObject = root;
+			attackBox.SetActive(false);
+			egb.weaponColliderObjects = new[] { attackBox };
+
+			egb.pointer = Obj("Pointer", root.transform);
+			egb.frozenParticles = Obj("Frozen", root.transform);
+			egb.burningParticles = Obj("Burning", root.transform);
+			egb.aSPrefab = Prefab(name + "Sound", typeof(AudioSource));
+			egb.deathSplash = Prefab(name + "Splash");
+			return root;
+		}
+
+		// A collider of the enemy that the player's weapon and spells meet (layer 16: the enemies').
+		static GameObject Part(string name, GameObject root, Vector3 at, Vector3 size, bool head)
+		{
+			GameObject g = Obj(name, root.transform);
+			g.layer = 16;
+			g.transform.localPosition = at;
+			g.AddComponent<BoxCollider>().size = size;
+			g.AddComponent<Rigidbody>().isKinematic = true;
+			EnemyColliderScript ecs = g.AddComponent<EnemyColliderScript>();
+			ecs.enemyBaseObject = root;
+			ecs.head = head;
+			ecs.bloodSpatters = new[] { Spatter(root.name + "BloodSlash") };
+			ecs.bloodSpatterNoSlash = ecs.bloodSpatterBlunt = ecs.bloodSpatter = ecs.bloodSpatters[0];
+			return g;
+		}
+
+		/// <summary>The arm's animator controller and clips (art): the ready stance (tagged MeleeReadyActual), the
+		/// charge that a StartCharge trigger enters, and the swing that letting go of the button plays, whose
+		/// events open and close the blade's hit window; when the swing clip ends the arm is ready again.</summary>
+		public class ArmClips : MonoBehaviour
+		{
+			public Animator animator;
+			public GameObject receiver;
+			public float swingLength = 0.5f, hitOpens = 0.2f, hitCloses = 0.7f;
+			string state;
+			bool opened, closed;
+
+			void Awake() { Play("Ready", Animator.StringToHash("MeleeReadyActual"), 1); }
+
+			void Update()
+			{
+				if (state == "Ready" && (Take("StartChargeLongsword") | Take("StartChargeAxe") | Take("StartChargeMace"))) Play("Charge", 0, 1);
+				else if (state == "Charge" && Take("ChargeBreak")) Awake();
+				else if (state == "Charge" && animator.GetBool("LetGoOfButton")) Play("Swing", 0, swingLength);
+				else if (state == "Swing")
+				{
+					float t = animator.currentStateInfo.normalizedTime;
+					if (!opened && t >= hitOpens) { opened = true; receiver.SendMessage("StartDoingSwing"); }
+					if (!closed && t >= hitCloses) { closed = true; receiver.SendMessage("StopDoingSwing"); }
+					if (t >= 1) Awake();
+				}
+			}
+
+			bool Take(string trigger)
+			{
+				bool set = animator.GetBool(trigger);
+				if (set) animator.ResetTrigger(trigger);
+				return set;
+			}
+
+			void Play(string name, int tag, float length)
+			{
+				state = name;
+				opened = closed = false;
+				animator.currentStateInfo = new AnimatorStateInfo { nameHash = Animator.StringToHash(name), tagHash = tag, length = length };
+			}
+		}
+
+		static GameObject Spatter(string name)
+		{
+			GameObject g = Prefab(name);
+			Obj("Directional1", g.transform).AddComponent<ParticleSystem>();
+			Obj("Directional2", g.transform).AddComponent<ParticleSystem>();
+			return g;
+		}
+	}
+}
