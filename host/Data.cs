@@ -26,6 +26,8 @@ namespace Host
 			DataItems(ggc);
 			DataEnemies(ggc);
 			DataHUD(ggc);
+			DataSaves(ggc);
+			CharacterInPlay(ggc);   // DataCharacter.cs: the character's parts on the HUD, the inventory's and the world's
 			ggc.characterCreation.hUDCam = ggc.hUDCam;   // the character creation is seen by the HUD camera (DataHUD.cs)
 		}
 
@@ -34,5 +36,6 @@ namespace Host
 		static partial void DataItems(GlobalGameControls ggc);
 		static partial void DataEnemies(GlobalGameControls ggc);
 		static partial void DataHUD(GlobalGameControls ggc);
+		static partial void DataSaves(GlobalGameControls ggc);
 	}
 }

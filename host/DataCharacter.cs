@@ -108,6 +108,95 @@ namespace Host
 			for (int i = 0; i < 5; i++) ggc.loadingDots[i] = Obj("LoadingDot" + i, ggc.loadingScreen.transform);
 		}
 
+		// The character in play (after the other data: the character sheet is the inventory's, the quest face the
+		// world's): experience and levels, the points and where they are spent, the quests and the quest face, and
+		// death (the death prompt; a death restarts the character, GlobalGameControls.doDeathRestart).
+		static void CharacterInPlay(GlobalGameControls ggc)
+		{
+			CharacterData cd = ggc.characterData;
+			ggc.doDeathRestart = true;
+			ggc.baseXPPerLevel = 5;   // a level is 5 XP times the level squared: one rat (DataEnemies.cs: baseXP 10) is the first level and more
+
+			// The character sheet (the inventory's, DataItems.cs) with its texts and its level-up panel: the points
+			// left, the points spent on each attribute this time and their plus buttons.
+			Inventory inventory = globalFunctions.GetComponent<Inventory>();
+			cd.charsheet = inventory.charSheetGameObject;
+			Transform sheet = cd.charsheet.transform;
+			cd.txtName = Obj("CharsheetName", sheet).AddComponent<GUIText>();
+			cd.txtLvl = Obj("CharsheetLevel", sheet).AddComponent<GUIText>();
+			cd.txtStr = Obj("CharsheetStr", sheet).AddComponent<GUIText>();
+			cd.txtDex = Obj("CharsheetDex", sheet).AddComponent<GUIText>();
+			cd.txtInt = Obj("CharsheetInt", sheet).AddComponent<GUIText>();
+			cd.txtMoney = Obj("CharsheetMoney", sheet).AddComponent<GUIText>();
+			cd.lvlUpPanel = Obj("LvlUpPanel", sheet);
+			cd.lvlUpPanelTxtPoints = Obj("LvlUpPoints", cd.lvlUpPanel.transform).AddComponent<GUIText>();
+			cd.lvlUpPanelTxtStr = Obj("LvlUpStr", cd.lvlUpPanel.transform).AddComponent<GUIText>();
+			cd.lvlUpPanelTxtDex = Obj("LvlUpDex", cd.lvlUpPanel.transform).AddComponent<GUIText>();
+			cd.lvlUpPanelTxtInt = Obj("LvlUpInt", cd.lvlUpPanel.transform).AddComponent<GUIText>();
+			cd.lvlUpPanelButtons = new[] { Button("LvlUpPlusStr", cd.lvlUpPanel), Button("LvlUpPlusDex", cd.lvlUpPanel), Button("LvlUpPlusInt", cd.lvlUpPanel) };
+			cd.lvlUpPanel.SetActive(false);
+
+			// The skillbook beside the bag: an icon for each skill (SkillIcon<tree>_<skill>).
+			cd.skillbook = Obj("Skillbook", inventory.inventoryGameObject.transform);
+			for (int t = 0; t < ggc.skillArrays.trees.Length; t++)
+				for (int s = 0; s < ggc.skillArrays.trees[t].skills.Length; s++)
+					ggc.skillArrays.trees[t].skills[s].icon = Button("SkillIcon" + t + "_" + s, cd.skillbook);
+
+			// The HUD's small skillbook and character sheet that shake while there are points to spend.
+			cd.tinySkillbook = Obj("TinySkillbook", hud.transform);
+			cd.tinySkillbook.AddComponent<curveRotationAnimation>();
+			cd.tinySkillbookText = Obj("TinySkillbookText", cd.tinySkillbook.transform).AddComponent<GUIText>();
+			cd.tinyCharsheet = Obj("TinyCharsheet", hud.transform);
+			cd.tinyCharsheet.AddComponent<curveRotationAnimation>();
+			cd.tinyCharsheetText = Obj("TinyCharsheetText", cd.tinyCharsheet.transform).AddComponent<GUIText>();
+
+			// The pop-up notes (level up, new skill, quest given and rewarded).
+			KeyboardInterface keyboard = hud.GetComponent<KeyboardInterface>();
+			keyboard.popUpPrefab = Prefab("PopUp", typeof(GUIText));
+			keyboard.popUpsParent = Obj("PopUps", hud.transform).transform;
+
+			// The quests, by the index that their events trigger (CharacterData.TriggerQuest): the first floor gives
+			// the trap quest (5: kill enemies with traps); a quest's reward is money (questRewardTypeChances: skill,
+			// item, attribute points, money) and its experience.
+			string[] questTexts = { "BURN §VAL0§ ENEMIES TO DEATH.", "SPIKE §VAL0§ ENEMIES.", "KILL §VAL0§ ENEMIES WITH FIRE.",
+				"CLEAR A CHALLENGE ROOM IN §VAL0§ SECONDS.", "", "KILL §VAL0§ ENEMIES WITH TRAPS." };
+			cd.quests = new Quest[questTexts.Length];
+			for (int q = 0; q < questTexts.Length; q++)
+				cd.quests[q] = new Quest { index = q, text = questTexts[q], values = new float[] { 2, 3 }, prerequisiteSkill = new Vector2(-1, -1), minFloor = q == 5 ? 0 : 1000 };
+			cd.questRewardTypeChances = new float[] { 0, 0, 0, 1 };
+
+			// The quest face (the floor type's traps[8]) is used like the stairs; every floor has one.
+			ggc.questFaceFloorRate = 1;
+			GameObject questFace = ggc.worldArrays.floorTypes[0].traps[8].prefab;
+			questFace.tag = "use";
+			questFace.AddComponent<BoxCollider>();
+			questFace.AddComponent<InteractionHandler>().iScriptActual = questFace.AddComponent<QuestFace>();
+
+			// A trap in the player's cell: a spike pit that kills what falls in (tag superLethal).
+			GameObject pit = Obj("SpikePit", ggc.worldArrays.playerCell.basePrefab.transform);
+			pit.tag = "superLethal";
+			pit.AddComponent<BoxCollider>();
+
+			// Poison: the HP bar's green and the screen's poison, shown while poisoned.
+			cd.hPBarGreen = Obj("HPBarGreen", hud.transform);
+			cd.screenPoisonGO = Obj("ScreenPoison", hud.transform);
+			cd.hPBarGreen.SetActive(false);
+			cd.screenPoisonGO.SetActive(false);
+
+			// A death drops the camera in a box that falls over (CharacterData.DetachCamera).
+			cd.falloverBoxPrefab = Prefab("FalloverBox", typeof(Rigidbody), typeof(BoxCollider));
+
+			// The death prompt: its texts (one for a permadeath) over the permadeath's blood.
+			cd.deathPrompt = Obj("DeathPrompt", hud.transform);
+			cd.deathPromptPermadeathOverlay = Obj("DeathPromptPermadeathOverlay", cd.deathPrompt.transform);
+			GameObject deathTexts = Obj("DeathPromptTexts", cd.deathPrompt.transform);
+			cd.deathPromptText = Obj("DeathPromptText", deathTexts.transform);
+			cd.deathPromptText2 = Obj("DeathPromptText2", deathTexts.transform);
+			cd.deathPromptTextPermadeath = Obj("DeathPromptTextPermadeath", deathTexts.transform);
+			cd.deathPrompt.SetActive(false);
+			deathTexts.SetActive(false);
+		}
+
 		static TextAsset Text(string text) { return new TextAsset { text = text, name = "Story" }; }
 	}
 }

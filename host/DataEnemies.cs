@@ -27,6 +27,11 @@ namespace Host
 			ggc.enemyArrays.goldBlob = Enemy("GoldBlob", 9, true, wf.worldEnemies.transform);
 			ggc.enemyArrays.goldBlob.baseXP = 50;
 
+			// The boss of floor type 0: the spider boss's room (the project's resource that the floor's boss room is
+			// built from). The developers' cheat keys are on, so that F2 forces the boss room onto the next floor made.
+			Resources.assets["Prefabs/World/Dungeon/SpiderBossRoom/sBPrefab"] = SpiderBossRoom();
+			ggc.enableCheats = true;
+
 			// A blow's blood: a spatter is a prefab with two directional particle systems.
 			ggc.bloodSpattersLight = new[] { Spatter("BloodSpatterLight") };
 
@@ -66,7 +71,36 @@ namespace Host
 				armMove.weaponColliders[i] = c;
 			}
 
-			// The sounds a fight plays (the game's and each race's): one blank clip in each list that the code draws from at random.
+			// The skills' later stages that a fight's numbers read (the combo's time, the weapon skills' bonuses):
+			// each skill has four, those after the first from rank 1 on (nothing at rank 0).
+			foreach (SkillTree tree in ggc.skillArrays.trees)
+				foreach (Skill skill in tree.skills)
+					while (skill.stages.Length < 4)
+						skill.stages = skill.stages.Append(new SkillStage { minSkillLevel = 1, maxSkillLevel = 5, baseValues = new float[] { 0.1f, 0.1f, 0.1f }, levelers = new float[] { 1, 1, 1 }, incType = IncType.Linear }).ToArray();
+
+			// The wand's spells (MagicShooter.shotPrefabs by the kind of damage: 0 piercing, 2 arcane, 3 fireball,
+			// 5 icicle; 1 the kinetic blast and 4 the lightning are not projectiles), their muzzle flashes and loading sparks.
+			MagicShooter shooter = armStructure.GetComponent<MagicShooter>();
+			shooter.wandMuzzle = Obj("WandMuzzle", armMove.upperArmStructure.transform).transform;
+			shooter.wandMuzzle.localPosition = new Vector3(0, 0, 50);
+			shooter.worldGeometry = wf.worldGeometry ? wf.worldGeometry : Obj("WorldGeometry", null);
+			GameObject kinetic = Prefab("KineticShot");
+			GameObject blaster = Obj("KineticBlaster", kinetic.transform);
+			BoxCollider blast = blaster.AddComponent<BoxCollider>();
+			blast.isTrigger = true;
+			blast.size = new Vector3(200, 300, 300);
+			blaster.AddComponent<KineticBlaster>();
+			shooter.shotPrefabs = new[] { Shot("PiercingShot"), kinetic, Shot("ArcaneShot"), Prefab("Fireball", typeof(SphereCollider), typeof(Rigidbody), typeof(FireballPayload)), Prefab("LightningShot"), Shot("Icicle") };
+			Obj("Particle System", shooter.shotPrefabs[2].transform).AddComponent<ParticleSystem>();
+			shooter.shotPrefabs[2].AddComponent<TrailRenderer>();
+			GameObject explosion = Prefab("FireballExplosion", typeof(FireballExplosion));
+			explosion.GetComponent<FireballExplosion>().explosionFXPrefab = Prefab("FireballExplosionFX");
+			shooter.shotPrefabs[3].GetComponent<FireballPayload>().explosionPrefab = explosion;
+			shooter.muzzleFlashPrefabs = Enumerable.Range(0, 6).Select(i => new gameObjects { array = new[] { Prefab("MuzzleFlash" + i, typeof(ParticleSystem)) } }).ToArray();
+			shooter.arcaneMuzzleFlash = Prefab("ArcaneMuzzleFlash");
+			shooter.loadParticlePrefabs = Enumerable.Range(0, 6).Select(i => Prefab("LoadParticles" + i, typeof(ParticleSystem))).ToArray();
+
+			// The sounds a fight plays (the game's and each race's): six blank clips in each list that the code draws from (at random, or by the spell's kind).
 			Clips(ggc.sounds = ggc.sounds ?? new GameSounds());
 			foreach (PlayerRace race in ggc.characterData.races) Clips(race.sounds = race.sounds ?? new RaceSounds());
 		}
@@ -75,7 +109,7 @@ namespace Host
 		{
 			foreach (var f in sounds.GetType().GetFields().Where(f => f.FieldType == typeof(AudioClip[])))
 				if (!(f.GetValue(sounds) is AudioClip[] list) || list.Length == 0)
-					f.SetValue(sounds, new[] { new AudioClip { name = f.Name } });
+					f.SetValue(sounds, Enumerable.Range(0, 6).Select(i => new AudioClip { name = f.Name + i }).ToArray());
 		}
 
 		/// <summary>A plain sprite melee enemy type: its live prefab, its corpse, its numbers.</summary>
@@ -89,10 +123,10 @@ namespace Host
 				livePrefab = EnemyPrefab(name, blob), deadStandardPrefab = corpse, deadHeadlessPrefab = corpse, spikedPrefab = corpse,
 				headPrefab = Prefab(name + "Head", typeof(BoxCollider), typeof(Rigidbody)),
 				bloodSpatterPrefab = Spatter(name + "Blood"), boundsPrefab = Prefab(name + "Bounds", typeof(BoxCollider)),
-				baseHP = 1, baseBlockReaction = 50, baseSimpleParryRate = 0, baseBlockRecovery = 0.5f, baseHitRecovery = 0.5f,
+				baseHP = 0.5f, baseBlockReaction = 50, baseSimpleParryRate = 0, baseBlockRecovery = 0.5f, baseHitRecovery = 0.5f,
 				baseAttackTime = 0.6f, baseAttackInterval = 1.5f, baseMovementSpeed = 150, critMultiplier = 2,
 				sightRange = 1000, sightRadius = 60, earshotRange = 300, attackRange = 100, framesToAggro = 10,
-				baseKnockback = 20, protoBaseDmg = 5, baseXP = 10, floorLevel = -20, rngdFireFrame = 3, confinedToFloorType = -1,
+				baseKnockback = 20, protoBaseDmg = 3, baseXP = 10, floorLevel = 30, rngdFireFrame = 3, confinedToFloorType = -1,
 			};
 		}
 
@@ -121,6 +155,7 @@ namespace Host
 				}).ToArray();
 
 			GameObject body = Part("Body", root, new Vector3(0, 0, 0), new Vector3(30, 60, 30), false);
+			body.tag = "nmeDmgCollMain";
 			GameObject head = Part("Head", root, new Vector3(0, 25, 0), new Vector3(20, 20, 20), true);
 			egb.colliderObjects = new[] { body, head };
 			egb.headColliderObject = egb.headCollider = head;
@@ -140,6 +175,80 @@ namespace Host
 			egb.aSPrefab = Prefab(name + "Sound", typeof(AudioSource));
 			egb.deathSplash = Prefab(name + "Splash");
 			return root;
+		}
+
+		/// <summary>The spider boss's room (5 x 5 squares from its origin square): the entrance trigger that wakes the
+		/// spider, the spider (its brain, its body and head colliders, its attack box), where it lands and where it
+		/// hides in the dark, and the way out that opens when it dies.</summary>
+		static GameObject SpiderBossRoom()
+		{
+			GameObject room = Prefab("SpiderBossRoom");
+			GameObject entrance = Obj("Entrance", room.transform);
+			BoxCollider trigger = entrance.AddComponent<BoxCollider>();
+			trigger.isTrigger = true;
+			trigger.center = new Vector3(200, 0, 200);
+			trigger.size = new Vector3(500, 100, 500);
+			SpiderBossRoom sbr = entrance.AddComponent<SpiderBossRoom>();
+			sbr.coll = trigger;
+			sbr.doorIn = Obj("DoorIn", room.transform).transform;
+			sbr.doorInAudio = sbr.doorIn.gameObject.AddComponent<AudioSource>();
+
+			GameObject spider = Obj("SpiderBoss", room.transform);
+			spider.transform.localPosition = new Vector3(200, 40, 200);
+			SpiderBossBehaviour sbb = spider.AddComponent<SpiderBossBehaviour>();
+			sbr.sBB = sbb;
+			sbb.charCont = spider.AddComponent<CharacterController>();
+			sbb.charCont.height = 80;
+			sbb.charCont.radius = 40;
+			sbb.aS = spider.AddComponent<AudioSource>();
+			sbb.aSLandSound = Obj("LandSound", spider.transform).AddComponent<AudioSource>();
+			GameObject body = Part("Body", spider, Vector3.zero, new Vector3(80, 80, 80), false);
+			body.tag = "nmeDmgCollMain";
+			Part("Head", spider, new Vector3(0, 30, 40), new Vector3(30, 30, 30), true);
+			sbb.attackBox = Obj("AttackBox", spider.transform);
+			sbb.attackBox.transform.localPosition = new Vector3(0, 0, 90);
+			BoxCollider box = sbb.attackBox.AddComponent<BoxCollider>();
+			box.size = new Vector3(100, 100, 100);
+			box.isTrigger = true;
+			sbb.attackBoxScript = sbb.attackBox.AddComponent<SimpleMeleeAttackBoxScript>();
+			sbb.attackBoxScript.enemyBaseObject = spider;
+			sbb.attackBox.SetActive(false);
+			sbb.muzzleTransform = Obj("Muzzle", spider.transform).transform;
+			sbb.eyesInTheDark = Obj("EyesInTheDark", spider.transform);
+			sbb.eyesInTheDark.SetActive(false);
+			sbb.frozenParticles = Obj("Frozen", spider.transform);
+			sbb.burningParticles = Obj("Burning", spider.transform);
+			sbb.spitParticles = Obj("Spit", spider.transform).AddComponent<ParticleSystem>();
+			sbb.eggSplashParticles = Obj("EggSplash", spider.transform).AddComponent<ParticleSystem>();
+			sbb.animatLegs = Obj("Legs", spider.transform).AddComponent<Animator>();
+			sbb.animatBody = Obj("Torso", spider.transform).AddComponent<Animator>();
+
+			sbb.areaMiddleTrans = Obj("AreaMiddle", room.transform).transform;
+			sbb.areaMiddleTrans.localPosition = new Vector3(200, 40, 200);
+			sbb.upInDarkTrans = Obj("UpInDark", room.transform).transform;
+			sbb.upInDarkTrans.localPosition = new Vector3(200, 400, 200);
+			sbb.doorOut = Obj("DoorOut", room.transform).transform;
+			sbb.doorOut.gameObject.AddComponent<AudioSource>();
+			sbb.wayOutLights = Obj("WayOutLights", room.transform);
+			sbb.wayOutLights.SetActive(false);
+
+			GameObject web = Prefab("ScreenFXWeb");
+			Obj("s", web.transform).AddComponent<Animator>();
+			sbb.screenFXWebPrefab = web;
+			sbb.webShotPrefab = Prefab("WebShot", typeof(SphereCollider), typeof(Rigidbody), typeof(NMEProjectilePayload), typeof(WebshotAux));
+			sbb.webShotPrefab.GetComponent<SphereCollider>().isTrigger = true;
+			sbb.webShotPrefab.GetComponent<NMEProjectilePayload>().auxScript = sbb.webShotPrefab.GetComponent<WebshotAux>();
+			sbb.eggProjectilePrefab = Prefab("EggProjectile");
+			sbb.eggSpawnFloorGoopPrefab = Prefab("EggGoop", typeof(Animator), typeof(SelfDestructTimed));
+			sbb.bloodSpatterPrefabForRanged = Spatter("SpiderBlood");
+
+			// Its numbers: a short fight on floor 1 (it lays no eggs before a minute on the ground).
+			sbb.maxHP = 60; sbb.baseXP = 100; sbb.meleeDmg = 8; sbb.sqrMeleeRange = 150 * 150; sbb.rangedDmg = 4;
+			sbb.meleeInterval = 2; sbb.rangedInterval = 4; sbb.shootingFromTheDarkTime = 6; sbb.rangedProjectileSpeed = 300;
+			sbb.baseMovementSpeed = 150; sbb.timeOnGround = 60; sbb.timeInDarkness = 10;
+			sbb.runAnimTime = sbb.meleeAnimTime = sbb.rangedAnimTime = 1;
+			sbb.meleeLungeCurve = sbb.eggFlightCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1));
+			return room;
 		}
 
 		// A collider of the enemy that the player's weapon and spells meet (layer 16: the enemies').
@@ -198,6 +307,19 @@ namespace Host
 				opened = closed = false;
 				animator.currentStateInfo = new AnimatorStateInfo { nameHash = Animator.StringToHash(name), tagHash = tag, length = length };
 			}
+		}
+
+		// A projectile spell: it flies with its rigidbody and hurts what it meets (ProjectilePayload).
+		static GameObject Shot(string name)
+		{
+			GameObject g = Prefab(name, typeof(SphereCollider), typeof(Rigidbody), typeof(ProjectilePayload));
+			g.layer = 17;
+			ProjectilePayload payload = g.GetComponent<ProjectilePayload>();
+			payload.wakeGO = Obj("Wake", g.transform);
+			payload.wakeGO.AddComponent<ParticleSystem>();
+			payload.wakeSelfDestruct = payload.wakeGO.AddComponent<SelfDestructTimed>();
+			payload.wakeSelfDestruct.enabled = false;
+			return g;
 		}
 
 		static GameObject Spatter(string name)

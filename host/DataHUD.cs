@@ -87,6 +87,10 @@ namespace Host
 				cooldowns.bars[i] = Obj("CooldownBar" + i, cooldowns.icons[i].transform);
 			}
 
+			// The invulnerability's sparkles over the HUD (stopped when the game goes back to the main menu).
+			ggc.characterData.invulHUDParticles = Obj("InvulHUDParticles", hud.transform);
+			ggc.characterData.invulHUDParticles.AddComponent<ParticleSystem>();
+
 			// The crosshair: a dot, and a turning gear over things that can be used.
 			InteractionRaycast interaction = globalFunctions.GetComponent<InteractionRaycast>();
 			interaction.dot = Obj("Crosshair", hud.transform);

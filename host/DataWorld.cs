@@ -53,6 +53,7 @@ namespace Host
 				return door;
 			}).ToArray();
 			ft.specialFloorPlane = WPrefabs("SpecialFloorPlane", 13, typeof(MeshRenderer), typeof(BoxCollider));
+			foreach (GameObject p in ft.specialFloorPlane) { BoxCollider c = p.GetComponent<BoxCollider>(); c.center = new Vector3(0, -50, 0); c.size = new Vector3(100, 1, 100); }   // the ground: half a box below the tile's centre (WorldFunctions.GetWorldGroundY)
 			ft.secretEntrancePrefab = WPrefabs("SecretEntrance", 2);
 			ft.secretEntranceOpenPrefab = WPrefabs("SecretEntranceOpen", 2);
 			ft.wallBoxes = WPrefabs("WallBox", 2);
@@ -140,12 +141,6 @@ namespace Host
 			minimap.tpfSmithy = Prefab("TileSmithy"); minimap.tpfSmithyAnvil = Prefab("TileSmithyAnvil"); minimap.tpfShop = Prefab("TileShop");
 			minimap.tpfSave = Prefab("TileSave"); minimap.tpfSilverKey = Prefab("TileSilverKey");
 			minimap.tpfItemHatch = Prefab("TileItemHatch"); minimap.tpfPrisonerChute = Prefab("TilePrisonerChute");
-
-			// ---- the enemy types the generator places (EnemyArrays): the minimum, until DataEnemies fills them
-			EnemyArrays ea = ggc.enemyArrays;
-			EnemyType nme = new EnemyType { name = "Placeholder enemy", confinedToFloorType = -1, boundsPrefab = Prefab("EnemyBounds"), worldParent = wf.worldEnemies.transform, spawnRateCurve = AnimationCurve.Linear(0, 1, 1, 1) };
-			ea.enemyTypesPremade = Enumerable.Repeat(nme, 20).ToArray();   // indices 1, 6, 7 and 18 are read directly
-			ea.goldBlob = nme;
 		}
 
 		// A plain room: its columns (PointToChildren with a spot for each light), 31 additional prefabs with a renderer "m", a few world objects.

@@ -1,6 +1,6 @@
 // The host: does the engine's part. It builds the scene in code (Scene.cs), runs the frames and reads
 // typed commands, one a line, from standard input: wait N, click NAME, key NAME [N], move X Y, type TEXT,
-// touch A B, show NAME, quit. At the end of input it quits.
+// touch A B [N], show NAME, quit. At the end of input it quits.
 using System;
 using System.IO;
 using System.Linq;
@@ -72,10 +72,11 @@ namespace Host
 				case "touch":
 				{
 					string[] ab = arg.Split(' ');
-					GameObject a = ab.Length == 2 ? Named(ab[0]) : null, b = ab.Length == 2 ? Named(ab[1]) : null;
+					int steps = ab.Length == 3 ? ParseInt(ab[2], 1) : 1;
+					GameObject a = ab.Length >= 2 ? Named(ab[0]) : null, b = ab.Length >= 2 ? Named(ab[1]) : null;
 					if (a == null || b == null) { Console.WriteLine("touch needs two object names"); break; }
-					Engine.Touch(a, b);
-					Engine.RunFrames(1);
+					Engine.Touch(a, b, steps);
+					Engine.RunFrames(steps);
 					break;
 				}
 				case "show":
@@ -87,7 +88,7 @@ namespace Host
 				case "quit":
 					return false;
 				default:
-					Console.WriteLine("unknown command: " + parts[0] + " (wait N, click NAME, key NAME [N], move X Y, type TEXT, touch A B, show NAME, quit)");
+					Console.WriteLine("unknown command: " + parts[0] + " (wait N, click NAME, key NAME [N], move X Y, type TEXT, touch A B [N], show NAME, quit)");
 					break;
 			}
 			return true;

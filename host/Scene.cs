@@ -71,6 +71,7 @@ namespace Host
 			ggc.armStructure = armStructure;
 			ggc.combo = combo;
 			ggc.cheever = cheever;
+			cheever.gGC = ggc;
 			ggc.saveLoad = saveLoad;
 			ggc.keyboardInterface = keyboardInterface;
 			ggc.cameraSway = cameraSway;
@@ -114,7 +115,7 @@ namespace Host
 
 		static void Menus(GlobalGameControls ggc, SaveLoad saveLoad, MessageText messageText, CharacterData characterData, PopUpScroll popUpScroll, KeyboardInterface keyboardInterface)
 		{
-			mainMenu = Obj("MainMenu", null);
+			mainMenu = Obj("MainMenu", mainCamera.transform);   // in front of the camera, wherever the player is (back from a game too)
 			MainMenu menu = mainMenu.AddComponent<MainMenu>();
 			ggc.mainMenu = mainMenu;
 			menu.globalFunctions = globalFunctions;

@@ -110,6 +110,47 @@ public partial class CharacterData : MonoBehaviour{
         lvlUpPanel.SetActive(active); 
     }
 
+    // The level-up panel's plus buttons (strength, dexterity, intelligence) and the skillbook's skill icons: a click
+    // (Update) spends a point on that attribute or on the skill's next level; without a point left, or for a skill
+    // above the character's level or at its last level, nothing is spent. The panel's and the skillbook's own
+    // scripts are not in the source; this is written from what they show (the points, the attributes, the skills).
+    public GameObject[] lvlUpPanelButtons;
+
+    public virtual void ClickPointButtons(){
+        RaycastHit hit;
+        if(!Input.GetMouseButtonDown(0) || !Physics.Raycast(globalGameControls.hUDCam.ScreenPointToRay(Input.mousePosition), out hit, 1000)) return;
+        var attribute = Array.IndexOf(lvlUpPanelButtons, hit.transform.gameObject);
+        if(attribute >= 0) SpendAttributePoint(attribute);
+        var skill = globalGameControls.skillButtonHandler.GetSkillOfButton(hit.transform.gameObject);
+        if(skill.x >= 0) SpendSkillPoint(skill);
+    }
+
+    public virtual bool SpendAttributePoint(int attribute){
+        if(activeCharacter.attributePoints <= 0) return false;
+        activeCharacter.attributePoints--;
+        var spentText = lvlUpPanelTxtStr;
+        switch(attribute){
+            case 0: activeCharacter.baseStr++; break;
+            case 1: activeCharacter.baseDex++; spentText = lvlUpPanelTxtDex; break;
+            default: activeCharacter.baseInt++; spentText = lvlUpPanelTxtInt; break;
+        }
+        spentText.text = (int.Parse(spentText.text) + 1).ToString();
+        lvlUpPanelTxtPoints.text = activeCharacter.attributePoints.ToString();
+        UpdateCharsheet();
+        UpdateHUDPointsToSpend();
+        return true;
+    }
+
+    public virtual bool SpendSkillPoint(Vector2 skill){
+        var skillType = skillArrays.trees[(int)skill.x].skills[(int)skill.y];
+        var skillLevel = activeCharacter.skills[(int)skill.x].y[(int)skill.y];
+        if(activeCharacter.skillPoints <= 0 || activeCharacter.level < skillType.minPlayerLevel || (!skillType.infinite && skillLevel >= skillType.maxSkillLevel)) return false;
+        activeCharacter.skillPoints--;
+        AddSkill(new Vector3(skill.x, skill.y, 1), true);
+        UpdateHUDPointsToSpend();
+        return true;
+    }
+
     public virtual void UpdateHUDPointsToSpend(){
         if(globalGameControls.showPointsToSpendInHud){
             if(activeCharacter.skillPoints > 0){

@@ -301,6 +301,7 @@ public partial class GlobalGameControls : MonoBehaviour
                             UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(self.characterData, "activeCharacter", characterForFloor) });
                             UnityRuntimeServices.Invoke(self.characterData, "StopPlayerWalkOnSpikes", new object[0], typeof(MonoBehaviour));
                             UnityRuntimeServices.Invoke(self.characterData, "StopPlayerAcidHurt", new object[0], typeof(MonoBehaviour));
+                            UnityRuntimeServices.Invoke(self.characterData, "ReattachCamera", new object[0], typeof(MonoBehaviour));
                             maxHP = UnityRuntimeServices.Invoke(self.characterData, "GetMaxHP", new object[0], typeof(MonoBehaviour));
                             characterForHP = UnityRuntimeServices.GetProperty(self.characterData, "activeCharacter");
                             RuntimeServices.SetProperty(characterForHP, "hP", maxHP);

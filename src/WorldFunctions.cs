@@ -308,6 +308,12 @@ public partial class WorldFunctions : MonoBehaviour
             previousPlayerFloor = RuntimeServices.UnboxInt32((object)RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor"), 1));
             yield return (object)new WaitForEndOfFrame();
         }
+        else if (activeWorld.floors[characterData.activeCharacter.floor] != generatedFloor)
+        {
+            // a saved floor: made again from its seed (LoadActiveFloor builds from the generator's grids)
+            GenerateNewFloor(activeWorld.parameters, characterData.activeCharacter.floor, ((Floor)activeWorld.floors[characterData.activeCharacter.floor]).seed);
+            activeWorld.floors[characterData.activeCharacter.floor] = generatedFloor;
+        }
         yield return (object)StartCoroutine_Auto(LoadActiveFloor(ascending: true));
     }
 

@@ -212,7 +212,7 @@ public partial class CharacterData : MonoBehaviour
         if(globalGameControls.doDeathRestart && (!activeCharacter.permadeath || actuallyUsingPrisonerChute)){
             //restart from death after a while and only if doDeathRestart (not from exiting area...)
             globalGameControls.saveLoad.SaveThatActiveCharJustDied();
-            StartCoroutine(globalGameControls.RestartFromDeath());
+            StartCoroutine(globalGameControls.RestartAfterDeath());
 
             actuallyUsingPrisonerChute = false;
         }

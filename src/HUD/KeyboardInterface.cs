@@ -28,7 +28,7 @@ public class KeyboardInterface : MonoBehaviour {
 	public float heavyBreathingAfter = 3;
 	public float heavyBreathingFor = 4;
 	public float placeOverGroundRayHeight = 500;
-	public float playerHeightOverGround = 6.9405f;	// as WorldFunctions.PutPlayerOnStartPos stands the player
+	public float playerHeightOverGround = 50;
 	public float jiggleTime = 0.3f;
 	public float jiggleAmount = 0.02f;
 	
@@ -209,6 +209,7 @@ public class KeyboardInterface : MonoBehaviour {
 		inventory.inventoryGameObject.SetActive(true);
 		inventoryActive = true;
 		PopUpHotkeyNumbers();
+		characterData.SetLvlUpPanelActive(characterData.activeCharacter.attributePoints > 0);	// the character sheet opens with its level-up panel while there are points
 	}
 	
 	public virtual void ActivateCraftingSheet () {
@@ -260,6 +261,7 @@ public class KeyboardInterface : MonoBehaviour {
 				note = "YOU RECEIVED " + text + " MONEY.";
 				break;
 			case 4:
+			case (int)PopUpType.LEVELUP:	// CharacterData.ShowLvlUpGfx's
 				note = "LEVEL UP! " + values.x + " ATTRIBUTE POINTS TO SPEND.";
 				break;
 			case 5:

@@ -129,7 +129,9 @@ namespace UnityEngine
 		public Color backgroundColor;
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public static Camera main { get { GameObject g = GameObject.FindWithTag("MainCamera"); return g == null ? null : g.GetComponent<Camera>(); } }
+		// The first active camera tagged MainCamera, kept until it is gone, inactive or untagged (as the engine caches it).
+		static Camera mainCache;
+		public static Camera main { get { if (mainCache == null || !mainCache.gameObject.activeInHierarchy || mainCache.tag != "MainCamera") { GameObject g = GameObject.FindWithTag("MainCamera"); mainCache = g == null ? null : g.GetComponent<Camera>(); } return mainCache; } }
 		public static Camera mainCamera { get { return main; } }
 		public int pixelWidth { get { return Screen.width; } }
 		public int pixelHeight { get { return Screen.height; } }
@@ -487,7 +489,7 @@ namespace UnityEngine
 	public static partial class Resources
 	{
 		public static Object Load(string path) { return new Object { name = path }; }
-		public static Object Load(string path, Type type) { Object o = (Object)Activator.CreateInstance(type, true); o.name = path; return o; }
+		public static Object Load(string path, Type type) { if (assets.TryGetValue(path, out Object a) && type.IsInstanceOfType(a)) return a; Object o = (Object)Activator.CreateInstance(type, true); o.name = path; return o; }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
 	}
@@ -497,8 +499,13 @@ namespace UnityEngine
 	{
 		public static GUISkin skin = new GUISkin();
 		public static Color color = Color.white;
-		public static string TextArea(Rect r, string text) { return text; }
-		public static string TextField(Rect r, string text) { return text; }
+		// A text area drawn this frame takes the text typed this frame (a backspace deletes).
+		public static string TextArea(Rect r, string text)
+		{
+			foreach (char c in Input.inputString) text = c == '\b' ? (text.Length > 0 ? text.Substring(0, text.Length - 1) : text) : text + c;
+			return text;
+		}
+		public static string TextField(Rect r, string text) { return TextArea(r, text); }
 		public static void Label(Rect r, string text) { }
 		public static bool Button(Rect r, string text) { return false; }
 		public static void DrawTexture(Rect r, Texture t) { }

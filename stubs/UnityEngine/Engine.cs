@@ -24,6 +24,7 @@ namespace UnityEngine
 		internal static readonly HashSet<string> up = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		static readonly List<KeyValuePair<GameObject, GameObject>> contacts = new List<KeyValuePair<GameObject, GameObject>>();
 		static bool loading;
+		static bool compact;
 		static bool quitRequested;
 
 		/// <summary>The object under the host's pointer: what a raycast from the mouse hits.</summary>
@@ -43,7 +44,7 @@ namespace UnityEngine
 			foreach (GameObject g in all.ToList()) if (g.activeInHierarchy && !g.destroyed) Wake(g.components.ToList());
 		}
 		internal static void Register(GameObject g) { all.Add(g); }
-		internal static IEnumerable<GameObject> AllObjects() { return all.Where(g => !g.destroyed).ToList(); }
+		internal static IEnumerable<GameObject> AllObjects() { return all.Where(g => !g.destroyed); }
 		/// <summary>Every object of the scene, active or not (the host's view of the hierarchy).</summary>
 		public static List<GameObject> AllSceneObjects() { return AllObjects().ToList(); }
 
@@ -215,7 +216,7 @@ namespace UnityEngine
 				{
 					foreach (Component c in t.gameObject.components.ToList()) DestroyComponent(c);
 					t.gameObject.destroyed = true;
-					all.Remove(t.gameObject);
+					compact = true;
 				}
 				if (g.transform.parent != null) g.transform.parent.children.Remove(g.transform);
 			}
@@ -235,7 +236,7 @@ namespace UnityEngine
 				Call(c, "OnDestroy");
 			}
 			c.destroyed = true;
-			alive.Remove(c);
+			compact = true;
 			invokes.RemoveAll(i => i.target == (object)c);
 		}
 
@@ -339,7 +340,7 @@ namespace UnityEngine
 			foreach (GameObject g in all.ToList()) g.destroyed = true;
 			foreach (Component c in alive) c.destroyed = true;
 			all.Clear(); alive.Clear(); awoken.Clear(); started.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
-			held.Clear(); down.Clear(); up.Clear(); contacts.Clear(); Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			held.Clear(); down.Clear(); up.Clear(); contacts.Clear(); staying.Clear(); startingToStay.Clear(); Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			loading = false; quitRequested = false; pointerTarget = null; typed = "";
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1;
 			PlayerPrefs.Reload();
@@ -365,6 +366,7 @@ namespace UnityEngine
 
 		static void DeliverContacts()
 		{
+			DeliverStays();
 			foreach (var c in contacts.ToList())
 			{
 				Collider ca = c.Key.GetComponent<Collider>(), cb = c.Value.GetComponent<Collider>();
@@ -373,9 +375,6 @@ namespace UnityEngine
 				{
 					Send(c.Key, "OnTriggerEnter", cb, false);
 					Send(c.Value, "OnTriggerEnter", ca, false);
-					// the two stay overlapped for this physics step
-					Send(c.Key, "OnTriggerStay", cb, false);
-					Send(c.Value, "OnTriggerStay", ca, false);
 				}
 				else
 				{
@@ -420,8 +419,10 @@ namespace UnityEngine
 			}
 			RunCoroutines(c => !c.endOfFrame && !c.fixedStep && c.readyFrame <= Time.frameCount);
 			foreach (Behaviour b in Live()) if (started.Contains(b)) Call(b, "LateUpdate");
+			foreach (Behaviour b in Live()) if (started.Contains(b)) Call(b, "OnGUI");
 			RunCoroutines(c => c.endOfFrame && c.readyFrame <= Time.frameCount);
 			foreach (var d in toDestroy.ToList()) if (d.Value <= Time.time + 1e-5f) { toDestroy.Remove(d); DestroyNow(d.Key); }
+			if (compact) { all.RemoveAll(g => g.destroyed); alive.RemoveAll(c => c.destroyed); compact = false; }
 			down.Clear(); up.Clear(); typed = "";
 			foreach (string k in held.Keys.ToList()) if (--held[k] <= 0) { held.Remove(k); up.Add(k); }
 		}

@@ -56,6 +56,10 @@ namespace UnityEngine
 
 	public static partial class Physics
 	{
+		// The colliders of active objects, gathered once a frame (again when the scene has been emptied).
+		static int castFrame = -1;
+		static Object[] castColliders = new Object[0];
+
 		// A ray from a point: it meets the nearest enabled collider of an active object on the mask's layers whose
 		// box it enters; a collider that the ray starts inside is not met, as in the engine.
 		static bool Cast(Vector3 origin, Vector3 direction, float maxDistance, int mask, out RaycastHit hit)
@@ -63,13 +67,21 @@ namespace UnityEngine
 			hit = default(RaycastHit);
 			Ray ray = new Ray(origin, direction);
 			bool any = false;
-			foreach (Object o in Object.FindObjectsOfType(typeof(Collider)))
+			if (castFrame != Time.frameCount || castColliders.Length == 0 || !castColliders[0]) { castFrame = Time.frameCount; castColliders = Object.FindObjectsOfType(typeof(Collider)); }
+			foreach (Object o in castColliders)
 			{
 				Collider c = (Collider)o;
-				if (!c.enabled || (mask & (1 << c.gameObject.layer)) == 0 || c.bounds.Contains(origin)) continue;
+				if (!c || !c.enabled || !c.gameObject.activeInHierarchy || (mask & (1 << c.gameObject.layer)) == 0 || c.bounds.Contains(origin)) continue;
 				if (c.Raycast(ray, out RaycastHit h, maxDistance) && (!any || h.distance < hit.distance)) { hit = h; any = true; }
 			}
 			return any;
 		}
+	}
+
+	public static partial class Resources
+	{
+		// The project's Resources folder: the assets that the host's scene puts there, by path (Load gives
+		// one of these, or a blank placeholder for any other path).
+		public static readonly System.Collections.Generic.Dictionary<string, Object> assets = new System.Collections.Generic.Dictionary<string, Object>();
 	}
 }

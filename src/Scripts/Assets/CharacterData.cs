@@ -509,6 +509,7 @@ public partial class CharacterData : MonoBehaviour
 	public virtual void Update ()
 	{
 		if (GlobalGameControls.inGameControls) { 
+			ClickPointButtons ();
 			if (!(activeCharacter.mP >= (activeCharacter.maxMP * GetManaRegMaxPercent ())) && !(manaRegenDelayCounter > 0) && aggroedNMEs == 0)
 				RegenMana ();
 			else if (!(manaRegenDelayCounter <= 0))

@@ -205,7 +205,6 @@ public partial class Inventory : MonoBehaviour
     
     public int ArrayFindItem(UnityScript.Lang.Array array, int iD)
     {
-        if (array.length == 1) return 0;
         for (int i = 0; i <= array.length - 1; i++)
         {
             if ((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(Boo.Lang.Runtime.RuntimeServices.GetProperty(array[i], "iD"), iD))) return i;

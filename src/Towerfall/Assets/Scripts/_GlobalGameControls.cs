@@ -212,6 +212,9 @@ public partial class GlobalGameControls : MonoBehaviour
 		yield return new WaitForSeconds(2);
 		
 		SetNewCharacterData(newCharData);
+		if(doingVeteranStart){
+			StartCoroutine(saveLoad.LoadActiveSavegame());	// the veteran goes on as himself; his inventory comes once the floor is there
+		}
 		yield return new WaitForSeconds(0.2f);
 		
 		ApplyActiveUserOptions(false);
@@ -227,6 +230,14 @@ public partial class GlobalGameControls : MonoBehaviour
 		while(mainMenuFunctions.storyScreenActive)
 		{
 			yield return new WaitForEndOfFrame();
+		}
+		
+		if(doingVeteranStart){
+			saveLoad.DoInvShitForVetStart();
+			characterData.activeCharacter.permadeath = newCharData.permadeath == 1;
+			characterData.activeCharacter.eZMode = newCharData.eZMode == 1;
+			doingVeteranStart = false;
+			StartCoroutine(BeginPlayWhenLoaded());	// no longer a finished character once he plays: saved so
 		}
 		
 		characterData.DoThingsForWhenLoadOrStartGame();
@@ -253,6 +264,8 @@ public partial class GlobalGameControls : MonoBehaviour
 		StartCoroutine(FadeToBlackCutoff(1));
 		
 		InitializeGameForLoading();
+		
+		StartCoroutine(FloorLoad());
 		
 		if(mustMakeNewFloorForOldSavegame){
 			StartCoroutine(SaveWhenLoaded());

@@ -1,0 +1,20 @@
+// The load game menu's art, in its plainest working form: a button texture for each savegame state
+// (0 current, 1 needs a new floor, 2 invalid version), the veteran badges (one per depth bracket), and the
+// slots' buttons placed in their slots.
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Scene
+	{
+		static partial void DataSaves(GlobalGameControls ggc)
+		{
+			LoadGameMenu lgm = mainMenu.GetComponent<MainMenu>().loadGame.GetComponent<LoadGameMenu>();
+			lgm.buttonTexByState = new[] { new Texture2D(1, 1) { name = "LoadSlotCurrent" }, new Texture2D(1, 1) { name = "LoadSlotNewFloor" }, new Texture2D(1, 1) { name = "LoadSlotInvalid" } };
+			lgm.badgePrefabs = new[] { Prefab("BadgeDepth0"), Prefab("BadgeDepth1"), Prefab("BadgeDepth2") };
+			// Each slot's load and delete buttons stand in the slot: the menu finds a button's slot by their parent.
+			for (int i = 0; i < lgm.slotParents.Length; i++)
+				lgm.buttonsLoad[i].transform.parent = lgm.buttonsDelete[i].transform.parent = lgm.slotParents[i].transform;
+		}
+	}
+}

@@ -1,0 +1,251 @@
+// Fighting on floor 1, played through the host: the player's weapon against an enemy (to its death, its XP
+// and its loot), a swing that meets nothing, an enemy's blow against the player, a spell; and the damage,
+// knockback and death rules that those rest on.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class FightTests
+	{
+		// ---- playing: commands, with the test's look at the game between them ----
+		sealed class Script : TextReader
+		{
+			readonly IEnumerator<string> lines;
+			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
+			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
+		}
+
+		static string Run(IEnumerable<string> script)
+		{
+			string saves = Application.persistentDataPath;
+			if (Directory.Exists(saves)) Directory.Delete(saves, true);
+			TextWriter before = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try { Host.Program.Run(new Script(script)); }
+			finally { Console.SetOut(before); }
+			return output.ToString();
+		}
+
+		static void NoExceptions(string output)
+		{
+			string[] thrown = output.Split('\n').Where(l => l.StartsWith("exception")).Distinct().ToArray();
+			Assert.True(thrown.Length == 0, string.Join("\n", thrown));
+		}
+
+		static CharacterData Character { get { return Play.Find<CharacterData>("GlobalFunctions"); } }
+		static ArmMove Arm { get { return Play.Find<ArmMove>("ArmStructure"); } }
+		static Transform Player { get { return Engine.FindAny("Player").transform; } }
+		static IEnumerable<EnemyGeneralBehaviour> Enemies { get { return Engine.FindAny("WorldEnemies").GetComponentsInChildren<EnemyGeneralBehaviour>(); } }
+
+		// A new game: floor 1, and the player on it.
+		static IEnumerable<string> NewGame()
+		{
+			return new[] { "wait 10", "click ButtonNewGame", "wait 2", "click NameField", "type Bob", "click ButtonStart", "wait 300", "key Space", "wait 20" };
+		}
+
+		// The start chest's weapon: picked up, put on hotkey 1, equipped, and drawn with the hotkey.
+		static IEnumerable<string> Armed(bool bossFloor = false)
+		{
+			if (bossFloor) yield return "key F2";
+			foreach (string c in NewGame()) yield return c;
+			yield return "click PlayerCell(Clone)/playerStartChest/Lid";
+			yield return "key Interact";
+			yield return "wait 2";
+			ItemInstance weapon = WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().First();
+			yield return "click " + weapon.@object.name + "/BillboardStructure/sprite";
+			yield return "key Interact";
+			yield return "key Inventory";
+			Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.name == weapon.item.name).position;
+			yield return "click Square" + square.x + "_" + square.y;
+			yield return "click HotkeyNumber1";
+			yield return "click Square" + square.x + "_" + square.y;
+			yield return "click EquipmentSlot3";
+			yield return "key Inventory";
+			yield return "key Hotkey 1 1";
+			yield return "wait 100";
+		}
+
+		// Turns the player towards the target with the mouse (Mouse X held turns right, a step a frame).
+		static IEnumerable<string> TurnTo(Vector3 target)
+		{
+			Vector3 to = target - Player.position;
+			float angle = Mathf.Atan2(Vector3.Cross(Player.forward, to).y, Vector3.Dot(Player.forward, to)) * Mathf.Rad2Deg;
+			int frames = Mathf.RoundToInt(Mathf.Repeat(angle, 360) / Player.GetComponent<MouseLook>().sensitivityX);
+			if (frames > 0) yield return "key Mouse X " + frames;
+		}
+
+		// Turns and walks (w) until within `range` of the target.
+		static IEnumerable<string> WalkTo(Vector3 target, float range)
+		{
+			for (int tries = 0; tries < 8; tries++)
+			{
+				Vector3 to = target - Player.position;
+				to.y = 0;
+				if (to.magnitude <= range) yield break;
+				foreach (string c in TurnTo(target)) yield return c;
+				yield return "key w " + Mathf.Max(1, Mathf.CeilToInt((to.magnitude - range * 0.8f) / (Play.Find<GlobalGameControls>("GlobalFunctions").walkSpeed * Time.fixedDeltaTime)));
+			}
+		}
+
+		// An enemy of the floor's kind, made and spawned before the player (at `distance`, facing it) as the floor does
+		// when the player comes near one of its enemy markers (EnemyFunctions.CreateAndSpawn).
+		static EnemyGeneralBehaviour EnemyAhead(float distance)
+		{
+			EnemyType rat = Controls.enemyArrays.enemyTypesPremade[0];
+			Vector3 at = Player.position + Player.forward * distance;
+			WorldNMEMarker marker = new WorldNMEMarker { enemyType = rat, position = new Vector3(at.x, rat.floorLevel, at.z), eulerAngles = Player.eulerAngles + new Vector3(0, 180, 0), mageType = -1, roomIndex = -1 };
+			Play.Find<EnemyFunctions>("GlobalFunctions").CreateAndSpawn(marker);
+			return marker.nMEInstance.gameObject.GetComponent<EnemyGeneralBehaviour>();
+		}
+
+		static GlobalGameControls Controls { get { return Play.Find<GlobalGameControls>("GlobalFunctions"); } }
+
+		// A swing of the drawn weapon that meets the enemy's body while the blade's hit window is open.
+		static IEnumerable<string> SwingAt(string body, int recovery = 70)
+		{
+			yield return "key Attack 2";
+			yield return "wait 8";
+			yield return "touch " + Arm.weaponColliders.First(c => c.activeSelf).name + " " + body;
+			yield return "wait " + recovery;
+		}
+
+		// ---- the jobs ----
+
+		[Fact]
+		public void AWeaponKillsAnEnemyForItsXPAndLoot()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			int xpBefore = 0, itemsBefore = 0;
+			List<float> hp = new List<float>();
+			string output = Run(Fight());
+			IEnumerable<string> Fight()
+			{
+				foreach (string c in Armed()) yield return c;
+				enemy = EnemyAhead(100);
+				yield return "wait 2";
+				xpBefore = Character.activeCharacter.xP;
+				itemsBefore = WorldFunctions.activeFloor.worldItems.length;
+				for (int i = 0; i < 30 && !enemy.dying; i++)
+				{
+					foreach (string c in SwingAt(enemy.name + "/Body")) yield return c;
+					hp.Add(enemy.instance.hP);
+				}
+				yield return "wait 50";
+			}
+			NoExceptions(output);
+			Assert.True(hp[0] < enemy.instance.maxHP && hp.Zip(hp.Skip(1)).All(p => p.Second < p.First) && hp.Last() <= 0, string.Join(" ", hp));
+			Assert.True(enemy.instance.dead && enemy.instance.worldNMEMarker.dead);
+			Assert.True(Character.activeCharacter.xP > xpBefore);
+			Assert.True(WorldFunctions.activeFloor.worldItems.length > itemsBefore);
+			Assert.NotNull(Engine.FindAny("WorldEnemies/RatCorpse(Clone)"));
+		}
+
+		[Fact]
+		public void TheSpiderBossIsFoughtToItsEnd()
+		{
+			SpiderBossBehaviour spider = null;
+			List<float> bar = new List<float>();
+			int xpBefore = 0, itemsBefore = 0;
+			string output = Run(Fight());
+			IEnumerable<string> Fight()
+			{
+				foreach (string c in Armed(bossFloor: true)) yield return c;
+				spider = UnityEngine.Object.FindObjectOfType<SpiderBossBehaviour>();
+				foreach (string c in WalkTo(spider.areaMiddleTrans.position, 130)) yield return c;
+				yield return "touch Player SpiderBossRoom(Clone)/Entrance";
+				yield return "wait 100";
+				xpBefore = Character.activeCharacter.xP;
+				itemsBefore = WorldFunctions.activeFloor.worldItems.length;
+				for (int i = 0; i < 20 && GlobalGameControls.spiderBossActive; i++)
+				{
+					foreach (string c in SwingAt("SpiderBossRoom(Clone)/SpiderBoss/Body", 20)) yield return c;
+					bar.Add(Controls.bossHPBarScript.targetFill);
+				}
+				yield return "wait 400";
+			}
+			NoExceptions(output);
+			Assert.True(bar.Count >= 2 && bar.Zip(bar.Skip(1)).All(p => p.Second < p.First) && bar.Last() == 0, string.Join(" ", bar));
+			Assert.False(GlobalGameControls.spiderBossActive);
+			Assert.True(Character.activeCharacter.xP > xpBefore && WorldFunctions.activeFloor.worldItems.length > itemsBefore);
+			Assert.True(spider.wayOutLights.activeSelf);
+			Assert.Equal(-104, Mathf.DeltaAngle(0, spider.doorOut.localEulerAngles.y), 1);
+		}
+
+		[Fact]
+		public void ASwingThatMeetsNothingHurtsNoOne()
+		{
+			bool windowOpened = false;
+			string output = Run(Swing());
+			IEnumerable<string> Swing()
+			{
+				foreach (string c in Armed()) yield return c;
+				yield return "key Attack 2";
+				for (int i = 0; i < 10; i++) { yield return "wait 1"; windowOpened |= ArmMove.swinging; }
+				yield return "wait 30";
+			}
+			NoExceptions(output);
+			Assert.True(windowOpened);
+			Assert.False(ArmMove.swinging || Arm.simpleSwingInProgress || Arm.hitSomeoneThisSwing);
+			Assert.True(Arm.isInMeleeReadyAnimation);
+			Assert.All(Enemies, e => Assert.Equal(e.instance.maxHP, e.instance.hP));
+		}
+
+		[Fact]
+		public void ASpellHitsAnEnemy()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			string output = Run(Cast());
+			IEnumerable<string> Cast()
+			{
+				foreach (string c in Armed()) yield return c;
+				// A wand: the game's own testing wands, laid before the player, one picked up, put on hotkey 2, equipped,
+				// and drawn in the weapon's place with its hotkey.
+				Play.Find<ItemFunctions>("GlobalFunctions").MakeWandsForTesting();
+				ItemInstance wand = WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().Last(i => i.item.type == 4 && i.item.damageType != 1);	// not the kinetic blast (it pushes)
+				yield return "click " + wand.@object.name + "/BillboardStructure/sprite";
+				yield return "key Interact";
+				yield return "key Inventory";
+				Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4).position;
+				yield return "click Square" + square.x + "_" + square.y;
+				yield return "click HotkeyNumber2";
+				yield return "click Square" + square.x + "_" + square.y;
+				yield return "click EquipmentSlot6";
+				yield return "key Inventory";
+				yield return "key Hotkey 2 1";
+				yield return "wait 200";
+				enemy = EnemyAhead(150);
+				yield return "wait 2";
+				yield return "key Attack " + (wand.item.damageType == 2 ? 30 : 1);	// the arcane bolt is charged while the button is held
+				// A projectile flies to the enemy (the engine's physics would carry it): its contact with the enemy.
+				GameObject shot = Play.Find<MagicShooter>("ArmStructure").shotPrefabs.Select(p => Engine.FindAny(p.name + "(Clone)")).FirstOrDefault(g => g != null);
+				if (shot) yield return "touch " + shot.name + " " + enemy.name + "/Body";
+				yield return "wait 20";
+			}
+			NoExceptions(output);
+			Assert.Equal(-2, Arm.sheathed);
+			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+		}
+
+		[Fact]
+		public void AnEnemyHitsThePlayer()
+		{
+			float hpBefore = 0;
+			string output = Run(Meet());
+			IEnumerable<string> Meet()
+			{
+				foreach (string c in NewGame()) yield return c;
+				EnemyAhead(150);
+				hpBefore = Character.activeCharacter.hP;
+				for (int i = 0; i < 30 && Character.activeCharacter.hP == hpBefore; i++) yield return "wait 10";
+			}
+			NoExceptions(output);
+			Assert.True(Character.activeCharacter.hP < hpBefore);
+		}
+	}
+}
