@@ -1,6 +1,7 @@
 // The character's data that the inspector would hold, in its plainest working form: the six races (heads,
 // colours, start attributes, story texts), the skill trees, the start character, and the objects of the
-// character creation, the loading screen and the story screen that the new-game path reads.
+// character creation, the loading screen and the story screen that the new-game path reads; and the character in
+// play (CharacterInPlay): levels, points, quests, poison and death.
 using UnityEngine;
 
 namespace Host
@@ -155,9 +156,9 @@ namespace Host
 			keyboard.popUpPrefab = Prefab("PopUp", typeof(GUIText));
 			keyboard.popUpsParent = Obj("PopUps", hud.transform).transform;
 
-			// The quests, by the index that their events trigger (CharacterData.TriggerQuest): the first floor gives
-			// the trap quest (5: kill enemies with traps); a quest's reward is money (questRewardTypeChances: skill,
-			// item, attribute points, money) and its experience.
+			// The quests, by the index that their events trigger (CharacterData.TriggerQuest; 4 has none in the source):
+			// the floors give only the trap quest (5: kill two enemies with traps); a quest's reward is money
+			// (questRewardTypeChances: skill, item, attribute points, money) and its experience.
 			string[] questTexts = { "BURN §VAL0§ ENEMIES TO DEATH.", "SPIKE §VAL0§ ENEMIES.", "KILL §VAL0§ ENEMIES WITH FIRE.",
 				"CLEAR A CHALLENGE ROOM IN §VAL0§ SECONDS.", "", "KILL §VAL0§ ENEMIES WITH TRAPS." };
 			cd.quests = new Quest[questTexts.Length];

@@ -1,8 +1,8 @@
 // The fight's data that the inspector would hold, in its plainest working form: one plain sprite melee enemy
-// type (the rat: a flip-book sprite, a body and a head collider, an attack box, a corpse), the gold blob,
-// EnemyFunctions' scene fields, and the player's side of the fight: the weapon colliders of the arm, the
-// weapon points, the blood spatters and the sounds that a blow plays.
-using System;
+// type (the rat: a flip-book sprite, a body and a head collider, an attack box, a corpse) in every slot the floors
+// draw from, the gold blob, EnemyFunctions' scene fields, the spider boss's room (the resource its floor is built
+// from), and the player's side: the arm's swing (its animator controller and clips, ArmClips), the weapon
+// colliders and points, the wand's spell prefabs, the blood spatters and the sounds that a fight plays.
 using System.Linq;
 using UnityEngine;
 
@@ -98,6 +98,8 @@ namespace Host
 			shooter.shotPrefabs[3].GetComponent<FireballPayload>().explosionPrefab = explosion;
 			shooter.muzzleFlashPrefabs = Enumerable.Range(0, 6).Select(i => new gameObjects { array = new[] { Prefab("MuzzleFlash" + i, typeof(ParticleSystem)) } }).ToArray();
 			shooter.arcaneMuzzleFlash = Prefab("ArcaneMuzzleFlash");
+			shooter.lightningBoltPrefabs = new[] { Bolt("LightningBoltShort"), Bolt("LightningBoltLong") };
+			shooter.chainLightningFlashAndAudioPrefab = Prefab("ChainLightningFlash", typeof(AudioSource));
 			shooter.loadParticlePrefabs = Enumerable.Range(0, 6).Select(i => Prefab("LoadParticles" + i, typeof(ParticleSystem))).ToArray();
 
 			// The sounds a fight plays (the game's and each race's): six blank clips in each list that the code draws from (at random, or by the spell's kind).
@@ -154,9 +156,9 @@ namespace Host
 					animations = new[] { new anim_character.SpriteAnimation { fps = 8, frames = set == "attack" ? 6 : 4, textures = new Texture[0] } },
 				}).ToArray();
 
-			GameObject body = Part("Body", root, new Vector3(0, 0, 0), new Vector3(30, 60, 30), false);
-			body.tag = "nmeDmgCollMain";
-			GameObject head = Part("Head", root, new Vector3(0, 25, 0), new Vector3(20, 20, 20), true);
+			GameObject blood = Spatter(name + "BloodSlash");
+			GameObject body = Part("Body", root, new Vector3(0, 0, 0), new Vector3(30, 60, 30), false, blood);
+			GameObject head = Part("Head", root, new Vector3(0, 25, 0), new Vector3(20, 20, 20), true, blood);
 			egb.colliderObjects = new[] { body, head };
 			egb.headColliderObject = egb.headCollider = head;
 
@@ -202,9 +204,9 @@ namespace Host
 			sbb.charCont.radius = 40;
 			sbb.aS = spider.AddComponent<AudioSource>();
 			sbb.aSLandSound = Obj("LandSound", spider.transform).AddComponent<AudioSource>();
-			GameObject body = Part("Body", spider, Vector3.zero, new Vector3(80, 80, 80), false);
-			body.tag = "nmeDmgCollMain";
-			Part("Head", spider, new Vector3(0, 30, 40), new Vector3(30, 30, 30), true);
+			GameObject blood = Spatter("SpiderBloodSlash");
+			Part("Body", spider, Vector3.zero, new Vector3(80, 80, 80), false, blood);
+			Part("Head", spider, new Vector3(0, 30, 40), new Vector3(30, 30, 30), true, blood);
 			sbb.attackBox = Obj("AttackBox", spider.transform);
 			sbb.attackBox.transform.localPosition = new Vector3(0, 0, 90);
 			BoxCollider box = sbb.attackBox.AddComponent<BoxCollider>();
@@ -251,18 +253,20 @@ namespace Host
 			return room;
 		}
 
-		// A collider of the enemy that the player's weapon and spells meet (layer 16: the enemies').
-		static GameObject Part(string name, GameObject root, Vector3 at, Vector3 size, bool head)
+		// A collider of the enemy that the player's weapon and spells meet (layer 16: the enemies'; the body is the
+		// main one, that a kinetic blast pushes).
+		static GameObject Part(string name, GameObject root, Vector3 at, Vector3 size, bool head, GameObject blood)
 		{
 			GameObject g = Obj(name, root.transform);
 			g.layer = 16;
+			if (!head) g.tag = "nmeDmgCollMain";
 			g.transform.localPosition = at;
 			g.AddComponent<BoxCollider>().size = size;
 			g.AddComponent<Rigidbody>().isKinematic = true;
 			EnemyColliderScript ecs = g.AddComponent<EnemyColliderScript>();
 			ecs.enemyBaseObject = root;
 			ecs.head = head;
-			ecs.bloodSpatters = new[] { Spatter(root.name + "BloodSlash") };
+			ecs.bloodSpatters = new[] { blood };
 			ecs.bloodSpatterNoSlash = ecs.bloodSpatterBlunt = ecs.bloodSpatter = ecs.bloodSpatters[0];
 			return g;
 		}
@@ -278,19 +282,21 @@ namespace Host
 			string state;
 			bool opened, closed;
 
-			void Awake() { Play("Ready", Animator.StringToHash("MeleeReadyActual"), 1); }
+			void Awake() { Ready(); }
+
+			void Ready() { Play("Ready", Animator.StringToHash("MeleeReadyActual"), 1); }
 
 			void Update()
 			{
 				if (state == "Ready" && (Take("StartChargeLongsword") | Take("StartChargeAxe") | Take("StartChargeMace"))) Play("Charge", 0, 1);
-				else if (state == "Charge" && Take("ChargeBreak")) Awake();
+				else if (state == "Charge" && Take("ChargeBreak")) Ready();
 				else if (state == "Charge" && animator.GetBool("LetGoOfButton")) Play("Swing", 0, swingLength);
 				else if (state == "Swing")
 				{
 					float t = animator.currentStateInfo.normalizedTime;
 					if (!opened && t >= hitOpens) { opened = true; receiver.SendMessage("StartDoingSwing"); }
 					if (!closed && t >= hitCloses) { closed = true; receiver.SendMessage("StopDoingSwing"); }
-					if (t >= 1) Awake();
+					if (t >= 1) Ready();
 				}
 			}
 
@@ -319,6 +325,14 @@ namespace Host
 			payload.wakeGO.AddComponent<ParticleSystem>();
 			payload.wakeSelfDestruct = payload.wakeGO.AddComponent<SelfDestructTimed>();
 			payload.wakeSelfDestruct.enabled = false;
+			return g;
+		}
+
+		// A lightning bolt: a stretched strip (its first child carries the look).
+		static GameObject Bolt(string name)
+		{
+			GameObject g = Prefab(name, typeof(LineRenderer));
+			Obj("Strip", g.transform).AddComponent<MeshRenderer>();
 			return g;
 		}
 

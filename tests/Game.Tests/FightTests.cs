@@ -80,9 +80,11 @@ namespace Game.Tests
 			if (frames > 0) yield return "key Mouse X " + frames;
 		}
 
-		// Turns and walks (w) until within `range` of the target.
+		// Turns and walks (w) until within `range` of the target (first letting go of a lock-on, which turns the player
+		// towards its target every frame: the scene's inspector leaves a placeholder in KeyboardInterface.lockOnTarget).
 		static IEnumerable<string> WalkTo(Vector3 target, float range)
 		{
+			if (Play.Find<KeyboardInterface>("HUD").lockOnTarget) yield return "key Lock On 1";
 			for (int tries = 0; tries < 8; tries++)
 			{
 				Vector3 to = target - Player.position;
@@ -246,6 +248,116 @@ namespace Game.Tests
 			}
 			NoExceptions(output);
 			Assert.True(Character.activeCharacter.hP < hpBefore);
+		}
+
+		// ---- the rules the jobs rest on ----
+
+		// Damage: an enemy's numbers come from its type by the game's curves; a blow takes the player's melee damage
+		// off its HP, but not a second blow within its hit recovery; the player's damage taken is lessened by armour,
+		// never below the least damage.
+		[Fact]
+		public void DamageFollowsTheEnemysTypeAndTheHitRecovery()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			float[] hp = new float[4];
+			float minDmg = 0, armourDmg = 0, plainDmg = 0;
+			string output = Run(Rules());
+			IEnumerable<string> Rules()
+			{
+				foreach (string c in NewGame()) yield return c;
+				enemy = EnemyAhead(400);
+				yield return "wait 2";
+				hp[0] = enemy.instance.hP;
+				enemy.TakeMeleeHit(enemy.transform.position);
+				hp[1] = enemy.instance.hP;
+				enemy.TakeMeleeHit(enemy.transform.position);
+				hp[2] = enemy.instance.hP;
+				yield return "wait 62";
+				enemy.TakeMeleeHit(enemy.transform.position);
+				hp[3] = enemy.instance.hP;
+				CharacterData cd = Character;
+				float before = cd.activeCharacter.hP;
+				cd.TakeDmg(10, false, 0);
+				plainDmg = before - cd.activeCharacter.hP;
+				cd.activeCharacter.arm = 1000;
+				before = cd.activeCharacter.hP;
+				cd.TakeDmg(10, false, 0);
+				armourDmg = before - cd.activeCharacter.hP;
+				minDmg = cd.GetMinDmg();
+			}
+			NoExceptions(output);
+			GlobalGameControls g = Controls;
+			EnemyType rat = g.enemyArrays.enemyTypesPremade[0];
+			Assert.Equal(g.GetCurveAt(g.nMEBaseHP * rat.baseHP) * g.GetDifficultyMulti(), enemy.instance.maxHP, 3);
+			Assert.Equal(g.GetCurveAt(rat.protoBaseDmg) * g.GetDifficultyMultiForNMEDmg() * 0.5f, enemy.instance.baseDmg, 3);
+			Assert.Equal(enemy.instance.maxHP, hp[0]);
+			Assert.True(hp[1] < hp[0] && hp[2] == hp[1] && hp[3] < hp[2], string.Join(" ", hp));
+			Assert.Equal(10, plainDmg, 3);
+			Assert.Equal(minDmg, armourDmg, 3);
+			Assert.True(minDmg < 10);
+		}
+
+		// Knockback: the enemy is pushed straight away from where the blow came from, the whole strength over its
+		// knockback steps; an enemy immune to knockback stays where it is.
+		[Fact]
+		public void KnockbackPushesAwayUnlessImmune()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			Vector3 from = Vector3.zero, start = Vector3.zero, pushed = Vector3.zero, immune = Vector3.zero;
+			string output = Run(Rules());
+			IEnumerable<string> Rules()
+			{
+				foreach (string c in NewGame()) yield return c;
+				enemy = EnemyAhead(400);
+				yield return "wait 2";
+				start = enemy.transform.position;
+				from = start + new Vector3(-100, 50, 0);
+				enemy.StartCoroutine(enemy.directedKnockback(3, 60, from));
+				yield return "wait " + (enemy.baseKnockbackSteps + 2);
+				pushed = enemy.transform.position;
+				enemy.immuneToKnockback = true;
+				enemy.StartCoroutine(enemy.directedKnockback(3, 60, from));
+				yield return "wait " + (enemy.baseKnockbackSteps + 2);
+				immune = enemy.transform.position;
+			}
+			NoExceptions(output);
+			Assert.Equal(3 * enemy.baseKnockbackSteps, pushed.x - start.x, 2);
+			Assert.Equal(start.z, pushed.z, 2);
+			Assert.Equal(pushed, immune);
+		}
+
+		// Death: the blow that takes the last HP kills the enemy once (its marker remembers it dead, its loot and the
+		// XP for its kind are given once), further blows do nothing, and its corpse takes its place.
+		[Fact]
+		public void AnEnemyDiesOnceAndLeavesItsCorpse()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			int xpYield = 0, items0 = 0, items1 = 0, items2 = 0;
+			string[] xpTexts = null;
+			string output = Run(Rules());
+			IEnumerable<string> Rules()
+			{
+				foreach (string c in NewGame()) yield return c;
+				enemy = EnemyAhead(400);
+				yield return "wait 2";
+				xpYield = (int)Controls.GetXPYield(enemy.instance.enemyType.baseXP * Controls.nMEXPMulti);
+				items0 = WorldFunctions.activeFloor.worldItems.length;
+				enemy.instance.hP = 0.01f;
+				enemy.TakeMeleeHit(enemy.transform.position);
+				items1 = WorldFunctions.activeFloor.worldItems.length;
+				enemy.TakeRangedHit(enemy.transform.position, Vector3.forward, Character.GetRangedDmg(), true);
+				enemy.Die(0, false);
+				items2 = WorldFunctions.activeFloor.worldItems.length;
+				xpTexts = UnityEngine.Object.FindObjectsOfType(typeof(GUIText)).Cast<GUIText>().Select(t => t.text).Where(t => t.EndsWith(" XP")).ToArray();
+				yield return "wait 60";
+			}
+			NoExceptions(output);
+			Assert.True(enemy.instance.dead && enemy.instance.worldNMEMarker.dead);
+			Assert.Equal(new[] { "+" + xpYield + " XP" }, xpTexts);
+			Assert.True(items1 > items0);
+			Assert.Equal(items1, items2);
+			Assert.True(enemy == null);
+			Assert.NotNull(Engine.FindAny("WorldEnemies/RatCorpse(Clone)"));
 		}
 	}
 }
