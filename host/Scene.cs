@@ -110,6 +110,7 @@ namespace Host
 			Data(ggc);
 
 			Inspector.FillAll();
+			keyboardInterface.lockOnTarget = null; // a target the game sets when it locks on: none in the scene
 			Engine.EndScene();
 		}
 

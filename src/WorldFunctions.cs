@@ -310,9 +310,8 @@ public partial class WorldFunctions : MonoBehaviour
         }
         else if (activeWorld.floors[characterData.activeCharacter.floor] != generatedFloor)
         {
-            // a saved floor: made again from its seed (LoadActiveFloor builds from the generator's grids)
+            // the layout's grids are the generator's (not saved): made again from the seed; the floor itself is the saved one
             GenerateNewFloor(activeWorld.parameters, characterData.activeCharacter.floor, ((Floor)activeWorld.floors[characterData.activeCharacter.floor]).seed);
-            activeWorld.floors[characterData.activeCharacter.floor] = generatedFloor;
         }
         yield return (object)StartCoroutine_Auto(LoadActiveFloor(ascending: true));
     }

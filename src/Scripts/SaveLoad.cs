@@ -291,6 +291,7 @@ public class SaveLoad : MonoBehaviour
 		FindData(itemArrays, "items", true);
 		FindData(enemyArrays, "enemies", true);
 		FindData(worldArrays, "world", true);
+		FindData(worldFunctions.artSecRoomDetailTypes, "secretRooms", false);   // the generator's own room types (a floor's secret room)
 		FindData(characterData.races, "races", false);
 	}
 	

@@ -1,6 +1,6 @@
 // Fighting on floor 1, played through the host: the player's weapon against an enemy (to its death, its XP
-// and its loot), a swing that meets nothing, an enemy's blow against the player, a spell; and the damage,
-// knockback and death rules that those rest on.
+// and its loot), a swing that meets nothing, an enemy's blow against the player, a spell, the spider boss fought
+// to its end; and the damage, knockback and death rules that those rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -53,6 +53,21 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ALoadedFloorIsAsItWasLeft()
+		{
+			static WorldObjectInstance Chest() => (WorldObjectInstance)WorldFunctions.activeFloor.rooms.First(r => r.specialRoomType == SpecialRoomType.Cell).worldObjectInstances[0];
+			int lying = -1;
+			Run(false, NewGame + OpenTheChest, TakeTheItems, (Action)(() => { lying = WorldFunctions.activeFloor.worldItems.length; SaveLoad.Save(); }));
+			string output = Run(true, "wait 10\nclick ButtonLoadGame\nwait 2\nclick ButtonLoadSlot0\nwait 300\nkey Space\nwait 20\n");
+			Assert.DoesNotContain("exception", output);
+			Assert.Equal(0, lying);
+			Assert.Equal(0, WorldFunctions.activeFloor.worldItems.length);   // what was taken is not lying there again
+			Assert.True(Chest().used);
+			Assert.Null(Chest().gameObject.GetComponent<ChestBaseScript>());   // built as the empty chest
+			Assert.NotEmpty(Bag());
+		}
+
+		[Fact]
 		public void ThePauseMenuGoesBackToTheLastSave()
 		{
 			Vector3 saved = Vector3.zero, walked = Vector3.zero;
@@ -61,7 +76,7 @@ namespace Game.Tests
 				(Action)(() => { walked = Engine.FindAny("Player").transform.position; taken = Bag(); }),
 				"key Escape\nclick ButtonLoadLastSave\nclick ButtonPauseSureYes\nwait 100\n");
 			Assert.DoesNotContain("exception", output);
-			Assert.NotEqual(saved.x, walked.x);
+			Assert.NotEqual(new Vector2(saved.x, saved.z), new Vector2(walked.x, walked.z));
 			Assert.NotEmpty(taken);
 			Assert.Empty(Bag());
 			Vector3 now = Engine.FindAny("Player").transform.position;

@@ -8,7 +8,6 @@ using Array = UnityScript.Lang.Array;
 [Serializable]
 public class WorldObjectInstance
 {
-    [NonSerialized]
     public WorldObject worldObject;
 
     public int worldObjectIndex;
