@@ -27,6 +27,7 @@ namespace Host
 			DataEnemies(ggc);
 			DataHUD(ggc);
 			DataSaves(ggc);
+			DataEnding(ggc);
 			CharacterInPlay(ggc);   // DataCharacter.cs: the character's parts on the HUD, the inventory's and the world's
 			ggc.characterCreation.hUDCam = ggc.hUDCam;   // the character creation is seen by the HUD camera (DataHUD.cs)
 		}
@@ -37,5 +38,6 @@ namespace Host
 		static partial void DataEnemies(GlobalGameControls ggc);
 		static partial void DataHUD(GlobalGameControls ggc);
 		static partial void DataSaves(GlobalGameControls ggc);
+		static partial void DataEnding(GlobalGameControls ggc);
 	}
 }

@@ -71,6 +71,21 @@ namespace Host
 				armMove.weaponColliders[i] = c;
 			}
 
+			// The blade's projectile deflector (layer 26): an enemy's bolt that meets it while the player swings or parries
+			// is turned away (with the skill learnt).
+			GameObject deflector = Obj("ProjectileDeflector", armMove.upperArmStructure.transform);
+			deflector.layer = 26;
+			deflector.AddComponent<BoxCollider>().size = new Vector3(60, 60, 60);
+			deflector.AddComponent<ProjectileDeflectorScript>().globalFunctions = globalFunctions;
+
+			// The player's damage collider (the player's layer): a bolt that hits it flashes the screen's edge on the side
+			// it came from (by its angle from the player's forward: 1 front, 2 side, 3 back), the flash rising and fading.
+			PlayerDamageColliderScript pdcs = ggc.playerDamageColliderScript;
+			pdcs.gameObject.layer = 9;
+			pdcs.gameObject.AddComponent<CapsuleCollider>().height = 60;
+			pdcs.angleToSideCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(90, 2), new Keyframe(180, 3));
+			pdcs.takeHitGfxCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
+
 			// The skills' later stages that a fight's numbers read (the combo's time, the weapon skills' bonuses):
 			// each skill has four, those after the first from rank 1 on (nothing at rank 0).
 			foreach (SkillTree tree in ggc.skillArrays.trees)
@@ -98,9 +113,27 @@ namespace Host
 			shooter.shotPrefabs[3].GetComponent<FireballPayload>().explosionPrefab = explosion;
 			shooter.muzzleFlashPrefabs = Enumerable.Range(0, 6).Select(i => new gameObjects { array = new[] { Prefab("MuzzleFlash" + i, typeof(ParticleSystem)) } }).ToArray();
 			shooter.arcaneMuzzleFlash = Prefab("ArcaneMuzzleFlash");
+			shooter.impactsMetal = Enumerable.Range(0, 6).Select(i => Prefab("ImpactMetal" + i)).ToArray();	// what a shot leaves on a prop (no physic material)
 			shooter.lightningBoltPrefabs = new[] { Bolt("LightningBoltShort"), Bolt("LightningBoltLong") };
 			shooter.chainLightningFlashAndAudioPrefab = Prefab("ChainLightningFlash", typeof(AudioSource));
 			shooter.loadParticlePrefabs = Enumerable.Range(0, 6).Select(i => Prefab("LoadParticles" + i, typeof(ParticleSystem))).ToArray();
+
+			// The props that blows and spells break (level art, laid in the dungeon's rooms): a crate (DestructibleUniversal,
+			// its collider carrying DestructibleForCollider) and an explosive barrel, on the physics props' layer.
+			GameObject crate = Prefab("BreakableCrate", typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource), typeof(DestructibleUniversal), typeof(DestructibleForCollider));
+			DestructibleUniversal du = crate.GetComponent<DestructibleUniversal>();
+			du.brokenPrefab = Prefab("BreakableCrateBroken");
+			du.audioSource = crate.GetComponent<AudioSource>();
+			crate.GetComponent<DestructibleForCollider>().mainScript = du;
+			GameObject barrel = Prefab("ExplosiveBarrel", typeof(BoxCollider), typeof(Rigidbody), typeof(AudioSource), typeof(ExplosiveBarrel));
+			ExplosiveBarrel eb = barrel.GetComponent<ExplosiveBarrel>();
+			eb.destructible = true;
+			eb.brokenPrefab = Prefab("ExplosiveBarrelBroken");
+			eb.explosionPrefab = Prefab("BarrelExplosion");
+			eb.hitAudio = barrel.GetComponent<AudioSource>();
+			crate.layer = barrel.layer = 14;
+			du.hP = eb.hP = 0.05f;	// flimsy: one shot of a floor-1 wand breaks them
+			crate.GetComponent<BoxCollider>().size = barrel.GetComponent<BoxCollider>().size = new Vector3(50, 200, 50);
 
 			// The sounds a fight plays (the game's and each race's): six blank clips in each list that the code draws from (at random, or by the spell's kind).
 			Clips(ggc.sounds = ggc.sounds ?? new GameSounds());
@@ -272,7 +305,7 @@ namespace Host
 		}
 
 		/// <summary>The arm's animator controller and clips (art): the ready stance (tagged MeleeReadyActual), the
-		/// charge that a StartCharge trigger enters, and the swing that letting go of the button plays, whose
+		/// charge that a StartCharge trigger enters (held to its end, the arm is in the charged state), and the swing that letting go of the button plays, whose
 		/// events open and close the blade's hit window; when the swing clip ends the arm is ready again.</summary>
 		public class ArmClips : MonoBehaviour
 		{
@@ -291,6 +324,7 @@ namespace Host
 				if (state == "Ready" && (Take("StartChargeLongsword") | Take("StartChargeAxe") | Take("StartChargeMace"))) Play("Charge", 0, 1);
 				else if (state == "Charge" && Take("ChargeBreak")) Ready();
 				else if (state == "Charge" && animator.GetBool("LetGoOfButton")) Play("Swing", 0, swingLength);
+				else if (state == "Charge" && animator.currentStateInfo.normalizedTime >= 1) receiver.GetComponent<ArmMove>().isInChargedState = true;	// the charge held to its end
 				else if (state == "Swing")
 				{
 					float t = animator.currentStateInfo.normalizedTime;

@@ -117,6 +117,28 @@ namespace Game.Tests
 			yield return "wait " + recovery;
 		}
 
+		// A wand: the game's own testing wands, laid before the player, one picked up, put on hotkey 2, equipped,
+		// and drawn in the weapon's place with its hotkey.
+		// (The wands' kinds are random: more are made until one of the kind asked for is there.)
+		static IEnumerable<string> WandDrawn(Func<Item, bool> kind)
+		{
+			foreach (string c in Armed()) yield return c;
+			Func<ItemInstance> find = () => WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().LastOrDefault(i => i.item.type == 4 && kind(i.item));
+			while (find() == null) Play.Find<ItemFunctions>("GlobalFunctions").MakeWandsForTesting();
+			ItemInstance wand = find();
+			yield return "click " + wand.@object.name + "/BillboardStructure/sprite";
+			yield return "key Interact";
+			yield return "key Inventory";
+			Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4).position;
+			yield return "click Square" + square.x + "_" + square.y;
+			yield return "click HotkeyNumber2";
+			yield return "click Square" + square.x + "_" + square.y;
+			yield return "click EquipmentSlot6";
+			yield return "key Inventory";
+			yield return "key Hotkey 2 1";
+			yield return "wait 200";
+		}
+
 		// ---- the jobs ----
 
 		[Fact]
@@ -205,22 +227,8 @@ namespace Game.Tests
 			string output = Run(Cast());
 			IEnumerable<string> Cast()
 			{
-				foreach (string c in Armed()) yield return c;
-				// A wand: the game's own testing wands, laid before the player, one picked up, put on hotkey 2, equipped,
-				// and drawn in the weapon's place with its hotkey.
-				Play.Find<ItemFunctions>("GlobalFunctions").MakeWandsForTesting();
-				ItemInstance wand = WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().Last(i => i.item.type == 4 && i.item.damageType != 1);	// not the kinetic blast (it pushes)
-				yield return "click " + wand.@object.name + "/BillboardStructure/sprite";
-				yield return "key Interact";
-				yield return "key Inventory";
-				Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4).position;
-				yield return "click Square" + square.x + "_" + square.y;
-				yield return "click HotkeyNumber2";
-				yield return "click Square" + square.x + "_" + square.y;
-				yield return "click EquipmentSlot6";
-				yield return "key Inventory";
-				yield return "key Hotkey 2 1";
-				yield return "wait 200";
+				foreach (string c in WandDrawn(w => w.damageType != 1)) yield return c;	// not the kinetic blast (it pushes)
+				ItemInstance wand = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4);
 				enemy = EnemyAhead(150);
 				yield return "wait 2";
 				yield return "key Attack " + (wand.item.damageType == 2 ? 30 : 1);	// the arcane bolt is charged while the button is held
@@ -232,6 +240,35 @@ namespace Game.Tests
 			NoExceptions(output);
 			Assert.Equal(-2, Arm.sheathed);
 			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+		}
+
+		// Props: a spell breaks a crate (DestructibleUniversal) and an explosive barrel (its broken version and its blast left).
+		[Fact]
+		public void SpellsBreakACrateAndAnExplosiveBarrel()
+		{
+			string output = Run(Cast());
+			IEnumerable<string> Cast()
+			{
+				foreach (string c in WandDrawn(w => w.damageType != 1 && w.damageType != 3)) yield return c;	// a shot or a bolt (a fireball's blast breaks only physics props)
+				ItemInstance wand = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4);
+				foreach (string prop in new[] { "BreakableCrate", "ExplosiveBarrel" })
+				{
+					UnityEngine.Object.Instantiate(Engine.FindAny("Prefabs/" + prop), Player.position + Player.forward * 150, Quaternion.identity);
+					for (int i = 0; i < 10 && Engine.FindAny(prop + "(Clone)"); i++)
+					{
+						yield return "key Attack " + (wand.item.damageType == 2 ? 30 : 1);
+						GameObject shot = Play.Find<MagicShooter>("ArmStructure").shotPrefabs.Select(p => Engine.FindAny(p.name + "(Clone)")).FirstOrDefault(g => g != null);
+						if (shot) yield return "touch " + shot.name + " " + prop + "(Clone)";
+						yield return "wait 60";
+					}
+				}
+			}
+			NoExceptions(output);
+			Assert.Null(Engine.FindAny("BreakableCrate(Clone)"));
+			Assert.NotNull(Engine.FindAny("BreakableCrateBroken(Clone)"));
+			Assert.Null(Engine.FindAny("ExplosiveBarrel(Clone)"));
+			Assert.NotNull(Engine.FindAny("ExplosiveBarrelBroken(Clone)"));
+			Assert.NotNull(Engine.FindAny("BarrelExplosion(Clone)"));
 		}
 
 		[Fact]
@@ -248,6 +285,106 @@ namespace Game.Tests
 			}
 			NoExceptions(output);
 			Assert.True(Character.activeCharacter.hP < hpBefore);
+		}
+
+		// A parry: the player, facing the enemy, holds Block with the weapon drawn; the enemy's blow is parried (the
+		// enemy reels) and the player takes half of it (not less than the least damage).
+		[Fact]
+		public void AParryHalvesTheEnemysBlow()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			bool parrying = false;
+			float hpBefore = 0, blow = 0;
+			string output = Run(Parry());
+			IEnumerable<string> Parry()
+			{
+				foreach (string c in Armed()) yield return c;
+				enemy = EnemyAhead(100);
+				blow = enemy.instance.baseDmg * enemy.GetExtraDmgMulti();
+				for (int i = 0; i < 40 && !enemy.takingSimpleParry; i++)
+				{
+					hpBefore = Character.activeCharacter.hP;
+					yield return "key Block 10";
+					parrying |= Arm.parrying;
+				}
+			}
+			NoExceptions(output);
+			Assert.True(parrying && enemy.takingSimpleParry);
+			Assert.True(blow > Character.GetMinDmg());
+			Assert.Equal(Mathf.Max(blow / 2, Character.GetMinDmg()), hpBefore - Character.activeCharacter.hP, 3);	// never below the least damage
+		}
+
+		// The lunge (a longsword) or whirlwind (other weapons): with the skill learnt, the attack charged to its end while
+		// pulling back (s held), and let go; the blade that meets the enemy while it lasts hurts it.
+		[Fact]
+		public void ALungeOrWhirlwindHurtsAnEnemy()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			bool special = false;
+			string output = Run(Charge());
+			IEnumerable<string> Charge()
+			{
+				foreach (string c in Armed()) yield return c;
+				Character.activeCharacter.skills[0].y[8] = Character.activeCharacter.skills[0].y[9] = 1;
+				enemy = EnemyAhead(150);
+				Engine.Hold("s", 250);
+				yield return "key Attack 250";
+				for (int i = 0; i < 10; i++) { yield return "wait 1"; special |= GlobalGameControls.lungeDmgActive || GlobalGameControls.whirlwindDmgActive; }
+				yield return "touch " + Arm.weaponColliders.First(c => c.activeSelf).name + " " + enemy.name + "/Body";
+				yield return "wait 30";
+			}
+			NoExceptions(output);
+			Assert.True(special);
+			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+		}
+
+		// A deflection: with the skill learnt, an enemy's bolt (the spider's webshot) that meets the blade while the
+		// player parries is turned back, away from the player, and does the player no harm.
+		[Fact]
+		public void AParryDeflectsAnEnemysBolt()
+		{
+			Rigidbody bolt = null;
+			float hpBefore = 0;
+			string output = Run(Deflect());
+			IEnumerable<string> Deflect()
+			{
+				foreach (string c in Armed()) yield return c;
+				Character.activeCharacter.skills[0].y[5] = 1;
+				hpBefore = Character.activeCharacter.hP;
+				Engine.Hold("Block", 30);
+				yield return "wait 20";
+				GameObject shot = (GameObject)UnityEngine.Object.Instantiate(Engine.FindAny("Prefabs/WebShot"), Player.position + Player.forward * 30, Quaternion.identity);
+				shot.GetComponent<NMEProjectilePayload>().dmgData = new DmgData { dmg = new float[] { 5 }, type = new int[] { 0 } };
+				bolt = shot.rigidbody;
+				bolt.velocity = -Player.forward * 300;
+				yield return "touch WebShot(Clone) ProjectileDeflector";
+			}
+			NoExceptions(output);
+			Assert.True(Vector3.Dot(bolt.velocity, Player.forward) > 0, bolt.velocity.ToString());
+			Assert.Equal(hpBefore, Character.activeCharacter.hP);
+		}
+
+		// Without a parry the bolt hits the player's damage collider: it hurts, and the screen's edge flashes on the
+		// side it came from (the front).
+		[Fact]
+		public void AnEnemysBoltHurtsAndFlashesItsSide()
+		{
+			float hpBefore = 0, flash = 0;
+			string output = Run(Hit());
+			IEnumerable<string> Hit()
+			{
+				foreach (string c in Armed()) yield return c;
+				hpBefore = Character.activeCharacter.hP;
+				GameObject shot = (GameObject)UnityEngine.Object.Instantiate(Engine.FindAny("Prefabs/WebShot"), Player.position + Player.forward * 30, Quaternion.identity);
+				shot.GetComponent<NMEProjectilePayload>().dmgData = new DmgData { dmg = new float[] { 5 }, type = new int[] { 0 } };
+				shot.GetComponent<NMEProjectilePayload>().auxScript = null;	// a plain bolt (no spider to web the player)
+				yield return "touch WebShot(Clone) Player/PlayerDamageCollider";
+				yield return "wait 10";
+				flash = Controls.playerDamageColliderScript.takeDmgFXRenderer.material.GetFloat("_Top");
+			}
+			NoExceptions(output);
+			Assert.Equal(5, hpBefore - Character.activeCharacter.hP, 3);
+			Assert.True(flash > 0);
 		}
 
 		// ---- the rules the jobs rest on ----

@@ -1,0 +1,69 @@
+// The end of the game, played through the host: the cheat keys F5 and F2 make the first floor the management
+// dungeon's final boss room (King Bindrick's, with his balcony and shadow beam), and FinishGame (the game's `mk`
+// generator) records the ending, shows the race's epilogue and, once a key is pressed, goes back to the main menu.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EndingTests
+	{
+		sealed class Script : TextReader
+		{
+			readonly IEnumerator<string> lines;
+			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
+			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
+		}
+
+		// The ending is picked by whether the king's champion is dead (no queen in the inventory either way):
+		// the curse broken (2) or the plain one (4).
+		[Theory]
+		[InlineData(false, 4, "alive")]
+		[InlineData(true, 2, "the curse broken")]
+		public void TheGameEndsInTheKingsRoomWithTheEpilogue(bool bossDead, int ending, string epilogue)
+		{
+			GlobalGameControls controls = null;
+			MainMenu menu = null;
+			bool roomBuilt = false, storyShown = false;
+			string story = null;
+			IEnumerable<string> Commands()
+			{
+				foreach (string c in new[] { "wait 10", "key F5", "key F2", "click ButtonNewGame", "wait 2", "click NameField", "type Bob", "click ButtonStart", "wait 300", "key Space", "wait 20" })
+					yield return c;
+				controls = Play.Find<GlobalGameControls>("GlobalFunctions");
+				menu = Play.Find<MainMenu>("MainMenu");
+				roomBuilt = Engine.FindAny("KingsBossRoom(Clone)/Balcony/Intact/King") != null && Engine.FindAny("KingsBossRoom(Clone)/ShadowBeam") != null;
+				GlobalGameControls.bossIsDead = bossDead;
+				controls.FinishGame();
+				yield return "wait 10";
+				storyShown = menu.storyScreenActive;
+				story = menu.storyText.text;
+				yield return "key Space";
+				yield return "wait 120";
+			}
+			string saves = Application.persistentDataPath;
+			if (Directory.Exists(saves)) Directory.Delete(saves, true);
+			TextWriter before = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try { Host.Program.Run(new Script(Commands())); }
+			finally { Console.SetOut(before); GlobalGameControls.bossIsDead = GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
+
+			string[] thrown = output.ToString().Split('\n').Where(l => l.StartsWith("exception")).Distinct().ToArray();
+			Assert.True(thrown.Length == 0, string.Join("\n", thrown));
+			Assert.True(roomBuilt);
+			Assert.True(storyShown);
+			CharacterData characterData = Play.Find<CharacterData>("GlobalFunctions");
+			Character character = characterData.activeCharacter;
+			Assert.Equal("The " + characterData.races[character.raceIndex].name + " leaves Slasher's Keep " + epilogue + ".", story);
+			Assert.Equal(ending, character.completedEnding);
+			Assert.Equal(1, character.veteranLevel);
+			Assert.False(menu.storyScreenActive);
+			Assert.True(controls.mainMenu.activeSelf);
+		}
+	}
+}
