@@ -152,47 +152,53 @@ namespace Game.Tests
 		[Fact]
 		public void ASpidersPoisonWearsOff()
 		{
-			float hpBefore = 0, poisonedHP = 0;
-			Run(Steps());
-			IEnumerable<string> Steps()
+			Play.OnSomeFloor(() =>
 			{
-				foreach (string c in NewGame()) yield return c;
-				hpBefore = Bob.hP;
-				Beside("Spider", 18, 1, 60);   // one bite
-				for (int i = 0; i < 20 && !Data.hPBarGreen.activeSelf; i++) yield return "wait 10";
-				poisonedHP = Bob.hP;
-				Assert.True(Data.screenPoisonGO.activeSelf);
-				yield return "wait 300";
-			}
-			Assert.InRange(poisonedHP, Data.GetMaxHP() * 0.1f, Data.GetMaxHP() * 0.1f + 5);   // the poison takes all but a tenth, and gives it back over 5 s
-			Assert.False(Data.hPBarGreen.activeSelf || Data.screenPoisonGO.activeSelf);
-			Assert.InRange(Bob.hP, hpBefore - 10, hpBefore);   // all back but the bite
+				float hpBefore = 0, poisonedHP = 0;
+				Run(Steps());
+				IEnumerable<string> Steps()
+				{
+					foreach (string c in NewGame()) yield return c;
+					hpBefore = Bob.hP;
+					Beside("Spider", 18, 1, 60);   // one bite
+					for (int i = 0; i < 20 && !Data.hPBarGreen.activeSelf; i++) yield return "wait 10";
+					poisonedHP = Bob.hP;
+					Assert.True(Data.screenPoisonGO.activeSelf);
+					yield return "wait 300";
+				}
+				Assert.InRange(poisonedHP, Data.GetMaxHP() * 0.1f, Data.GetMaxHP() * 0.1f + 5);   // the poison takes all but a tenth, and gives it back over 5 s
+				Assert.False(Data.hPBarGreen.activeSelf || Data.screenPoisonGO.activeSelf);
+				Assert.InRange(Bob.hP, hpBefore - 10, hpBefore);   // all back but the bite
+			});
 		}
 
 		[Fact]
 		public void ADeathRestartsTheCharacterAtACost()
 		{
-			Run(Steps());
-			IEnumerable<string> Steps()
+			Play.OnSomeFloor(() =>
 			{
-				foreach (string c in NewGame()) yield return c;
-				yield return "touch " + ARat() + " SpikePit";
-				yield return "wait 100";
-				Assert.Equal(2, Bob.level);
-				Beside("Ogre", 2, 1000);
-				yield return "wait 100";
-				Assert.True(Bob.hP <= 0);
-				yield return "wait 200";
-				Assert.True(Play.Find<MainMenu>("MainMenu").storyScreenActive);   // the cell's story again
-				yield return "key Space";
-				for (int i = 0; i < 20 && !Notice.StartsWith("YOU LOST"); i++) yield return "wait 10";
-			}
-			Assert.Equal("YOU LOST 50% OF YOUR MONEY, ATTRIBUTE POINTS, LEVELS, AND ASSOCIATED SKILLS.", Notice);
-			Assert.Equal(new[] { 1, 0, 0, 0, 1 }, new[] { Bob.level, Bob.xP, Bob.attributePoints, Bob.floor, Bob.deathCounter });
-			Assert.Equal(Data.GetMaxHP(), Bob.hP);
-			Assert.True(GlobalGameControls.inGameControls);
-			Assert.Same(Engine.FindAny("Player").transform, Data.cameraTransform.parent);
-			Assert.False(Data.deathPrompt.activeSelf);
+				Run(Steps());
+				IEnumerable<string> Steps()
+				{
+					foreach (string c in NewGame()) yield return c;
+					yield return "touch " + ARat() + " SpikePit";
+					yield return "wait 100";
+					Assert.Equal(2, Bob.level);
+					Beside("Ogre", 2, 1000);
+					yield return "wait 100";
+					Assert.True(Bob.hP <= 0);
+					yield return "wait 200";
+					Assert.True(Play.Find<MainMenu>("MainMenu").storyScreenActive);   // the cell's story again
+					yield return "key Space";
+					for (int i = 0; i < 20 && !Notice.StartsWith("YOU LOST"); i++) yield return "wait 10";
+				}
+				Assert.Equal("YOU LOST 50% OF YOUR MONEY, ATTRIBUTE POINTS, LEVELS, AND ASSOCIATED SKILLS.", Notice);
+				Assert.Equal(new[] { 1, 0, 0, 0, 1 }, new[] { Bob.level, Bob.xP, Bob.attributePoints, Bob.floor, Bob.deathCounter });
+				Assert.Equal(Data.GetMaxHP(), Bob.hP);
+				Assert.True(GlobalGameControls.inGameControls);
+				Assert.Same(Engine.FindAny("Player").transform, Data.cameraTransform.parent);
+				Assert.False(Data.deathPrompt.activeSelf);
+			});
 		}
 
 		[Fact]

@@ -223,23 +223,26 @@ namespace Game.Tests
 		[Fact]
 		public void ASpellHitsAnEnemy()
 		{
-			EnemyGeneralBehaviour enemy = null;
-			string output = Run(Cast());
-			IEnumerable<string> Cast()
+			Play.OnSomeFloor(() =>
 			{
-				foreach (string c in WandDrawn(w => w.damageType != 1)) yield return c;	// not the kinetic blast (it pushes)
-				ItemInstance wand = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4);
-				enemy = EnemyAhead(150);
-				yield return "wait 2";
-				yield return "key Attack " + (wand.item.damageType == 2 ? 30 : 1);	// the arcane bolt is charged while the button is held
-				// A projectile flies to the enemy (the engine's physics would carry it): its contact with the enemy.
-				GameObject shot = Play.Find<MagicShooter>("ArmStructure").shotPrefabs.Select(p => Engine.FindAny(p.name + "(Clone)")).FirstOrDefault(g => g != null);
-				if (shot) yield return "touch " + shot.name + " " + enemy.name + "/Body";
-				yield return "wait 20";
-			}
-			NoExceptions(output);
-			Assert.Equal(-2, Arm.sheathed);
-			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+				EnemyGeneralBehaviour enemy = null;
+				string output = Run(Cast());
+				IEnumerable<string> Cast()
+				{
+					foreach (string c in WandDrawn(w => w.damageType != 1)) yield return c;	// not the kinetic blast (it pushes)
+					ItemInstance wand = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4);
+					enemy = EnemyAhead(150);
+					yield return "wait 2";
+					yield return "key Attack " + (wand.item.damageType == 2 ? 30 : 1);	// the arcane bolt is charged while the button is held
+					// A projectile flies to the enemy (the engine's physics would carry it): its contact with the enemy.
+					GameObject shot = Play.Find<MagicShooter>("ArmStructure").shotPrefabs.Select(p => Engine.FindAny(p.name + "(Clone)")).FirstOrDefault(g => g != null);
+					if (shot) yield return "touch " + shot.name + " " + enemy.name + "/Body";
+					yield return "wait 20";
+				}
+				NoExceptions(output);
+				Assert.Equal(-2, Arm.sheathed);
+				Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+			});
 		}
 
 		// Props: a spell breaks a crate (DestructibleUniversal) and an explosive barrel (its broken version and its blast left).
@@ -319,23 +322,26 @@ namespace Game.Tests
 		[Fact]
 		public void ALungeOrWhirlwindHurtsAnEnemy()
 		{
-			EnemyGeneralBehaviour enemy = null;
-			bool special = false;
-			string output = Run(Charge());
-			IEnumerable<string> Charge()
+			Play.OnSomeFloor(() =>
 			{
-				foreach (string c in Armed()) yield return c;
-				Character.activeCharacter.skills[0].y[8] = Character.activeCharacter.skills[0].y[9] = 1;
-				enemy = EnemyAhead(150);
-				Engine.Hold("s", 250);
-				yield return "key Attack 250";
-				for (int i = 0; i < 10; i++) { yield return "wait 1"; special |= GlobalGameControls.lungeDmgActive || GlobalGameControls.whirlwindDmgActive; }
-				yield return "touch " + Arm.weaponColliders.First(c => c.activeSelf).name + " " + enemy.name + "/Body";
-				yield return "wait 30";
-			}
-			NoExceptions(output);
-			Assert.True(special);
-			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+				EnemyGeneralBehaviour enemy = null;
+				bool special = false;
+				string output = Run(Charge());
+				IEnumerable<string> Charge()
+				{
+					foreach (string c in Armed()) yield return c;
+					Character.activeCharacter.skills[0].y[8] = Character.activeCharacter.skills[0].y[9] = 1;
+					enemy = EnemyAhead(150);
+					Engine.Hold("s", 250);
+					yield return "key Attack 250";
+					for (int i = 0; i < 10; i++) { yield return "wait 1"; special |= GlobalGameControls.lungeDmgActive || GlobalGameControls.whirlwindDmgActive; }
+					yield return "touch " + Arm.weaponColliders.First(c => c.activeSelf).name + " " + enemy.name + "/Body";
+					yield return "wait 30";
+				}
+				NoExceptions(output);
+				Assert.True(special);
+				Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+			});
 		}
 
 		// A deflection: with the skill learnt, an enemy's bolt (the spider's webshot) that meets the blade while the

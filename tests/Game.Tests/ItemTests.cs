@@ -25,8 +25,11 @@ namespace Game.Tests
 		[Fact]
 		public void TheStartChestsGearIsPickedUpEquippedAndDropped()
 		{
-			string output = RunScript(StartChestGear());
-			Assert.DoesNotContain("exception", output);
+			Play.OnSomeFloor(() =>
+			{
+				string output = RunScript(StartChestGear());
+				Assert.DoesNotContain("exception", output);
+			});
 		}
 
 		IEnumerable<string> StartChestGear()

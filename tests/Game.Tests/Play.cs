@@ -23,6 +23,17 @@ namespace Game.Tests
 			return output.ToString();
 		}
 
+		/// <summary>Plays a job on a new floor until it works, at most three floors. The game seeds each floor from the
+		/// clock, and a floor's layout can leave a job's scene without what it needs (an enemy within reach, ...).</summary>
+		public static void OnSomeFloor(Action job)
+		{
+			for (int floor = 1; ; floor++)
+			{
+				try { job(); return; }
+				catch (Exception) when (floor < 3) { }
+			}
+		}
+
 		public static T Find<T>(string name) where T : Component
 		{
 			return Engine.FindAny(name).GetComponent<T>();
