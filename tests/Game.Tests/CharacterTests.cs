@@ -14,23 +14,11 @@ namespace Game.Tests
 	{
 		// ---- playing: commands, with the test's look at the game (and what the person does meanwhile) between them
 
-		sealed class Script : TextReader
-		{
-			readonly IEnumerator<string> lines;
-			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
-			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
-		}
-
 		static string Run(IEnumerable<string> script)
 		{
-			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new Script(script)); }
-			finally { Console.SetOut(before); }
-			Assert.DoesNotContain("exception", output.ToString());
-			return output.ToString();
+			string output = Play.Run(script);
+			Assert.DoesNotContain("exception", output);
+			return output;
 		}
 
 		static IEnumerable<string> NewGame(bool permadeath = false)

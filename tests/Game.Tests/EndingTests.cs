@@ -12,12 +12,6 @@ namespace Game.Tests
 {
 	public class EndingTests
 	{
-		sealed class Script : TextReader
-		{
-			readonly IEnumerator<string> lines;
-			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
-			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
-		}
 
 		// The ending is picked by whether the king's champion is dead (no queen in the inventory either way):
 		// the curse broken (2) or the plain one (4).
@@ -45,13 +39,9 @@ namespace Game.Tests
 				yield return "key Space";
 				yield return "wait 120";
 			}
-			string saves = Application.persistentDataPath;
-			if (Directory.Exists(saves)) Directory.Delete(saves, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new Script(Commands())); }
-			finally { Console.SetOut(before); GlobalGameControls.bossIsDead = GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
+			string output;
+			try { output = Play.Run(Commands()); }
+			finally { GlobalGameControls.bossIsDead = GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
 
 			string[] thrown = output.ToString().Split('\n').Where(l => l.StartsWith("exception")).Distinct().ToArray();
 			Assert.True(thrown.Length == 0, string.Join("\n", thrown));

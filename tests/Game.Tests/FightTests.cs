@@ -13,24 +13,9 @@ namespace Game.Tests
 	public class FightTests
 	{
 		// ---- playing: commands, with the test's look at the game between them ----
-		sealed class Script : TextReader
-		{
-			readonly IEnumerator<string> lines;
-			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
-			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
-		}
 
 		static string Run(IEnumerable<string> script)
-		{
-			string saves = Application.persistentDataPath;
-			if (Directory.Exists(saves)) Directory.Delete(saves, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new Script(script)); }
-			finally { Console.SetOut(before); }
-			return output.ToString();
-		}
+		{ return Play.Run(script); }
 
 		static void NoExceptions(string output)
 		{

@@ -368,25 +368,7 @@ namespace Game.Tests
 			return Play.Find<ItemFunctions>("GlobalFunctions");
 		}
 
-		// Plays a script through the host: the commands it yields, one a line; its code between two commands runs
-		// when the host reads the next line, after the commands before it were played.
 		static string RunScript(IEnumerable<string> script)
-		{
-			string saves = Application.persistentDataPath;
-			if (Directory.Exists(saves)) Directory.Delete(saves, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new Script(script)); }
-			finally { Console.SetOut(before); }
-			return output.ToString();
-		}
-
-		sealed class Script : TextReader
-		{
-			readonly IEnumerator<string> lines;
-			public Script(IEnumerable<string> lines) { this.lines = lines.GetEnumerator(); }
-			public override string ReadLine() { return lines.MoveNext() ? lines.Current : null; }
-		}
+		{ return Play.Run(script); }
 	}
 }

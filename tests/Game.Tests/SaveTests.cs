@@ -223,32 +223,6 @@ namespace Game.Tests
 		// Plays the steps through the host (a fresh run, or one that finds the last run's saves): commands, an Action
 		// for what the person does (or the test looks at) meanwhile, a Func for commands that depend on what was seen.
 		static string Run(bool keepSaves, params object[] steps)
-		{
-			string saves = Application.persistentDataPath;
-			if (!keepSaves && Directory.Exists(saves)) Directory.Delete(saves, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new Steps(steps)); }
-			finally { Console.SetOut(before); }
-			return output.ToString();
-		}
-
-		sealed class Steps : TextReader
-		{
-			readonly Queue<string> lines = new Queue<string>();
-			readonly Queue<object> steps;
-			public Steps(object[] steps) { this.steps = new Queue<object>(steps); }
-			public override string ReadLine()
-			{
-				while (lines.Count == 0 && steps.Count > 0)
-				{
-					object s = steps.Dequeue();
-					if (s is Action a) a();
-					else foreach (string l in (s is Func<string> f ? f() : (string)s).Split('\n')) if (l.Length > 0) lines.Enqueue(l);
-				}
-				return lines.Count > 0 ? lines.Dequeue() : null;
-			}
-		}
+		{ return Play.Run(new Play.Steps(steps), keepSaves); }
 	}
 }

@@ -170,30 +170,6 @@ namespace Game.Tests
 
 		// Plays the commands through the host; an Action between them is what the person does meanwhile.
 		static string Run(params object[] steps)
-		{
-			if (Directory.Exists(Application.persistentDataPath)) Directory.Delete(Application.persistentDataPath, true);
-			TextWriter before = Console.Out;
-			StringWriter output = new StringWriter();
-			Console.SetOut(output);
-			try { Host.Program.Run(new StepReader(steps)); }
-			finally { Console.SetOut(before); }
-			return output.ToString();
-		}
-
-		sealed class StepReader : TextReader
-		{
-			readonly Queue<object> steps;
-			public StepReader(object[] steps) { this.steps = new Queue<object>(steps); }
-			public override string ReadLine()
-			{
-				while (steps.Count > 0)
-				{
-					object step = steps.Dequeue();
-					if (step is Action act) act();
-					else return (string)step;
-				}
-				return null;
-			}
-		}
+		{ return Play.Run(new Play.Steps(steps)); }
 	}
 }
