@@ -29,8 +29,14 @@ namespace Host
 			floorMaker.mMTex = new Texture2D[4];
 			floorMaker.mMTexBump = new Texture2D[4];
 
+			management.bossRoomDetailType.allowedNMETypes = new[] { new Vector2(20, 1) };   // the king's champion
 			GameObject room = management.bossRoomDetailType.basePrefab;
 			WChild(room, "lm");   // the room's light markers (none)
+			GameObject entrance = WChild(room, "Entrance", typeof(BoxCollider), typeof(BossroomEntrance));
+			entrance.GetComponent<BoxCollider>().isTrigger = true;
+			entrance.GetComponent<BossroomEntrance>().coll = entrance.GetComponent<BoxCollider>();
+			WUseStairs(WChild(room, "WayOut"), true);
+			ggc.sasquatchPawPrefab = Prefab("SasquatchPaw", typeof(Rigidbody));
 			GameObject balcony = WChild(room, "Balcony", typeof(BossroomBalconyBreak), typeof(AudioSource));
 			BossroomBalconyBreak breaker = balcony.GetComponent<BossroomBalconyBreak>();
 			breaker.intactBalcony = WChild(balcony, "Intact");

@@ -23,7 +23,17 @@ namespace Host
 
 			// The enemies: the rat in every slot that the floors draw from, and the gold blob (the rare mob).
 			EnemyType rat = Enemy("Rat", 2, false, wf.worldEnemies.transform);
-			ggc.enemyArrays.enemyTypesPremade = Enumerable.Repeat(rat, 20).ToArray();
+			// The king's champion (20, a boss: EnemyGeneralBehaviour.isBoss) no floor draws (his spawn rate is nil, the floors
+			// draw by tier); his room (DataEnding.cs) allows only him.
+			EnemyType champion = Enemy("Champion", 20, false, wf.worldEnemies.transform);
+			champion.spawnRateCurve = AnimationCurve.Linear(0, 0, 1, 0);
+			champion.baseHP = 2;
+			champion.baseXP = 200;
+			EnemyGeneralBehaviour boss = champion.livePrefab.GetComponent<EnemyGeneralBehaviour>();
+			boss.isBoss = true;
+			Obj("beamAnchor", boss.sprite.transform);
+			ggc.enemyArrays.enemyTypesPremade = Enumerable.Repeat(rat, 20).Append(champion).ToArray();
+			ggc.tieredNMESpawn = true;
 			ggc.enemyArrays.goldBlob = Enemy("GoldBlob", 9, true, wf.worldEnemies.transform);
 			ggc.enemyArrays.goldBlob.baseXP = 50;
 

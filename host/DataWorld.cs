@@ -33,6 +33,7 @@ namespace Host
 			ft.bossRoomDetailType = WSpecial("BossRoom", 5, 5, 5, 1, SpecialRoomType.SpiderBoss);
 			WUseStairs(ft.stairsUps[0].basePrefab, true);
 			WUseStairs(ft.stairsDowns[0].basePrefab, false);
+			WUseStairs(ft.stairsOut.basePrefab, true);   // the way out (the last floor's: WorldFunctions.FloorUp ends the game)
 
 			// ---- its world objects and prefabs
 			GameObject torch = Prefab("Torch", typeof(Light), typeof(PointToChild));

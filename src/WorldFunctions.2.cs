@@ -344,7 +344,7 @@ public partial class WorldFunctions : MonoBehaviour {
 			}
 		}
 
-		return null;
+		return floor.rooms[floor.indexGrid[tileX, tileY]];	// a wall that SetComboRooms opened belongs to the combo's left room
 	}
 
 	public void			GenerateCorridor (Floor floor,

@@ -1,6 +1,6 @@
 // The end of the game, played through the host: the cheat keys F5 and F2 make the first floor the management
-// dungeon's final boss room (King Bindrick's, with his balcony and shadow beam), and FinishGame (the game's `mk`
-// generator) records the ending, shows the race's epilogue and, once a key is pressed, goes back to the main menu.
+// dungeon's final boss room (King Bindrick's, with his balcony and shadow beam), whose way out ends the game:
+// FinishGame (the game's `mk` generator) records the ending, shows the race's epilogue and, once a key is pressed, goes back to the main menu.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,8 +31,10 @@ namespace Game.Tests
 				controls = Play.Find<GlobalGameControls>("GlobalFunctions");
 				menu = Play.Find<MainMenu>("MainMenu");
 				roomBuilt = Engine.FindAny("KingsBossRoom(Clone)/Balcony/Intact/King") != null && Engine.FindAny("KingsBossRoom(Clone)/ShadowBeam") != null;
-				GlobalGameControls.bossIsDead = bossDead;
-				controls.FinishGame();
+				foreach (string c in FightTests.WalkTo(Engine.FindAny("KingsBossRoom(Clone)/WayOut").transform.position, 60)) yield return c;
+				GlobalGameControls.bossIsDead = bossDead;   // (the champion, met on the way, is alive)
+				yield return "click KingsBossRoom(Clone)/WayOut";
+				yield return "key Interact";   // the way out of the last floor (WorldFunctions.FloorUp) ends the game
 				yield return "wait 10";
 				storyShown = menu.storyScreenActive;
 				story = menu.storyText.text;

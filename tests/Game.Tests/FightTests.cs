@@ -67,7 +67,7 @@ namespace Game.Tests
 
 		// Turns and walks (w) until within `range` of the target (first letting go of a lock-on, which turns the player
 		// towards its target every frame: the scene's inspector leaves a placeholder in KeyboardInterface.lockOnTarget).
-		static IEnumerable<string> WalkTo(Vector3 target, float range)
+		internal static IEnumerable<string> WalkTo(Vector3 target, float range)
 		{
 			if (Play.Find<KeyboardInterface>("HUD").lockOnTarget) yield return "key Lock On 1";
 			for (int tries = 0; tries < 8; tries++)
@@ -184,6 +184,45 @@ namespace Game.Tests
 			Assert.True(Character.activeCharacter.xP > xpBefore && WorldFunctions.activeFloor.worldItems.length > itemsBefore);
 			Assert.True(spider.wayOutLights.activeSelf);
 			Assert.Equal(-104, Mathf.DeltaAngle(0, spider.doorOut.localEulerAngles.y), 1);
+		}
+
+		[Fact]
+		public void TheKingsChampionIsFoughtToItsEnd()
+		{
+			EnemyGeneralBehaviour champion = null;
+			string speech = null;
+			bool awakeAfterSpeech = false;
+			List<float> bar = new List<float>();
+			string output;
+			try { output = Run(Fight()); }
+			finally { GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
+			IEnumerable<string> Fight()
+			{
+				yield return "key F5";
+				foreach (string c in Armed(bossFloor: true)) yield return c;
+				Transform room = Engine.FindAny("KingsBossRoom(Clone)").transform;
+				foreach (string c in WalkTo(room.position + new Vector3(200, 0, 200), 150)) yield return c;
+				yield return "touch Player KingsBossRoom(Clone)/Entrance";
+				yield return "wait 2";
+				speech = GlobalGameControls.theKingsSpeech.subtitle.text;
+				yield return "wait 150";
+				champion = Enemies.Single(e => e.isBoss);
+				awakeAfterSpeech = Controls.bossHPBarScript.visible;
+				for (int i = 0; i < 30 && !champion.dying; i++)
+				{
+					foreach (string c in WalkTo(champion.transform.position, 60)) yield return c;
+					foreach (string c in SwingAt(champion.name + "/Body", 20)) yield return c;
+					bar.Add(Controls.bossHPBarScript.targetFill);
+				}
+				yield return "wait 100";
+			}
+			NoExceptions(output);
+			Assert.Equal("Welcome, " + Character.activeCharacter.race.name + ".", speech);
+			Assert.True(awakeAfterSpeech);
+			Assert.True(bar.Count >= 2 && bar.Last() == 0, string.Join(" ", bar));
+			Assert.True(GlobalGameControls.bossIsDead);
+			Assert.Equal("No! I must flee!", GlobalGameControls.theKingsSpeech.subtitle.text);
+			Assert.False(GlobalGameControls.bossRoomShadowBeam.enabled);
 		}
 
 		[Fact]

@@ -113,6 +113,20 @@ namespace Game.Tests
 			}
 		}
 
+		// A wall that SetComboRooms opened between two rooms lies in neither room's bounds: it is the left room's
+		// (indexGrid), so an entrance that meets it joins that room (SetAdjacentRoomsForRooms).
+		[Fact]
+		public void AWallThatAComboOpenedIsItsLeftRooms()
+		{
+			Host.Scene.Build();
+			WorldFunctions wf = Host.Scene.globalFunctions.GetComponent<WorldFunctions>();
+			Floor floor = new Floor { indexGrid = new int[9, 9] };
+			floor.rooms = new[] { new Room { arrayIndex = 0, originX = 1, originY = 1, sizeX = 3, sizeY = 3 }, new Room { arrayIndex = 1, originX = 1, originY = 5, sizeX = 3, sizeY = 3 } };
+			floor.indexGrid[2, 4] = 1;
+			Assert.Same(floor.rooms[0], wf.FindRoomByTile(floor, 2, 2));
+			Assert.Same(floor.rooms[1], wf.FindRoomByTile(floor, 2, 4));
+		}
+
 		// ---- helpers
 
 		// Floors 0, 1 and 2 made by the game's generator on the host's scene, with the game's seed (0: a new one each try).

@@ -464,9 +464,13 @@ public partial class WorldFunctions : MonoBehaviour
 		CreateBossFloorConditions(floor, 7);
 	}
 
+	// The king's boss room is the last floor (its way out ends the game); his champion waits in the room's middle.
 	public virtual void CreateBossRoomConditions(Floor floor)
 	{
 		CreateBossFloorConditions(floor, 8);
+		floor.endFloor = true;
+		Room room = floor.rooms[1];
+		AddNMEMarker(room, P(room.originX + room.sizeX / 2, room.originY + room.sizeY / 2, 0), Vector3.zero, true, null, GetRandomNMETypeForRoom(room, null), 0);
 	}
 
 	// The last floor of the fancy dungeon before the management dungeon: it starts at the stairs down and ends at the
@@ -992,6 +996,7 @@ public partial class WorldFunctions : MonoBehaviour
 	// GlobalGameControls' loading screen (FloorLoad, which ends in EnterFloor: "DUNGEON FLOOR n", controls back on).
 	public virtual void FloorUp()
 	{
+		if (activeFloor.endFloor) { globalGameControls.FinishGame(); return; }   // the way out of the last floor
 		globalGameControls.StartCoroutine(globalGameControls.FloorLoad());
 		StartCoroutine(RegenActiveFloor());
 	}
