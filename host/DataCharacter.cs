@@ -42,6 +42,7 @@ namespace Host
 					};
 				skillLevels[t] = new Ints { y = new int[14] };
 			}
+			for (int s = 7; s <= 9; s++) ggc.skillArrays.trees[0].skills[s].cooldown = 3;   // the sack smack, the lunge, the whirlwind
 
 			// The character a new game starts from (GlobalGameControls.SetNewCharacterData fills in the rest).
 			ggc.testCharacter = new Character

@@ -88,6 +88,14 @@ namespace Host
 			deflector.AddComponent<BoxCollider>().size = new Vector3(60, 60, 60);
 			deflector.AddComponent<ProjectileDeflectorScript>().globalFunctions = globalFunctions;
 
+			// The bag that the sack smack swings (KeyboardInterface): its collider, out while the smack lasts.
+			GameObject sack = Obj("SackSmack", armStructure.transform);
+			sack.transform.localPosition = new Vector3(-20, 0, 40);
+			sack.AddComponent<BoxCollider>().size = new Vector3(40, 40, 40);
+			sack.AddComponent<Rigidbody>().isKinematic = true;
+			ggc.keyboardInterface.sackSmackCollider = sack.AddComponent<SackSmackColliderScript>();
+			sack.SetActive(false);
+
 			// The player's damage collider (the player's layer): a bolt that hits it flashes the screen's edge on the side
 			// it came from (by its angle from the player's forward: 1 front, 2 side, 3 back), the flash rising and fading.
 			PlayerDamageColliderScript pdcs = ggc.playerDamageColliderScript;

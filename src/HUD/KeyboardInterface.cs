@@ -9,6 +9,8 @@ using System.Collections.Generic;
 // - Hotkey 1 .. Hotkey 10 use the items on those hotkeys;
 // - Run (held while moving) sprints at the run speeds and, after a while, starts the heavy breathing;
 // - Lock On locks the view on the enemy under the crosshair (the lock-on arrow hovers over it), or lets go.
+// - Sack Smack swings the bag in the left hand (its cooldown allowing): the enemies its collider meets take the
+//   smack (SackSmackColliderScript), the props before the player are pushed.
 // It also holds the HUD's pop-up notes (rewards, level up, quests) and the story flags it spawns.
 [System.Serializable]
 public class KeyboardInterface : MonoBehaviour {
@@ -31,6 +33,8 @@ public class KeyboardInterface : MonoBehaviour {
 	public float playerHeightOverGround = 50;
 	public float jiggleTime = 0.3f;
 	public float jiggleAmount = 0.02f;
+	public SackSmackColliderScript sackSmackCollider;
+	public float sackSmackTime = 0.4f;
 	
 	[System.NonSerialized]
 	public static bool doingSackSmack;
@@ -95,6 +99,9 @@ public class KeyboardInterface : MonoBehaviour {
 		if (Input.GetButtonDown("Lock On")) {
 			if (lockOnTarget) LockOff();
 			else TryLockOn();
+		}
+		if (Input.GetButtonDown("Sack Smack") && CanUseLeftHand() && characterData.CanSackSmack()) {
+			StartCoroutine(SackSmack());
 		}
 		UpdateMovement();
 		UpdateLockOn();
@@ -238,6 +245,18 @@ public class KeyboardInterface : MonoBehaviour {
 		if (!hotkeyNumbersUp) return;
 		inventory.hotBarGameObject.transform.localPosition -= Vector3.up * hotkeyNumbersPopHeight;
 		hotkeyNumbersUp = false;
+	}
+	
+	public virtual IEnumerator SackSmack () {
+		doingSackSmack = true;
+		characterData.SetSackSmackCooldown();
+		characterData.SetInventoryEncumbrance();	// the bag's weight: the smack's damage
+		sackSmackCollider.gameObject.SetActive(true);
+		sackSmackCollider.nmesHit.Clear();
+		GlobalGameControls.armMove.DoPhysicsWhack(true);
+		yield return new WaitForSeconds(sackSmackTime);
+		sackSmackCollider.gameObject.SetActive(false);
+		doingSackSmack = false;
 	}
 	
 	public virtual bool CanUseLeftHand () {

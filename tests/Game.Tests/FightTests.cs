@@ -368,6 +368,40 @@ namespace Game.Tests
 			});
 		}
 
+		// The sack smack: with the skill learnt, the bag (its damage by the bag's squares in use) knocks an enemy back;
+		// a second smack waits for the cooldown.
+		[Fact]
+		public void TheSackSmackKnocksAnEnemyBackAndWaitsItsCooldown()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			float distanceBefore = 0, distanceAfter = 0;
+			bool smacking = false, secondSmack = false;
+			string output = Run(Smack());
+			IEnumerable<string> Smack()
+			{
+				foreach (string c in Armed()) yield return c;
+				Play.Find<ItemFunctions>("GlobalFunctions").MakeWandsForTesting();
+				ItemInstance wand = WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().Last();
+				yield return "click " + wand.@object.name + "/BillboardStructure/sprite";
+				yield return "key Interact";   // into the bag
+				Character.activeCharacter.skills[0].y[7] = 1;
+				enemy = EnemyAhead(60);
+				distanceBefore = Vector3.Distance(enemy.transform.position, Player.position);
+				yield return "key Sack Smack 1";
+				smacking = KeyboardInterface.doingSackSmack;
+				yield return "touch SackSmack " + enemy.name + "/Body 2";
+				yield return "wait 30";
+				distanceAfter = Vector3.Distance(enemy.transform.position, Player.position);
+				yield return "key Sack Smack 1";
+				secondSmack = KeyboardInterface.doingSackSmack;
+			}
+			NoExceptions(output);
+			Assert.True(smacking);
+			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
+			Assert.True(distanceAfter > distanceBefore, distanceBefore + " " + distanceAfter);
+			Assert.False(secondSmack);
+		}
+
 		// A deflection: with the skill learnt, an enemy's bolt (the spider's webshot) that meets the blade while the
 		// player parries is turned back, away from the player, and does the player no harm.
 		[Fact]
