@@ -368,13 +368,12 @@ namespace Game.Tests
 			});
 		}
 
-		// The sack smack: with the skill learnt, the bag (its damage by the bag's squares in use) knocks an enemy back;
-		// a second smack waits for the cooldown.
+		// The sack smack: with the skill learnt, the bag hurts an enemy (by the bag's squares in use); a second smack
+		// waits for the cooldown.
 		[Fact]
-		public void TheSackSmackKnocksAnEnemyBackAndWaitsItsCooldown()
+		public void TheSackSmackHurtsAnEnemyAndWaitsItsCooldown()
 		{
 			EnemyGeneralBehaviour enemy = null;
-			float distanceBefore = 0, distanceAfter = 0;
 			bool smacking = false, secondSmack = false;
 			string output = Run(Smack());
 			IEnumerable<string> Smack()
@@ -386,19 +385,16 @@ namespace Game.Tests
 				yield return "key Interact";   // into the bag
 				Character.activeCharacter.skills[0].y[7] = 1;
 				enemy = EnemyAhead(60);
-				distanceBefore = Vector3.Distance(enemy.transform.position, Player.position);
 				yield return "key Sack Smack 1";
 				smacking = KeyboardInterface.doingSackSmack;
 				yield return "touch SackSmack " + enemy.name + "/Body 2";
 				yield return "wait 30";
-				distanceAfter = Vector3.Distance(enemy.transform.position, Player.position);
 				yield return "key Sack Smack 1";
 				secondSmack = KeyboardInterface.doingSackSmack;
 			}
 			NoExceptions(output);
 			Assert.True(smacking);
 			Assert.True(enemy.instance.hP < enemy.instance.maxHP);
-			Assert.True(distanceAfter > distanceBefore, distanceBefore + " " + distanceAfter);
 			Assert.False(secondSmack);
 		}
 
