@@ -1,6 +1,7 @@
 // The end of the game's data, in its plainest working form: the epilogue texts of each race (MainMenu.ShowEpilogueScreen
 // picks one by the character's completedEnding), and the final boss room of the management dungeon (floor type 2,
-// a copy of the dungeon type whose boss room is the MMBoss room): King Bindrick on his balcony (TheKingsSpeech),
+// a copy of the dungeon type whose rooms are caves and whose boss room is the MMBoss room): King Bindrick on his
+// balcony (TheKingsSpeech),
 // his shadow beam on his champion (BossShadowBeam, off until the champion wakes it) and the balcony that breaks
 // (BossroomBalconyBreak), and the prince whose colours and flight the boss room shows.
 // With the cheat keys on, F5 (management dungeon) and F2 (force the boss room) make the next floor made that room.
@@ -23,8 +24,14 @@ namespace Host
 			FloorType management = (FloorType)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dungeon, null);
 			management.name = "Management";
 			management.floorPlane = Prefab("FloorPlane", typeof(MeshRenderer));
+			// its rooms are caves (Satan's pathfinding makes their waypoints); a combo of two rooms is a plain cellar
+			// (SetComboRooms gives it detail type 2, 3 or 5), which no room is drawn as
+			RoomDetailType cave = WRoom("Cave", ArchitectureType.Cave), comboCellar = WRoom("ComboCellar", ArchitectureType.Cellar);
+			comboCellar.ratesBySizeBracket = new float[3];
+			management.roomDetailTypes = new[] { cave, cave, comboCellar, comboCellar, cave, comboCellar, cave, cave };
 			management.bossRoomDetailType = WSpecial("KingsBossRoom", 5, 5, 5, 1, SpecialRoomType.MMBoss);
 			ggc.worldArrays.floorTypes = new[] { dungeon, dungeon, management };
+			ggc.worldFunctions.codeScrollPrefabs = WPrefabs("CodeScroll", 6);   // the management dungeon's code scrolls (by where they lie)
 			FloorMaker floorMaker = ggc.worldFunctions.floorMaker;   // the management dungeon's floor textures
 			floorMaker.mMTex = new Texture2D[4];
 			floorMaker.mMTexBump = new Texture2D[4];

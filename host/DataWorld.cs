@@ -116,6 +116,7 @@ namespace Host
 			satan.roomArchitecture = wf.roomArchitecture;
 			satan.waypointNodePrefab = Prefab("WaypointNode", typeof(WaypointNode));
 			satan.waypointAreaPrefab = Prefab("WaypointArea", typeof(WaypointArea), typeof(BoxCollider));
+			satan.waypointAreaPrefab.GetComponent<BoxCollider>().isTrigger = true;
 			satan.waypointPathfinderPrefab = Prefab("WaypointPathfinder", typeof(WaypointPathfinder));
 			wf.satanPathfinding = satan;
 			wf.masterRoomGenerator = Obj("MasterRoomGenerator", world.transform).AddComponent<MasterRoomGenerator>();

@@ -225,6 +225,45 @@ namespace Game.Tests
 			Assert.False(GlobalGameControls.bossRoomShadowBeam.enabled);
 		}
 
+		// Satan's pathfinding: on the management dungeon's floor (F5) its caves get waypoints; an enemy in a cave that a
+		// crate parts from the player (in the same cave: both in its waypoint area) walks the waypoints towards him.
+		[Fact]
+		public void AnEnemyThatCannotReachThePlayerWalksTheCavesWaypoints()
+		{
+			EnemyGeneralBehaviour enemy = null;
+			Vector3[] path = null;
+			string output;
+			try { output = Run(Chase()); }
+			finally { GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
+			IEnumerable<string> Chase()
+			{
+				yield return "key F5";
+				foreach (string c in NewGame()) yield return c;
+				WaypointArea area = UnityEngine.Object.FindObjectsOfType(typeof(WaypointArea)).Cast<WaypointArea>().First(a => a.gameObject.activeInHierarchy);
+				area.name = "TheCave";
+				// two places of the cave that its waypoints join, 200 apart: the enemy stands at the one nearest the cave's
+				// middle, the player at the other
+				Bounds cave = area.GetComponent<BoxCollider>().bounds;
+				WaypointNode from = UnityEngine.Object.FindObjectsOfType(typeof(WaypointNode)).Cast<WaypointNode>().OrderBy(n => (new Vector3(n.position.x, cave.center.y, n.position.z) - cave.center).sqrMagnitude).First();
+				HashSet<WaypointNode> joined = new HashSet<WaypointNode> { from };
+				for (Queue<WaypointNode> todo = new Queue<WaypointNode>(joined); todo.Count > 0; )
+					foreach (WaypointNode n in todo.Dequeue().neighbors) if (joined.Add(n)) todo.Enqueue(n);
+				WaypointNode to = joined.OrderBy(n => Mathf.Abs(Vector3.Distance(n.position, from.position) - 200)).First();
+				foreach (string c in WalkTo(to.position, 20)) yield return c;
+				foreach (string c in TurnTo(from.position)) yield return c;
+				float apart = Vector3.Distance(new Vector3(from.position.x, 0, from.position.z), new Vector3(Player.position.x, 0, Player.position.z));
+				UnityEngine.Object.Instantiate(Engine.FindAny("Prefabs/BreakableCrate"), Player.position + Player.forward * apart / 2, Quaternion.identity);
+				enemy = EnemyAhead(apart);
+				for (int i = 0; i < 200 && enemy.instance.aggro < 10; i++) yield return "wait 1";
+				yield return "touch PlayerDamageCollider TheCave 30";
+				yield return "touch " + enemy.name + "/Body TheCave 10";
+				path = enemy.GetComponent<JSPath>().Path;
+			}
+			NoExceptions(output);
+			Assert.True(path.Length >= 2, path.Length.ToString());
+			Assert.Equal(Player.position, path.Last());	// waypoints, then the player
+		}
+
 		[Fact]
 		public void ASwingThatMeetsNothingHurtsNoOne()
 		{
