@@ -1,9 +1,8 @@
 // The end of the game's data, in its plainest working form: the epilogue texts of each race (MainMenu.ShowEpilogueScreen
 // picks one by the character's completedEnding), and the final boss room of the management dungeon (floor type 2,
 // a copy of the dungeon type whose rooms are caves and whose boss room is the MMBoss room): King Bindrick on his
-// balcony (TheKingsSpeech),
-// his shadow beam on his champion (BossShadowBeam, off until the champion wakes it) and the balcony that breaks
-// (BossroomBalconyBreak), and the prince whose colours and flight the boss room shows.
+// balcony (TheKingsSpeech), his shadow beam on his champion (BossShadowBeam, off until the champion wakes it) and
+// the balcony that breaks (BossroomBalconyBreak), and the prince whose colours and flight the boss room shows.
 // With the cheat keys on, F5 (management dungeon) and F2 (force the boss room) make the next floor made that room.
 using System.Linq;
 using System.Reflection;
