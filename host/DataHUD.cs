@@ -10,10 +10,13 @@ namespace Host
 	{
 		static partial void DataHUD(GlobalGameControls ggc)
 		{
-			Camera hudCam = Obj("HUDCamera", null).AddComponent<Camera>();
+			Camera hudCam = hudCamera.AddComponent<Camera>();
 			hudCam.orthographic = true;
 			hudCam.orthographicSize = Screen.height / 2f;
 			ggc.hUDCam = hudCam;
+			mainMenu.GetComponent<MainMenu>().loadGame.GetComponent<LoadGameMenu>().hUDCam = hudCam;
+			Inventory inventory = globalFunctions.GetComponent<Inventory>();
+			inventory.hUDCam = inventory.hudCam = globalFunctions.GetComponent<Crafting>().hudCam = hudCam;
 
 			// The options: the main menu's (built in Scene.cs) and the pause menu's.
 			Options mainOptions = mainMenu.GetComponent<MainMenu>().options.GetComponent<Options>();

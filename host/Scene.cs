@@ -9,7 +9,7 @@ namespace Host
 {
 	public static partial class Scene
 	{
-		public static GameObject globalFunctions, player, mainCamera, hud, armStructure, combo, mainMenu, pauseMenu, prefabs;
+		public static GameObject globalFunctions, player, mainCamera, hudCamera, hud, armStructure, combo, mainMenu, pauseMenu, prefabs;
 
 		/// <summary>Builds the scene and wakes it, as the engine loads its first scene.</summary>
 		public static void Build()
@@ -52,7 +52,10 @@ namespace Host
 			mainCamera.AddComponent<AudioSource>();
 			mainCamera.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
 
-			hud = Obj("HUD", null);
+			// The HUD's camera goes with the player, high above the world, and all that its clicks reach (the HUD, the
+			// menus) is before it, so that both cameras reach the menus wherever the player is (back from a game too).
+			hudCamera = Obj("HUDCamera", player.transform);
+			hud = Obj("HUD", hudCamera.transform);
 			Hints hints = hud.AddComponent<Hints>();
 			KeyboardInterface keyboardInterface = hud.AddComponent<KeyboardInterface>();
 			armStructure = Obj("ArmStructure", mainCamera.transform);
@@ -109,6 +112,7 @@ namespace Host
 			Menus(ggc, saveLoad, messageText, characterData, popUpScroll, keyboardInterface);
 			Data(ggc);
 
+			hudCamera.transform.localPosition = new Vector3(0, 500, 0);   // with the HUD and the menus, clear of the world's colliders
 			Inspector.FillAll();
 			keyboardInterface.lockOnTarget = null; // a target the game sets when it locks on: none in the scene
 			Engine.EndScene();
@@ -116,7 +120,7 @@ namespace Host
 
 		static void Menus(GlobalGameControls ggc, SaveLoad saveLoad, MessageText messageText, CharacterData characterData, PopUpScroll popUpScroll, KeyboardInterface keyboardInterface)
 		{
-			mainMenu = Obj("MainMenu", mainCamera.transform);   // in front of the camera, wherever the player is (back from a game too)
+			mainMenu = Obj("MainMenu", hudCamera.transform);
 			MainMenu menu = mainMenu.AddComponent<MainMenu>();
 			ggc.mainMenu = mainMenu;
 			menu.globalFunctions = globalFunctions;

@@ -24,6 +24,20 @@ namespace Game.Tests
 			Assert.NotEqual(Vector3.zero, Engine.FindAny("Player").transform.position);
 		}
 
+		// Back at the main menu from a floor (the player far from where the game started), its menus answer again.
+		[Fact]
+		public void ASecondNewGameAfterQuitToMenuReachesFloorOne()
+		{
+			string output = Play.Run("wait 10\nclick ButtonNewGame\nclick NameField\ntype Ulf\nclick ButtonStart\nwait 300\nkey Space\nwait 20\n"
+				+ "key Escape\nclick ButtonQuitToMenu\nclick ButtonPauseSureYes\nwait 30\n"
+				+ "click ButtonNewGame\nclick NameField\ntype Leif\nmove 724 460\nclick CreationSliderKnob0\nclick ButtonStart\nwait 300\nkey Space\nwait 20\n");
+			Assert.DoesNotContain("exception", output);
+			CharacterData characterData = Play.Find<CharacterData>("GlobalFunctions");
+			Assert.Equal("Leif", characterData.activeCharacter.name);
+			Assert.Equal("Amazon", characterData.races[characterData.activeCharacter.raceIndex].name);
+			Assert.Equal("DUNGEON FLOOR 1", Play.Find<GUIText>("NoticeText").text);
+		}
+
 		[Fact]
 		public void ALockedRaceCannotStart()
 		{
