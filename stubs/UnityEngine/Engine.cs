@@ -343,7 +343,7 @@ namespace UnityEngine
 			held.Clear(); down.Clear(); up.Clear(); contacts.Clear(); staying.Clear(); startingToStay.Clear(); Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 			loading = false; quitRequested = false; pointerTarget = null; typed = "";
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.timeScale = 1;
-			Random.seed = 1;
+			Random.seed = unchecked((int)DateTime.Now.Ticks);   // the engine seeds its Random differently on each start
 			PlayerPrefs.Reload();
 		}
 
