@@ -765,6 +765,9 @@ print("taking away less because accumDLevel = " + activeCharacter.accumDLevel);
 
 
         activeCharacter.hP = GetMaxHP(); //includes may reduce + hp skills
+
+        UpdateCharsheet();
+        UpdateHUDPointsToSpend();
     }
 
     public virtual int GetXPThreshold() { return (int)globalGameControls.GetLevelXPReq(globalGameControls.baseXPPerLevel); }

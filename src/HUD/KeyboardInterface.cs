@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 
 // The player's keyboard and mouse in play, on the HUD object (beside Hints):
-// - Escape raises the pause menu, or lowers it, or closes the inventory;
+// - Escape raises the pause menu (in play, or over the death prompt), or lowers it, or closes the inventory;
 // - Inventory opens and closes the inventory (closing it closes the crafting sheet too); while it is open the hotkey
 //   numbers are popped up, the mouse is free and the view stands still;
 // - Hotkey 1 .. Hotkey 10 use the items on those hotkeys;
@@ -68,13 +68,13 @@ public class KeyboardInterface : MonoBehaviour {
 	public virtual void Update () {
 		if (Input.GetKeyDown(KeyCode.Escape)) {
 			if (pauseMenuRaised) {
-				LowerPauseMenu(false);
+				LowerPauseMenu(!GlobalGameControls.inGameControls);
 			}
 			else if (inventoryActive) {
 				DeactivateBoth();
 				EnableMouseLook();
 			}
-			else if (GlobalGameControls.inGameControls) {
+			else if (GlobalGameControls.inGameControls || characterData.deathPrompt.activeSelf) {
 				RaisePauseMenu();
 			}
 			return;
@@ -216,6 +216,7 @@ public class KeyboardInterface : MonoBehaviour {
 		inventory.inventoryGameObject.SetActive(true);
 		inventoryActive = true;
 		PopUpHotkeyNumbers();
+		characterData.UpdateCharsheet();
 		characterData.SetLvlUpPanelActive(characterData.activeCharacter.attributePoints > 0);	// the character sheet opens with its level-up panel while there are points
 	}
 	

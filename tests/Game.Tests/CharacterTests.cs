@@ -76,6 +76,7 @@ namespace Game.Tests
 				attributesBefore = new[] { Bob.baseStr, Bob.baseDex, Bob.baseInt };
 				yield return "key Inventory";
 				Assert.True(Data.lvlUpPanel.activeInHierarchy);
+				Assert.Equal("2", Data.txtLvl.text);
 				yield return "click LvlUpPlusStr";
 				yield return "click LvlUpPlusStr";
 				yield return "click LvlUpPlusDex";
@@ -201,11 +202,18 @@ namespace Game.Tests
 				Assert.True(File.Exists(save));
 				Beside("Ogre", 2, 1000);
 				yield return "wait 300";
+				Assert.False(File.Exists(save));
+				Assert.True(Data.deathPrompt.activeSelf && Data.deathPromptPermadeathOverlay.activeSelf && Data.deathPromptTextPermadeath.activeSelf);
+				Assert.False(Data.deathPromptText.activeSelf);
+				Assert.False(GlobalGameControls.inGameControls);
+				yield return "key Escape";   // the prompt is left by the pause menu's Quit to menu
+				yield return "click ButtonQuitToMenu";
+				yield return "click ButtonPauseSureYes";
+				yield return "wait 30";
 			}
-			Assert.False(File.Exists(save));
-			Assert.True(Data.deathPrompt.activeSelf && Data.deathPromptPermadeathOverlay.activeSelf && Data.deathPromptTextPermadeath.activeSelf);
-			Assert.False(Data.deathPromptText.activeSelf);
-			Assert.False(GlobalGameControls.inGameControls);
+			Assert.False(Data.deathPrompt.activeSelf);
+			Assert.True(Engine.FindAny("ButtonNewGame").activeInHierarchy);
+			Assert.Same(Engine.FindAny("Player").transform, Data.cameraTransform.parent);   // for the next game
 		}
 
 		// ---- the rules the jobs rest on, on the start character of the awake scene (level 1, the first race)

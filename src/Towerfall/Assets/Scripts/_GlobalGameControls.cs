@@ -362,6 +362,7 @@ public partial class GlobalGameControls : MonoBehaviour
 		characterData.SetDesperateRageFXActive(false);
 		
 		characterData.HideDeathPrompt();
+		characterData.ReattachCamera();	// a death left it lying where the character fell
 		characterData.UnpoisonPlayer();
 		
 		hUD.SetActive(false);
