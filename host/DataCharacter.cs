@@ -37,7 +37,7 @@ namespace Host
 				for (int s = 0; s < 14; s++)
 					ggc.skillArrays.trees[t].skills[s] = new Skill
 					{
-						name = "Skill " + t + "." + s, maxSkillLevel = 5,
+						name = "Skill " + t + "." + s, maxSkillLevel = 5, iconTextures = new[] { new Texture2D(2, 2), new Texture2D(2, 2) },   // blank icons
 						stages = new[] { new SkillStage { maxSkillLevel = 5, baseValues = new float[] { 1, 1 }, levelers = new float[] { 1, 1 }, incType = IncType.Linear } },
 					};
 				skillLevels[t] = new Ints { y = new int[14] };

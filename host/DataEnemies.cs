@@ -1,8 +1,9 @@
 // The fight's data that the inspector would hold, in its plainest working form: one plain sprite melee enemy
 // type (the rat: a flip-book sprite, a body and a head collider, an attack box, a corpse) in every slot the floors
-// draw from, the gold blob, EnemyFunctions' scene fields, the spider boss's room (the resource its floor is built
-// from), and the player's side: the arm's swing (its animator controller and clips, ArmClips), the weapon
-// colliders and points, the wand's spell prefabs, the blood spatters and the sounds that a fight plays.
+// draw from but the spider's (a plain sprite enemy too) and the champion's, the gold blob, EnemyFunctions' scene
+// fields, the spider boss's room (the resource its floor is built from), and the player's side: the arm's swing
+// (its animator controller and clips, ArmClips), the weapon colliders and points, the wand's spell prefabs, the
+// blood spatters and the sounds that a fight plays.
 using System.Linq;
 using UnityEngine;
 
@@ -33,6 +34,9 @@ namespace Host
 			boss.isBoss = true;
 			Obj("beamAnchor", boss.sprite.transform);
 			ggc.enemyArrays.enemyTypesPremade = Enumerable.Repeat(rat, 20).Append(champion).ToArray();
+			// The spider (18: its bite poisons, EnemyGeneralBehaviour), about one enemy in ten in the rooms (DataWorld.cs).
+			EnemyType spider = ggc.enemyArrays.enemyTypesPremade[18] = Enemy("Spider", 18, false, wf.worldEnemies.transform);
+			spider.spawnRateCurve = AnimationCurve.Linear(0, 0.1f, 1, 0.1f);
 			ggc.tieredNMESpawn = true;
 			ggc.enemyArrays.goldBlob = Enemy("GoldBlob", 9, true, wf.worldEnemies.transform);
 			ggc.enemyArrays.goldBlob.baseXP = 50;

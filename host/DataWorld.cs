@@ -161,7 +161,7 @@ namespace Host
 			d.wOsLargePerSquare = d.wOsMediumPerSquare = d.wOsWallPerSquare = 0.1f;
 			d.wOsSmallProbability = 0.5f;
 			d.nMEsPerSquare = 0.2f;
-			d.allowedNMETypes = new[] { new Vector2(0, 1) };
+			d.allowedNMETypes = new[] { new Vector2(0, 1), new Vector2(18, 1) };   // rats and spiders
 			return d;
 		}
 

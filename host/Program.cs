@@ -29,6 +29,7 @@ namespace Host
 				Console.WriteLine("> " + line);
 				if (!Command(line)) break;
 			}
+			Engine.Quitting();
 		}
 
 		static bool Command(string line)

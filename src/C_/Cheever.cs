@@ -429,6 +429,10 @@ public class Cheever : MonoBehaviour {
     }
 
     public virtual void Initialize() {
+        for (int i = 1; i < GlobalGameControls.racesUnlocked.Length - 1; i++) {    // what was unlocked before (Steam may overwrite it)
+            GlobalGameControls.racesUnlocked[i] = PlayerPrefs.GetInt("raceUnlocked_" + i) == 1;
+        }
+        GlobalGameControls.dungeonDepthSliderEnabled = PlayerPrefs.GetInt("dDSliderEnabled") == 1;
         StartCoroutine(GetRaceUnlocksFromSteamAndMaybeOverwrite());
     }
 

@@ -363,7 +363,9 @@ namespace UnityEngine
 		/// <summary>Reports a contact between two objects, as the physics engine would.</summary>
 		public static void Touch(GameObject a, GameObject b) { contacts.Add(new KeyValuePair<GameObject, GameObject>(a, b)); }
 		internal static bool IsHeld(string name) { return held.ContainsKey(name); }
-		internal static void RequestQuit() { quitRequested = true; }
+		internal static void RequestQuit() { quitRequested = true; Quitting(); }
+		/// <summary>The game quits (Application.Quit, or the host's input has ended): as the engine, it writes the PlayerPrefs.</summary>
+		public static void Quitting() { PlayerPrefs.Save(); }
 
 		static void DeliverContacts()
 		{

@@ -40,15 +40,19 @@ namespace Game.Tests
 		static string[] PopUps { get { return Engine.FindAny("PopUps").transform.Cast<Transform>().Select(t => t.GetComponent<GUIText>().text).ToArray(); } }
 		static string ARat(int n = 0) { return Engine.FindAny("WorldEnemies").transform.Cast<Transform>().Where(t => t.name.StartsWith("Rat-")).ElementAt(n).name; }
 
-		// An enemy comes up beside the player (the game's own EnemyFunctions makes it): the floor's rat made a
-		// spider (whose bite poisons: typeID 18) or an ogre (a blow of a thousand).
-		static string Beside(string name, int typeID, float dmg, float attackInterval = 1.5f)
+		// An enemy comes up beside the player (the game's own EnemyFunctions makes it): the floor's rat made an ogre
+		// (a blow of a thousand), or one of the game's enemy types.
+		static string Beside(string name, int typeID, float dmg)
 		{
 			EnemyType type = Play.Find<GlobalGameControls>("GlobalFunctions").enemyArrays.enemyTypesPremade[0].Clone();
 			type.name = name;
 			type.typeID = typeID;
 			type.protoBaseDmg = dmg;
-			type.baseAttackInterval = attackInterval;
+			return Beside(type);
+		}
+
+		static string Beside(EnemyType type)
+		{
 			Transform player = Engine.FindAny("Player").transform;
 			WorldNMEMarker marker = new WorldNMEMarker { enemyType = type, mageType = -1, position = player.position + player.forward * 60 };
 			Play.Find<EnemyFunctions>("GlobalFunctions").CreateAndSpawn(marker);
@@ -149,10 +153,11 @@ namespace Game.Tests
 				{
 					foreach (string c in NewGame()) yield return c;
 					hpBefore = Bob.hP;
-					Beside("Spider", 18, 1, 60);   // one bite
+					string spider = Beside(Play.Find<GlobalGameControls>("GlobalFunctions").enemyArrays.enemyTypesPremade[18]);   // the game's spider
 					for (int i = 0; i < 20 && !Data.hPBarGreen.activeSelf; i++) yield return "wait 10";
 					poisonedHP = Bob.hP;
 					Assert.True(Data.screenPoisonGO.activeSelf);
+					UnityEngine.Object.Destroy(Engine.FindAny(spider));   // one bite: the spider is taken away (a kill's level-up would fill the HP)
 					yield return "wait 300";
 				}
 				Assert.InRange(poisonedHP, Data.GetMaxHP() * 0.1f, Data.GetMaxHP() * 0.1f + 5);   // the poison takes all but a tenth, and gives it back over 5 s

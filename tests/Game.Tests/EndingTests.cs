@@ -13,6 +13,11 @@ namespace Game.Tests
 	public class EndingTests
 	{
 
+		static readonly string[] KingsRoom = { "wait 10", "key F5", "key F2", "click ButtonNewGame", "wait 2", "click NameField", "type Bob", "click ButtonStart", "wait 300", "key Space", "wait 20" };
+
+		static IEnumerable<string> ToTheWayOut() { return FightTests.WalkTo(Engine.FindAny("KingsBossRoom(Clone)/WayOut").transform.position, 60); }
+		static readonly string[] OutOfTheWayOut = { "click KingsBossRoom(Clone)/WayOut", "key Interact", "wait 10" };   // the way out of the last floor (WorldFunctions.FloorUp) ends the game
+
 		// The ending is picked by whether the king's champion is dead (no queen in the inventory either way):
 		// the curse broken (2) or the plain one (4).
 		[Theory]
@@ -26,16 +31,13 @@ namespace Game.Tests
 			string story = null;
 			IEnumerable<string> Commands()
 			{
-				foreach (string c in new[] { "wait 10", "key F5", "key F2", "click ButtonNewGame", "wait 2", "click NameField", "type Bob", "click ButtonStart", "wait 300", "key Space", "wait 20" })
-					yield return c;
+				foreach (string c in KingsRoom) yield return c;
 				controls = Play.Find<GlobalGameControls>("GlobalFunctions");
 				menu = Play.Find<MainMenu>("MainMenu");
 				roomBuilt = Engine.FindAny("KingsBossRoom(Clone)/Balcony/Intact/King") != null && Engine.FindAny("KingsBossRoom(Clone)/ShadowBeam") != null;
-				foreach (string c in FightTests.WalkTo(Engine.FindAny("KingsBossRoom(Clone)/WayOut").transform.position, 60)) yield return c;
+				foreach (string c in ToTheWayOut()) yield return c;
 				GlobalGameControls.bossIsDead = bossDead;   // (the champion, met on the way, is alive)
-				yield return "click KingsBossRoom(Clone)/WayOut";
-				yield return "key Interact";   // the way out of the last floor (WorldFunctions.FloorUp) ends the game
-				yield return "wait 10";
+				foreach (string c in OutOfTheWayOut) yield return c;
 				storyShown = menu.storyScreenActive;
 				story = menu.storyText.text;
 				yield return "key Space";
@@ -56,6 +58,23 @@ namespace Game.Tests
 			Assert.Equal(1, character.veteranLevel);
 			Assert.False(menu.storyScreenActive);
 			Assert.True(controls.mainMenu.activeSelf);
+		}
+
+		// Beating the game shows the dungeon depth slider in the character creation, in this run and the next.
+		[Fact]
+		public void TheDepthSliderStaysAfterARestart()
+		{
+			IEnumerable<string> Commands()
+			{
+				foreach (string c in KingsRoom) yield return c;
+				foreach (string c in ToTheWayOut()) yield return c;
+				foreach (string c in OutOfTheWayOut) yield return c;
+			}
+			try { Play.Run(Commands()); }
+			finally { GlobalGameControls.cheatFloorTypeManagementDungeon = false; }
+			GlobalGameControls.dungeonDepthSliderEnabled = false;   // as a new run of the program starts
+			Play.Run("wait 10\nclick ButtonNewGame\nwait 2\n", keepSaves: true);
+			Assert.True(Engine.FindAny("CreationSliderKnob2").activeInHierarchy);
 		}
 	}
 }
