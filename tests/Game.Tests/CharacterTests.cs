@@ -38,7 +38,7 @@ namespace Game.Tests
 		static Character Bob { get { return Data.activeCharacter; } }
 		static string Notice { get { return Play.Find<MessageText>("GlobalFunctions").noticeText.text; } }
 		static string[] PopUps { get { return Engine.FindAny("PopUps").transform.Cast<Transform>().Select(t => t.GetComponent<GUIText>().text).ToArray(); } }
-		static string ARat(int n = 0) { return Engine.FindAny("WorldEnemies").transform.Cast<Transform>().Where(t => t.name.StartsWith("Rat-")).ElementAt(n).name; }
+		static string AnEnemy(int n = 0) { return Engine.FindAny("WorldEnemies").transform.Cast<Transform>().Where(t => t.name.StartsWith("Rat-") || t.name.StartsWith("Spider-")).ElementAt(n).name; }   // a rat or a spider (not the gold blob, worth more XP)
 
 		// An enemy comes up beside the player (the game's own EnemyFunctions makes it): the floor's rat made an ogre
 		// (a blow of a thousand), or one of the game's enemy types.
@@ -71,7 +71,7 @@ namespace Game.Tests
 			IEnumerable<string> Steps()
 			{
 				foreach (string c in NewGame()) yield return c;
-				yield return "touch " + ARat() + " SpikePit";   // the rat falls in the pit in the player's cell
+				yield return "touch " + AnEnemy() + " SpikePit";   // the enemy falls in the pit in the player's cell
 				yield return "wait 100";
 				Assert.Equal(2, Bob.level);
 				Assert.Contains("LEVEL UP! 3 ATTRIBUTE POINTS TO SPEND.", PopUps);
@@ -128,7 +128,7 @@ namespace Game.Tests
 				Assert.Equal(new Vector2(6, 0), Bob.questIndexAndFloor);
 				yield return "key Interact";   // one quest at a time
 				Assert.Single(PopUps, p => p.StartsWith("NEW QUEST"));
-				string first = ARat(0), second = ARat(1);
+				string first = AnEnemy(0), second = AnEnemy(1);
 				yield return "touch " + first + " SpikePit";
 				yield return "wait 5";
 				Assert.Equal(1, Bob.questCounter);
@@ -175,7 +175,7 @@ namespace Game.Tests
 				IEnumerable<string> Steps()
 				{
 					foreach (string c in NewGame()) yield return c;
-					yield return "touch " + ARat() + " SpikePit";
+					yield return "touch " + AnEnemy() + " SpikePit";
 					yield return "wait 100";
 					Assert.Equal(2, Bob.level);
 					Beside("Ogre", 2, 1000);
