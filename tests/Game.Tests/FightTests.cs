@@ -43,17 +43,23 @@ namespace Game.Tests
 			yield return "key Interact";
 			yield return "wait 2";
 			ItemInstance weapon = WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().First();
-			yield return "click " + weapon.@object.name + "/BillboardStructure/sprite";
+			foreach (string c in PickedUpAndDrawn(weapon, i => i.item.name == weapon.item.name, 1, 3, 100)) yield return c;
+		}
+
+		// An item lying in the world: picked up, put on the hotkey, equipped in the slot, and drawn with the hotkey.
+		static IEnumerable<string> PickedUpAndDrawn(ItemInstance lying, Func<ItemInstance, bool> inBag, int hotkey, int slot, int wait)
+		{
+			yield return "click " + lying.@object.name + "/BillboardStructure/sprite";
 			yield return "key Interact";
 			yield return "key Inventory";
-			Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.name == weapon.item.name).position;
+			Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(inBag).position;
 			yield return "click Square" + square.x + "_" + square.y;
-			yield return "click HotkeyNumber1";
+			yield return "click HotkeyNumber" + hotkey;
 			yield return "click Square" + square.x + "_" + square.y;
-			yield return "click EquipmentSlot3";
+			yield return "click EquipmentSlot" + slot;
 			yield return "key Inventory";
-			yield return "key Hotkey 1 1";
-			yield return "wait 100";
+			yield return "key Hotkey " + hotkey + " 1";
+			yield return "wait " + wait;
 		}
 
 		// Turns the player towards the target with the mouse (Mouse X held turns right, a step a frame).
@@ -110,18 +116,7 @@ namespace Game.Tests
 			foreach (string c in Armed()) yield return c;
 			Func<ItemInstance> find = () => WorldFunctions.activeFloor.worldItems.Cast<ItemInstance>().LastOrDefault(i => i.item.type == 4 && kind(i.item));
 			while (find() == null) Play.Find<ItemFunctions>("GlobalFunctions").MakeWandsForTesting();
-			ItemInstance wand = find();
-			yield return "click " + wand.@object.name + "/BillboardStructure/sprite";
-			yield return "key Interact";
-			yield return "key Inventory";
-			Vector3 square = ItemFunctions.arrays.inventoryItems.Cast<ItemInstance>().First(i => i.item.type == 4).position;
-			yield return "click Square" + square.x + "_" + square.y;
-			yield return "click HotkeyNumber2";
-			yield return "click Square" + square.x + "_" + square.y;
-			yield return "click EquipmentSlot6";
-			yield return "key Inventory";
-			yield return "key Hotkey 2 1";
-			yield return "wait 200";
+			foreach (string c in PickedUpAndDrawn(find(), i => i.item.type == 4, 2, 6, 200)) yield return c;
 		}
 
 		// ---- the jobs ----
