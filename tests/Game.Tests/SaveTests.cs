@@ -94,6 +94,7 @@ namespace Game.Tests
 				"click ButtonDeleteSlot0\nwait 2\nclick ButtonSureYes\nwait 2\n");
 			Assert.False(File.Exists(file));
 			Assert.False(Engine.FindAny("Slot0").activeSelf);
+			Assert.False(Engine.FindAny("SlotName0").activeInHierarchy);
 			Assert.Equal("NO SAVEGAMES FOUND.", Text("NoticeText"));
 		}
 
