@@ -480,7 +480,8 @@ namespace UnityEngine
 		public static Vector3 mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		public static bool anyKey { get { return Engine.down.Count > 0; } }
 		public static bool anyKeyDown { get { return Engine.down.Count > 0; } }
-		public static string inputString { get { return Engine.typed; } }
+		// While Backspace is held down, each frame's typed text gets a '\b' (one a frame), as a pressed Backspace gives under the engine.
+		public static string inputString { get { return Engine.IsHeld("Backspace") ? Engine.typed + "\b" : Engine.typed; } }
 		static string Name(KeyCode k) { return k.ToString(); }
 		static bool Button(string name, Func<string, bool> test) { return test(name) || (name == "Fire1" && test("Mouse0")); }
 		public static bool GetKey(KeyCode k) { return Engine.IsHeld(Name(k)); }

@@ -173,9 +173,12 @@ namespace Game.Tests
 				yield return "click " + Square(part);
 				yield return "click CraftingSheetCollider";
 			}
+			yield return "key Backspace 36";   // the name prompt's "Something Something of the Something" erased
+			yield return "type Gram";
 			yield return "click CraftButton";
 			yield return "wait 2";
 			Item weapon = Bag().Single().item;
+			Assert.Equal("Gram", weapon.name);
 			Assert.True(weapon.freeCrafted);
 			Assert.Equal(1, weapon.type);                                            // a shortblade on a hilt: a shortsword
 			Assert.Equal(new[] { 12, 20 }, weapon.craftingMap.Select(p => p.type));  // from the grip up
