@@ -188,6 +188,12 @@ public class EnemyType
 		enemyType.burstLength = burstLength;
 		enemyType.rngdDmgTyp = rngdDmgTyp;
 		enemyType.blockBreaker = blockBreaker;
+		enemyType.exploder = exploder;
+		enemyType.baseCritChance = baseCritChance;
+		enemyType.protoBaseDmg = protoBaseDmg;
+		enemyType.spikedPrefab = spikedPrefab;
+		enemyType.propGround = propGround;
+		enemyType.spawnRateCurve = spawnRateCurve;
 		enemyType.baseXP = baseXP;
 		enemyType.minHarmfulForce = minHarmfulForce;
 		enemyType.baseKnockback = baseKnockback;
