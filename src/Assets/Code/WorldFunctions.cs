@@ -168,6 +168,8 @@ public partial class WorldFunctions : MonoBehaviour {
 						null
 					);
 					
+					if(room.objectGrid==null)
+						room.objectGrid = new int[room.sizeX,room.sizeY];
 					room.objectGrid[a,c] = 4;
 					room.masterStairsGrid[a,c] = 5;
 					if(room.superMasterStairsGrid!=null)
