@@ -72,7 +72,7 @@ public partial class WorldFunctions : MonoBehaviour
 					libraryData [ 18 ] = 0;
 				}
 
-				if (EntranceNear (room.originX + 2, room.originY, floor) || noUpperWallGrid [ room.originX + 3, room.originY ] == 4 || noUpperWallGrid [ room.originX + 3, room.originY ] == 6 || noUpperWallGrid [ room.originX, room.originY - 1 ] == 1 || noUpperWallGrid [ room.originX, room.originY - 1 ] == 5)
+				if (EntranceNear (room.originX + 2, room.originY, floor) || noUpperWallGrid [ room.originX + 3, room.originY ] == 4 || noUpperWallGrid [ room.originX + 3, room.originY ] == 6 || noUpperWallGrid [ room.originX + 2, room.originY - 1 ] == 1 || noUpperWallGrid [ room.originX + 2, room.originY - 1 ] == 5)
 					overrideMax--;
 				else if (!entranceCreatedShortcut) {
 					entranceGrid [ 2, 0 ] = true;
@@ -434,9 +434,9 @@ public partial class WorldFunctions : MonoBehaviour
 						currentSecretEntranceZ = 1;
 						print (" JACHWE ~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~~ ");
 						if (libraryData [ 11 ] == 1)
-							floor.secretEntrance = new Vector3 (newEntrance.x, newEntrance.y, Mathf.Repeat (upperPassageData.w + 180, 360));
+							floor.secretEntrance = new Vector3 (teleportData.x - entranceIncs [ 0 ], teleportData.y - entranceIncs [ 1 ], Mathf.Repeat (DirectionToOrientation ( ( int )teleportData.z ) + 180, 360));
 						else
-							floor.secretEntrance = new Vector3 (newEntrance.x, newEntrance.y, upperPassageData.w);
+							floor.secretEntrance = new Vector3 (teleportData.x - entranceIncs [ 0 ], teleportData.y - entranceIncs [ 1 ], DirectionToOrientation ( ( int )teleportData.z ));
 					}
 					if (currentQuestFacePosition.x == teleportData.x && currentQuestFacePosition.y == teleportData.y)
 						RotateQuestFaceIfNeedBe ( floor, ( int )( ( libraryData [ 7 ] + 180 ) % 360 ) );
