@@ -73,7 +73,7 @@ public class Corridor : object {
 			}
 		}
 		
-		if(adjacentCorridors != null){
+		if(adjacentCorridorIndices != null){
 			newC.adjacentCorridors = new Array();
 			newC.adjacentCorridorIndices = new Array();
 		
@@ -82,7 +82,7 @@ public class Corridor : object {
 			}
 		}
 		
-		if(adjacentRooms != null){
+		if(adjacentRoomIndices != null){
 			newC.adjacentRooms = new Array();
 			newC.adjacentRoomIndices = new Array();
 		
