@@ -212,6 +212,9 @@ public class Floor : object {
 		
 		
 		f.nMESpawnRates = new Vector2[ nMESpawnRates.Length ];
+		for(int i = 0 ; i < nMESpawnRates.Length ; i++){
+			f.nMESpawnRates[i] = nMESpawnRates[i];
+		}
 		
 		f.savePos = savePos;
 		
