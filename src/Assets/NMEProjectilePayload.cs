@@ -37,6 +37,8 @@ public class NMEProjectilePayload : MonoBehaviour
 		} else if (other.gameObject.layer == 26) {	//if we hit a deflector
 			if (!detour) detour = ((ProjectileDeflectorScript)other.GetComponent(typeof(ProjectileDeflectorScript))).Trigger(gameObject);
 		} else if (other.gameObject.layer == 16 && detour) {	//deflected bolt hits an enemy
+			if (safetyStop) return;
+			safetyStop = true;
 			GlobalGameControls gGC = (GlobalGameControls)GameObject.Find("GlobalFunctions").GetComponent(typeof(GlobalGameControls));
 			dmgData.dmg[0] = dmgData.dmg[0] * (1 + gGC.skillArrays.trees[0].skills[5].stages[3].GetValue(((int)((CharacterData)gGC.characterData).activeCharacter.skills[0].y[5]), 0));
 			EnemyColliderScript enemyCollider = (EnemyColliderScript)other.GetComponent(typeof(EnemyColliderScript));
