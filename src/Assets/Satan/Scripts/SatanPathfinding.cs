@@ -128,7 +128,7 @@ public class SatanPathfinding : MonoBehaviour {
 				tempComp.SendMessage("AddNeighbor", wPGrid[a-1,b]);
 			}
 	
-			for(b=1; b < room.sizeY; b++){
+			for(b=1; b < room.sizeY-1; b++){
 				a=0;
 				actualPos = basePos+new Vector3(a*100, 100, b*100);
 				instastance = (GameObject)GameObject.Instantiate(waypointNodePrefab, actualPos, Quaternion.identity);
@@ -546,11 +546,11 @@ public class SatanPathfinding : MonoBehaviour {
 									continue;
 								}else if(useThisStairsGrid[i,j] == 22 && k==-1 && a==1){
 									continue;
-								}else if(useThisStairsGrid[i,j] == 40 && a==1){
+								}else if(useThisStairsGrid[i,j] == 40 && a==-1){
 									continue;
 								}else if(useThisStairsGrid[i,j] == 41 && k==1){
 									continue;
-								}else if(useThisStairsGrid[i,j] == 42 && a==-1){
+								}else if(useThisStairsGrid[i,j] == 42 && a==1){
 									continue;
 								}else if(useThisStairsGrid[i,j] == 43 && k==-1){
 									continue;
