@@ -135,6 +135,7 @@ public partial class ArmMove : MonoBehaviour {
     private int ssstagePrev = -1;
     private int simpleSwingsRunning;
     private int sweepsThisSwing;
+    private int reboundCount;
     private float normalFOV = 60;
     private Vector3 cursorStartPosition;
     private int meleeReadyActualTagHash = Animator.StringToHash("MeleeReadyActual");
@@ -340,7 +341,7 @@ public partial class ArmMove : MonoBehaviour {
         if (sheathed == 0)
             yield break;
         
-        StopAllCoroutines ();
+        reboundCount++;
         yield return StartCoroutine (ReboundTo (recoilTo, recoilFrom, recoilSpeed));
         
         rebounding = true;
@@ -663,9 +664,12 @@ public partial class ArmMove : MonoBehaviour {
     public virtual IEnumerator ReboundTo (ArmAngles to, ArmAngles from, float speed)
     {
         SetAngles (to);
+        int id = reboundCount;
         float t = 0;
         while (t < 1) {
             yield return new WaitForEndOfFrame ();
+            if (id != reboundCount)
+                yield break;
             t = Mathf.Min (t + Mathf.Max (speed, 0.01f), 1);
             SetAngles (InterpolatedAngles (to, from, t));
         }
@@ -771,8 +775,8 @@ public partial class ArmMove : MonoBehaviour {
     public virtual void HolsterAndUnsheathe ()
     {
         if (sheathed == -2 || sheathed == -3) {
-            sheathed = 12;
             StartCoroutine (StartHolsterAndUnsheathe ());
+            sheathed = 12;
         }
     }
 
