@@ -37,7 +37,7 @@ public partial class WorldFunctions : MonoBehaviour
 						num3 = 0;
 						while (num3 < floor.rooms[num].sizeY)
 						{
-							if (floor.rooms[num].masterGrid[num2, num3] > 2 || addEnvFeaturesGrid[num2, num3] != 0)
+							if (floor.rooms[num].masterGrid[num2, num3] > 2 || addEnvFeaturesGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY + num3] != 0)
 							{
 								array[num2, num3] = true;
 							}
@@ -308,7 +308,7 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			new Vector2(-1f, 0f),
 			new Vector2(0f, 1f),
-			new Vector2(0f, 1f),
+			new Vector2(1f, 0f),
 			new Vector2(0f, -1f)
 		};
 		int[] array3 = new int[4] { 270, 0, 90, 180 };
