@@ -496,6 +496,7 @@ public partial class ArmMove : MonoBehaviour
                     }
 
                     owner.animator.SetTrigger("ChargeBreak");
+                    ArmMove.targeting = false;
                     break;
                 }
             }
