@@ -34,7 +34,10 @@ public class SimpleMeleeAttackBoxScript : MonoBehaviour
 		Collider[] inBox = Physics.OverlapSphere(box.center, box.extents.magnitude, (1 << 9) | (1 << 17));
 		for (int i = 0; i < inBox.Length; i++)
 		{
-			OnTriggerEnter(inBox[i]);
+			if (box.Intersects(inBox[i].bounds))
+			{
+				OnTriggerEnter(inBox[i]);
+			}
 		}
 	}
 }
