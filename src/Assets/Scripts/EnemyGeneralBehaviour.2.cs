@@ -115,7 +115,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
                 {
                     var  decapitationChance = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(globalGameControls, "decapitationRate"));
                     if (dmgData.crit[0]) decapitationChance += 0.55f;
-                    if ((!(UnityEngine.Random.value <= decapitationChance) && dmgData.type[0] != 1 && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 203)) && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 300)) && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 401)))) { DieHeadless(knockback); }
+                    if (((UnityEngine.Random.value <= decapitationChance) && dmgData.type[0] != 1 && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 203)) && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 300)) && !(RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(armMove, "ssstage"), 401)))) { DieHeadless(knockback); }
                     else { Die(knockback, false); }
                 }
                 else { Die(dmgData.knockback, false); }
