@@ -707,7 +707,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 				isSomethingInTheWay = true;
 			}
 		}
-		return destinationToReach;
+		return isSomethingInTheWay ? destinationToReach : destinationToReach + transform.position;
 	}
 
 	public virtual void  StartParry ()
