@@ -50,7 +50,7 @@ public class ProjectileDeflectorScript : MonoBehaviour {
 	public void DeflectToRandom (GameObject gO) {
 		gO.rigidbody.velocity = gO.rigidbody.velocity * -1;
 		Vector3 newDir = new Vector3 ();
-		newDir = player.transform.TransformDirection (new Vector3 (Random.Range (-1, 1),Random.Range (-1, 1),Random.Range (0.9f,1)));
+		newDir = player.transform.TransformDirection (new Vector3 (Random.Range (-1f, 1f),Random.Range (-1f, 1f),Random.Range (0.9f,1f)).normalized);
 		characterData.TriggerQuest (8);
 		gO.rigidbody.velocity = gO.rigidbody.velocity.magnitude * newDir;
 		Instantiate(((NMEProjectilePayload)gO.GetComponent(typeof(NMEProjectilePayload))).splashPrefab, gO.transform.position, Quaternion.Inverse (gO.transform.rotation));
