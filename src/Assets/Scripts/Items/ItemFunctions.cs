@@ -1345,6 +1345,7 @@ public class ItemFunctions : MonoBehaviour
 		bool handled;
 		int[] pickedPerCategory = new int[3];
 		int safety = 0;
+		int initialSkillCount = item.skills.length;
 		if (this.currentItemHasSpecialSkill)
 		{
 			remaining -= this.skillCategoryGoodnessCost[1];
@@ -1354,7 +1355,7 @@ public class ItemFunctions : MonoBehaviour
 		{
 			return;
 		}
-		while (item.skills.length == 0 && safety < 100)
+		while (item.skills.length == initialSkillCount && safety < 100)
 		{
 			for (int category = 2; category >= 0; category--)
 			{
