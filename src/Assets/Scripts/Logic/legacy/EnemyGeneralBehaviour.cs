@@ -207,7 +207,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 			Destroy(bloodSpatters[bloodSpatterIndex]);
 		}
 		bloodSpatters[bloodSpatterIndex] = (GameObject) Instantiate(instance.enemyType.bloodSpatterPrefab, position, Quaternion.identity);
-		bloodSpatters[bloodSpatterIndex].transform.LookAt(direction);
+		bloodSpatters[bloodSpatterIndex].transform.LookAt(position + direction);
 		bloodSpatterIndex = bloodSpatterIndex + 1;
 		if (bloodSpatterIndex >= maxBloodSpatters) {bloodSpatterIndex = 0;}
 	}
