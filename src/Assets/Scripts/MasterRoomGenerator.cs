@@ -107,8 +107,8 @@ public class MasterRoomGenerator : MonoBehaviour {
 		
 		int connectorArea = 0;
 		
-		int comboSysOriginX = room.originX;
-		int comboSysOriginY = room.originY;
+		int comboSysOriginX = testMode ? 0 : room.originX;
+		int comboSysOriginY = testMode ? 0 : room.originY;
 		
 		
 		
@@ -188,7 +188,7 @@ public class MasterRoomGenerator : MonoBehaviour {
 		stairsGrid = new int[gridX,gridY];
 		grid = new int[gridX,gridY];
 		
-		if(gridX+gridY > room.sizeX + room.sizeY)
+		if(!testMode && gridX+gridY > room.sizeX + room.sizeY)
 		{
 			for (int x = 0; x < gridX; x++)
 			{
@@ -240,7 +240,7 @@ public class MasterRoomGenerator : MonoBehaviour {
 		
 		float reductionTresh = 1.6f;
 		float reductionTresh2 = 2.8f;
-		if(room.comboPartners.length > 0)
+		if(!testMode && room.comboPartners.length > 0)
 			if(floor.rooms[(int)(room.comboPartners[0])].detailType.architectureType == ArchitectureType.MasterRoom)
 			{
 				reductionTresh = 1.8f;
@@ -1068,10 +1068,10 @@ public class MasterRoomGenerator : MonoBehaviour {
 			if(stairsGridActual[x,y] == 32 || stairsGridActual[x,y] == 31)			//these are used as windows for the marking of the doors!!!
 				return;
 			
-			int xC = room.originX;
-			int zC = room.originY;
+			int xC = testMode ? 0 : room.originX;
+			int zC = testMode ? 0 : room.originY;
 			
-			if(room.superMasterGrid != null)
+			if(!testMode && room.superMasterGrid != null)
 			{
 				xC = room.comboSystemOriginX;
 				zC = room.comboSystemOriginY;
