@@ -115,7 +115,6 @@ public partial class WorldFunctions : MonoBehaviour {
 		        	break;
 		        }	
 		        newFloor.isAltarFloor = (Random.value < globalGameControls.altarFloorRate && newFloor.number >= globalGameControls.altarMinFloor);
-		        newFloor.isAltarFloor = true;
 		        newFloor.altarSet = false;
 		        currentIsQuestFaceFloor = Random.value < globalGameControls.questFaceFloorRate;
 				int nRooms = Mathf.RoundToInt((float)((worldParameters.floorSizeX + worldParameters.floorSizeY) / 2 / ((worldParameters.roomSizeMin + worldParameters.roomSizeMax) / 2)));
