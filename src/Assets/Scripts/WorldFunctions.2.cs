@@ -500,6 +500,8 @@ public partial class WorldFunctions : MonoBehaviour
 			
 			if (generateStairsGrid)
 			{
+				if (stairsFoundSpaces.Count > 0)
+				{
 				print(":::: IT ACTUALLY HAPPENED :::");
 				Vector4 firstCombosFound = stairsFoundSpaces[Mathf.Min(stairsFoundSpaces.Count-1, 1)];
 				
@@ -520,8 +522,8 @@ public partial class WorldFunctions : MonoBehaviour
 						(int)(firstCombosFound.y - firstCombosFound.w*(i+1) - room.originY)] = Mathf.Max(lengthGridIncs, 0);
 						
 						room.masterStairsGrid[(int)(firstCombosFound.x - firstCombosFound.z*(i+1) - room.originX),
-						(int)(firstCombosFound.y - firstCombosFound.w*(i+1) - room.originY)] = IncsToDirection((int)stairsFoundSpaces[i].z,
-						(int)stairsFoundSpaces[i].w)+1;
+						(int)(firstCombosFound.y - firstCombosFound.w*(i+1) - room.originY)] = IncsToDirection((int)firstCombosFound.z,
+						(int)firstCombosFound.w)+1;
 					}
 				}
 				else
@@ -530,6 +532,7 @@ public partial class WorldFunctions : MonoBehaviour
 					SetNoRailGridAt((int)(firstCombosFound.x - firstCombosFound.z), (int)(firstCombosFound.y - firstCombosFound.w), 1);
 					SetNoRailGridAt((int)(firstCombosFound.x - firstCombosFound.z), (int)(firstCombosFound.y - firstCombosFound.w), 2);
 					SetNoRailGridAt((int)(firstCombosFound.x - firstCombosFound.z), (int)(firstCombosFound.y - firstCombosFound.w), 3);
+				}
 				}
 			}
 		}
@@ -548,7 +551,7 @@ public partial class WorldFunctions : MonoBehaviour
 					
 					roomData.cornerHasAccess[i] = true;
 					roomData.cornerHasAccess[(i+1)%4] = true;
-					roomData.cornerHasAccess[(int)Mathf.Repeat(i-1, 3)] = true;
+					roomData.cornerHasAccess[(int)Mathf.Repeat(i-1, 4)] = true;
 						
 					if (room.extraGrid[(int)(cornerPositions[i].x + roomData.cornerExtents[i].x*incs[i].x - room.originX),
 					(int)(cornerPositions[i].y + roomData.cornerExtents[i].y*incs[i].y - room.originY)].y == 1)
@@ -559,7 +562,7 @@ public partial class WorldFunctions : MonoBehaviour
 				else if (roomData.cornerHasAccess[i])
 				{
 					roomData.cornerHasAccess[(i+1)%4] = true;
-					roomData.cornerHasAccess[(int)Mathf.Repeat(i-1, 3)] = true;
+					roomData.cornerHasAccess[(int)Mathf.Repeat(i-1, 4)] = true;
 						
 					if (room.extraGrid[(int)(cornerPositions[i].x + roomData.cornerExtents[i].x*incs[i].x - room.originX),
 					(int)(cornerPositions[i].y + roomData.cornerExtents[i].y*incs[i].y - room.originY)].y == 1)
