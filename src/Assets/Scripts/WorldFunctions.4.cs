@@ -109,7 +109,7 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 			}
 			
-			floor.brazierAmount = Mathf.RoundToInt (Mathf.Clamp (Random.Range (3, 6), 0, validStartingRooms.length - 1 + eligiblePowerPositionsNeeded.length + eligiblePowerPositionsOptional.length));
+			floor.brazierAmount = Mathf.Max (0, Mathf.RoundToInt (Mathf.Clamp (Random.Range (3, 6), 0, validStartingRooms.length - 1 + eligiblePowerPositionsNeeded.length + eligiblePowerPositionsOptional.length)));
 			print ("YES floor.brazierAmount = " + floor.brazierAmount);
 			if (floor.brazierAmount == 0)
 			{
