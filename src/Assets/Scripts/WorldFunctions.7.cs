@@ -54,11 +54,11 @@ public partial class WorldFunctions : MonoBehaviour
 					x = x + 1;
 				}
 			}
-			if ( w == room.sizeX ) 
+			if ( h == room.sizeY ) 
 			{
 				w = Mathf.Min( objectXAdd , w );
 			}
-			if ( h == room.sizeY ) 
+			if ( w == room.sizeX ) 
 			{
 				h = Mathf.Min( objectYAdd , h );
 			}
@@ -104,11 +104,11 @@ public partial class WorldFunctions : MonoBehaviour
 					x = x + 1;
 				}
 			}
-			if ( w == room.sizeX ) 
+			if ( h == room.sizeY ) 
 			{
 				w = Mathf.Min( objectXAdd , w );
 			}
-			if ( h == room.sizeY ) 
+			if ( w == room.sizeX ) 
 			{
 				h = Mathf.Min( objectYAdd , h );
 			}
@@ -154,11 +154,11 @@ public partial class WorldFunctions : MonoBehaviour
 					x = x - 1;
 				}
 			}
-			if ( w == room.sizeX ) 
+			if ( h == room.sizeY ) 
 			{
 				w = Mathf.Min( objectXAdd , w );
 			}
-			if ( h == room.sizeY ) 
+			if ( w == room.sizeX ) 
 			{
 				h = Mathf.Min( objectYAdd , h );
 			}
@@ -204,11 +204,11 @@ public partial class WorldFunctions : MonoBehaviour
 					x = x - 1;
 				}
 			}
-			if ( w == room.sizeX ) 
+			if ( h == room.sizeY ) 
 			{
 				w = Mathf.Min( objectXAdd , w );
 			}
-			if ( h == room.sizeY ) 
+			if ( w == room.sizeX ) 
 			{
 				h = Mathf.Min( objectYAdd , h );
 			}
@@ -271,9 +271,10 @@ public partial class WorldFunctions : MonoBehaviour
 					selectedPoint = (Vector3)( pointsList[UnityEngine.Random.Range( 0 , pointsList.length )] );
 					noSolution = false;
 					roofIndex = 0;
+					int roofOffset = UnityEngine.Random.Range( 0 , possibleRoofSides.length );
 					while ( ( roofIndex < possibleRoofSides.length ) && ( !noSolution ) )
 					{
-						roofSetUp = (Vector4)( possibleRoofSides[UnityEngine.Random.Range( 0 , possibleRoofSides.length )] );
+						roofSetUp = (Vector4)( possibleRoofSides[( roofOffset + roofIndex ) % possibleRoofSides.length] );
 						if ( ( roofSetUp.x == 0 ) ) 
 						{
 							if ( ( Mathf.Abs( setUpCorners[(int)selectedPoint.x].x - roofSetUp.z ) < 4 ) ) 
