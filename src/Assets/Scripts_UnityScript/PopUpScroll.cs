@@ -560,7 +560,7 @@ public partial class PopUpScroll : MonoBehaviour
             else if (itemValues[attIndex] < equippedValues[attIndex]) modifierArrows.Push(-1);
             else modifierArrows.Push(0);
 
-            if (modifier.change < 0) sign = " -";
+            sign = modifier.change < 0 ? " " : " +";
 
             if (modifier.attEnum == MoAtt.Str || modifier.attEnum == MoAtt.Dex || modifier.attEnum == MoAtt.Int || modifier.attEnum == MoAtt.Money)
             {
@@ -608,10 +608,10 @@ public partial class PopUpScroll : MonoBehaviour
                     for (satan = 1; satan < currentParsedStringLines; satan++)
                     {
                         mainLines.Unshift("");
-                        mainArrows.Push(-5);
+                        mainArrows.Unshift(-5);
                     }
                     mainLines.Unshift(flavorText);
-                    mainArrows.Push(-5);
+                    mainArrows.Unshift(-5);
                 }
             }
             else if (attIndex >= 20 && attIndex <= 30)
