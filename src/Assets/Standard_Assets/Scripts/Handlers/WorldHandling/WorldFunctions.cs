@@ -718,7 +718,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
             P.x = P.x + originX;
             P.y = P.y + originY;
             initialOrientation = UnityScript.Lang.UnityBuiltins.parseFloat((int)floor.type.lightWorldObjects[room.detailType.lightType].orientation);
-            R = UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.zero, new UnityEngine.Vector3(0, room.detailType.fixedLightYRotations[i] - initialOrientation, 0));
+            R = UnityEngine.Quaternion.Euler(new UnityEngine.Vector3(0, room.detailType.fixedLightYRotations[i] - initialOrientation, 0));
             AddLightWOI(room, P, R, floor.type.lightWorldObjects[room.detailType.lightType], room.detailType.lightType);
         }
         return room;
