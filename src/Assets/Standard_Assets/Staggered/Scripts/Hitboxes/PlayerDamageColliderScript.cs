@@ -79,6 +79,9 @@ public class PlayerDamageColliderScript : MonoBehaviour {
 		int side = 0;
 		if (collision.gameObject.layer == 8 && collision.gameObject.tag == "enemyWeapons" && !((OrcWeaponColliderScript)collision.gameObject.GetComponent (typeof(OrcWeaponColliderScript))).orcCombatBehaviour.hitThisSwing && !((OrcWeaponColliderScript)collision.gameObject.GetComponent (typeof(OrcWeaponColliderScript))).orcCombatBehaviour.parrying  && !((OrcWeaponColliderScript) collision.gameObject.GetComponent (typeof(OrcWeaponColliderScript))).orcCombatBehaviour.takingParry) {
 			angle = Vector3.Angle (Vector3.up, new Vector3 (Camera.main.transform.InverseTransformPoint (contactPoint).x, Camera.main.transform.InverseTransformPoint (contactPoint).y, 0));
+			if (Camera.main.transform.InverseTransformPoint (contactPoint).x < 0) {
+				angle = 360 - angle;
+			}
 			if (angle < 45 || angle > 315) {
 				side = 1;
 			} else if (angle >= 45 && angle < 135) {
@@ -131,6 +134,9 @@ public class PlayerDamageColliderScript : MonoBehaviour {
 	}
 	public void SimpleMeleeHitGFX (Vector3 position) {
 		float angle = Vector3.Angle (Vector3.up, new Vector3 (Camera.main.transform.InverseTransformPoint (position).x, Camera.main.transform.InverseTransformPoint (position).y, 0));
+		if (Camera.main.transform.InverseTransformPoint (position).x < 0) {
+			angle = 360 - angle;
+		}
 		int side;
 		if (angle < 45 || angle > 315) {
 			side = 1;
