@@ -89,7 +89,7 @@ public partial class WorldFunctions : MonoBehaviour
 			if (allowedNMETypes.Length == 0)
 			{
 				print(("NO POSSIBLE ENEMY TYPES IN ARRAY FOR ROOM AT ORIGIN " + new Vector2((float)room.originX, (float)room.originY)) + " <-------------------------------- LOOOOL");
-				result = (useThisArray == null) ? (int)room.detailType.allowedNMETypes[0].x : (int)useThisArray[0].x;
+				result = UnityEngine.Random.Range(0, enemyArrays.enemyTypesPremade.Length);
 			}
 			else
 			{
