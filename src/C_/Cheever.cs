@@ -144,6 +144,7 @@ public class Cheever : MonoBehaviour {
         }
         incingStats = true;
         if (!SteamManager.Initialized) {
+            incingStats = false;
             yield break;
         }
         gotUserStats = false;
@@ -158,6 +159,7 @@ public class Cheever : MonoBehaviour {
         }
         if (!gotUserStats) {
             print(("Steam user stats request timed out. Stat " + stt.ToString()) + " not updated.");
+            incingStats = false;
             yield break;
         }
         //here's where we edit the stats
@@ -255,10 +257,12 @@ public class Cheever : MonoBehaviour {
                 }
             }
             if (sttAct == StatVonSteam.STT_1STTIMETOTALONFLOOR1 || sttAct == StatVonSteam.STT_BEATENGAMETIMETOTAL) {
+                float crntF = default(float);
+                SteamUserStats.GetStat(sttAct.ToString(), out crntF);
                 if (setNotInc) {
                     SteamUserStats.SetStat(sttAct.ToString(), UnityBuiltins.parseFloat(valAct));
                 } else {
-                    SteamUserStats.SetStat(sttAct.ToString(), UnityBuiltins.parseFloat(crnt + valAct));
+                    SteamUserStats.SetStat(sttAct.ToString(), UnityBuiltins.parseFloat(crntF + valAct));
                 }
             } else {
                 if (setNotInc) {
@@ -284,6 +288,8 @@ public class Cheever : MonoBehaviour {
             }
         }
 
+        int sttDone = sttQueue.length;
+        int chvDone = chvQueue.length;
         storedStats = false;
         if (SteamUserStats.StoreStats()) {
             t = 0;
@@ -298,8 +304,8 @@ public class Cheever : MonoBehaviour {
                 print("Storing Steam user stats timed out.");
             } else {
                 print("Successfully stored Steam user stats.");
-                chvQueue.Clear();
-                sttQueue.Clear();
+                for (i = 0; i < chvDone; i++) { chvQueue.Shift(); }
+                for (i = 0; i < sttDone; i++) { sttQueue.Shift(); }
             }
             storedStats = false;
         } else {
