@@ -319,7 +319,7 @@ public partial class CharacterData : MonoBehaviour
 			var dmgNeverHadRandom = 0.0f;
 			for (var i = 0; i < dmgData.dmg.Length; i++) {	dmgNeverHadRandom += dmgData.dmg[i];	}
 			
-			dmgNeverHadRandom *= skillArrays.trees[5].skills[9].stages[0].GetValue(1, 0);
+			dmgNeverHadRandom *= skillArrays.trees[5].skills[10].stages[0].GetValue(1, 0);
 			
 			AddHP(-dmgNeverHadRandom, dmgData.crit[0]);
 		}
