@@ -143,7 +143,7 @@ public partial class WorldFunctions : MonoBehaviour {
                     if (noUpperWallGrid[x+1,y] == 4 || noUpperWallGrid[x+1,y] == 6) {
                         position = P(x,y,1);
                         room.miniMaze[x-room.originX,y-room.originY] = true;
-                        if (jointPassage.x != x - room.originX - 1 || jointPassage.y != y - room.originY) {
+                        if (jointPassage.x != x - 1 || jointPassage.y != y) {
                             room.miniMaze[x-room.originX-1,y-room.originY] = false;
                             tempMiniMaze[x-room.originX-1,y-room.originY] = true;
                         }
@@ -161,7 +161,7 @@ public partial class WorldFunctions : MonoBehaviour {
                     if (noUpperWallGrid[x-1,y] == 2 || noUpperWallGrid[x-1,y] == 6) {
                         position = P(x,y,1);
                         room.miniMaze[x-room.originX,y-room.originY-1] = true;
-                        if (jointPassage.x != x - room.originX + 1 || jointPassage.y != y - room.originY - 1) {
+                        if (jointPassage.x != x + 1 || jointPassage.y != y - 1) {
                             room.miniMaze[x-room.originX+1,y-room.originY-1] = false;
                             tempMiniMaze[x-room.originX+1,y-room.originY-1] = true;
                         }
@@ -380,14 +380,14 @@ public partial class WorldFunctions : MonoBehaviour {
                 orientation = Quaternion.Euler(0,270,0);
                 newTrans = (GameObject)Instantiate(tempTrans,position,orientation);
                 newTrans.transform.parent = roomArchitecture;
-                mapTilesAux[room.originX + 2,room.originY + 2] = 16;
+                mapTilesAux[room.originX,room.originY] = 16;
             }
             
             if (!EntranceNear(room.originX,room.originY + 2,floor) && LibraryAuxValue(room,0,18) != 1 && !ConnectorTileNear(floor,room.originX,room.originY + 2) && !IsSecretEntrance(floor,room.originX - 1,room.originY + 2,0) && !IsSecretEntrance(floor,room.originX,room.originY + 3,0)) {
                 orientation = Quaternion.identity;
                 newTrans = (GameObject)Instantiate(tempTrans,position,orientation);
                 newTrans.transform.parent = roomArchitecture;
-                mapTilesAux[room.originX + 2,room.originY + 2] = 17;
+                mapTilesAux[room.originX,room.originY + 2] = 17;
             }
             
             if (!EntranceNear(room.originX + 2,room.originY + 2,floor) && LibraryAuxValue(room,0,18) != 2 && !ConnectorTileNear(floor,room.originX + 2,room.originY + 2) && !IsSecretEntrance(floor,room.originX + 3,room.originY + 2,0) && !IsSecretEntrance(floor,room.originX + 2,room.originY + 3,0)) {
@@ -401,7 +401,7 @@ public partial class WorldFunctions : MonoBehaviour {
                 orientation = Quaternion.Euler(0,180,0);
                 newTrans = (GameObject)Instantiate(tempTrans,position,orientation);
                 newTrans.transform.parent = roomArchitecture;
-                mapTilesAux[room.originX + 2,room.originY + 2] = 15;
+                mapTilesAux[room.originX + 2,room.originY] = 15;
             }
             
             Vector2[] centers = new Vector2[] {new Vector2(room.originX + room.sizeX - 1,room.originY + room.sizeY - 1),new Vector2(room.originX + room.sizeX - 1,room.originY),new Vector2(room.originX,room.originY),new Vector2(room.originX,room.originY + room.sizeY - 1)};
@@ -423,7 +423,7 @@ public partial class WorldFunctions : MonoBehaviour {
                 newTrans = (GameObject)Instantiate(tempTrans,position,orientation);
                 newTrans.transform.parent = roomArchitecture;
             }
-            if (noUpperWallGrid[room.originX + 1,room.originY + 3]!= 3 && noUpperWallGrid[room.originX + 1,room.originY + 3]!= 5 && LibraryAuxValue(room,0,18) != 2 && noUpperWallGrid[room.originX + 2,room.originY + 3]!= 3 && noUpperWallGrid[room.originX + 3,room.originY + 3]!= 5 && noUpperWallGrid[room.originX + 3,room.originY + 1]!= 4 && noUpperWallGrid[room.originX + 3,room.originY + 1]!= 6 && noUpperWallGrid[room.originX + 3,room.originY + 2]!= 4 && noUpperWallGrid[room.originX + 3,room.originY + 2]!= 6 && floor.grid[room.originX + 3,room.originY + 2] != 3 && floor.grid[room.originX + 2,room.originY + 3] != 3) {
+            if (noUpperWallGrid[room.originX + 1,room.originY + 3]!= 3 && noUpperWallGrid[room.originX + 1,room.originY + 3]!= 5 && LibraryAuxValue(room,0,18) != 2 && noUpperWallGrid[room.originX + 2,room.originY + 3]!= 3 && noUpperWallGrid[room.originX + 2,room.originY + 3]!= 5 && noUpperWallGrid[room.originX + 3,room.originY + 1]!= 4 && noUpperWallGrid[room.originX + 3,room.originY + 1]!= 6 && noUpperWallGrid[room.originX + 3,room.originY + 2]!= 4 && noUpperWallGrid[room.originX + 3,room.originY + 2]!= 6 && floor.grid[room.originX + 3,room.originY + 2] != 3 && floor.grid[room.originX + 2,room.originY + 3] != 3) {
                 orientation = Quaternion.Euler(0,90,0);
                 newTrans = (GameObject)Instantiate(tempTrans,position,orientation);
                 newTrans.transform.parent = roomArchitecture;
