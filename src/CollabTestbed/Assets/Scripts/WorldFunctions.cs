@@ -538,7 +538,7 @@ public partial class WorldFunctions : MonoBehaviour
 		
 		if (wallWalkDirections.length > 0)
 			{
-			for (int i = 1; i < wallWalkDirections.length; i++)
+			for (int i = 0; i < wallWalkDirections.length; i++)
 				{
 				DeadEndWalker (floor, worldParameters, x + (int)(((Vector2)wallWalkDirections[i]).x * 2), y + (int)(((Vector2)wallWalkDirections[i]).y * 2), (Vector2)wallWalkDirections[i]);
 				}
