@@ -670,7 +670,7 @@ public partial class WorldFunctions : MonoBehaviour
         array.Push(new Vector4(vector.x, vector.y, vector.z, 270f));
         vector = this.P((room.originX + room.sizeX) - 1, room.originY + Mathf.FloorToInt((float) (room.sizeY / 2)), 1);
         vector.z = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", vector.z, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
-        array.Push(new Vector4(vector.x, vector.y, vector.z, 270f));
+        array.Push(new Vector4(vector.x, vector.y, vector.z, 90f));
         int i = 0;
         int removeCount = array.length - amount;
         while ((i < removeCount) && (array.length > 0))
