@@ -141,8 +141,6 @@ public class EnemyFunctions : MonoBehaviour
             }
             else
             { 
-                if (enemyType.ambidextrous) weaponType = 1;
-                else weaponType = 16;
                 if (bracket > 1) Call(this.itemFunctions, "CreateRandomized", weaponType, bracket);
                 else Call(this.itemFunctions, "CreateGeneralPremade", instance.enemyType.wieldedWeaponPremadeIndex, 1);
                 RuntimeServices.SetProperty(this.WorldItemFromEnd(1), "notActuallyInWorld", true);
@@ -273,14 +271,22 @@ public class EnemyFunctions : MonoBehaviour
             Transform s = ((Transform)(t));
             var orcType = RuntimeServices.GetSlice(this.enemyArrays, "enemyTypesPremade", new object[] { 0 });
             if (!(orcType is EnemyType)) orcType = RuntimeServices.Coerce(orcType, typeof(EnemyType));
-            this.Spawn(s.position, s.eulerAngles, this.Create(((EnemyType)(orcType)), null), false);
+            var orcMarker = new WorldNMEMarker();
+            orcMarker.position = s.position;
+            orcMarker.eulerAngles = s.eulerAngles;
+            orcMarker.mageType = -1;
+            this.Spawn(s.position, s.eulerAngles, this.Create(((EnemyType)(orcType)), orcMarker), false);
         }
         foreach (Transform t_1 in this.bloodmothMarkersParent)
         {
             Transform s_1 = ((Transform)(t_1));
             var bloodmothType = RuntimeServices.GetSlice(this.enemyArrays, "enemyTypesPremade", new object[] { 1 });
             if (!(bloodmothType is EnemyType)) bloodmothType = RuntimeServices.Coerce(bloodmothType, typeof(EnemyType));
-            this.Spawn(s_1.position, s_1.eulerAngles, this.Create(((EnemyType)(bloodmothType)), null), false);
+            var bloodmothMarker = new WorldNMEMarker();
+            bloodmothMarker.position = s_1.position;
+            bloodmothMarker.eulerAngles = s_1.eulerAngles;
+            bloodmothMarker.mageType = -1;
+            this.Spawn(s_1.position, s_1.eulerAngles, this.Create(((EnemyType)(bloodmothType)), bloodmothMarker), false);
         }
     }
 
