@@ -6,6 +6,7 @@ public class FireballPayload : MonoBehaviour
     public DmgData              dmgData;
     public float                splashRadius;
     private float               timer;
+    private bool                exploded;
     public float                lifetime;
     public bool                 explodeOnImpact;
     public GameObject           explosionPrefab;
@@ -26,6 +27,9 @@ public class FireballPayload : MonoBehaviour
 
     public void Explode()
     {
+        if(exploded)
+            return;
+        exploded = true;
         GameObject expComp = (GameObject)Instantiate(explosionPrefab, transform.position, Quaternion.identity);
         var fball = expComp.GetComponent(typeof(FireballExplosion)) as FireballExplosion;
         fball.radius = splashRadius;
