@@ -412,18 +412,18 @@ public class MagicShooter : MonoBehaviour
 				Vector3 vector = lookCam.transform.forward;
 			
 				if(Physics.Raycast(Camera.main.transform.position, vector, out testHit, Mathf.Infinity, layerMask)) {
-					if(hit.transform.gameObject.layer == 16) {
-						EnemyColliderScript a1 = (EnemyColliderScript) hit.transform.gameObject.GetComponent(typeof(EnemyColliderScript));
+					if(testHit.transform.gameObject.layer == 16) {
+						EnemyColliderScript a1 = (EnemyColliderScript) testHit.transform.gameObject.GetComponent(typeof(EnemyColliderScript));
 						if(a1.head)
-							a1.enemyGeneralBehaviour.TakeRangedHeadshot(hit.point, -vector, dmgNums);
+							a1.enemyGeneralBehaviour.TakeRangedHeadshot(testHit.point, -vector, dmgNums);
 						else
-							a1.enemyGeneralBehaviour.TakeRangedHit(hit.point, -vector, dmgNums, true);
+							a1.enemyGeneralBehaviour.TakeRangedHit(testHit.point, -vector, dmgNums, true);
 					}
 					rot = Quaternion.FromToRotation(Camera.main.transform.forward, vector);
 					a = (GameObject) Object.Instantiate(shotPrefabs[5], wandMuzzle.position, rot);
 					icicleProjComponent = (ProjectilePayload) a.GetComponent(typeof(ProjectilePayload));
 					icicleProjComponent.dmgData = characterData.GetRangedDmg();
-					icicleProjComponent.dmgData.dmg[0] = dmgNums.dmg[0]/icicleAmount;
+					icicleProjComponent.dmgData.dmg[0] = dmgNums.dmg[0];
 					icicleProjComponent.magicShooter = this;
 					if(testHit.rigidbody) {
 						icicleProjComponent.projectedImpactPoint = testHit.collider.transform.InverseTransformPoint(testHit.point);
