@@ -446,21 +446,21 @@ public partial class CharacterData : MonoBehaviour{
     public virtual float DexToCritMulti(int dex){
         float t;
         if(activeCharacter.level > attEstMaxPerLevel.Length)t = this.attributeEffectivenessCurve.Evaluate((float)dex / ((ItemFunctions)itemFunctions).GetAttributeMaxEstForLevel(activeCharacter.level)) * critMultiWithDexInEachSlot;
-        else t = this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1] * critMultiWithDexInEachSlot);
+        else t = this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1]) * critMultiWithDexInEachSlot;
         return t;
     }
 
     public virtual float DexToCrit(int dex){
         float t;
         if(activeCharacter.level > attEstMaxPerLevel.Length)t = this.attributeEffectivenessCurve.Evaluate((float)dex / ((ItemFunctions)itemFunctions).GetAttributeMaxEstForLevel(activeCharacter.level)) * critWithDexInEachSlot;
-        else t = this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1] * critWithDexInEachSlot);
+        else t = this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1]) * critWithDexInEachSlot;
         return t;
     }
     
     public virtual float DexToArmEffectivenessMulti(int dex){
         float t;
         if(activeCharacter.level > attEstMaxPerLevel.Length)t = 1 + this.attributeEffectivenessCurve.Evaluate((float)dex / ((ItemFunctions)itemFunctions).GetAttributeMaxEstForLevel(activeCharacter.level)) * armEffWithDexInEachSlot;
-        else t = 1 + this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1] * armEffWithDexInEachSlot);
+        else t = 1 + this.attributeEffectivenessCurve.Evaluate((float)dex / attEstMaxPerLevel[activeCharacter.level - 1]) * armEffWithDexInEachSlot;
         return t;
     }
 
