@@ -14,7 +14,7 @@ public class CraftingNamePrompt : MonoBehaviour
 	public void OnGUI () {
 		GUI.skin = skin;
 		position = hUDCam.WorldToScreenPoint(textInset.position);
-		itemName = GUI.TextArea(new Rect(position.x, position.y, 300,100), itemName, 60);
+		itemName = GUI.TextArea(new Rect(position.x, Screen.height - position.y, 300,100), itemName, 60);
 	}
 	
 }
