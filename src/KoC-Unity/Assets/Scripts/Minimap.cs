@@ -597,7 +597,7 @@ public class Minimap : MonoBehaviour
 
              }
          }
-        else if(floor.grid[x,y] == 3 && !roomCharting && room.challengeRoomLevel == 1)
+        else if(floor.grid[x,y] == 3 && !roomCharting && floor.rooms[floor.indexGrid[x,y]].challengeRoomLevel == 1)
                     worldFunctions.StartChallengeRoom(floor.indexGrid[x,y]);
     }
 
