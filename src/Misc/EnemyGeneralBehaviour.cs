@@ -290,12 +290,12 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		}
 		GameObject closestItem = null;
 		float distanceToThisItem; 
-		float distanceToClosestItem = 0; 
+		float distanceToClosestItem = 9999999; 
 		for(int i = 0; i < colliders.Length; i++) {
 			if(colliders[i].gameObject.GetComponent<PointToChild>() && colliders[i].gameObject.GetComponent<PointToChild>().thing.GetComponent<OpenChest>()) {
 
 				distanceToThisItem = (colliders[i].gameObject.transform.position - transform.position).sqrMagnitude; 
-				if(distanceToThisItem > distanceToClosestItem)
+				if(distanceToThisItem < distanceToClosestItem)
 				{ 
 					distanceToClosestItem = distanceToThisItem;
 					closestItem = colliders[i].gameObject;
@@ -385,7 +385,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		SetCollidersKinematic(true);
 		float timer = 0;
 		while(timer < 0.25f) {
-			transform.Translate(-normal * 50 * Time.deltaTime);
+			transform.Translate(-normal * 50 * Time.deltaTime, Space.World);
 			yield return new WaitForEndOfFrame();
 			timer+= Time.deltaTime;
 		}
@@ -541,8 +541,9 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 			t+= Time.deltaTime;
 		} 
 
+		bool wasParried = RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(attackBoxScript, "parried"));
 		SetAttackBoxActive(false);
-		if(!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(attackBoxScript, "parried"))) {
+		if(!wasParried) {
 			animat.SetTrigger("HitPlayer");
 			animat.SetTrigger("GoBackToIdle");
 		}
