@@ -21,7 +21,7 @@ public partial class CharacterData : MonoBehaviour
 		if (activeCharacter.skills[1].y[0] > 0)
 			manaCost *= 1 - ((SkillArrays)skillArrays).trees[1].skills[0].stages[0].GetValue(activeCharacter.skills[1].y[0], 1);
 		
-		AddMP(-activeCharacter.rangedManaCost, false, true);
+		AddMP(-manaCost, false, true);
 		if (!(activeCharacter.mP >= (activeCharacter.maxMP * GetManaRegMaxPercent())))
 			StartManaRegDelay ();
 	}
