@@ -13,7 +13,7 @@ public class HeelScript : MonoBehaviour
 
     public virtual void Update()
     {
-        if (!Mathf.Approximately(charCont.velocity.x+charCont.velocity.z,0))
+        if (!(Mathf.Approximately(charCont.velocity.x,0) && Mathf.Approximately(charCont.velocity.z,0)))
         {
             direction = -charCont.velocity.normalized * charCont.radius;
             direction.y = 0;
