@@ -326,7 +326,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 		else {
 			SetWaypointPath (currentFinalDestination);
 			if (waypointPath.length > 0) {
-				if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400)
+				if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400 && waypointPath.length > 1)
 					waypointPath.Shift ();	
 				MoveTo ((Vector3) waypointPath[0]);
 			}
@@ -410,7 +410,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 				lastKnownPlayerPosition = new Vector3 (player.transform.position.x, transform.position.y, player.transform.position.z);
 			}
 			else if (SetWaypointPath (player.transform.position)) {
-				if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400)
+				if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400 && waypointPath.length > 1)
 					waypointPath.Shift ();
 				lastKnownPlayerPosition = (Vector3) waypointPath[0];
 			}
@@ -429,7 +429,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
 					lastKnownPlayerPosition = wAExitPoint;
 				}
 				else if (SetWaypointPath (wAExitPoint)) {
-					if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400)
+					if ((transform.position - (Vector3) waypointPath[0]).sqrMagnitude < 400 && waypointPath.length > 1)
 						waypointPath.Shift ();
 					lastKnownPlayerPosition = (Vector3) waypointPath[0];
 				}
