@@ -89,10 +89,13 @@ public class Options : MonoBehaviour
 		}
 		else
 		{
+			float storedSensX = currentUserOptions.lookSensX;
+			float storedSensY = currentUserOptions.lookSensY;
+			
 			SetSliderToAmount(2, 0);
 			
-			SetSliderToAmount(0, (currentUserOptions.lookSensX - lookSensMin) / (lookSensMax - lookSensMin));
-			SetSliderToAmount(1, (currentUserOptions.lookSensY - lookSensMin) / (lookSensMax - lookSensMin));
+			SetSliderToAmount(0, (storedSensX - lookSensMin) / (lookSensMax - lookSensMin));
+			SetSliderToAmount(1, (storedSensY - lookSensMin) / (lookSensMax - lookSensMin));
 		}
 		
 		SetSliderToAmount(3, (currentUserOptions.fOV - fOVMin) / (fOVMax - fOVMin));
