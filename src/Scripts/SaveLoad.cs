@@ -502,7 +502,29 @@ public class SaveLoad : MonoBehaviour
 	{
 		string assembly = reader.ReadString();
 		string name = reader.ReadString();
-		return Assembly.Load(assembly).GetType(name, true);
+		Type type = null;
+		foreach (Assembly known in new Assembly[] { typeof(SaveLoad).Assembly, typeof(object).Assembly, typeof(Vector3).Assembly })
+			if (type == null && known.GetName().Name == assembly)
+				type = known.GetType(name, true);
+		if (type == null || typeof(UnityEngine.Object).IsAssignableFrom(type) || !IsSavedType(type))
+			throw new IOException("Unknown type in savegame: " + name);
+		return type;
+	}
+	
+	// The types a savegame may hold: the game's own, plain values, the engine's and generic collections of these; an engine object is never read itself.
+	private static bool IsSavedType(Type type)
+	{
+		if (type.IsArray)
+			return IsSavedType(type.GetElementType());
+		if (typeof(Delegate).IsAssignableFrom(type))
+			return false;
+		if (type.IsGenericType)
+			foreach (Type argument in type.GetGenericArguments())
+				if (!IsSavedType(argument))
+					return false;
+		if (type.Assembly == typeof(SaveLoad).Assembly || type.Assembly == typeof(Vector3).Assembly || type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal))
+			return true;
+		return type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic";
 	}
 	
 	private static void WritePlain(BinaryWriter writer, object value, Type type)
