@@ -401,7 +401,7 @@ public partial class Inventory : MonoBehaviour
             {
                 dummy = new GameObject();
                 dummy.transform.localScale = Vector3.one;
-                if (toShop)
+                if (toShop || positionX < 0)
                     dummy.transform.rotation = squares[0].y[0].transform.rotation;
                 else
                     dummy.transform.rotation = squares[positionX].y[positionY].transform.rotation;
