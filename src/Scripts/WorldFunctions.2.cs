@@ -126,6 +126,7 @@ public partial class WorldFunctions : MonoBehaviour {
 								ancGrid[Convert.ToInt32(upperStairsPushArray[0]), Convert.ToInt32(upperStairsPushArray[1])] = true;
 								ancGrid[Convert.ToInt32(upperStairsPushArray[2]), Convert.ToInt32(upperStairsPushArray[3])] = true;
 								ancGrid[Convert.ToInt32(upperStairsPushArray[5]), Convert.ToInt32(upperStairsPushArray[6])] = true;
+								break;
 							}
 						}
 					}
@@ -234,6 +235,7 @@ public partial class WorldFunctions : MonoBehaviour {
 								(int)tile.z, (int)tile.w));
 							upperStairsPushArray2.Push(tile.x + tile.z);
 							upperStairsPushArray2.Push(tile.y + tile.w);
+							break;
 						}
 	
 					}
