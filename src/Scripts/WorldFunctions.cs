@@ -400,11 +400,11 @@ public partial class WorldFunctions : MonoBehaviour
 			int num4 = worldArrays.floorTypes.Length;
 			if (depthBracket == -1)
 			{
-				num3 = Mathf.FloorToInt((float)(num / (num2 / num4)));
+				num3 = Mathf.FloorToInt((float)(num / Mathf.Max(1, num2 / num4)));
 			}
 			else if (floorNumber < height)
 			{
-				num3 = Mathf.FloorToInt((float)(floorNumber / (height / num4)));
+				num3 = Mathf.FloorToInt((float)(floorNumber / Mathf.Max(1, height / num4)));
 			}
 			else
 			{
