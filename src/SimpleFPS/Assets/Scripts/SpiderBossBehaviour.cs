@@ -320,7 +320,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 		if (attacking) yield break;
 		if (meleeAttacking) yield break;
 		meleeAttacking = true;
-		speedMulti = currentMovementSpeed / baseMovementSpeed;
+		speedMulti = baseMovementSpeed / Mathf.Max(currentMovementSpeed, 0.01f * baseMovementSpeed);
 		moving = false;
 		attacking = true;
 		animatLegs.SetTrigger("tStop");
@@ -859,7 +859,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 		if ((bool)bloodSpatters[bloodSpatterIndex])
 			Destroy(bloodSpatters[bloodSpatterIndex]);
 		bloodSpatters[bloodSpatterIndex] = (GameObject)Instantiate(bloodSpatterPrefabForRanged, position, Quaternion.identity);
-		bloodSpatters[bloodSpatterIndex].transform.LookAt(direction);
+		bloodSpatters[bloodSpatterIndex].transform.LookAt(position + direction);
 		bloodSpatterIndex++;
 		if (bloodSpatterIndex >= maxBloodSpatters)
 			bloodSpatterIndex = 0;
@@ -1040,7 +1040,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 		}
 	}
 
-	public virtual void StopBurning() { burningParticles.SetActive(false); }
+	public virtual void StopBurning() { burningParticles.SetActive(false); currentBurnDuration = 0; }
 
 	public virtual bool PlayerVeryClose() { return !((transform.position - playerT.position).sqrMagnitude > 22500); }
 
