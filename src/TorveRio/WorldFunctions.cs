@@ -503,7 +503,7 @@ public partial class WorldFunctions : MonoBehaviour
 				AddWorldObjectInstance(room, center, Quaternion.identity, wO, 6, true, new Vector2(room.originX + rndX, room.originY + rndY), null);
 				}
 				
-				if (!needZeroOut[0]==true)
+				if (!needZeroOut[1]==true)
 				{
 				center = P(room.originX + rndX2x, room.originY + rndY2x, 0);
 				if (room.masterGrid != null)
@@ -875,6 +875,7 @@ public partial class WorldFunctions : MonoBehaviour
 			{
 				r0 = UnityEngine.Random.Range(0, floor.type.largeWOsUniversal.Length);
 				wO = floor.type.largeWOsUniversal[r0];
+				universalObject = true;
 			}
 			else
 			{
