@@ -118,7 +118,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 			SetCollidersKinematic(true);
 
 			for(float moveTime = 0; moveTime < 0.25f; moveTime += Time.deltaTime){
-				transform.Translate(-normal * 50 * Time.deltaTime);
+				transform.Translate(-normal * 50 * Time.deltaTime, Space.World);
 				yield return new WaitForEndOfFrame();
 			}
 
