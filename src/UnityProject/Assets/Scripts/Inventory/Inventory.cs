@@ -234,7 +234,7 @@ public partial class Inventory : MonoBehaviour
 			}	
 			
 			
-			if (hotKeys[hotkey] == weaponID || ArmSheathed() == 1 ) 
+			if (hotKeys[hotkey] == weaponID || (ArmSheathed() == 1 && hotKeys[hotkey] != wandID) ) 
 			{ 
 				if (weaponID != 0)
 				{
