@@ -117,7 +117,7 @@ public partial class WorldFunctions : MonoBehaviour{
 				parentWOI.subObjects.Push(tempPer);
 
 				//special cases for table set
-				if (objNum == pICount){
+				if (objNum == pICount && arr.Length > 0){
 					if (Random.value < 0.8f){
 						objNum = vasePots[Random.Range(0, vasePots.Length)];
 						type = arr[objNum];
