@@ -69,14 +69,16 @@ public partial class WorldFunctions : MonoBehaviour {
                 for(originIterY = 1; (originIterY < (floor.grid.GetLength(1) - 1)); originIterY++) {
                     if (((floor.grid[originIterX, originIterY] == 2) && (corridorSystemGrid[originIterX, originIterY] == corridorAssignedSystem))) {
                         floor.indexGrid[originIterX, originIterY] = corridorArrayIndex;
+                        if ((corridorLength == 0)) {
+                            corridorArray[corridorArrayIndex].originX = originIterX;
+                            corridorArray[corridorArrayIndex].originY = originIterY;
+                        }
+                        corridorArray[corridorArrayIndex].endX = originIterX;
+                        corridorArray[corridorArrayIndex].endY = originIterY;
                         corridorLength++;
                     }
                 }
             }
-            corridorArray[corridorArrayIndex].originX = originIterX;
-            corridorArray[corridorArrayIndex].originY = originIterY;
-            corridorArray[corridorArrayIndex].endX = originIterX;
-            corridorArray[corridorArrayIndex].endY = originIterY;
             corridorArray[corridorArrayIndex].length = corridorLength;
             counter = 0;
             for(int mazeIter = 0; ((mazeIter < 100) && (counter < corridorLength)); mazeIter++) {
@@ -224,7 +226,7 @@ public partial class WorldFunctions : MonoBehaviour {
         int cLightSpacing;
         cLightSpacing = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(globalGameControls, "corridorLightSpacing"));
         walkerDirections = this.WalkerDirections(floor, iterX, iterY, 0, 0);
-        if ((Extensions.get_length(walkerDirections) == 1)) {
+        if ((Extensions.get_length(walkerDirections) > 0)) {
             directionIncX = walkerDirections[0];
             directionIncY = walkerDirections[1];
         }
