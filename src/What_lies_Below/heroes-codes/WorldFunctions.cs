@@ -156,6 +156,7 @@ public partial class WorldFunctions : MonoBehaviour {
 		bool stops = false;
 		for(var i = 0; i < g.GetLength(0) && !stops; i++){
 			for(var j = 0; j < g.GetLength(1); j++){
+				if(g[i,j])continue;
 				legroo+=CheckCaveTileRecursively(i,j,g);
 				stops = true;
 				break;
@@ -177,15 +178,15 @@ public partial class WorldFunctions : MonoBehaviour {
 			if(y<g.GetLength(1)-1){
 				count+=CheckCaveTileRecursively(x,y+1,g);
 				if(x<g.GetLength(0)-1)count+=CheckCaveTileRecursively(x+1,y+1,g);
-				if(x>1)count+=CheckCaveTileRecursively(x-1,y+1,g);
+				if(x>0)count+=CheckCaveTileRecursively(x-1,y+1,g);
 			}
 			if(x<g.GetLength(0)-1)count+=CheckCaveTileRecursively(x+1,y,g);
-			if(y>1){
+			if(y>0){
 				count+=CheckCaveTileRecursively(x,y-1,g);
 				if(x<g.GetLength(0)-1)count+=CheckCaveTileRecursively(x+1,y-1,g);
-				if(x>1)count+=CheckCaveTileRecursively(x-1,y-1,g);
+				if(x>0)count+=CheckCaveTileRecursively(x-1,y-1,g);
 			}
-			if(x>1)count+=CheckCaveTileRecursively(x-1,y,g);
+			if(x>0)count+=CheckCaveTileRecursively(x-1,y,g);
 			q = count;
 		}
 		return q;
@@ -327,7 +328,7 @@ public partial class WorldFunctions : MonoBehaviour {
 		int smallstep = Mathf.RoundToInt(Random.Range(-1,1));
 		if(smallstep==0)smallstep=1;
 		int cir=0;
-		while(!foot && Mathf.Abs(cir)<=360/objectBCrotationStep){
+		while(!foot && Mathf.Abs(cir)<=360){
 			foot = true;
 			for(var i3 = 0; i3 < boundsObjects.length; i3++)
 				if(currentBO.collider.bounds.Intersects((Bounds)PropertyOf(PropertyOf(boundsObjects[i3],"collider"),"bounds")))foot = false;
@@ -357,7 +358,7 @@ public partial class WorldFunctions : MonoBehaviour {
 		var maxBoundIndex = 0;//"не руками" индекс выступающего объекта		
 		Vector3 boundCentre=default;
 		Vector3 advanceSmall=default;
-		for(var i = 0; i<=objectMoveRetries && (!stunt && !fiddy && !cheeky); i++){//retry until free
+		for(var i = 0; i<=objectMoveRetries && (!stunt || !fiddy || !cheeky); i++){//retry until free
 			stunt = true;
 			for(var i1 =0; i1<room.worldObjectInstances.length; i1++){
 				var instanceObject = PropertyOf(room.worldObjectInstances[i1],"gameObject") as GameObject;
