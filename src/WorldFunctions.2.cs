@@ -45,7 +45,7 @@ public partial class WorldFunctions : MonoBehaviour {
 					return true;
 				}
 			}
-			locatePerimeter = new Vector2 (Mathf.Clamp (x + 2, 1, floor.grid.GetLength(1)-2), y);
+			locatePerimeter = new Vector2 (Mathf.Clamp (x + 2, 1, floor.grid.GetLength(0)-2), y);
 			tempLocateRoom = null;
 			if (floor.grid[(int)locatePerimeter.x, (int)locatePerimeter.y] == 3) {
 				tempLocateRoom = floor.rooms[floor.indexGrid[(int)locatePerimeter.x, (int)locatePerimeter.y]];
@@ -53,7 +53,7 @@ public partial class WorldFunctions : MonoBehaviour {
 					return true;
 				}
 			}
-			locatePerimeter = new Vector2 (Mathf.Clamp (x - 2, 1, floor.grid.GetLength(1)-2), y);
+			locatePerimeter = new Vector2 (Mathf.Clamp (x - 2, 1, floor.grid.GetLength(0)-2), y);
 			tempLocateRoom = null;
 			if (floor.grid[(int)locatePerimeter.x, (int)locatePerimeter.y] == 3) {
 				tempLocateRoom = floor.rooms[floor.indexGrid[(int)locatePerimeter.x, (int)locatePerimeter.y]];
