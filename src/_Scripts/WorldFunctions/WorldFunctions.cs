@@ -499,7 +499,7 @@ public partial class WorldFunctions : MonoBehaviour {
                     }
                     else if ((floor.grid[x, y] == 7)) {
                         if (((dontPutLockedDoorHere.x != x) 
-                                        && (dontPutLockedDoorHere.y != y)))
+                                        || (dontPutLockedDoorHere.y != y)))
                         {
                             heightGrid[x, y] = 1;
                             if (((floor.typeIndex == 2) 
