@@ -261,6 +261,9 @@ public partial class WorldFunctions : MonoBehaviour {
 			} else if (activeFloor.typeIndex == 2) {
 				motherRenderer = magicMossMotherRendererMM;
 				mmPrefab = magicMossPrefabMM;
+			} else {
+				motherRenderer = magicMossMotherRenderer;
+				mmPrefab = magicMossPrefab;
 			}
 			magicMossReferenceMPBs[i] = new MaterialPropertyBlock();
 			motherRenderer.GetPropertyBlock (magicMossReferenceMPBs[i]);
