@@ -49,7 +49,7 @@ public partial class WorldFunctions : MonoBehaviour
 			worldPos[0] = P(room.originX+room.sizeX - 2, room.originY+room.sizeY - 2, 1) + new Vector3(40, 0, 40);
 			worldPos[1] = P(room.originX+room.sizeX - 2, room.originY+1, 1) + new Vector3(40, 0, -40);
 			worldPos[2] = P(room.originX+1, room.originY+1, 1) + new Vector3(-40, 0, -40);
-			worldPos[3] = P(room.originX+1, room.originY+room.sizeY - 2, 1) + new Vector3(-40, 0, -40);
+			worldPos[3] = P(room.originX+1, room.originY+room.sizeY - 2, 1) + new Vector3(-40, 0, 40);
 			var gridPos = new Vector3[]{
                 P(room.originX+room.sizeX - 2, room.originY+room.sizeY - 1, 1),
                 P(room.originX+room.sizeX - 1, room.originY+1, 1),
@@ -640,6 +640,7 @@ public partial class WorldFunctions : MonoBehaviour
 			for(int s = 0; s < numSentries; s++) {
 				index = Random.Range(0, sentryPositions.length);
 				var sentryPosition = (Vector3)sentryPositions[index];
+				sentryPositions.RemoveAt(index);
 				worldLoc = P((int)(room.originX + sentryPosition.x), (int)(room.originY + sentryPosition.y),
 				             (int)sentryPosition.z);
 				
@@ -728,6 +729,7 @@ public partial class WorldFunctions : MonoBehaviour
 					placementType = GetRandomNMETypeForRoom(room, nMETypePool);
 					index = Random.Range(0, upperSentrySpots.length);
 					var upperSpot = (Vector3)upperSentrySpots[index];
+					upperSentrySpots.RemoveAt(index);
 					worldLoc = P((int)(room.originX + upperSpot.x), (int)(room.originY + upperSpot.y),
 					             1);
 					
