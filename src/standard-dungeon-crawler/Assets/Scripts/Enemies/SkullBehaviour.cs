@@ -572,7 +572,7 @@ public class SkullBehaviour : MonoBehaviour
         float[] rotAngles = new float[] { 0, 20, -20, 40, -40, 60, -60, 80, -80 };
         float coneWidth = 10f;
 
-        for (int i = 0; i < spawnCount; i++)
+        for (int i = 0; i < spawnCount && i < progSpawnMultis.Length && i < rotAngles.Length; i++)
         {
             spawnPosition += (transform.right * progSpawnMultis[i]) * coneWidth;
             projectiles[i] = (GameObject)Instantiate(projectilePrefab, spawnPosition, projSpawnRot);
