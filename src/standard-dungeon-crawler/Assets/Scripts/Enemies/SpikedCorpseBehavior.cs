@@ -31,7 +31,7 @@ public class SpikedCorpseDisplacer : MonoBehaviour
         while (t < displaceTime)
         {
             yield return new UnityEngine.WaitForEndOfFrame();
-            transform.Translate(-UnityEngine.Vector3.forward * (t / displaceTime) * displacement);
+            transform.Translate(-UnityEngine.Vector3.forward * (Time.deltaTime / displaceTime) * displacement);
             t += Time.deltaTime;
         }
     }
