@@ -100,7 +100,7 @@ public class Room : object {
 			newRoom.entrances.Push(this.entrances[i]);
 		}
 		
-		if(this.adjacentCorridors != null){
+		if(this.adjacentCorridorIndices != null){
 			newRoom.adjacentCorridors = new Array();
 			newRoom.adjacentCorridorIndices = new Array();
 			
@@ -109,7 +109,7 @@ public class Room : object {
 			}
 		}
 		
-		if(this.adjacentRooms != null){
+		if(this.adjacentRoomIndices != null){
 			newRoom.adjacentRooms = new Array();
 			newRoom.adjacentRoomIndices = new Array();
 			
