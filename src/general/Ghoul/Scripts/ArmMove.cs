@@ -369,6 +369,7 @@ public partial class ArmMove : MonoBehaviour
 					this.mediumChargeBreak = true;
 				}
 				this.animator.SetTrigger("ChargeBreak");
+				targeting = false;
 				break;
 			}
 		}
