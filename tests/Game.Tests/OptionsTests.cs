@@ -15,16 +15,18 @@ namespace Game.Tests
 		[Fact]
 		public void ChangedOptionsAreAppliedAndKeptAfterARestart()
 		{
-			string output = Play.Run(ChangeFovAndInvertY + "click OptionsApply\nwait 2\n");
+			string output = Play.Run(ChangeFovAndInvertY + "move 580 360\nclick OptionsSliderKnob0\nclick OptionsApply\nwait 2\n");
 			Assert.DoesNotContain("exception", output);
 			Assert.Equal(80, Camera.main.fieldOfView, 1);
 			Assert.Equal(-10, SensitivityY());
 			Assert.Equal("SETTINGS SAVED.", Play.Find<GUIText>("NoticeText").text);
 
+			// The look sensitivities differ now, and each keeps its own value when the options open again.
 			Play.Run("wait 5\nclick ButtonOptions\nwait 2\n", keepSaves: true);
 			Assert.Equal(80, Camera.main.fieldOfView, 1);
 			Assert.Equal(-10, SensitivityY());
 			Assert.Equal("80", Play.Find<GUIText>("OptionsSliderText3").text);
+			Assert.Equal(("150", "100"), (Play.Find<GUIText>("OptionsSliderText0").text, Play.Find<GUIText>("OptionsSliderText1").text));
 			Assert.True(Engine.FindAny("OptionsCheckboxXInvertY").activeSelf);
 		}
 
