@@ -284,6 +284,7 @@ namespace Game.Tests
 			Play.OnSomeFloor(() =>
 			{
 				EnemyGeneralBehaviour enemy = null;
+				int emptyHanded = 0;
 				string output = Run(Cast());
 				IEnumerable<string> Cast()
 				{
@@ -296,9 +297,15 @@ namespace Game.Tests
 					GameObject shot = Play.Find<MagicShooter>("ArmStructure").shotPrefabs.Select(p => Engine.FindAny(p.name + "(Clone)")).FirstOrDefault(g => g != null);
 					if (shot) yield return "touch " + shot.name + " " + enemy.name + "/Body";
 					yield return "wait 20";
+					// The wand put away with its hotkey leaves the hand empty; the hotkey draws the wand again, not the weapon.
+					yield return "key Hotkey 2 1";
+					yield return "wait 200";
+					emptyHanded = Arm.sheathed;
+					yield return "key Hotkey 2 1";
+					yield return "wait 200";
 				}
 				NoExceptions(output);
-				Assert.Equal(-2, Arm.sheathed);
+				Assert.Equal((1, -2), (emptyHanded, Arm.sheathed));
 				Assert.True(enemy.instance.hP < enemy.instance.maxHP);
 			});
 		}
