@@ -310,6 +310,26 @@ namespace Game.Tests
 			});
 		}
 
+		// A fireball that meets the enemy's body and head in one step explodes once.
+		[Fact]
+		public void AFireballExplodesOnceThoughItMeetsTwoColliders()
+		{
+			string output = Run(Cast());
+			IEnumerable<string> Cast()
+			{
+				foreach (string c in WandDrawn(w => w.damageType == 3)) yield return c;
+				EnemyGeneralBehaviour enemy = EnemyAhead(150);
+				yield return "wait 2";
+				yield return "key Attack 1";
+				GameObject ball = Engine.FindAny("Fireball(Clone)");
+				Engine.Touch(ball, Engine.FindAny(enemy.name + "/Body"));
+				Engine.Touch(ball, Engine.FindAny(enemy.name + "/Head"));
+				yield return "wait 2";
+			}
+			NoExceptions(output);
+			Assert.Single(Engine.AllSceneObjects(), g => g.name == "FireballExplosion(Clone)");
+		}
+
 		// Props: a spell breaks a crate (DestructibleUniversal) and an explosive barrel (its broken version and its blast left).
 		[Fact]
 		public void SpellsBreakACrateAndAnExplosiveBarrel()
