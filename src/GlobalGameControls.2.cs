@@ -6,7 +6,7 @@ using UnityScript.Lang;
 
 public partial class GlobalGameControls : MonoBehaviour
 {
-    public virtual System.Collections.IEnumerator InitializeGameForStart() { return new lb(this).GetEnumerator(); }
+    public virtual System.Collections.IEnumerator InitializeGameForStart() { return new InitializeGameForStartGenerator(this).GetEnumerator(); }
 
     public virtual System.Collections.IEnumerator LoadVeteranFile(string fileName) { return new LoadVeteranFileGenerator(fileName, this).GetEnumerator(); }
 
@@ -18,35 +18,35 @@ public partial class GlobalGameControls : MonoBehaviour
 
     public virtual System.Collections.IEnumerator BeginPlayWhenLoaded() { return new BeginPlayWhenLoadedGenerator(this).GetEnumerator(); }
 
-    internal sealed partial class lb : GenericGenerator<object>
+    internal sealed partial class InitializeGameForStartGenerator : GenericGenerator<object>
     {
         internal GlobalGameControls self;
 
-        public lb(GlobalGameControls self_)
+        public InitializeGameForStartGenerator(GlobalGameControls self_)
         {
             self = self_;
         }
 
         public override System.Collections.Generic.IEnumerator<object> GetEnumerator()
         {
-            return new lc(self);
+            return new InitializeGameForStartEnumerator(self);
         }
 
-        internal sealed partial class lc : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
+        internal sealed partial class InitializeGameForStartEnumerator : GenericGeneratorEnumerator<object>, System.Collections.IEnumerator
         {
-            internal int blm;
+            internal int veteranStartFloor;
 
-            internal object bln;
+            internal object veteranCharacter;
 
-            internal object blo;
+            internal object newWorld;
 
-            internal object blp;
+            internal object worldCharacter;
 
-            internal GlobalGameControls blq;
+            internal GlobalGameControls self;
 
-            public lc(GlobalGameControls self_)
+            public InitializeGameForStartEnumerator(GlobalGameControls self_)
             {
-                blq = self_;
+                self = self_;
             }
 
             public override bool MoveNext()
@@ -55,48 +55,48 @@ public partial class GlobalGameControls : MonoBehaviour
                 {
                     default:
                         mustMakeNewFloorForOldSavegame = false;
-                        blq.hUD.SetActive(true);
-                        UnityRuntimeServices.Invoke(blq.characterData, "UpdateAllCooldownDisplays", new object[0], typeof(MonoBehaviour));
+                        self.hUD.SetActive(true);
+                        UnityRuntimeServices.Invoke(self.characterData, "UpdateAllCooldownDisplays", new object[0], typeof(MonoBehaviour));
                         if (doingVeteranStart)
                         {
-                            blm = 0;
-                            bln = UnityRuntimeServices.GetProperty(blq.characterData, "activeCharacter");
-                            RuntimeServices.SetProperty(bln, "floor", blm);
-                            UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(blq.characterData, "activeCharacter", bln) });
+                            veteranStartFloor = 0;
+                            veteranCharacter = UnityRuntimeServices.GetProperty(self.characterData, "activeCharacter");
+                            RuntimeServices.SetProperty(veteranCharacter, "floor", veteranStartFloor);
+                            UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(self.characterData, "activeCharacter", veteranCharacter) });
                         }
-                        blq.StartCoroutine_Auto(blq.SetMainMenuInactiveWhenReady());
-                        blq.mainMenuText.SetActive(false);
-                        blq.StartCoroutine(blq.timedLoadingScreenRuntime());
-                        if (blq.generateRandomWorld)
+                        self.StartCoroutine_Auto(self.SetMainMenuInactiveWhenReady());
+                        self.mainMenuText.SetActive(false);
+                        self.StartCoroutine(self.timedLoadingScreenRuntime());
+                        if (self.generateRandomWorld)
                         {
-                            return Yield(2, UnityRuntimeServices.Invoke(blq.worldFunctions, "GenerateNewWorld", new object[1] { blq.testWorldParameters }, typeof(MonoBehaviour)));
+                            return Yield(2, UnityRuntimeServices.Invoke(self.worldFunctions, "GenerateNewWorld", new object[1] { self.testWorldParameters }, typeof(MonoBehaviour)));
                         }
                         break;
                     case 1:
                         return false;
                     case 2:
-                        if (blq.skipMainMenu)
+                        if (self.skipMainMenu)
                         {
-                            object activeWorld = UnityRuntimeServices.GetProperty(blq.worldFunctions, "activeWorld");
+                            object activeWorld = UnityRuntimeServices.GetProperty(self.worldFunctions, "activeWorld");
                             if (!(activeWorld is World))
                             {
                                 activeWorld = RuntimeServices.Coerce(activeWorld, typeof(World));
                             }
-                            blq.testCharacter.world = (World)activeWorld;
+                            self.testCharacter.world = (World)activeWorld;
                         }
                         else
                         {
-                            blo = UnityRuntimeServices.GetProperty(blq.worldFunctions, "activeWorld");
-                            blp = UnityRuntimeServices.GetProperty(blq.characterData, "activeCharacter");
-                            RuntimeServices.SetProperty(blp, "world", blo);
-                            UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(blq.characterData, "activeCharacter", blp) });
+                            newWorld = UnityRuntimeServices.GetProperty(self.worldFunctions, "activeWorld");
+                            worldCharacter = UnityRuntimeServices.GetProperty(self.characterData, "activeCharacter");
+                            RuntimeServices.SetProperty(worldCharacter, "world", newWorld);
+                            UnityRuntimeServices.PropagateValueTypeChanges(new UnityRuntimeServices.ValueTypeChange[] { new UnityRuntimeServices.MemberValueTypeChange(self.characterData, "activeCharacter", worldCharacter) });
                         }
                         break;
                 }
-                blq.UpdateMovementSpeed();
-                UnityRuntimeServices.Invoke(blq.characterData, "DoThingsForWhenLoadOrStartGame", new object[0], typeof(MonoBehaviour));
-                blq.StartCoroutine_Auto(blq.SaveWhenLoaded());
-                blq.StartCoroutine_Auto(blq.ShowHintWhenLoaded(0));
+                self.UpdateMovementSpeed();
+                UnityRuntimeServices.Invoke(self.characterData, "DoThingsForWhenLoadOrStartGame", new object[0], typeof(MonoBehaviour));
+                self.StartCoroutine_Auto(self.SaveWhenLoaded());
+                self.StartCoroutine_Auto(self.ShowHintWhenLoaded(0));
                 UnityRuntimeServices.Invoke(inventory, "ClearInventory", new object[0], typeof(MonoBehaviour));
                 YieldDefault(1);
                 return false;

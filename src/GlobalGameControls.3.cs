@@ -9,7 +9,7 @@ using UnityScript.Lang;
 
 public partial class GlobalGameControls : MonoBehaviour
 {
-  public virtual IEnumerator FloorLoad() { return new me(this).GetEnumerator(); }
+  public virtual IEnumerator FloorLoad() { return new FloorLoadGenerator(this).GetEnumerator(); }
 
   internal sealed partial class lw : GenericGenerator<YieldInstruction>
   {
@@ -75,11 +75,11 @@ public partial class GlobalGameControls : MonoBehaviour
   }
 
   [Serializable]
-  internal sealed class me : GenericGenerator<WaitForEndOfFrame>
+  internal sealed class FloorLoadGenerator : GenericGenerator<WaitForEndOfFrame>
   {
     internal GlobalGameControls owner;
 
-    public me(GlobalGameControls self_)
+    public FloorLoadGenerator(GlobalGameControls self_)
     {
       owner = self_;
     }
@@ -217,11 +217,11 @@ public partial class GlobalGameControls : MonoBehaviour
   }
 
   [Serializable]
-  internal sealed class mk : GenericGenerator<YieldInstruction>
+  internal sealed class FinishGameGenerator : GenericGenerator<YieldInstruction>
   {
     internal GlobalGameControls owner;
 
-    public mk(GlobalGameControls self_)
+    public FinishGameGenerator(GlobalGameControls self_)
     {
       owner = self_;
     }
@@ -390,11 +390,11 @@ public partial class GlobalGameControls : MonoBehaviour
   }
 
   [Serializable]
-  internal sealed class mm : GenericGenerator<WaitForSeconds>
+  internal sealed class PrisonerChuteGenerator : GenericGenerator<WaitForSeconds>
   {
     internal GlobalGameControls owner;
 
-    public mm(GlobalGameControls self_)
+    public PrisonerChuteGenerator(GlobalGameControls self_)
     {
       owner = self_;
     }

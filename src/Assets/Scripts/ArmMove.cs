@@ -810,7 +810,7 @@ public partial class ArmMove : MonoBehaviour {
     // ---- the simple swing ----
     public virtual IEnumerator Charge ()
     {
-        return new jx (this).GetEnumerator ();
+        return new ChargeGenerator (this).GetEnumerator ();
     }
     public virtual void StartSimpleSwingAnimator ()
     {

@@ -9,150 +9,150 @@ public partial class ArmMove : MonoBehaviour
 {
     internal sealed partial class jr : GenericGenerator<WaitForEndOfFrame>
     {
-        internal ArmMove bik;
+        internal ArmMove owner;
 
         public jr(ArmMove self_)
         {
-            bik = self_;
+            owner = self_;
         }
 
         public override IEnumerator<WaitForEndOfFrame> GetEnumerator()
         {
-            if (bik.simpleSwingInProgress)
+            if (owner.simpleSwingInProgress)
             {
                 yield return null;
                 yield break;
             }
 
-            bik.pressedButtonToSwing = true;
-            bik.simpleSwingsRunning = bik.simpleSwingsRunning + 1;
-            bik.simpleSwingInProgress = true;
+            owner.pressedButtonToSwing = true;
+            owner.simpleSwingsRunning = owner.simpleSwingsRunning + 1;
+            owner.simpleSwingInProgress = true;
             ArmMove.runningStaticAnim = true;
-            bik.sweepsThisSwing = 0;
-            bik.setCursorPosition();
-            bik.cursorGameObject.SetActive(true);
+            owner.sweepsThisSwing = 0;
+            owner.setCursorPosition();
+            owner.cursorGameObject.SetActive(true);
             UnityRuntimeServices.Invoke(
-                bik.armSway,
+                owner.armSway,
                 "Reset",
                 new object[] {  },
                 typeof(MonoBehaviour));
 
             UnityRuntimeServices.Invoke(
-                bik.armSway,
+                owner.armSway,
                 "ResetPosition",
                 new object[] {  },
                 typeof(MonoBehaviour));
 
-            bik.whiteDotInMiddle.SetActive(true);
-            bik.cursorGameObject.renderer.enabled = false;
+            owner.whiteDotInMiddle.SetActive(true);
+            owner.cursorGameObject.renderer.enabled = false;
             RuntimeServices.SetProperty(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "noAttack",
                 true);
 
             UnityRuntimeServices.Invoke(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "BreakHintSwing",
                 new object[] {  },
                 typeof(MonoBehaviour));
 
             RuntimeServices.SetProperty(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "swingCharged",
                 false);
 
             RuntimeServices.SetProperty(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "mediumSwingCharged",
                 false);
 
             RuntimeServices.SetProperty(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "whirlwindCharged",
                 false);
 
             RuntimeServices.SetProperty(
-                bik.globalGameControls,
+                owner.globalGameControls,
                 "superlungeCharged",
                 false);
 
-            bik.dontBeDoingSimpleSwingAnymore = false;
-            bik.animator.ResetTrigger("ChargeHeavySwing");
-            bik.animator.ResetTrigger("ChargeBreak");
-            bik.charging = false;
-            bik.chargeBreak = true;
-            bik.mediumChargeBreak = true;
-            bik.isInChargeAnimation = true;
-            bik.StopDoingSwing();
+            owner.dontBeDoingSimpleSwingAnymore = false;
+            owner.animator.ResetTrigger("ChargeHeavySwing");
+            owner.animator.ResetTrigger("ChargeBreak");
+            owner.charging = false;
+            owner.chargeBreak = true;
+            owner.mediumChargeBreak = true;
+            owner.isInChargeAnimation = true;
+            owner.StopDoingSwing();
             ArmMove.targeting = true;
-            bik.ssstage = 0;
+            owner.ssstage = 0;
             string chargeTrigger = null;
             bool notPushing = false;
             bool pushingBack = false;
-            bik.currentTakeParryAnimName = "takeParryTop";
-            bik.animator.SetBool(
+            owner.currentTakeParryAnimName = "takeParryTop";
+            owner.animator.SetBool(
                 "PushingRight",
                 false);
 
-            bik.animator.SetBool(
+            owner.animator.SetBool(
                 "PushingLeft",
                 false);
 
-            bik.animator.SetBool(
+            owner.animator.SetBool(
                 "PushingBack",
                 false);
 
             if (Input.GetAxis("Horizontal") != 0)
             {
-                bik.animator.SetBool(
+                owner.animator.SetBool(
                     "NotPushing",
                     false);
 
                 notPushing = false;
                 if (!(Input.GetAxis("Horizontal") <= 0))
                 {
-                    bik.animator.SetBool(
+                    owner.animator.SetBool(
                         "PushingRight",
                         true);
 
-                    bik.currentTakeParryAnimName = "takeParryRight";
-                    bik.ssstage = 201;
+                    owner.currentTakeParryAnimName = "takeParryRight";
+                    owner.ssstage = 201;
                 }
                 else
                 {
-                    bik.animator.SetBool(
+                    owner.animator.SetBool(
                         "PushingLeft",
                         true);
 
-                    bik.currentTakeParryAnimName = "takeParryLeft";
-                    bik.ssstage = 202;
+                    owner.currentTakeParryAnimName = "takeParryLeft";
+                    owner.ssstage = 202;
                 }
             }
             else if (!(Input.GetAxis("Vertical") >= 0))
             {
-                bik.animator.SetBool(
+                owner.animator.SetBool(
                     "PushingBack",
                     true);
 
-                bik.animator.SetBool(
+                owner.animator.SetBool(
                     "NotPushing",
                     false);
 
                 pushingBack = true;
-                bik.StartCoroutine_Auto(bik.ChargeSuperlungeOrWhirlwind());
-                bik.ssstage = 203;
+                owner.StartCoroutine_Auto(owner.ChargeSuperlungeOrWhirlwind());
+                owner.ssstage = 203;
             }
             else
             {
-                bik.animator.SetBool(
+                owner.animator.SetBool(
                     "NotPushing",
                     true);
 
                 notPushing = true;
-                bik.StartCoroutine_Auto(bik.Charge());
-                bik.ssstage = 200;
+                owner.StartCoroutine_Auto(owner.Charge());
+                owner.ssstage = 200;
             }
-            object weaponSlotType = UnityRuntimeServices.GetProperty(bik.inventory, "meleeWeaponSlotType");
+            object weaponSlotType = UnityRuntimeServices.GetProperty(owner.inventory, "meleeWeaponSlotType");
             if (RuntimeServices.EqualityOperator(weaponSlotType, 1) || RuntimeServices.EqualityOperator(weaponSlotType, 16))
             {
                 chargeTrigger = "StartChargeLongsword";
@@ -165,184 +165,184 @@ public partial class ArmMove : MonoBehaviour
             {
                 chargeTrigger = "StartChargeMace";
             }
-            bik.animator.speed = RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(
-                    bik.characterData,
+            owner.animator.speed = RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(
+                    owner.characterData,
                     "GetSimpleMeleeSpeedMulti",
                     new object[] {  },
                     typeof(MonoBehaviour)));
 
             ArmMove.targeting = true;
-            bik.StartCoroutine_Auto(bik.ChargeMedium());
-            bik.animator.SetTrigger(chargeTrigger);
-            bik.isInMeleeReadyAnimation = false;
-            bik.isInChargedState = false;
-            bik.animator.SetBool(
+            owner.StartCoroutine_Auto(owner.ChargeMedium());
+            owner.animator.SetTrigger(chargeTrigger);
+            owner.isInMeleeReadyAnimation = false;
+            owner.isInChargedState = false;
+            owner.animator.SetBool(
                 "LetGoOfButton",
                 false);
 
-            bik.animator.SetBool(
+            owner.animator.SetBool(
                 "DontGoToReadyNow",
                 true);
 
-            while (bik.isInChargeAnimation || bik.isInChargedState)
+            while (owner.isInChargeAnimation || owner.isInChargedState)
             {
                 if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                            bik.globalGameControls,
+                            owner.globalGameControls,
                             "swingCharged")) && notPushing || (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                            bik.globalGameControls,
+                            owner.globalGameControls,
                             "whirlwindCharged")) && pushingBack || RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                            bik.globalGameControls,
+                            owner.globalGameControls,
                             "superlungeCharged")) && pushingBack))
                 {
-                    bik.animator.SetTrigger("ChargeHeavySwing");
+                    owner.animator.SetTrigger("ChargeHeavySwing");
                 }
 
                 if (Input.GetButton("Block"))
                 {
-                    bik.justCanceledCharge = true;
+                    owner.justCanceledCharge = true;
                     RuntimeServices.SetProperty(
-                        bik.globalGameControls,
+                        owner.globalGameControls,
                         "mediumSwingCharged",
                         false);
 
                     RuntimeServices.SetProperty(
-                        bik.globalGameControls,
+                        owner.globalGameControls,
                         "swingCharged",
                         false);
 
-                    if (bik.charging)
+                    if (owner.charging)
                     {
-                        bik.charging = false;
-                        bik.chargeBreak = true;
-                        bik.ClearChargeDots();
+                        owner.charging = false;
+                        owner.chargeBreak = true;
+                        owner.ClearChargeDots();
                     }
 
-                    if (bik.mediumCharging)
+                    if (owner.mediumCharging)
                     {
-                        bik.mediumCharging = false;
-                        bik.mediumChargeBreak = true;
+                        owner.mediumCharging = false;
+                        owner.mediumChargeBreak = true;
                     }
 
-                    bik.chargeBreak = true;
-                    bik.animator.SetTrigger("ChargeBreak");
-                    bik.animator.SetBool(
+                    owner.chargeBreak = true;
+                    owner.animator.SetTrigger("ChargeBreak");
+                    owner.animator.SetBool(
                         "DontGoToReadyNow",
                         false);
 
-                    bik.isInChargeAnimation = false;
-                    bik.isInChargedState = false;
-                    bik.simpleSwingInProgress = false;
-                    bik.simpleSwingsRunning = bik.simpleSwingsRunning - 1;
+                    owner.isInChargeAnimation = false;
+                    owner.isInChargedState = false;
+                    owner.simpleSwingInProgress = false;
+                    owner.simpleSwingsRunning = owner.simpleSwingsRunning - 1;
                     ArmMove.targeting = false;
                     ArmMove.runningStaticAnim = false;
-                    bik.isInMeleeReadyAnimation = true;
-                    bik.firstSwingDone = true;
-                    bik.ResetStates();
+                    owner.isInMeleeReadyAnimation = true;
+                    owner.firstSwingDone = true;
+                    owner.ResetStates();
                     yield break;
                 }
 
                 if (!Input.GetButton("Attack"))
                 {
-                    bik.animator.SetBool(
+                    owner.animator.SetBool(
                         "LetGoOfButton",
                         true);
 
-                    bik.isInChargeAnimation = false;
-                    bik.isInChargedState = false;
-                    bik.justStoppedCharging = true;
+                    owner.isInChargeAnimation = false;
+                    owner.isInChargedState = false;
+                    owner.justStoppedCharging = true;
                 }
 
                 yield return new WaitForEndOfFrame();
-                bik.simpleSwingInProgress = true;
+                owner.simpleSwingInProgress = true;
             }
 
-            bik.animator.ResetTrigger("StartChargeMace");
-            bik.animator.ResetTrigger("StartChargeAxe");
-            bik.animator.ResetTrigger("StartChargeLongsword");
-            bik.animator.SetBool(
+            owner.animator.ResetTrigger("StartChargeMace");
+            owner.animator.ResetTrigger("StartChargeAxe");
+            owner.animator.ResetTrigger("StartChargeLongsword");
+            owner.animator.SetBool(
                 "LetGoOfButton",
                 true);
 
-            bik.simpleSwingInProgress = true;
-            bik.swingingForEnemyCollScript = true;
+            owner.simpleSwingInProgress = true;
+            owner.swingingForEnemyCollScript = true;
             ArmMove.targeting = false;
-            if (bik.ssstage == 203)
+            if (owner.ssstage == 203)
             {
-                bik.StartCoroutine_Auto(bik.StartLungeExtraColliderThing());
+                owner.StartCoroutine_Auto(owner.StartLungeExtraColliderThing());
             }
             else
             {
-                bik.StartCoroutine_Auto(bik.DoExtraColliderThingForOthers());
+                owner.StartCoroutine_Auto(owner.DoExtraColliderThingForOthers());
             }
 
-            if (bik.isInChargedState && !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                        bik.globalGameControls,
+            if (owner.isInChargedState && !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
+                        owner.globalGameControls,
                         "swingCharged")))
             {
                 RuntimeServices.SetProperty(
-                    bik.globalGameControls,
+                    owner.globalGameControls,
                     "mediumSwingCharged",
                     true);
             }
 
-            bik.whiteDotInMiddle.SetActive(false);
+            owner.whiteDotInMiddle.SetActive(false);
             bool wasRightSwing = false;
-            int lastStage = bik.ssstage;
-            while (!bik.isInMeleeReadyAnimation && !bik.isInChargeAnimation && !bik.isInChargedState && (bik.animator.GetCurrentAnimatorStateInfo(0).tagHash != bik.meleeReadyActualTagHash || bik.animator.IsInTransition(0)))
+            int lastStage = owner.ssstage;
+            while (!owner.isInMeleeReadyAnimation && !owner.isInChargeAnimation && !owner.isInChargedState && (owner.animator.GetCurrentAnimatorStateInfo(0).tagHash != owner.meleeReadyActualTagHash || owner.animator.IsInTransition(0)))
             {
-                if (bik.isRightSwing != wasRightSwing || lastStage != bik.ssstage)
+                if (owner.isRightSwing != wasRightSwing || lastStage != owner.ssstage)
                 {
-                    bik.swingingForEnemyCollScript = true;
-                    bik.SetDoingConnectionSwing(false);
-                    bik.DecEnchChargeIfHit();
+                    owner.swingingForEnemyCollScript = true;
+                    owner.SetDoingConnectionSwing(false);
+                    owner.DecEnchChargeIfHit();
                 }
 
-                if (bik.canDoConnectionSwing && Input.GetButton("Attack"))
+                if (owner.canDoConnectionSwing && Input.GetButton("Attack"))
                 {
-                    bik.swingingForEnemyCollScript = false;
-                    bik.SetDoingConnectionSwing(true);
+                    owner.swingingForEnemyCollScript = false;
+                    owner.SetDoingConnectionSwing(true);
                 }
 
-                bik.StartCoroutine_Auto(bik.DoExtraColliderThingForOthers());
-                if (bik.dontBeDoingSimpleSwingAnymore && !bik.doingConnectionSwing || bik.sheathing)
+                owner.StartCoroutine_Auto(owner.DoExtraColliderThingForOthers());
+                if (owner.dontBeDoingSimpleSwingAnymore && !owner.doingConnectionSwing || owner.sheathing)
                 {
-                    bik.simpleSwingInProgress = false;
-                    bik.simpleSwingsRunning = bik.simpleSwingsRunning - 1;
-                    bik.animator.SetBool(
+                    owner.simpleSwingInProgress = false;
+                    owner.simpleSwingsRunning = owner.simpleSwingsRunning - 1;
+                    owner.animator.SetBool(
                         "DontGoToReadyNow",
                         false);
 
-                    bik.whiteDotInMiddle.SetActive(true);
-                    bik.SetTrailRenderersEnabled(false);
+                    owner.whiteDotInMiddle.SetActive(true);
+                    owner.SetTrailRenderersEnabled(false);
                     ArmMove.targeting = false;
-                    bik.chargeBreak = true;
+                    owner.chargeBreak = true;
                     ArmMove.runningStaticAnim = false;
-                    bik.firstSwingDone = true;
-                    bik.swingingForEnemyCollScript = false;
-                    bik.DecEnchChargeIfHit();
-                    bik.ResetStates();
-                    bik.isInMeleeReadyAnimation = true;
+                    owner.firstSwingDone = true;
+                    owner.swingingForEnemyCollScript = false;
+                    owner.DecEnchChargeIfHit();
+                    owner.ResetStates();
+                    owner.isInMeleeReadyAnimation = true;
                     yield break;
                 }
 
-                wasRightSwing = bik.isRightSwing;
-                lastStage = bik.ssstage;
+                wasRightSwing = owner.isRightSwing;
+                lastStage = owner.ssstage;
                 yield return new WaitForEndOfFrame();
-                bik.simpleSwingInProgress = true;
-                bik.justStoppedCharging = false;
+                owner.simpleSwingInProgress = true;
+                owner.justStoppedCharging = false;
             }
 
-            bik.simpleSwingInProgress = false;
-            bik.simpleSwingsRunning = bik.simpleSwingsRunning - 1;
+            owner.simpleSwingInProgress = false;
+            owner.simpleSwingsRunning = owner.simpleSwingsRunning - 1;
             ArmMove.runningStaticAnim = false;
             ArmMove.targeting = false;
-            bik.whiteDotInMiddle.SetActive(true);
-            bik.chargeBreak = true;
-            bik.firstSwingDone = true;
-            bik.DecEnchChargeIfHit();
-            bik.swingingForEnemyCollScript = false;
-            bik.ResetStates();
-            bik.isInMeleeReadyAnimation = true;
+            owner.whiteDotInMiddle.SetActive(true);
+            owner.chargeBreak = true;
+            owner.firstSwingDone = true;
+            owner.DecEnchChargeIfHit();
+            owner.swingingForEnemyCollScript = false;
+            owner.ResetStates();
+            owner.isInMeleeReadyAnimation = true;
             yield return null;
         }
     }
@@ -734,11 +734,11 @@ public partial class ArmMove : MonoBehaviour
         }
     }
     [System.Serializable]
-    internal sealed class jx : GenericGenerator<WaitForSeconds>
+    internal sealed class ChargeGenerator : GenericGenerator<WaitForSeconds>
     {
         internal ArmMove owner;
         
-        public jx(ArmMove self_)
+        public ChargeGenerator(ArmMove self_)
         {
             owner = self_;
         }
@@ -824,16 +824,16 @@ public partial class ArmMove : MonoBehaviour
     [System.Serializable]
     internal sealed partial class jz : GenericGenerator<WaitForEndOfFrame>
     {
-        internal ArmMove bju;
+        internal ArmMove owner;
         
         public jz(ArmMove self_)
         {
-            bju = self_;
+            owner = self_;
         }
         
         public override IEnumerator<WaitForEndOfFrame> GetEnumerator()
         {
-            return new ka(bju);
+            return new ka(owner);
         }
 
         [System.Serializable]
@@ -841,11 +841,11 @@ public partial class ArmMove : MonoBehaviour
         {
             internal float bjv;
             internal float bjw;
-            internal ArmMove bjx;
+            internal ArmMove owner;
 
             public ka(ArmMove self_)
             {
-                bjx = self_;
+                owner = self_;
             }
         }
     }

@@ -199,7 +199,7 @@ public partial class GlobalGameControls : MonoBehaviour {
 		if (finishingGameRightNow) return;
 		finishingGameRightNow = true;
 		
-		StartCoroutine(new mk(this).GetEnumerator());
+		StartCoroutine(new FinishGameGenerator(this).GetEnumerator());
 		
 	}
 	// The ending's cutscene (FinishGameActual): its camera, Ava's places and the fades of picture and sound.
