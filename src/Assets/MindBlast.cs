@@ -21,7 +21,7 @@ public class MindBlast : MonoBehaviour
 		}
 
 		GameObject gO;
-		gO = (GameObject)(GameObject)Instantiate(explosionPrefab, transform.position, transform.rotation);
+		gO = (GameObject)Instantiate(explosionPrefab, transform.position, transform.rotation);
 		Instantiate(bloodSplashPrefab, transform.position, transform.rotation);
 		gO.transform.localScale *= (radius / 100);
 		FireballExplosion fireballExplosion = (FireballExplosion)gO.GetComponent(typeof(FireballExplosion));

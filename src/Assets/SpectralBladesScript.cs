@@ -19,7 +19,7 @@ public class SpectralBladesScript : MonoBehaviour
 	{
 		yield return new WaitForSeconds(Random.Range(0, 0.1f));
 		GameObject gO;
-		gO = (GameObject)(GameObject)Instantiate(audioPrefab, transform.position, Quaternion.identity);
+		gO = (GameObject)Instantiate(audioPrefab, transform.position, Quaternion.identity);
 		gO.transform.parent = eGB.transform;
 	}
 }

@@ -66,7 +66,7 @@ public partial class WorldFunctions : MonoBehaviour
 			WorldObjectInstance corridorLight = (WorldObjectInstance)floor.corridorLights[i];
 			num = (int)((float)corridorLight.position.z + groundLevelGrid[(int)corridorLight.position.x, (int)corridorLight.position.y]);
 			position = P((int)corridorLight.position.x, (int)corridorLight.position.y, num);
-			position.y = position.y - ((GlobalGameControls)globalGameControls).corridorLightYDecrease;
+			position.y = position.y - globalGameControls.corridorLightYDecrease;
 			if (slopeGrid[(int)corridorLight.position.x, (int)corridorLight.position.y] == 11)
 			{
 				position.y = position.y + (float)80;
@@ -387,7 +387,7 @@ public partial class WorldFunctions : MonoBehaviour
 		print((((((((object)("HEIGHT " + height)) + " , floorNumber ")) + floorNumber) + " , depthBracket ") + depthBracket));
 		if (depthBracket == -1)
 		{
-			num2 = Mathf.RoundToInt(((GlobalGameControls)globalGameControls).worldInfiniteReferenceHeight);
+			num2 = Mathf.RoundToInt(globalGameControls.worldInfiniteReferenceHeight);
 			num = floorNumber % num2;
 		}
 		int num3 = default(int);

@@ -16,29 +16,29 @@ public virtual void PlaySoundTakeMeleeHit(int dmgType )
 	
 	if(dmgType == 1)
 	{
-		clip = (AudioClip)(((GlobalGameControls)globalGameControls).sounds.bluntHit[UnityEngine.Random.Range(0, (((GlobalGameControls)globalGameControls).sounds.bluntHit).Length)]);
+		clip = (AudioClip)(globalGameControls.sounds.bluntHit[UnityEngine.Random.Range(0, (globalGameControls.sounds.bluntHit).Length)]);
 	}
 	
 	else
 	{
-		clip = (AudioClip)(((GlobalGameControls)globalGameControls).sounds.sharpHit[UnityEngine.Random.Range(0, (((GlobalGameControls)globalGameControls).sounds.sharpHit).Length)]);
+		clip = (AudioClip)(globalGameControls.sounds.sharpHit[UnityEngine.Random.Range(0, (globalGameControls.sounds.sharpHit).Length)]);
 	}
 	
-	((GlobalGameControls)globalGameControls).weaponAudioSource.Stop();
+	globalGameControls.weaponAudioSource.Stop();
 	float randPitch = UnityEngine.Random.Range(0.8f,1.2f);//sound repats too often without it.
-	((GlobalGameControls)globalGameControls).weaponAudioSource.pitch = randPitch;
-	((GlobalGameControls)globalGameControls).weaponAudioSource.PlayOneShot(clip);
+	globalGameControls.weaponAudioSource.pitch = randPitch;
+	globalGameControls.weaponAudioSource.PlayOneShot(clip);
 
 }
 
 public virtual void PlaySoundTakeSS()
 {
 	AudioClip clip = null;
-	clip = (AudioClip)((GlobalGameControls)globalGameControls).sounds.sackSmackHit;
-	((GlobalGameControls)globalGameControls).sackSmackAudioSource.Stop();
+	clip = (AudioClip)globalGameControls.sounds.sackSmackHit;
+	globalGameControls.sackSmackAudioSource.Stop();
 	float randPitch = UnityEngine.Random.Range(0.8f,1.2f);//sound repats too often without it.
-	((GlobalGameControls)globalGameControls).sackSmackAudioSource.pitch = randPitch;
-	((GlobalGameControls)globalGameControls).sackSmackAudioSource.PlayOneShot(clip);
+	globalGameControls.sackSmackAudioSource.pitch = randPitch;
+	globalGameControls.sackSmackAudioSource.PlayOneShot(clip);
 }
 
 public virtual void PlaySoundAttack()
@@ -75,7 +75,7 @@ public virtual void PlaySoundBigSwoosh()
 {
 
 	AudioClip clip = null;
-	clip = (AudioClip)((GlobalGameControls)globalGameControls).sounds.blockBreakerSwoosh;
+	clip = (AudioClip)globalGameControls.sounds.blockBreakerSwoosh;
 	vocalsAudioSource.PlayOneShot(clip);
 }
 	
@@ -84,7 +84,7 @@ public virtual void PlaySoundSwing()
 	
 	AudioClip clip = null;
 	
-	clip = (AudioClip)((GlobalGameControls)globalGameControls).sounds.swing[UnityEngine.Random.Range(0, (((GlobalGameControls)globalGameControls).sounds.swing).Length)];
+	clip = (AudioClip)globalGameControls.sounds.swing[UnityEngine.Random.Range(0, (globalGameControls.sounds.swing).Length)];
 		
 	weaponAudioSource.Stop();
 	weaponAudioSource.pitch = UnityEngine.Random.Range(0.9f,1.1f);
@@ -123,7 +123,7 @@ public virtual void PlaySoundDodge()
 {
 	
 	AudioClip clip = null;
-	clip = (AudioClip)((GlobalGameControls)globalGameControls).sounds.nmeDodge;
+	clip = (AudioClip)globalGameControls.sounds.nmeDodge;
 	stepsAudioSource.pitch = UnityEngine.Random.Range(0.85f,1.15f);
 	stepsAudioSource.Stop();
 	stepsAudioSource.PlayOneShot(clip);
@@ -176,9 +176,9 @@ public virtual void Awake()
 	globalFunctions = GameObject.Find("GlobalFunctions");
 	globalGameControls = (GlobalGameControls)globalFunctions.GetComponent(typeof(GlobalGameControls));
 	player = GameObject.Find("Player");
-	hUD = (GameObject)((GlobalGameControls)globalGameControls).hUD;
-	armStructure = (GameObject)((GlobalGameControls)globalGameControls).armStructure;
-	enemyArrays = (Component)((GlobalGameControls)globalGameControls).enemyArrays;
+	hUD = (GameObject)globalGameControls.hUD;
+	armStructure = (GameObject)globalGameControls.armStructure;
+	enemyArrays = (Component)globalGameControls.enemyArrays;
 	characterData = (CharacterData)globalFunctions.GetComponent(typeof (CharacterData));
 	armMove = (ArmMove)armStructure.GetComponent(typeof (ArmMove));
 	worldFunctions = (WorldFunctions)globalFunctions.GetComponent(typeof (WorldFunctions));
@@ -220,7 +220,7 @@ public virtual void Awake()
 	}
 
 	itemFunctions = (ItemFunctions)globalFunctions.GetComponent(typeof (ItemFunctions));
-	itemArrays = (ItemArrays)((GlobalGameControls)globalGameControls).itemArrays;
+	itemArrays = (ItemArrays)globalGameControls.itemArrays;
 	safetyDistanceActual = safetyDistance;
 
 }
@@ -235,18 +235,18 @@ public virtual void Start()
 
 	if(isBoss)//for bosses with extra bar
 	{
-		bossHPBarScript = (BossHPBarScript)((GlobalGameControls)globalGameControls).bossHPBarScript;
+		bossHPBarScript = (BossHPBarScript)globalGameControls.bossHPBarScript;
 		bossHPBarScript.enabled = true;
 		GlobalGameControls.bossEGB = this;
 		origRanges = new Vector2(instance.enemyType.sightRange, instance.enemyType.earshotRange);//hack to avoid this possibly propagating up
 		blind = true;
 		instance.enemyType.earshotRange = 0.1f;
-		((GlobalGameControls)globalGameControls).ActivateBossRoomShadowBeam(sprite.transform.Find("beamAnchor"));//a shadow beam that activates earshot as rangeid goes down, meaning the boss will act
+		globalGameControls.ActivateBossRoomShadowBeam(sprite.transform.Find("beamAnchor"));//a shadow beam that activates earshot as rangeid goes down, meaning the boss will act
 		GlobalGameControls.bossIsDead = false;
 	}
 	
 	if(!isBlob)
-	currentAttackInterval = (instance.attackInterval * UnityEngine.Random.Range((1 - ((GlobalGameControls)globalGameControls).attackIntervalVariance), (1 + ((GlobalGameControls)globalGameControls).attackIntervalVariance)));
+	currentAttackInterval = (instance.attackInterval * UnityEngine.Random.Range((1 - globalGameControls.attackIntervalVariance), (1 + globalGameControls.attackIntervalVariance)));
 	else
 	currentAttackInterval = instance.attackInterval;
 
@@ -254,11 +254,11 @@ public virtual void Start()
 	if (isSidestepper)
 	{
 		if (isOrc)
-		sidestepSpeed = ((GlobalGameControls)globalGameControls).orcSidestepSpeed;
+		sidestepSpeed = globalGameControls.orcSidestepSpeed;
 		else
-		sidestepSpeed = ((GlobalGameControls)globalGameControls).bloodmothSidestepSpeed;
+		sidestepSpeed = globalGameControls.bloodmothSidestepSpeed;
 	}
-	underSpellFX = new GameObject[((GlobalGameControls)globalGameControls).mageSpellFX.Length];
+	underSpellFX = new GameObject[globalGameControls.mageSpellFX.Length];
 
 	if (staffFX == null)
 	staffFX = new GameObject[0];
@@ -285,7 +285,7 @@ public virtual void Start()
 	blockCollider.enabled = false;
 
 	bloodSpatters = new GameObject[maxBloodSpatters];
-	groundLevel = ((GlobalGameControls)globalGameControls).dungeonOrigin.position.y - ((GlobalGameControls)globalGameControls).boxSize/2 + (characterController.height / 2 * transform.localScale.y);
+	groundLevel = globalGameControls.dungeonOrigin.position.y - globalGameControls.boxSize/2 + (characterController.height / 2 * transform.localScale.y);
 
 	SetSpeedValues();
 
