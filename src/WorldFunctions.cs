@@ -4,370 +4,442 @@ using System.Collections.Generic;
 using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
+using Array = UnityScript.Lang.Array;
 
+[Serializable]
 public partial class WorldFunctions : MonoBehaviour
 {
-    public virtual void CreateAggroCollider(Vector3 pos, EnemyGeneralBehaviour eGB)
+    public float roomLightsBaseRange = 600;
+    public Texture2D[] magicMossSuperalphas;
+    public Renderer magicMossMotherRenderer;
+    public Renderer magicMossMotherRendererMM;
+    public Renderer magicMossMotherRendererSmall;
+    public GameObject magicMossPrefab;
+    public GameObject magicMossPrefabMM;
+    public GameObject magicMossPrefabSmall;
+    MaterialPropertyBlock[] magicMossReferenceMPBs;
+    Array currentMagicMosses;
+    Array currentCockroaches;
+    Array currentExtraCobwebs;
+    public int corridorSystemRecursionLimit = 15;
+    public GameObject worldLights;
+    [NonSerialized]
+    public static World activeWorld;
+    [NonSerialized]
+    public static Floor activeFloor;
+    CharacterData characterData;
+    WorldArrays worldArrays;
+    GlobalGameControls globalGameControls;
+    Component enemyFunctions;
+    EnemyArrays enemyArrays;
+    Component itemFunctions;
+    Minimap minimap;
+    Component pathfinding;
+    [NonSerialized]
+    public static int bossroomCollapseStage;
+    public SatanPathfinding satanPathfinding;
+    public GameObject worldEnemies;
+    public GameObject worldGeometry;
+    public GameObject perimeterBoxes;
+    public GameObject floorBoxes;
+    public GameObject roomCollider;
+    public GameObject corridorLightCollider;
+    public Transform dungeonOrigin;
+    public GameObject player;
+    public Transform roomColliders;
+    public Transform corridorColliders;
+    public Transform corridorLights;
+    public Transform corridors;
+    public Transform worldItemObjects;
+    public GameObject testSquare;
+    public GameObject testSquare2;
+    public GameObject testSquare3;
+    public RoomType hightlight;
+    public RoomType hightlight2;
+    public RoomType hightlight3;
+    public bool hightlightsOn;
+    public Color highlightColor1;
+    public Color highlightColor2;
+    public Color highlightColor3;
+    public Color highlightColor4;
+    Room activeRoom;
+    Corridor activeCorridor;
+    public Transform playerTransform;
+    GameObject activeSecretEntrance;
+    public int [] currentSecretCode;
+    [NonSerialized]
+    public static int activeChallengeRoomIndex;
+    [NonSerialized]
+    public static int currentChallengeRoomNMEsAlive;
+    bool cRFTRunning;
+    float lightCullingTickCounter = 0.4f;
+    Vector3 previousPlayerPosition = Vector3.zero;
+    float previousPlayerEulerY;
+    float spawnCullingTickCounter = 0.4f;
+    bool floorGenerated;
+    public bool floorLoaded;
+    Vector3 pGP;
+    int playerRCIndex;
+    Array unspawnedMarkers;
+    float sqrLightDistance;
+    int lightRayLayerMask = 33554944;
+    RaycastHit lightRayHit;
+    float cLInvisDistMulti = 1;
+    Vector4 [] closestEntrances;
+    Vector3 entrancePosition;
+    bool [] didTheseJustNow;
+    public int previousPlayerFloor = -1;
+    public GameObject skyboxGO;
+    public bool mapSpawnedThisFloor;
+    int [,] heightGrid;
+    int validFloorMaxRetries = 200;
+    int validFloorRetries = 1;
+    Vector3 playerStartPosition;
+    public GameObject cockroachForTilePrefab;
+    public GameObject itemHatchHintCollPrefab;
+    public GameObject prisonerChuteHintCollPrefab;
+    public Transform additionalLightCullingColls;
+    public GameObject lightCullingBoxGenericPrefab;
+    public GameObject lightCullingWallNPrefab;
+    public GameObject emptyGO;
+    Vector3 cellBlockLightDisplacement = new Vector3(8f, 0, 50);
+    public GameObject[] skullReloadStationsByRoom;
+    Vector3 [] cellBlockLargeLightPosis = new Vector3[2] { new Vector3(108.07f, 50, 270), new Vector3(208.111f, 150, 270) };
+    Vector2[] cellBlockLongNLightGridPosis = new Vector2[2] { new Vector2(1, 0), new Vector2(1, 3) };
+    Vector2[] cellBlockLongWLightGridPosis = new Vector2[2] { new Vector2(1, 0), new Vector2(3, 1) };
+    float wallCollidersThicknessMulti = 1.35f;
+    public RoomDetailType[] artSecRoomDetailTypes;
+    bool[] comboCeilingsDone;
+    bool[] comboMasterStuffDone;
+    int currentOrientation;
+    public AnimationCurve outerRoomPriorityCurve;
+    int[,] upperGrid;
+    Array currentPowerWOIPosNeeded;
+    Array currentPowerWOIPosOptional;
+    Array currentMasterWOIPos;
+    Array currentSecretSwitchPowerPos;
+    bool connectedEnclaveToAnnex;
+    int annexedRoomIndex = -1;
+    bool secretSwitchInUse;
+    int currentSecretEntranceZ;
+    bool dontMakeWallsForSE;
+    int[,] corridorSystemGrid;
+    bool makeSpikesRoomSystemConditions;
+    Array spikesTileRows;
+    int[,] groundLevelGrid;
+    int[,] slopeGrid;
+    bool[,] invalidBomberTargetGrid;
+    Vector3 currentQuestFacePosition;
+    WorldObjectInstance questFaceWOI;
+    bool currentIsQuestFaceFloor;
+    Array tilesToClearInTheEnd;
+    int maxOriginRetries = 300;
+    int entranceSideRerolls = 12;
+    public Floor generatedFloor;
+    int genRtr = 1;
+    int maxGenRtr = 1000;
+    bool hasSecretPassageAlready;
+    int[,] windowRows;
+    int[,] noUpperWallGrid;
+    bool rerollFloorGlobal;
+    Vector4 setSecretEntranceLater;
+    ushort[,] noRailGrid;
+    Array currentSecretBookPositions;
+    Vector4 secretBookPosition;
+    public bool doingTutorial;
+    public bool doingBossRoom;
+    bool[,] floorPlaneGrid;
+    int[,] addEnvFeaturesGrid;
+    int[,] mapTilesAux;
+    Array currentPaintings;
+    int[] counterDirs = new int[4] {2, 3, 0, 1};
+    Vector2[] genDirs = new Vector2[4] { new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, -1), new Vector2(-1, 0) };
+    int[] genOris = new int[4] { 0, 90, 180, 270 };
+    Vector2 smallMossCOMinMax = new Vector2(0.075f, 0.5f);
+    int spikesRoomMasterSystemIndex = -1;
+    bool usingDualGrid;
+    bool[,] dualGrid;
+    public AnimationCurve[] dualGridCurves;
+    bool[] enclaverCorridorSystemsVisited;
+    bool[] enclaverRoomSystemsVisited;
+    int enclaverMaxRecursionDepth = 2;
+    int enclaverDepth;
+    bool enclaverStartedAtStairsUp;
+    bool enclaverWorkedFine;
+    Array primeSecretEntrancePositions;
+    int currentRoomSystem;
+    bool[] beenToRooms;
+    int roomSystemsAmount;
+    int[,] testGrid;
+    int[,] testSystemGrid;
+    int cSystemTileCount;
+    int currentSystemIndex;
+    Array corridorSystemIndices;
+    bool secretEntranceIsQuestFacePos;
+    Vector3 currentItemHatchPos;
+    Vector3 currentPrisonerChutePos;
+    RoomDetailTypeRates[] roomDetailTypeRatesByFloorType;
+    int maxEntrances = 300;
+    Vector2[] dirIncs = new Vector2[4] { new Vector2(0, 1), new Vector2(1, 0), new Vector2(0, -1), new Vector2(-1, 0) };
+    public GameObject boundsColliderPrefab;
+    int currentCopperKeyAmount;
+    Vector3[] auxPosis;
+    public GPVariants[] mageTypeWorksWithVariants;
+    public Vector3[] genericNMEAmountByVariantBySizeBracket;
+    public Int2D[] chasmsPatternsSmall;
+    public Int2D[] chasmsPatternsLong;
+    public Int2D[] chasmsPatternsLarge;
+    public MasterRoomGenerator masterRoomGenerator;
+    Vector2 dontPutLockedDoorHere = new Vector2(-1, -1);
+    int cWVCounter;
+    int cWVMax;
+    bool[,] ancGrid;
+    bool[,] caveCheckedGrid;
+    float objectBCrotationStep = 2;
+    int objectMoveRetries = 300;
+    float objectMoveStep = 5;
+    public virtual int GetDepthBracket()
     {
-        Vector3 ele = WorldToGrid(pos);
-        if (activeFloor.grid[(int)ele.x, (int)ele.y] != 3)
+        return activeWorld.parameters.depthBracket;
+    }
+    public virtual void Awake()
+    {
+        enemyFunctions = (EnemyFunctions)this.GetComponent(typeof(EnemyFunctions));
+        itemFunctions = (ItemFunctions)this.GetComponent(typeof(ItemFunctions));
+        globalGameControls = (GlobalGameControls)this.GetComponent(typeof(GlobalGameControls));
+        characterData = (CharacterData) this.GetComponent(typeof(CharacterData));
+        minimap = (Minimap)this.GetComponent(typeof(Minimap));
+        pathfinding = (Pathfinding)this.GetComponent(typeof(Pathfinding));
+    }
+    public virtual void Initialize()
+    {
+        SetRoomDetailTypeRates();
+    }
+    public virtual void SetNMEArrays(EnemyArrays eA)
+    {
+        enemyArrays = eA;
+    }
+    public virtual void SetWorldArrays(WorldArrays wA)
+    {
+        worldArrays = wA;
+    }
+    public virtual void SetPlayerPosition(Vector3 pos)
+    {
+        player.transform.position = pos;
+    }
+    public virtual Vector3 GetPlayerPosition()
+    {
+        return player.transform.position;
+    }
+    public virtual void OpenSecretEntrance()
+    {
+        StartCoroutine_Auto(((SecretEntranceBaseScript)activeSecretEntrance.GetComponent(typeof(SecretEntranceBaseScript))).Open());
+        if(activeSecretEntrance.audio)
+            activeSecretEntrance.audio.Play();
+        activeFloor.secretEntranceOpen = true;
+        if (activeFloor.typeIndex != 1)
+            RuntimeServices.SetProperty(activeFloor.rooms[(int)activeFloor.secretSwitch.x].worldObjectInstances[(int)activeFloor.secretSwitch.y], "used", true);
+        UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "messageText"), "SpawnNoticeText", new object[] { "YOU HEAR THE SOUNDS OF MACHINERY.", 130 }, typeof(MonoBehaviour));
+    }
+    public virtual void LightBrazier()
+    {
+        activeFloor.braziersLit = activeFloor.braziersLit + 1;
+        if (activeFloor.braziersLit >= activeFloor.brazierAmount)
+            OpenSecretEntrance();
+        else
+            UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "messageText"), "SpawnNoticeText", new object[] { activeFloor.braziersLit + " OF " + activeFloor.brazierAmount + ".", 130 }, typeof(MonoBehaviour));
+    }
+    public virtual void OpenChallengeRoom()
+    {
+        if (activeChallengeRoomIndex < 0) return;
+        Room activeChallengeRoom = activeFloor.rooms[activeChallengeRoomIndex];
+        if (activeChallengeRoom.challengeRoomLevel == 2) return;
+        UnityScript.Lang.UnityRuntimeServices.Invoke(characterData, "SetChallengeWon", new object[] { }, typeof(MonoBehaviour));
+        activeChallengeRoom.challengeRoomLevel = 2;
+        cRFTRunning = false;
+        for (int i = 0; i < activeChallengeRoom.connectedScripts.Length; i++)
+            UnityScript.Lang.UnityRuntimeServices.Invoke(activeChallengeRoom.connectedScripts[i], "Open", new object[] { }, typeof(MonoBehaviour));
+    }
+    public virtual IEnumerator ChallengeRoomFailsafeTimer()
+    {
+        if (cRFTRunning) yield break;
+        cRFTRunning = true;
+        float t = 0;
+        while (t < 200f && cRFTRunning)
+        {
+            yield return new WaitForEndOfFrame();
+            t += Time.deltaTime;
+        }
+        if (!cRFTRunning)
+            yield break;
+        OpenChallengeRoom();
+    }
+    public virtual void StartChallengeRoom(int index)
+    {
+        if (activeChallengeRoomIndex == index)
         {
             return;
         }
-        Room value = null;
-        value = activeFloor.rooms[activeFloor.indexGrid[(int)ele.x, (int)ele.y]];
-        Vector3 value2 = default(Vector3);
-        value2.x = (float)(value.originX + Mathf.FloorToInt((float)UnityBuiltins.parseFloat(value.sizeX) / 2f));
-        value2.y = (float)(value.originY + Mathf.FloorToInt((float)UnityBuiltins.parseFloat(value.sizeY) / 2f));
-        value2 = P((int)value2.x, (int)value2.y, 0);
-        value2.y = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", value2.y, RuntimeServices.InvokeBinaryOperator("op_Division", UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"), 2f)));
-        var prefab = UnityRuntimeServices.GetProperty(globalGameControls, "aggroColliderPrefab");
-        if (!(prefab is UnityEngine.Object))
+        UnityScript.Lang.UnityRuntimeServices.Invoke(this.characterData, "TriggerQuest", new object[] { 3 }, typeof(MonoBehaviour));
+        activeChallengeRoomIndex = index;
+        Room activeChallengeRoom = activeFloor.rooms[activeChallengeRoomIndex];
+        if (activeChallengeRoom.connectedScripts == null)
+            return;
+        int i;
+        for (i = 0; i < activeChallengeRoom.connectedScripts.Length; i++)
+            UnityScript.Lang.UnityRuntimeServices.Invoke(activeChallengeRoom.connectedScripts[i], "Close", new object[] { }, typeof(MonoBehaviour));
+        StartCoroutine(ChallengeRoomFailsafeTimer());
+        int num = 0;
+        Vector3 vector = default(Vector3);
+        for (int j = 0; j < activeChallengeRoom.worldNMEMarkers.length; j++)
         {
-            prefab = RuntimeServices.Coerce(prefab, typeof(UnityEngine.Object));
-        }
-        object instOffsetCenterHeigthCol = UnityEngine.Object.Instantiate((UnityEngine.Object)prefab, value2, Quaternion.identity);
-        if (!(instOffsetCenterHeigthCol is GameObject))
-        {
-            instOffsetCenterHeigthCol = RuntimeServices.Coerce(instOffsetCenterHeigthCol, typeof(GameObject));
-        }
-        GameObject instOffsetCenterHeigthCol1 = (GameObject)instOffsetCenterHeigthCol;
-        instOffsetCenterHeigthCol1.transform.parent = roomArchitecture;
-        ((AggroColliderScript)instOffsetCenterHeigthCol1.GetComponent(typeof(AggroColliderScript))).eGBToAggro = eGB;
-        ((BoxCollider)instOffsetCenterHeigthCol1.GetComponent(typeof(BoxCollider))).size = new UnityEngine.Vector3(RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Multiply", value.sizeX, UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"))), RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Multiply", 2, UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"))), RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Multiply", value.sizeY, UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"))));
-    }
-
-    public virtual void RevertToEmpty()
-    {
-        ClearOutGOs();
-        ClearOutWorldEnemies();
-        activeFloor = null;
-        activeWorld = null;
-        floorGenerated = false;
-        floorLoaded = false;
-    }
-
-    public virtual IEnumerator LoadSavedWorld(World world, Vector3 playerPos)
-    {
-        UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(globalGameControls, "loadingScreen"), "SetActive", new object[1] { true },
-            typeof(MonoBehaviour));
-        UnityRuntimeServices.Invoke(globalGameControls, "timedLoadingScreenRuntime", new object[0],
-            typeof(MonoBehaviour));
-        floorGenerated = true;
-        floorLoaded = false;
-        yield return (object)StartCoroutine_Auto(LoadWorld(world));
-        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(globalGameControls, "mustMakeNewFloorForOldSavegame")))
-        {
-            RuntimeServices.SetProperty(globalGameControls, "mustMakeNewFloorForOldSavegame", false);
-        }
-        else
-        {
-            SetPlayerPosition(playerPos);
-        }
-        previousPlayerFloor = activeFloor.number - 1;
-        floorLoaded = true;
-    }
-
-    public virtual void LoadWorldItems()
-    {
-        UnityRuntimeServices.Invoke(itemFunctions, "SpawnAllWorldItems", new object[0],
-            typeof(MonoBehaviour));
-        UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(globalGameControls, "inventory"), "PopulateShop", new object[0],
-            typeof(MonoBehaviour));
-    }
-
-    public virtual void ClearOutWorldEnemies()
-    {
-        if (activeFloor != null)
-        {
-            for (int j = 0; j < activeFloor.worldEnemies.length; j++)
+            if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance")))
             {
-                var instOffsetCenterHeigthCol = UnityRuntimeServices.GetProperty(activeFloor.worldEnemies[j], "gameObject");
-                if (!(instOffsetCenterHeigthCol is UnityEngine.Object))
+                continue;
+            }
+            if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "dead")))
+            {
+                continue;
+            }
+            if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject")))
+            {
+                continue;
+            }
+            vector = WorldToGrid((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"));
+            if (!(RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"), "y"), dungeonOrigin.transform.position.y + UnityScript.Lang.UnityBuiltins.parseFloat(50))) || activeChallengeRoom.detailType.canHaveCasualUpperAccess || (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "typeIndex"), 9)) && RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThanOrEqual", UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "typeIndex"), 12)))))
+            {
+                continue;
+            }
+            if (vector.x < (float)activeChallengeRoom.originX || vector.x >= (float)(activeChallengeRoom.originX + activeChallengeRoom.sizeX) || vector.y < (float)activeChallengeRoom.originY || vector.y >= (float)(activeChallengeRoom.originY + activeChallengeRoom.sizeY))
+            {
+                continue;
+            }
+            RuntimeServices.SetProperty(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), "isChallengeRoomNME", true);
+            RuntimeServices.SetProperty(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), "challengeRoomIndex", activeChallengeRoomIndex);
+            num++;
+        }
+        currentChallengeRoomNMEsAlive = num;
+        if (currentChallengeRoomNMEsAlive == 0)
+            OpenChallengeRoom();
+    }
+    public virtual void DecreaseChallengeRoomNMEs()
+    {
+        if (activeFloor.rooms[activeChallengeRoomIndex].challengeRoomLevel != 1)
+            return;
+        currentChallengeRoomNMEsAlive--;
+        if (currentChallengeRoomNMEsAlive == 0)
+            OpenChallengeRoom();
+    }
+    public virtual Array GetEGBsInSameRoom(Vector3 worldPos, EnemyGeneralBehaviour notThis)
+    {
+        Array array = new Array();
+        Vector3 vector = WorldToGrid(worldPos);
+        if (activeFloor.grid[(int)vector.x, (int)vector.y] != 3) return array;
+        int num = activeFloor.indexGrid[(int)vector.x, (int)vector.y];
+        Room room = activeFloor.rooms[num];
+        for (int i = 0; i < room.worldNMEMarkers.length; i++)
+        {
+            if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "dead")))
+            {
+                continue;
+            }
+            if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "born")))
+            {
+                continue;
+            }
+            if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject")))
+            {
+                continue;
+            }
+            if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), ((Component)notThis).gameObject))
+                MonoBehaviour.print("WHY");
+            else if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), notThis))
+                MonoBehaviour.print("HOW");
+            else
+                array.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
+        }
+        if (room.comboPartners.length <= 0) return array;
+        Room room2 = null;
+        for (int j = 0; j < room.comboPartners.length; j++)
+        {
+            room2 = activeFloor.rooms[RuntimeServices.UnboxInt32(room.comboPartners[j])];
+            for (int i = 0; i < room2.worldNMEMarkers.length; i++)
+            {
+                if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "dead")))
                 {
-                    instOffsetCenterHeigthCol = RuntimeServices.Coerce(instOffsetCenterHeigthCol, typeof(UnityEngine.Object));
+                    continue;
                 }
-                UnityEngine.Object.Destroy((UnityEngine.Object)instOffsetCenterHeigthCol);
-            }
-        }
-    }
-
-    public virtual void ClearOutGOs()
-    {
-        IEnumerator enumerator1 = UnityRuntimeServices.GetEnumerator(this.perimeterBoxes.transform);
-        while (enumerator1.MoveNext())
-        {
-            var boxObj1 = enumerator1.Current;
-            if (!(boxObj1 is Transform))
-            {
-                boxObj1 = RuntimeServices.Coerce(boxObj1, typeof(Transform));
-            }
-            Transform box1 = (Transform)boxObj1;
-            UnityEngine.Object.Destroy(((Component)box1).gameObject);
-            UnityRuntimeServices.Update(enumerator1, box1);
-        }
-        IEnumerator enumerator2 = UnityRuntimeServices.GetEnumerator(this.floorBoxes.transform);
-        while (enumerator2.MoveNext())
-        {
-            var boxObj2 = enumerator2.Current;
-            if (!(boxObj2 is Transform))
-            {
-                boxObj2 = RuntimeServices.Coerce(boxObj2, typeof(Transform));
-            }
-            Transform box2 = (Transform)boxObj2;
-            UnityEngine.Object.Destroy(((Component)box2).gameObject);
-            UnityRuntimeServices.Update(enumerator2, box2);
-        }
-        IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(corridorColliders);
-        while (enumerator3.MoveNext())
-        {
-            var tranObj1 = enumerator3.Current;
-            if (!(tranObj1 is Transform))
-            {
-                tranObj1 = RuntimeServices.Coerce(tranObj1, typeof(Transform));
-            }
-            Transform tran1 = (Transform)tranObj1;
-            UnityEngine.Object.Destroy(((Component)tran1).gameObject);
-            UnityRuntimeServices.Update(enumerator3, tran1);
-        }
-        IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(roomColliders);
-        while (enumerator4.MoveNext())
-        {
-            var tranObj2 = enumerator4.Current;
-            if (!(tranObj2 is Transform))
-            {
-                tranObj2 = RuntimeServices.Coerce(tranObj2, typeof(Transform));
-            }
-            Transform tran2 = (Transform)tranObj2;
-            UnityEngine.Object.Destroy(((Component)tran2).gameObject);
-            UnityRuntimeServices.Update(enumerator4, tran2);
-        }
-        IEnumerator enumerator5 = UnityRuntimeServices.GetEnumerator(roomArchitecture);
-        while (enumerator5.MoveNext())
-        {
-            var tranObj3 = enumerator5.Current;
-            if (!(tranObj3 is Transform))
-            {
-                tranObj3 = RuntimeServices.Coerce(tranObj3, typeof(Transform));
-            }
-            Transform tran3 = (Transform)tranObj3;
-            UnityEngine.Object.Destroy(((Component)tran3).gameObject);
-            UnityRuntimeServices.Update(enumerator5, tran3);
-        }
-        IEnumerator enumerator6 = UnityRuntimeServices.GetEnumerator(corridorLights);
-        while (enumerator6.MoveNext())
-        {
-            var tranObj4 = enumerator6.Current;
-            if (!(tranObj4 is Transform))
-            {
-                tranObj4 = RuntimeServices.Coerce(tranObj4, typeof(Transform));
-            }
-            Transform tran4 = (Transform)tranObj4;
-            UnityEngine.Object.Destroy(((Component)tran4).gameObject);
-            UnityRuntimeServices.Update(enumerator6, tran4);
-        }
-        IEnumerator enumerator7 = UnityRuntimeServices.GetEnumerator(worldLights.transform);
-        while (enumerator7.MoveNext())
-        {
-            var tranObj5 = enumerator7.Current;
-            if (!(tranObj5 is Transform))
-            {
-                tranObj5 = RuntimeServices.Coerce(tranObj5, typeof(Transform));
-            }
-            Transform tran5 = (Transform)tranObj5;
-            UnityEngine.Object.Destroy(((Component)tran5).gameObject);
-            UnityRuntimeServices.Update(enumerator7, tran5);
-        }
-        IEnumerator enumerator8 = UnityRuntimeServices.GetEnumerator(rooms);
-        while (enumerator8.MoveNext())
-        {
-            var tranObj6 = enumerator8.Current;
-            if (!(tranObj6 is Transform))
-            {
-                tranObj6 = RuntimeServices.Coerce(tranObj6, typeof(Transform));
-            }
-            Transform tran6 = (Transform)tranObj6;
-            UnityEngine.Object.Destroy(((Component)tran6).gameObject);
-            UnityRuntimeServices.Update(enumerator8, tran6);
-        }
-        IEnumerator enumerator9 = UnityRuntimeServices.GetEnumerator(worldItemObjects);
-        while (enumerator9.MoveNext())
-        {
-            var tranObj7 = enumerator9.Current;
-            if (!(tranObj7 is Transform))
-            {
-                tranObj7 = RuntimeServices.Coerce(tranObj7, typeof(Transform));
-            }
-            Transform tran7 = (Transform)tranObj7;
-            UnityEngine.Object.Destroy(((Component)tran7).gameObject);
-            UnityRuntimeServices.Update(enumerator9, tran7);
-        }
-        IEnumerator enumerator10 = UnityRuntimeServices.GetEnumerator(corridors);
-        while (enumerator10.MoveNext())
-        {
-            var tranObj8 = enumerator10.Current;
-            if (!(tranObj8 is Transform))
-            {
-                tranObj8 = RuntimeServices.Coerce(tranObj8, typeof(Transform));
-            }
-            Transform tran8 = (Transform)tranObj8;
-            UnityEngine.Object.Destroy(((Component)tran8).gameObject);
-            UnityRuntimeServices.Update(enumerator10, tran8);
-        }
-
-        IEnumerator enumerator11 = UnityRuntimeServices.GetEnumerator(worldEnemies.transform);
-        while (enumerator11.MoveNext())
-        {
-            var tranObj10 = enumerator11.Current;
-            if (!(tranObj10 is Transform))
-            {
-                tranObj10 = RuntimeServices.Coerce(tranObj10, typeof(Transform));
-            }
-            Transform tran10 = (Transform)tranObj10;
-            UnityEngine.Object.Destroy(((Component)tran10).gameObject);
-            UnityRuntimeServices.Update(enumerator11, tran10);
-        }
-
-        IEnumerator enumerator12 = UnityRuntimeServices.GetEnumerator(additionalLightCullingColls);
-        while (enumerator12.MoveNext())
-        {
-            var tranObj11 = enumerator12.Current;
-            if (!(tranObj11 is Transform))
-            {
-                tranObj11 = RuntimeServices.Coerce(tranObj11, typeof(Transform));
-            }
-            Transform tran11 = (Transform)tranObj11;
-            UnityEngine.Object.Destroy(((Component)tran11).gameObject);
-            UnityRuntimeServices.Update(enumerator12, tran11);
-        }
-    }
-
-    public virtual void WriteWOIPositions()
-    {
-        for (int i = 0; i < Extensions.get_length(activeFloor.rooms); i++)
-        {
-            for (int j = 0; j < activeFloor.rooms[i].worldObjectInstances.length; j++)
-            {
-                if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldObjectInstances[j], "gameObject")))
+                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "born")))
                 {
-                    RuntimeServices.SetProperty(activeFloor.rooms[i].worldObjectInstances[j], "position", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldObjectInstances[j], "gameObject"), "transform"), "position"));
-                    RuntimeServices.SetProperty(activeFloor.rooms[i].worldObjectInstances[j], "rotation", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldObjectInstances[j], "gameObject"), "transform"), "rotation"));
+                    continue;
+                }
+                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject")))
+                {
+                    continue;
+                }
+                if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), ((Component)notThis).gameObject))
+                    MonoBehaviour.print("WHY2");
+                else if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), notThis))
+                    MonoBehaviour.print("HOW2");
+                else
+                    array.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
+            }
+        }
+        return array;
+    }
+    public virtual bool IsInSameRoom(Vector3 targetPos, Vector3 thisPos)
+    {
+        Vector3 vector = WorldToGrid(targetPos);
+        Vector3 vector2 = WorldToGrid(thisPos);
+        if (activeFloor.grid[(int)vector.x, (int)vector.y] != 3) return activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y];
+        Room room = activeFloor.rooms[activeFloor.indexGrid[(int)vector.x, (int)vector.y]];
+        if (room.comboPartners.length <= 0) return activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y];
+        return (activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y] || RuntimeServices.EqualityOperator(activeFloor.indexGrid[(int)vector2.x, (int)vector2.y], room.comboPartners[0]));
+    }
+    public virtual void Update()
+    {
+        if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(this.globalGameControls, "generateRandomWorld")) && this.floorLoaded && RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(this.globalGameControls, "inGameControls")))
+        {
+            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", lightCullingTickCounter, UnityScript.Lang.UnityRuntimeServices.GetProperty(this.globalGameControls, "lightCullingInterval"))))
+            {
+                if ((this.playerTransform.position != previousPlayerPosition) || (this.playerTransform.eulerAngles.y != previousPlayerEulerY))
+                {
+                    SelectivelyDoLights();
+                    previousPlayerPosition = this.playerTransform.position;
+                    previousPlayerEulerY = this.playerTransform.eulerAngles.y;
+                }
+                this.lightCullingTickCounter = 0;
+            }
+            else
+                this.lightCullingTickCounter += Time.deltaTime;
+            if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan", this.spawnCullingTickCounter, UnityScript.Lang.UnityRuntimeServices.GetProperty(this.globalGameControls, "spawnCullingInterval"))))
+            {
+                if (this.playerTransform.position != previousPlayerPosition)
+                {
+                    if (this.unspawnedMarkers.length > 0)
+                        SelectivelyDoNMEMarkers();
+                    previousPlayerPosition = this.playerTransform.position;
                 }
             }
-        }
-
-        for (int k = 0; k < Extensions.get_length(activeFloor.corridors); k++)
-        {
-            for (int l = 0; l < activeFloor.corridors[k].worldObjectInstances.length; l++)
+            else
+                this.spawnCullingTickCounter += Time.deltaTime;
+            if (this.playerTransform.hasChanged)
             {
-                if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldObjectInstances[l], "gameObject")))
-                {
-                    RuntimeServices.SetProperty(activeFloor.corridors[k].worldObjectInstances[l], "position", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldObjectInstances[l], "gameObject"), "transform"), "position"));
-                    RuntimeServices.SetProperty(activeFloor.corridors[k].worldObjectInstances[l], "rotation", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldObjectInstances[l], "gameObject"), "transform"), "rotation"));
-                }
+                pGP = PlayerGridPos();
+                playerRCIndex = activeFloor.indexGrid[(int)pGP.x, (int)pGP.y];
+                if (pGP.z <= 0)
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(minimap, "ChartMapTile", new object[] { pGP.x, pGP.y, activeFloor, false }, typeof(MonoBehaviour));
+                else if (activeFloor.grid[(int)pGP.x, (int)pGP.y] == 6)
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(minimap, "ChartMapTile", new object[] { pGP.x, pGP.y, activeFloor, false }, typeof(MonoBehaviour));
+                else if (activeFloor.grid[(int)pGP.x, (int)pGP.y] == 3 && activeFloor.rooms[playerRCIndex].detailType.canHaveCasualUpperAccess)
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(minimap, "ChartMapTile", new object[] { pGP.x, pGP.y, activeFloor, false }, typeof(MonoBehaviour));
+                UnityScript.Lang.UnityRuntimeServices.Invoke(minimap, "UpdateIndicator", new object[] { dungeonOrigin.InverseTransformPoint(playerTransform.position), playerTransform.eulerAngles.y }, typeof(MonoBehaviour));
             }
         }
     }
-
-    public virtual void WriteNMEPositions()
+    public virtual void SelectivelyDoLights()
     {
-        for (int i = 0; i < Extensions.get_length(activeFloor.rooms); i++)
-        {
-            for (int j = 0; j < activeFloor.rooms[i].worldNMEMarkers.length; j++)
-            {
-                if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "dead")) && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "nMEInstance")) && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "nMEInstance"), "gameObject")))
-                {
-                    RuntimeServices.SetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "position", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"));
-                    RuntimeServices.SetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "eulerAngles", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.rooms[i].worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "eulerAngles"));
-                }
-            }
-        }
-
-        for (int k = 0; k < Extensions.get_length(activeFloor.corridors); k++)
-        {
-            for (int l = 0; l < activeFloor.corridors[k].worldNMEMarkers.length; l++)
-            {
-                if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "dead")) && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "nMEInstance")) && RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "nMEInstance"), "gameObject")))
-                {
-                    RuntimeServices.SetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "position", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "nMEInstance"), "gameObject"), "transform"), "position"));
-                    RuntimeServices.SetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "eulerAngles", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(activeFloor.corridors[k].worldNMEMarkers[l], "nMEInstance"), "gameObject"), "transform"), "eulerAngles"));
-                }
-            }
-        }
-    }
-
-    public virtual IEnumerator LoadWorld(World world)
-    {
-        activeWorld = world;
-        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(globalGameControls,
-                    "mustMakeNewFloorForOldSavegame")))
-        {
-            print("~~Generating new floor for old savegame~~");
-            GenerateNewFloor(activeWorld.parameters, RuntimeServices.UnboxInt32((object)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor")), 0);
-            activeWorld.floors[RuntimeServices.UnboxInt32((object)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor"))] = (object)generatedFloor;
-            previousPlayerFloor = RuntimeServices.UnboxInt32((object)RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor"), 1));
-            yield return (object)new WaitForEndOfFrame();
-        }
-        else if (activeWorld.floors[characterData.activeCharacter.floor] != generatedFloor)
-        {
-            // the layout's grids are the generator's (not saved): made again from the seed; the floor itself is the saved one
-            GenerateNewFloor(activeWorld.parameters, characterData.activeCharacter.floor, ((Floor)activeWorld.floors[characterData.activeCharacter.floor]).seed);
-        }
-        yield return (object)StartCoroutine_Auto(LoadActiveFloor(ascending: true));
-    }
-
-    public virtual IEnumerator MakeNewFloorBecauseError(bool doingDeathRestart)
-    {
-        print(">>Generating new floor because error<< floor = " + UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor") + ", deathrestart = " + doingDeathRestart);
-        int flAct = RuntimeServices.UnboxInt32((object)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor"));
-        if (previousPlayerFloor >= -1)
-        {
-            flAct = previousPlayerFloor + 1;
-            print("PREVIOUS FLOOR WAS " + previousPlayerFloor + " , NEW FLOOR IS THEREFOR " + flAct);
-            if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(globalGameControls,
-                        "startingNewGame")) || doingDeathRestart)
-            {
-                flAct = 0;
-                print("STARTING NEW GAME OR DOING DEATH RESTART. FLOOR NUMBER IS 0");
-            }
-        }
-        else if (flAct > 0 || !doingDeathRestart && flAct == 0)
-        {
-            if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(globalGameControls,
-                        "startingNewGame")))
-            {
-                flAct++;
-            }
-        }
-        GenerateNewFloor(activeWorld.parameters, flAct, 0);
-        if (activeWorld.floors.length > 0)
-        {
-            activeWorld.floors[Mathf.Max(RuntimeServices.UnboxInt32((object)UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(characterData, "activeCharacter"), "floor")), 0)] = (object)generatedFloor;
-        }
-        else
-        {
-            activeWorld.floors.Push(generatedFloor);
-        }
-        yield return (object)new WaitForEndOfFrame();
-        yield return (object)StartCoroutine_Auto(LoadActiveFloor(ascending: true));
-    }
-
-    public virtual void MakeNewFloorBecauseErrorExtra(bool doingDeathRestart)
-    {
-        StartCoroutine_Auto(MakeNewFloorBecauseError(doingDeathRestart));
-    }
-
-    public virtual void PutPlayerOnStartPos()
-    {
-        var x = player.transform.position;
-        x.x = (float)(object)playerStartPosition.x;
-        player.transform.position = x;
-        var z = player.transform.position;
-        z.z = (float)(object)playerStartPosition.z;
-        player.transform.position = z;
-
-        var y = player.transform.position;
-        y.y = (float)(object)(playerStartPosition.y + 6.9405f);
-        player.transform.position = y;
+        SelectivelyDoCLights();
+        SelectivelyDoRoomLights();
     }
 }
