@@ -7,156 +7,156 @@ public partial class WorldFunctions : MonoBehaviour
 {
 	public virtual void ConstructCeremonialChamber(Floor floor, Room room)
 	{
-		GameObject gameObject = null;
-		GameObject gameObject2 = null;
-		Vector3 vector = default(Vector3);
-		Quaternion quaternion = default(Quaternion);
+		GameObject prefab = null;
+		GameObject instance = null;
+		Vector3 position = default(Vector3);
+		Quaternion rotation = default(Quaternion);
 		if ((room.sizeX == 3 && room.sizeY == 5) || (room.sizeX == 5 && room.sizeY == 3))
 		{
-			bool flag = room.sizeX == 3;
-			if (flag)
+			bool isLongAlongY = room.sizeX == 3;
+			if (isLongAlongY)
 			{
-				vector = P(room.originX, room.originY, 0);
-				quaternion = Quaternion.identity;
+				position = P(room.originX, room.originY, 0);
+				rotation = Quaternion.identity;
 			}
 			else
 			{
-				vector = P(room.originX, room.originY + room.sizeY - 1, 0);
-				quaternion = Quaternion.Euler(0f, 90f, 0f);
+				position = P(room.originX, room.originY + room.sizeY - 1, 0);
+				rotation = Quaternion.Euler(0f, 90f, 0f);
 			}
-			gameObject = room.detailType.ceilingBox;
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-			gameObject2.transform.parent = roomArchitecture;
+			prefab = room.detailType.ceilingBox;
+			instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+			instance.transform.parent = roomArchitecture;
 			if (room.miniMaze[0, 3])
 			{
-				gameObject = room.detailType.columnPrefabHTile;
+				prefab = room.detailType.columnPrefabHTile;
 			}
 			else
 			{
-				gameObject = room.detailType.columnPrefabTop;
+				prefab = room.detailType.columnPrefabTop;
 			}
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-			gameObject2.transform.parent = roomArchitecture;
+			instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+			instance.transform.parent = roomArchitecture;
 			for (int i = 0; i < 3; i++)
 			{
 				if (room.miniMaze[0, i])
 				{
-					gameObject = room.detailType.additionalPrefabs[8];
+					prefab = room.detailType.additionalPrefabs[8];
 				}
 				else
 				{
-					gameObject = room.detailType.additionalPrefabs[7];
+					prefab = room.detailType.additionalPrefabs[7];
 				}
-				if (flag)
+				if (isLongAlongY)
 				{
-					quaternion = Quaternion.Euler(0f, 90f, 0f);
-					vector = P(room.originX, room.originY + 1 + i, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-					quaternion = Quaternion.Euler(0f, 270f, 0f);
-					vector = P(room.originX + room.sizeX - 1, room.originY + 1 + i, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-				}
-				else
-				{
-					quaternion = Quaternion.Euler(0f, 0f, 0f);
-					vector = P(room.originX + 1 + i, room.originY, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-					quaternion = Quaternion.Euler(0f, 180f, 0f);
-					vector = P(room.originX + 1 + i, room.originY + room.sizeY - 1, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-				}
-				if (flag)
-				{
-					vector = P(room.originX + 1, room.originY + 1 + i, 0);
-					quaternion = Quaternion.Euler(0f, 270f, 0f);
+					rotation = Quaternion.Euler(0f, 90f, 0f);
+					position = P(room.originX, room.originY + 1 + i, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
+					rotation = Quaternion.Euler(0f, 270f, 0f);
+					position = P(room.originX + room.sizeX - 1, room.originY + 1 + i, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
 				else
 				{
-					vector = P(room.originX + 1 + i, room.originY + 1, 0);
-					quaternion = Quaternion.identity;
+					rotation = Quaternion.Euler(0f, 0f, 0f);
+					position = P(room.originX + 1 + i, room.originY, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
+					rotation = Quaternion.Euler(0f, 180f, 0f);
+					position = P(room.originX + 1 + i, room.originY + room.sizeY - 1, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
+				}
+				if (isLongAlongY)
+				{
+					position = P(room.originX + 1, room.originY + 1 + i, 0);
+					rotation = Quaternion.Euler(0f, 270f, 0f);
+				}
+				else
+				{
+					position = P(room.originX + 1 + i, room.originY + 1, 0);
+					rotation = Quaternion.identity;
 				}
 				if (room.miniMaze[0, i])
 				{
 					if (room.miniMaze[0, 3])
 					{
-						gameObject = room.detailType.additionalPrefabs[5];
+						prefab = room.detailType.additionalPrefabs[5];
 					}
 					else
 					{
-						gameObject = room.detailType.additionalPrefabs[4];
+						prefab = room.detailType.additionalPrefabs[4];
 					}
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
 				else
 				{
-					gameObject = room.detailType.additionalPrefabs[2];
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-					gameObject = floor.type.floorPlane;
-					vector.y -= Convert.ToSingle(RuntimeServices.InvokeBinaryOperator("op_Division", UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"), 2));
-					if (flag)
+					prefab = room.detailType.additionalPrefabs[2];
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
+					prefab = floor.type.floorPlane;
+					position.y -= Convert.ToSingle(RuntimeServices.InvokeBinaryOperator("op_Division", UnityRuntimeServices.GetProperty(globalGameControls, "boxSize"), 2));
+					if (isLongAlongY)
 					{
-						quaternion = Quaternion.Euler(270f, 0f, 0f);
+						rotation = Quaternion.Euler(270f, 0f, 0f);
 					}
 					else
 					{
-						quaternion = Quaternion.Euler(270f, 90f, 0f);
+						rotation = Quaternion.Euler(270f, 90f, 0f);
 					}
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
 			}
 		}
 		else
 		{
-			vector = P(room.originX, room.originY, 0);
-			quaternion = Quaternion.identity;
+			position = P(room.originX, room.originY, 0);
+			rotation = Quaternion.identity;
 			if (room.sizeX == 3)
 			{
 				if (room.miniMaze[0, 0])
 				{
-					gameObject = room.detailType.columnPrefabTile;
+					prefab = room.detailType.columnPrefabTile;
 				}
 				else
 				{
-					gameObject = room.detailType.columnPrefabBase;
+					prefab = room.detailType.columnPrefabBase;
 				}
-				gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-				gameObject2.transform.parent = roomArchitecture;
+				instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+				instance.transform.parent = roomArchitecture;
 			}
 			else
 			{
 				if (room.miniMaze[0, 2])
 				{
-					gameObject = room.detailType.additionalPrefabs[0];
+					prefab = room.detailType.additionalPrefabs[0];
 				}
 				else
 				{
-					gameObject = room.detailType.basePrefab;
+					prefab = room.detailType.basePrefab;
 				}
-				gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-				gameObject2.transform.parent = roomArchitecture;
-				gameObject = room.detailType.additionalPrefabs[1];
-				gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-				gameObject2.transform.parent = roomArchitecture;
-				vector = P(room.originX + 2, room.originY + 2, 0);
-				bool[] array = new bool[4];
+				instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+				instance.transform.parent = roomArchitecture;
+				prefab = room.detailType.additionalPrefabs[1];
+				instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+				instance.transform.parent = roomArchitecture;
+				position = P(room.originX + 2, room.originY + 2, 0);
+				bool[] wallSides = new bool[4];
 				if (LockedCellOnTile(floor, room.originX + 2, room.originY + 2))
 				{
-					array[0] = true;
-					array[1] = true;
-					array[2] = false;
-					array[3] = true;
-					gameObject = room.detailType.additionalPrefabs[3];
-					quaternion = Quaternion.Euler(0f, 270f, 0f);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
-					DoorInteractionSimple doorInteractionSimple = (DoorInteractionSimple)((PointToChild)gameObject2.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
+					wallSides[0] = true;
+					wallSides[1] = true;
+					wallSides[2] = false;
+					wallSides[3] = true;
+					prefab = room.detailType.additionalPrefabs[3];
+					rotation = Quaternion.Euler(0f, 270f, 0f);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
+					DoorInteractionSimple doorInteractionSimple = (DoorInteractionSimple)((PointToChild)instance.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
 					int lDIndex = -1;
 					for (int j = 0; j < floor.lockedDoors.length; j++)
 					{
@@ -176,38 +176,38 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				else
 				{
-					array[0] = room.miniMaze[0, 0];
-					array[1] = room.miniMaze[1, 0];
-					array[2] = room.miniMaze[0, 1];
-					array[3] = room.miniMaze[1, 1];
+					wallSides[0] = room.miniMaze[0, 0];
+					wallSides[1] = room.miniMaze[1, 0];
+					wallSides[2] = room.miniMaze[0, 1];
+					wallSides[3] = room.miniMaze[1, 1];
 				}
-				if (array[3])
+				if (wallSides[3])
 				{
-					gameObject = room.detailType.additionalPrefabs[6];
-					quaternion = Quaternion.identity;
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					prefab = room.detailType.additionalPrefabs[6];
+					rotation = Quaternion.identity;
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
-				if (array[0])
+				if (wallSides[0])
 				{
-					gameObject = room.detailType.additionalPrefabs[6];
-					quaternion = Quaternion.Euler(0f, 90f, 0f);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					prefab = room.detailType.additionalPrefabs[6];
+					rotation = Quaternion.Euler(0f, 90f, 0f);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
-				if (array[1])
+				if (wallSides[1])
 				{
-					gameObject = room.detailType.additionalPrefabs[6];
-					quaternion = Quaternion.Euler(0f, 180f, 0f);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					prefab = room.detailType.additionalPrefabs[6];
+					rotation = Quaternion.Euler(0f, 180f, 0f);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
-				if (array[2])
+				if (wallSides[2])
 				{
-					gameObject = room.detailType.additionalPrefabs[6];
-					quaternion = Quaternion.Euler(0f, 270f, 0f);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, vector, quaternion);
-					gameObject2.transform.parent = roomArchitecture;
+					prefab = room.detailType.additionalPrefabs[6];
+					rotation = Quaternion.Euler(0f, 270f, 0f);
+					instance = (GameObject)UnityEngine.Object.Instantiate(prefab, position, rotation);
+					instance.transform.parent = roomArchitecture;
 				}
 			}
 		}
@@ -216,8 +216,8 @@ public partial class WorldFunctions : MonoBehaviour
 	public virtual void ConstructCellBlock(Floor floor, Room room)
 	{
 		GameObject gameObject = null;
-		GameObject gameObject2 = null;
-		Vector3 vector = default(Vector3);
+		GameObject instance = null;
+		Vector3 position = default(Vector3);
 		Quaternion quaternion = default(Quaternion);
 		int lockedDoorIndex = 0;
 		int i;
@@ -226,150 +226,150 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			for (i = room.originY + 1; i <= room.originY + room.sizeY - 1; i++)
 			{
-				vector = P(j, i, 0);
-				gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabBase, vector, Quaternion.identity);
-				gameObject2.transform.parent = roomArchitecture;
+				position = P(j, i, 0);
+				instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabBase, position, Quaternion.identity);
+				instance.transform.parent = roomArchitecture;
 			}
-			vector = P(j, room.originY, 0);
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], vector, Quaternion.identity);
-			gameObject2.transform.parent = roomArchitecture;
-			vector = P(j - 1, room.originY + room.sizeY - 1, 0);
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], vector, Quaternion.Euler(0f, 180f, 0f));
-			gameObject2.transform.parent = roomArchitecture;
+			position = P(j, room.originY, 0);
+			instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], position, Quaternion.identity);
+			instance.transform.parent = roomArchitecture;
+			position = P(j - 1, room.originY + room.sizeY - 1, 0);
+			instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], position, Quaternion.Euler(0f, 180f, 0f));
+			instance.transform.parent = roomArchitecture;
 		}
 		for (i = room.originY; i <= room.originY + room.sizeY - 2; i++)
 		{
-			vector = P(room.originX, i, 0);
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], vector, Quaternion.Euler(0f, 90f, 0f));
-			gameObject2.transform.parent = roomArchitecture;
-			vector = P(room.originX + room.sizeX - 1, i + 1, 0);
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], vector, Quaternion.Euler(0f, 270f, 0f));
-			gameObject2.transform.parent = roomArchitecture;
+			position = P(room.originX, i, 0);
+			instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], position, Quaternion.Euler(0f, 90f, 0f));
+			instance.transform.parent = roomArchitecture;
+			position = P(room.originX + room.sizeX - 1, i + 1, 0);
+			instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[0], position, Quaternion.Euler(0f, 270f, 0f));
+			instance.transform.parent = roomArchitecture;
 		}
-		vector = P(room.originX, room.originY, 0);
-		gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], vector, Quaternion.identity);
-		gameObject2.transform.parent = roomArchitecture;
-		vector = P(room.originX, room.originY + room.sizeY - 1, 0);
-		gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], vector, Quaternion.Euler(0f, 90f, 0f));
-		gameObject2.transform.parent = roomArchitecture;
-		vector = P(room.originX + room.sizeX - 1, room.originY + room.sizeY - 1, 0);
-		gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], vector, Quaternion.Euler(0f, 180f, 0f));
-		gameObject2.transform.parent = roomArchitecture;
-		vector = P(room.originX + room.sizeX - 1, room.originY, 0);
-		gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], vector, Quaternion.Euler(0f, 270f, 0f));
-		gameObject2.transform.parent = roomArchitecture;
-		bool flag = false;
+		position = P(room.originX, room.originY, 0);
+		instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], position, Quaternion.identity);
+		instance.transform.parent = roomArchitecture;
+		position = P(room.originX, room.originY + room.sizeY - 1, 0);
+		instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], position, Quaternion.Euler(0f, 90f, 0f));
+		instance.transform.parent = roomArchitecture;
+		position = P(room.originX + room.sizeX - 1, room.originY + room.sizeY - 1, 0);
+		instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], position, Quaternion.Euler(0f, 180f, 0f));
+		instance.transform.parent = roomArchitecture;
+		position = P(room.originX + room.sizeX - 1, room.originY, 0);
+		instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[1], position, Quaternion.Euler(0f, 270f, 0f));
+		instance.transform.parent = roomArchitecture;
+		bool skipColumnTile = false;
 		int k;
 		for (i = room.originY; i < room.originY + room.sizeY; i++)
 		{
-			flag = false;
-			int num = room.originX;
+			skipColumnTile = false;
+			int wallX = room.originX;
 			if (i < room.originY + room.sizeY - 1)
 			{
-				if (room.extraGrid[num - room.originX, i - room.originY].y == 1)
+				if (room.extraGrid[wallX - room.originX, i - room.originY].y == 1)
 				{
-					flag = true;
+					skipColumnTile = true;
 				}
-				if (!flag)
+				if (!skipColumnTile)
 				{
-					vector = P(num, i, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTile, vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
+					position = P(wallX, i, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTile, position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
 				}
 			}
-			if (!EntranceNear(num, i, floor))
+			if (!EntranceNear(wallX, i, floor))
 			{
-				vector = P(num, i, 0);
+				position = P(wallX, i, 0);
 				if (room.extraGrid[0, i - room.originY].x == 2)
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabHTile, vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabHTile, position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
 				}
-				else if (LockedCellOnTile(floor, num, i))
+				else if (LockedCellOnTile(floor, wallX, i))
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.basePrefab, vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
-					component = (DoorInteractionSimple)((PointToChild)gameObject2.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.basePrefab, position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
+					component = (DoorInteractionSimple)((PointToChild)instance.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
 					for (k = 0; k < floor.lockedDoors.length; k++)
 					{
-						if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "x"), num) && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "y"), i))
+						if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "x"), wallX) && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "y"), i))
 						{
 							lockedDoorIndex = k;
 						}
 					}
 					((DoorInteractionSimple)component).lDIndex = lockedDoorIndex;
 					((DoorInteractionSimple)component).lockLevel = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(floor.lockedDoors[lockedDoorIndex], "z"));
-					((DoorInteractionSimple)component).gridX = num;
+					((DoorInteractionSimple)component).gridX = wallX;
 					((DoorInteractionSimple)component).gridY = i;
-					if (floor.doorOpenGrid[num, i])
+					if (floor.doorOpenGrid[wallX, i])
 					{
 						((DoorInteractionSimple)component).SetOpen();
 					}
 				}
 				else
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTop, vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTop, position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
 				}
-				if (floor.secretPassageGrid[num - 1, i] != 110 && floor.secretPassageGrid[num - 1, i] != 8 && floor.secretPassageGrid[num - 1, i] != 11 && floor.secretPassageGrid[num - 1, i] != 2 && !SecretEntranceHere(num - 1, i, floor))
+				if (floor.secretPassageGrid[wallX - 1, i] != 110 && floor.secretPassageGrid[wallX - 1, i] != 8 && floor.secretPassageGrid[wallX - 1, i] != 11 && floor.secretPassageGrid[wallX - 1, i] != 2 && !SecretEntranceHere(wallX - 1, i, floor))
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[2], vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[2], position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
 				}
 			}
-			flag = false;
-			num = room.originX + room.sizeX - 1;
+			skipColumnTile = false;
+			wallX = room.originX + room.sizeX - 1;
 			if (i < room.originY + room.sizeY - 1)
 			{
-				if (room.extraGrid[num - room.originX, i - room.originY].y == 1)
+				if (room.extraGrid[wallX - room.originX, i - room.originY].y == 1)
 				{
-					flag = true;
+					skipColumnTile = true;
 				}
-				if (!flag)
+				if (!skipColumnTile)
 				{
-					vector = P(num, i, 0);
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTile, vector, Quaternion.identity);
-					gameObject2.transform.parent = roomArchitecture;
+					position = P(wallX, i, 0);
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTile, position, Quaternion.identity);
+					instance.transform.parent = roomArchitecture;
 				}
 			}
-			if (!EntranceNear(num, i, floor))
+			if (!EntranceNear(wallX, i, floor))
 			{
-				vector = P(num, i, 0);
+				position = P(wallX, i, 0);
 				if (room.extraGrid[room.sizeX - 1, i - room.originY].x == 2)
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabHTile, vector, Quaternion.Euler(0f, 180f, 0f));
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabHTile, position, Quaternion.Euler(0f, 180f, 0f));
+					instance.transform.parent = roomArchitecture;
 				}
-				else if (LockedCellOnTile(floor, num, i))
+				else if (LockedCellOnTile(floor, wallX, i))
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.basePrefab, vector, Quaternion.Euler(0f, 180f, 0f));
-					gameObject2.transform.parent = roomArchitecture;
-					component = (DoorInteractionSimple)((PointToChild)gameObject2.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.basePrefab, position, Quaternion.Euler(0f, 180f, 0f));
+					instance.transform.parent = roomArchitecture;
+					component = (DoorInteractionSimple)((PointToChild)instance.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionSimple));
 					for (k = 0; k < floor.lockedDoors.length; k++)
 					{
-						if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "x"), num) && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "y"), i))
+						if (RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "x"), wallX) && RuntimeServices.EqualityOperator(UnityRuntimeServices.GetProperty(floor.lockedDoors[k], "y"), i))
 						{
 							lockedDoorIndex = k;
 						}
 					}
 					((DoorInteractionSimple)component).lDIndex = lockedDoorIndex;
 					((DoorInteractionSimple)component).lockLevel = RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(floor.lockedDoors[lockedDoorIndex], "z"));
-					((DoorInteractionSimple)component).gridX = num;
+					((DoorInteractionSimple)component).gridX = wallX;
 					((DoorInteractionSimple)component).gridY = i;
-					if (floor.doorOpenGrid[num, i])
+					if (floor.doorOpenGrid[wallX, i])
 					{
 						((DoorInteractionSimple)component).SetOpen();
 					}
 				}
 				else
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTop, vector, Quaternion.Euler(0f, 180f, 0f));
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.columnPrefabTop, position, Quaternion.Euler(0f, 180f, 0f));
+					instance.transform.parent = roomArchitecture;
 				}
-				if (floor.secretPassageGrid[num + 1, i] != 110 && floor.secretPassageGrid[num + 1, i] != 10 && floor.secretPassageGrid[num + 1, i] != 11 && floor.secretPassageGrid[num + 1, i] != 4 && !SecretEntranceHere(num + 1, i, floor))
+				if (floor.secretPassageGrid[wallX + 1, i] != 110 && floor.secretPassageGrid[wallX + 1, i] != 10 && floor.secretPassageGrid[wallX + 1, i] != 11 && floor.secretPassageGrid[wallX + 1, i] != 4 && !SecretEntranceHere(wallX + 1, i, floor))
 				{
-					gameObject2 = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[2], vector, Quaternion.Euler(0f, 180f, 0f));
-					gameObject2.transform.parent = roomArchitecture;
+					instance = (GameObject)UnityEngine.Object.Instantiate(room.detailType.additionalPrefabs[2], position, Quaternion.Euler(0f, 180f, 0f));
+					instance.transform.parent = roomArchitecture;
 				}
 			}
 		}

@@ -138,10 +138,10 @@ public partial class WorldFunctions : MonoBehaviour
 			for (int comboIndex = 0; comboIndex < comboCount && pairs.length > 0; comboIndex++)
 			{
 				int index = Random.Range(0, pairs.length);
-				Vector3 vector = (Vector3)pairs[index];
-				int direction = (int)vector.z;
-				left = floor.rooms[(int)vector.x];
-				right = floor.rooms[(int)vector.y];
+				Vector3 pair = (Vector3)pairs[index];
+				int direction = (int)pair.z;
+				left = floor.rooms[(int)pair.x];
+				right = floor.rooms[(int)pair.y];
 				right.comboPartners.Push(left.arrayIndex);
 				left.comboPartners.Push(right.arrayIndex);
 
@@ -401,13 +401,13 @@ public partial class WorldFunctions : MonoBehaviour
 			return;
 		}
 		Room room = null;
-		Array array = new Array();
-		Array array2 = new Array();
-		Array array3 = null;
-		Array array4 = null;
-		for (int num = 0; num < floor.rooms.Length; num++)
+		Array largeRoomPositions = new Array();
+		Array smallRoomPositions = new Array();
+		Array targetPositions = null;
+		Array roomWallPositions = null;
+		for (int roomIndex = 0; roomIndex < floor.rooms.Length; roomIndex++)
 		{
-			room = floor.rooms[num];
+			room = floor.rooms[roomIndex];
 			if (room.detailType.architectureType == ArchitectureType.Study || room.detailType.architectureType == ArchitectureType.Library)
 			{
 				if (room.detailType.architectureType == ArchitectureType.Library && RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(room.auxArray[0], string.Empty, new object[] { 0 }), 2))
@@ -416,92 +416,92 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				if (room.sizeX + room.sizeY == 6)
 				{
-					array3 = array2;
+					targetPositions = smallRoomPositions;
 				}
 				else
 				{
-					array3 = array;
+					targetPositions = largeRoomPositions;
 				}
-				array4 = this.CleanWallPositions(floor, room);
-				for (int i = 0; i < array4.length; i++)
+				roomWallPositions = this.CleanWallPositions(floor, room);
+				for (int i = 0; i < roomWallPositions.length; i++)
 				{
-					array3.Push(array4[i]);
+					targetPositions.Push(roomWallPositions[i]);
 				}
-				((CollectionBase)array4).Clear();
+				((CollectionBase)roomWallPositions).Clear();
 			}
 		}
-		if (array2.length + array.length > 0)
+		if (smallRoomPositions.length + largeRoomPositions.length > 0)
 		{
-			if (array2.length > 0)
+			if (smallRoomPositions.length > 0)
 			{
-				array3 = array2;
+				targetPositions = smallRoomPositions;
 			}
 			else
 			{
-				array3 = array;
+				targetPositions = largeRoomPositions;
 			}
-			Vector4 vector = (Vector4)array3[UnityEngine.Random.Range(0, array3.length)];
-			room = floor.rooms[(int)vector.w];
-			this.AddWorldObjectInstance(room, this.P((int)vector.x, (int)vector.y, 0), Quaternion.Euler(0f, vector.z, 0f), floor.type.shrines[15], 15, true, new Vector2(-1f, -1f), null);
+			Vector4 chosenPosition = (Vector4)targetPositions[UnityEngine.Random.Range(0, targetPositions.length)];
+			room = floor.rooms[(int)chosenPosition.w];
+			this.AddWorldObjectInstance(room, this.P((int)chosenPosition.x, (int)chosenPosition.y, 0), Quaternion.Euler(0f, chosenPosition.z, 0f), floor.type.shrines[15], 15, true, new Vector2(-1f, -1f), null);
 		}
 	}
 
 	public virtual Array CleanWallPositions( Floor floor, Room room )
 	{
-		Array array = new Array();
+		Array positions = new Array();
 		int i;
-		int num;
+		int edge;
 		for (i = 0; i < room.sizeX; i++)
 		{
-			num = room.sizeY - 1;
-			if (floor.grid[room.originX + i, room.originY + num + 1] == 4 && floor.secretPassageGrid[room.originX + i, room.originY + num + 1] != 100 && room.objectGrid[i, num] == 0 && this.groundLevelGrid[room.originX + i, room.originY + num] == 0)
+			edge = room.sizeY - 1;
+			if (floor.grid[room.originX + i, room.originY + edge + 1] == 4 && floor.secretPassageGrid[room.originX + i, room.originY + edge + 1] != 100 && room.objectGrid[i, edge] == 0 && this.groundLevelGrid[room.originX + i, room.originY + edge] == 0)
 			{
-				if (floor.secretEntrance.x != room.originX + i || floor.secretEntrance.y != room.originY + num + 1)
+				if (floor.secretEntrance.x != room.originX + i || floor.secretEntrance.y != room.originY + edge + 1)
 				{
-					if (this.currentQuestFacePosition.x != room.originX + i || this.currentQuestFacePosition.y != room.originY + num)
+					if (this.currentQuestFacePosition.x != room.originX + i || this.currentQuestFacePosition.y != room.originY + edge)
 					{
-						array.Push(new Vector4((float)(room.originX + i), (float)(room.originY + num), 0f, (float)room.arrayIndex));
+						positions.Push(new Vector4((float)(room.originX + i), (float)(room.originY + edge), 0f, (float)room.arrayIndex));
 					}
 				}
 			}
-			num = 0;
-			if (floor.grid[room.originX + i, room.originY + num - 1] == 4 && floor.secretPassageGrid[room.originX + i, room.originY + num - 1] != 100 && room.objectGrid[i, num] == 0 && this.groundLevelGrid[room.originX + i, room.originY + num] == 0)
+			edge = 0;
+			if (floor.grid[room.originX + i, room.originY + edge - 1] == 4 && floor.secretPassageGrid[room.originX + i, room.originY + edge - 1] != 100 && room.objectGrid[i, edge] == 0 && this.groundLevelGrid[room.originX + i, room.originY + edge] == 0)
 			{
-				if (floor.secretEntrance.x != room.originX + i || floor.secretEntrance.y != room.originY + num - 1)
+				if (floor.secretEntrance.x != room.originX + i || floor.secretEntrance.y != room.originY + edge - 1)
 				{
-					if (this.currentQuestFacePosition.x != room.originX + i || this.currentQuestFacePosition.y != room.originY + num)
+					if (this.currentQuestFacePosition.x != room.originX + i || this.currentQuestFacePosition.y != room.originY + edge)
 					{
-						array.Push(new Vector4((float)(room.originX + i), (float)(room.originY + num), 180f, (float)room.arrayIndex));
+						positions.Push(new Vector4((float)(room.originX + i), (float)(room.originY + edge), 180f, (float)room.arrayIndex));
 					}
 				}
 			}
 		}
 		for (int j = 0; j < room.sizeY; j++)
 		{
-			num = room.sizeX - 1;
-			if (floor.grid[room.originX + num + 1, room.originY + j] == 4 && floor.secretPassageGrid[room.originX + num + 1, room.originY + j] != 100 && room.objectGrid[num, j] == 0 && this.groundLevelGrid[room.originX + num, room.originY + j] == 0)
+			edge = room.sizeX - 1;
+			if (floor.grid[room.originX + edge + 1, room.originY + j] == 4 && floor.secretPassageGrid[room.originX + edge + 1, room.originY + j] != 100 && room.objectGrid[edge, j] == 0 && this.groundLevelGrid[room.originX + edge, room.originY + j] == 0)
 			{
-				if (floor.secretEntrance.x != room.originX + num + 1 || floor.secretEntrance.y != room.originY + j)
+				if (floor.secretEntrance.x != room.originX + edge + 1 || floor.secretEntrance.y != room.originY + j)
 				{
-					if (this.currentQuestFacePosition.x != room.originX + num || this.currentQuestFacePosition.y != room.originY + j)
+					if (this.currentQuestFacePosition.x != room.originX + edge || this.currentQuestFacePosition.y != room.originY + j)
 					{
-						array.Push(new Vector4((float)(room.originX + num), (float)(room.originY + j), 90f, (float)room.arrayIndex));
+						positions.Push(new Vector4((float)(room.originX + edge), (float)(room.originY + j), 90f, (float)room.arrayIndex));
 					}
 				}
 			}
-			num = 0;
-			if (floor.grid[room.originX + num - 1, room.originY + j] == 4 && floor.secretPassageGrid[room.originX + num - 1, room.originY + j] != 100 && room.objectGrid[num, j] == 0 && this.groundLevelGrid[room.originX + num, room.originY + j] == 0)
+			edge = 0;
+			if (floor.grid[room.originX + edge - 1, room.originY + j] == 4 && floor.secretPassageGrid[room.originX + edge - 1, room.originY + j] != 100 && room.objectGrid[edge, j] == 0 && this.groundLevelGrid[room.originX + edge, room.originY + j] == 0)
 			{
-				if (floor.secretEntrance.x != room.originX + num - 1 || floor.secretEntrance.y != room.originY + j)
+				if (floor.secretEntrance.x != room.originX + edge - 1 || floor.secretEntrance.y != room.originY + j)
 				{
-					if (this.currentQuestFacePosition.x != room.originX + num || this.currentQuestFacePosition.y != room.originY + j)
+					if (this.currentQuestFacePosition.x != room.originX + edge || this.currentQuestFacePosition.y != room.originY + j)
 					{
-						array.Push(new Vector4((float)(room.originX + num), (float)(room.originY + j), 270f, (float)room.arrayIndex));
+						positions.Push(new Vector4((float)(room.originX + edge), (float)(room.originY + j), 270f, (float)room.arrayIndex));
 					}
 				}
 			}
 		}
-		return array;
+		return positions;
 	}
 
 	public virtual void MakeWaterspouts( Floor floor )

@@ -6,8 +6,8 @@ public partial class WorldFunctions : MonoBehaviour
 {
 	public virtual Quaternion GetCatwalkStairsRotation(Vector2[,] extraGrid, int x, int y)
 	{
-		int num = (int)(extraGrid[x, y].x / (float)10);
-		return (!(x + 1 < extraGrid.GetLength(0) && (float)num < extraGrid[x + 1, y].x)) ? ((!(x - 1 >= 0 && (float)num < extraGrid[x - 1, y].x)) ? ((!(y + 1 < extraGrid.GetLength(1) && (float)num < extraGrid[x, y + 1].x)) ? ((y - 1 >= 0 && (float)num < extraGrid[x, y - 1].x) ? Quaternion.Euler(0f, (float)180, 0f) : Quaternion.Euler(0f, (float)45, 0f)) : Quaternion.Euler(0f, (float)0, 0f)) : Quaternion.Euler(0f, (float)270, 0f)) : Quaternion.Euler(0f, (float)90, 0f);
+		int stairsLevel = (int)(extraGrid[x, y].x / (float)10);
+		return (!(x + 1 < extraGrid.GetLength(0) && (float)stairsLevel < extraGrid[x + 1, y].x)) ? ((!(x - 1 >= 0 && (float)stairsLevel < extraGrid[x - 1, y].x)) ? ((!(y + 1 < extraGrid.GetLength(1) && (float)stairsLevel < extraGrid[x, y + 1].x)) ? ((y - 1 >= 0 && (float)stairsLevel < extraGrid[x, y - 1].x) ? Quaternion.Euler(0f, (float)180, 0f) : Quaternion.Euler(0f, (float)45, 0f)) : Quaternion.Euler(0f, (float)0, 0f)) : Quaternion.Euler(0f, (float)270, 0f)) : Quaternion.Euler(0f, (float)90, 0f);
 	}
 	
 	public virtual void ConstructLightsFromChildrenInGO(Room room, GameObject gO)
@@ -28,44 +28,44 @@ public partial class WorldFunctions : MonoBehaviour
 	
 	public virtual void ConstructCellar(Room room)
 	{
-		GameObject gameObject = null;
+		GameObject cellar = null;
 		Vector3 pos = default(Vector3);
-		GameObject gameObject2 = null;
+		GameObject cellarPrefab = null;
 		if (room.sizeX + room.sizeY == 8)
 		{
 			if (room.sizeX == 3)
 			{
-				gameObject2 = room.detailType.columnPrefabTile;
+				cellarPrefab = room.detailType.columnPrefabTile;
 			}
 			else
 			{
-				gameObject2 = room.detailType.columnPrefabTop;
+				cellarPrefab = room.detailType.columnPrefabTop;
 			}
 		}
 		else if (room.sizeX + room.sizeY == 10)
 		{
-			gameObject2 = room.detailType.columnPrefabHTile;
+			cellarPrefab = room.detailType.columnPrefabHTile;
 		}
 		else
 		{
-			gameObject2 = room.detailType.columnPrefabBase;
+			cellarPrefab = room.detailType.columnPrefabBase;
 		}
 		pos = P(room.originX, room.originY, 0);
-		gameObject = (GameObject)UnityEngine.Object.Instantiate(gameObject2, pos, Quaternion.identity);
-		gameObject.transform.parent = roomArchitecture;
-		ConstructLightsFromChildrenInGO(room, gameObject);
+		cellar = (GameObject)UnityEngine.Object.Instantiate(cellarPrefab, pos, Quaternion.identity);
+		cellar.transform.parent = roomArchitecture;
+		ConstructLightsFromChildrenInGO(room, cellar);
 	}
 	
 	public virtual void ConstructCorridorLights(Floor floor)
 	{
 		Vector3 position = default(Vector3);
 		Quaternion rotation = default(Quaternion);
-		int num = 0;
+		int lightLevel = 0;
 		for (int i = 1; i < floor.corridorLights.length; i++)
 		{
 			WorldObjectInstance corridorLight = (WorldObjectInstance)floor.corridorLights[i];
-			num = (int)((float)corridorLight.position.z + groundLevelGrid[(int)corridorLight.position.x, (int)corridorLight.position.y]);
-			position = P((int)corridorLight.position.x, (int)corridorLight.position.y, num);
+			lightLevel = (int)((float)corridorLight.position.z + groundLevelGrid[(int)corridorLight.position.x, (int)corridorLight.position.y]);
+			position = P((int)corridorLight.position.x, (int)corridorLight.position.y, lightLevel);
 			position.y = position.y - globalGameControls.corridorLightYDecrease;
 			if (slopeGrid[(int)corridorLight.position.x, (int)corridorLight.position.y] == 11)
 			{
@@ -93,65 +93,65 @@ public partial class WorldFunctions : MonoBehaviour
 		GameObject columnPrefabTile = roomDetailType.columnPrefabTile;
 		GameObject columnPrefabTop = roomDetailType.columnPrefabTop;
 		GameObject columnPrefabHTile = roomDetailType.columnPrefabHTile;
-		GameObject gameObject = columnPrefabHTile;
-		bool flag = tileDirectionFlags[0];
-		bool flag2 = tileDirectionFlags[1];
-		bool flag3 = tileDirectionFlags[2];
-		bool flag4 = tileDirectionFlags[3];
-		int num = 0;
+		GameObject columnPrefab = columnPrefabHTile;
+		bool corridorAtPlusY = tileDirectionFlags[0];
+		bool corridorAtPlusX = tileDirectionFlags[1];
+		bool corridorAtMinusY = tileDirectionFlags[2];
+		bool corridorAtMinusX = tileDirectionFlags[3];
+		int yRotation = 0;
 		for (int i = 0; i < 1; i++)
 		{
-			if (flag && flag2 && flag3 && flag4)
+			if (corridorAtPlusY && corridorAtPlusX && corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabHTile;
+				columnPrefab = columnPrefabHTile;
 				break;
 			}
-			if (flag && flag2 && flag3 && !flag4)
+			if (corridorAtPlusY && corridorAtPlusX && corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabTop;
-				num = 90;
+				columnPrefab = columnPrefabTop;
+				yRotation = 90;
 				break;
 			}
-			if (flag && flag2 && !flag3 && flag4)
+			if (corridorAtPlusY && corridorAtPlusX && !corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTop;
-				num = 0;
+				columnPrefab = columnPrefabTop;
+				yRotation = 0;
 				break;
 			}
-			if (flag && !flag2 && flag3 && flag4)
+			if (corridorAtPlusY && !corridorAtPlusX && corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTop;
-				num = 270;
+				columnPrefab = columnPrefabTop;
+				yRotation = 270;
 				break;
 			}
-			if (!flag && flag2 && flag3 && flag4)
+			if (!corridorAtPlusY && corridorAtPlusX && corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTop;
-				num = 180;
+				columnPrefab = columnPrefabTop;
+				yRotation = 180;
 				break;
 			}
-			if (flag && flag2 && !flag3 && !flag4)
+			if (corridorAtPlusY && corridorAtPlusX && !corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabTile;
-				num = 0;
+				columnPrefab = columnPrefabTile;
+				yRotation = 0;
 				break;
 			}
-			if (flag && !flag2 && flag3 && !flag4)
+			if (corridorAtPlusY && !corridorAtPlusX && corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 0;
+				columnPrefab = columnPrefabBase;
+				yRotation = 0;
 				break;
 			}
-			if (!flag && flag2 && flag3 && !flag4)
+			if (!corridorAtPlusY && corridorAtPlusX && corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabTile;
-				num = 90;
+				columnPrefab = columnPrefabTile;
+				yRotation = 90;
 				break;
 			}
-			if (flag && !flag2 && !flag3 && !flag4)
+			if (corridorAtPlusY && !corridorAtPlusX && !corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 0;
+				columnPrefab = columnPrefabBase;
+				yRotation = 0;
 				if (groundLevelGrid[tileX, tileY - 1] > 0)
 				{
 					heightGrid[tileX, tileY - 1] = heightGrid[tileX, tileY - 1] + (groundLevelGrid[tileX, tileY - 1] + 2);
@@ -162,10 +162,10 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				break;
 			}
-			if (!flag && flag2 && !flag3 && !flag4)
+			if (!corridorAtPlusY && corridorAtPlusX && !corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 90;
+				columnPrefab = columnPrefabBase;
+				yRotation = 90;
 				if (groundLevelGrid[tileX - 1, tileY] > 0)
 				{
 					heightGrid[tileX - 1, tileY] = heightGrid[tileX - 1, tileY] + (groundLevelGrid[tileX - 1, tileY] + 2);
@@ -176,28 +176,28 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				break;
 			}
-			if (!flag && flag2 && flag3 && flag4)
+			if (!corridorAtPlusY && corridorAtPlusX && corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTop;
-				num = 180;
+				columnPrefab = columnPrefabTop;
+				yRotation = 180;
 				break;
 			}
-			if (!flag && !flag2 && flag3 && flag4)
+			if (!corridorAtPlusY && !corridorAtPlusX && corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTile;
-				num = 180;
+				columnPrefab = columnPrefabTile;
+				yRotation = 180;
 				break;
 			}
-			if (!flag && flag2 && !flag3 && flag4)
+			if (!corridorAtPlusY && corridorAtPlusX && !corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 90;
+				columnPrefab = columnPrefabBase;
+				yRotation = 90;
 				break;
 			}
-			if (!flag && !flag2 && !flag3 && flag4)
+			if (!corridorAtPlusY && !corridorAtPlusX && !corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 270;
+				columnPrefab = columnPrefabBase;
+				yRotation = 270;
 				if (groundLevelGrid[tileX + 1, tileY] != 0)
 				{
 					heightGrid[tileX + 1, tileY] = heightGrid[tileX + 1, tileY] + (groundLevelGrid[tileX + 1, tileY] + 2);
@@ -208,10 +208,10 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				break;
 			}
-			if (!flag && !flag2 && flag3 && !flag4)
+			if (!corridorAtPlusY && !corridorAtPlusX && corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabBase;
-				num = 180;
+				columnPrefab = columnPrefabBase;
+				yRotation = 180;
 				if (groundLevelGrid[tileX, tileY + 1] != 0)
 				{
 					heightGrid[tileX, tileY + 1] = heightGrid[tileX, tileY + 1] + (groundLevelGrid[tileX, tileY + 1] + 2);
@@ -222,114 +222,114 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				break;
 			}
-			if (flag && !flag2 && !flag3 && flag4)
+			if (corridorAtPlusY && !corridorAtPlusX && !corridorAtMinusY && corridorAtMinusX)
 			{
-				gameObject = columnPrefabTile;
-				num = 270;
+				columnPrefab = columnPrefabTile;
+				yRotation = 270;
 				break;
 			}
-			if (!flag && !flag2 && !flag3 && !flag4)
+			if (!corridorAtPlusY && !corridorAtPlusX && !corridorAtMinusY && !corridorAtMinusX)
 			{
-				gameObject = columnPrefabHTile;
+				columnPrefab = columnPrefabHTile;
 				break;
 			}
 		}
 		Vector3 position = P(tileX, tileY, 1 + groundLevelGrid[tileX, tileY]);
-		GameObject gameObject2 = (GameObject)UnityEngine.Object.Instantiate(gameObject, position, Quaternion.Euler(0f, (float)num, 0f));
-		gameObject2.transform.parent = perimeterBoxes.transform;
+		GameObject ceilingColumn = (GameObject)UnityEngine.Object.Instantiate(columnPrefab, position, Quaternion.Euler(0f, (float)yRotation, 0f));
+		ceilingColumn.transform.parent = perimeterBoxes.transform;
 	}
 	
 	public virtual bool[] GetTileDirectionFlags(Floor floor, int tileX, int tileY)
 	{
-		bool[] array = new bool[4];
+		bool[] directionFlags = new bool[4];
 		if (floor.grid[tileX, tileY + 1] == 2 || floor.grid[tileX, tileY + 1] == 6 || floor.grid[tileX, tileY + 1] == 5)
 		{
-			array[0] = true;
+			directionFlags[0] = true;
 		}
 		if (floor.grid[tileX + 1, tileY] == 2 || floor.grid[tileX + 1, tileY] == 6 || floor.grid[tileX + 1, tileY] == 5)
 		{
-			array[1] = true;
+			directionFlags[1] = true;
 		}
 		if (floor.grid[tileX, tileY - 1] == 2 || floor.grid[tileX, tileY - 1] == 6 || floor.grid[tileX, tileY - 1] == 5)
 		{
-			array[2] = true;
+			directionFlags[2] = true;
 		}
 		if (floor.grid[tileX - 1, tileY] == 2 || floor.grid[tileX - 1, tileY] == 6 || floor.grid[tileX - 1, tileY] == 5)
 		{
-			array[3] = true;
+			directionFlags[3] = true;
 		}
-		return array;
+		return directionFlags;
 	}
 	
 	public virtual void ConstructDoor(Floor floor, int doorType, int x, int y)
 	{
-		int num = 0;
-		int[] array = AdjacentTiles(floor, x, y);
-		bool flag = false;
+		int yRotation = 0;
+		int[] adjacentTileTypes = AdjacentTiles(floor, x, y);
+		bool skipSimpleArch = false;
 		int i = default(int);
 		for (i = 0; i < 1; i++)
 		{
-			if (array[0] == 3)
+			if (adjacentTileTypes[0] == 3)
 			{
-				num = 180;
+				yRotation = 180;
 				break;
 			}
-			if (array[1] == 3)
+			if (adjacentTileTypes[1] == 3)
 			{
-				num = 270;
+				yRotation = 270;
 				break;
 			}
-			if (array[2] == 3)
+			if (adjacentTileTypes[2] == 3)
 			{
-				num = 0;
+				yRotation = 0;
 				break;
 			}
-			if (array[3] == 3)
+			if (adjacentTileTypes[3] == 3)
 			{
-				num = 90;
+				yRotation = 90;
 				break;
 			}
 		}
 		int j = default(int);
 		for (j = 0; j < 1; j++)
 		{
-			if (array[0] == 10)
+			if (adjacentTileTypes[0] == 10)
 			{
-				num = 0;
-				flag = true;
+				yRotation = 0;
+				skipSimpleArch = true;
 				break;
 			}
-			if (array[1] == 10)
+			if (adjacentTileTypes[1] == 10)
 			{
-				num = 90;
-				flag = true;
+				yRotation = 90;
+				skipSimpleArch = true;
 				break;
 			}
-			if (array[2] == 10)
+			if (adjacentTileTypes[2] == 10)
 			{
-				num = 180;
-				flag = true;
+				yRotation = 180;
+				skipSimpleArch = true;
 				break;
 			}
-			if (array[3] == 10)
+			if (adjacentTileTypes[3] == 10)
 			{
-				num = 270;
-				flag = true;
+				yRotation = 270;
+				skipSimpleArch = true;
 				break;
 			}
 		}
-		Vector3 a = P(x, y, 0);
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(floor.type.doorPrefabs[doorType], a, Quaternion.Euler(0f, (float)num, 0f));
-		gameObject.transform.parent = roomArchitecture.transform;
-		GameObject gameObject2;
-		if (!flag)
+		Vector3 doorPosition = P(x, y, 0);
+		GameObject door = (GameObject)UnityEngine.Object.Instantiate(floor.type.doorPrefabs[doorType], doorPosition, Quaternion.Euler(0f, (float)yRotation, 0f));
+		door.transform.parent = roomArchitecture.transform;
+		GameObject extraPiece;
+		if (!skipSimpleArch)
 		{
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(floor.type.simpleArchPrefab, a, Quaternion.Euler(0f, (float)num, 0f));
-			gameObject2.transform.parent = roomArchitecture.transform;
+			extraPiece = (GameObject)UnityEngine.Object.Instantiate(floor.type.simpleArchPrefab, doorPosition, Quaternion.Euler(0f, (float)yRotation, 0f));
+			extraPiece.transform.parent = roomArchitecture.transform;
 		}
 		int lDIndex = default(int);
 		DoorInteractionStandard doorInteractionStandard = null;
-		doorInteractionStandard = (DoorInteractionStandard)((PointToChild)gameObject.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionStandard));
+		doorInteractionStandard = (DoorInteractionStandard)((PointToChild)door.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(DoorInteractionStandard));
 		if (doorType == 1)
 		{
 			for (int k = 0; k < floor.lockedDoors.length; k++)
@@ -355,8 +355,8 @@ public partial class WorldFunctions : MonoBehaviour
 		}
 		if (floor.typeIndex == 1)
 		{
-			gameObject2 = (GameObject)UnityEngine.Object.Instantiate(floor.type.secretPassagePrefabs[13], a, Quaternion.Euler(0f, (float)num, 0f));
-			gameObject2.transform.parent = perimeterBoxes.transform;
+			extraPiece = (GameObject)UnityEngine.Object.Instantiate(floor.type.secretPassagePrefabs[13], doorPosition, Quaternion.Euler(0f, (float)yRotation, 0f));
+			extraPiece.transform.parent = perimeterBoxes.transform;
 		}
 	}
 	
@@ -382,37 +382,37 @@ public partial class WorldFunctions : MonoBehaviour
 	
 	public virtual int FloorTypeIndex(int floorNumber, int height, int depthBracket)
 	{
-		int num = floorNumber;
-		int num2 = height;
+		int effectiveFloorNumber = floorNumber;
+		int effectiveHeight = height;
 		print((((((((object)("HEIGHT " + height)) + " , floorNumber ")) + floorNumber) + " , depthBracket ") + depthBracket));
 		if (depthBracket == -1)
 		{
-			num2 = Mathf.RoundToInt(globalGameControls.worldInfiniteReferenceHeight);
-			num = floorNumber % num2;
+			effectiveHeight = Mathf.RoundToInt(globalGameControls.worldInfiniteReferenceHeight);
+			effectiveFloorNumber = floorNumber % effectiveHeight;
 		}
-		int num3 = default(int);
+		int floorTypeIndex = default(int);
 		if (height == 1)
 		{
-			num3 = 0;
+			floorTypeIndex = 0;
 		}
 		else
 		{
-			int num4 = worldArrays.floorTypes.Length;
+			int floorTypeCount = worldArrays.floorTypes.Length;
 			if (depthBracket == -1)
 			{
-				num3 = Mathf.FloorToInt((float)(num / Mathf.Max(1, num2 / num4)));
+				floorTypeIndex = Mathf.FloorToInt((float)(effectiveFloorNumber / Mathf.Max(1, effectiveHeight / floorTypeCount)));
 			}
 			else if (floorNumber < height)
 			{
-				num3 = Mathf.FloorToInt((float)(floorNumber / Mathf.Max(1, height / num4)));
+				floorTypeIndex = Mathf.FloorToInt((float)(floorNumber / Mathf.Max(1, height / floorTypeCount)));
 			}
 			else
 			{
-				num3 = num4 - 1;
+				floorTypeIndex = floorTypeCount - 1;
 			}
 		}
-		num3 = Mathf.Clamp(num3, 0, 2);
-		return num3;
+		floorTypeIndex = Mathf.Clamp(floorTypeIndex, 0, 2);
+		return floorTypeIndex;
 	}
 	
 	public virtual int GetMapTilesAux(int x, int y)

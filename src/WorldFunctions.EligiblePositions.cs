@@ -186,11 +186,11 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
         int x = room.originX;
         int y = room.originY;
 
-        UnityScript.Lang.Array i;
+        UnityScript.Lang.Array wallPositions;
 
         if (room.detailType.architectureType == ArchitectureType.Library && Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object) Boo.Lang.Runtime.RuntimeServices.GetSlice((object) room.auxArray[0], string.Empty, new object[] { (object) 0 }), (object) 2)) 
         {
-            i =  EligibleWallPositionsLibraryRound(floor, room);
+            wallPositions =  EligibleWallPositionsLibraryRound(floor, room);
         }
         else
         {
@@ -273,11 +273,11 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                 }
             }
 
-            i = result;
+            wallPositions = result;
         }
         
 
-        return i;
+        return wallPositions;
     }
 
     public virtual UnityScript.Lang.Array EligibleWallPositions(Floor floor, Room room, int sizeX, int sizeY, bool onlyEven)
@@ -288,11 +288,11 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
         int x = room.originX;
         int y = room.originY;
 
-        UnityScript.Lang.Array array;
+        UnityScript.Lang.Array wallPositions;
 
         if (room.detailType.architectureType == ArchitectureType.Library && Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object) Boo.Lang.Runtime.RuntimeServices.GetSlice((object) room.auxArray[0], string.Empty, new object[] { (object) 0 }), (object) 2)) 
         {
-            array = EligibleWallPositionsLibraryRound(floor, room);
+            wallPositions = EligibleWallPositionsLibraryRound(floor, room);
         }
         else
         {
@@ -394,7 +394,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                     j += intVar;
                 }
 
-                array = result;
+                wallPositions = result;
             }
             else
             {
@@ -468,11 +468,11 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                     j += intVar;
                 }
 
-                array = result;
+                wallPositions = result;
             }
         }
 
-        return array;
+        return wallPositions;
     }
 
     public virtual bool MasterGridHereZero(Room room, int x, int y) => (room.masterGrid != null) ? room.masterGrid[x,y] == 0 : true;
@@ -561,7 +561,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
         int myRot = default(int);
 
         int i,j;
-        UnityScript.Lang.Array o;
+        UnityScript.Lang.Array wallPositions;
 
         if (room.detailType.architectureType == ArchitectureType.Cave) 
         {
@@ -597,7 +597,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                 }
             }
 
-            o = positions;
+            wallPositions = positions;
         }
         else 
         {
@@ -633,10 +633,10 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                 }
             }
 
-            o = positions;
+            wallPositions = positions;
         }
 
-        return o;
+        return wallPositions;
     }
 
     public virtual Room GenerateNewSpecialRoom(Floor floor, int originX, int originY, int specialRoomType, int index)
@@ -650,8 +650,8 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
         room.worldObjectInstances = new UnityScript.Lang.Array();
 
         room.specialRoomType = (SpecialRoomType) specialRoomType;
-        int num = specialRoomType;
-        if (num == 2) 
+        int specialTypeIndex = specialRoomType;
+        if (specialTypeIndex == 2) 
         {
             room.detailTypeIndex = UnityEngine.Mathf.RoundToInt(
                     UnityEngine.Random.Range(-0.499f,
@@ -661,7 +661,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
         }
         else 
         {
-            if (num == 3) 
+            if (specialTypeIndex == 3) 
             {
                 room.detailTypeIndex = UnityEngine.Mathf.RoundToInt(
                     UnityEngine.Random.Range(-0.499f, UnityScript.Lang.Extensions.get_length((System.Array)floor.type.stairsDowns) - 0.501f)
@@ -671,7 +671,7 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
             }
             else 
             {
-                if (num == 1) 
+                if (specialTypeIndex == 1) 
                 {
                     room.detailType = worldArrays.playerCell;
                     room.charted = true;
@@ -679,11 +679,11 @@ public partial class WorldFunctions : UnityEngine.MonoBehaviour
                 }
                 else 
                 {
-                    if (num == 4) room.detailType = floor.type.smithy; 
-                    else if (num == 5) room.detailType = floor.type.shop; 
-                    else if (num == 6) room.detailType = floor.type.stairsOut; 
-                    else if (num == 7) room.detailType = floor.type.bossRoomDetailType; 
-                    else if (num == 8) room.detailType = floor.type.bossRoomDetailType;
+                    if (specialTypeIndex == 4) room.detailType = floor.type.smithy; 
+                    else if (specialTypeIndex == 5) room.detailType = floor.type.shop; 
+                    else if (specialTypeIndex == 6) room.detailType = floor.type.stairsOut; 
+                    else if (specialTypeIndex == 7) room.detailType = floor.type.bossRoomDetailType; 
+                    else if (specialTypeIndex == 8) room.detailType = floor.type.bossRoomDetailType;
                 }
             }
         }

@@ -8,10 +8,10 @@ public partial class WorldFunctions : MonoBehaviour
 		if (floor.typeIndex == 0 || floor.typeIndex == 2)
 		{
 			int num;
-			int num2;
-			int num3;
-			bool[,] array = null;
-			bool flag = default(bool);
+			int x;
+			int y;
+			bool[,] blockedTiles = null;
+			bool isMasterRoom = default(bool);
 			for (num = 0; num < floor.rooms.Length; num++)
 			{
 				if (floor.rooms[num].detailType.architectureType == ArchitectureType.MasterRoom || floor.rooms[num].detailType.architectureType == ArchitectureType.Chasms)
@@ -20,186 +20,186 @@ public partial class WorldFunctions : MonoBehaviour
 					{
 						continue;
 					}
-					flag = ((floor.rooms[num].detailType.architectureType != ArchitectureType.MasterRoom) ? false : true);
-					array = new bool[floor.rooms[num].sizeX, floor.rooms[num].sizeY];
-					num3 = 0;
-					while (num3 < floor.rooms[num].lightWOIs.length)
+					isMasterRoom = ((floor.rooms[num].detailType.architectureType != ArchitectureType.MasterRoom) ? false : true);
+					blockedTiles = new bool[floor.rooms[num].sizeX, floor.rooms[num].sizeY];
+					y = 0;
+					while (y < floor.rooms[num].lightWOIs.length)
 					{
-						if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "x"), floor.rooms[num].originX), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "y"), floor.rooms[num].originY), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "x"), floor.rooms[num].originX), floor.rooms[num].sizeX)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "y"), floor.rooms[num].originY), floor.rooms[num].sizeY)))
+						if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "x"), floor.rooms[num].originX), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "y"), floor.rooms[num].originY), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "x"), floor.rooms[num].originX), floor.rooms[num].sizeX)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "y"), floor.rooms[num].originY), floor.rooms[num].sizeY)))
 						{
-							array[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "x"), floor.rooms[num].originX)), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[num3], "position"), "y"), floor.rooms[num].originY))] = true;
+							blockedTiles[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "x"), floor.rooms[num].originX)), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(floor.rooms[num].lightWOIs[y], "position"), "y"), floor.rooms[num].originY))] = true;
 						}
-						num3++;
+						y++;
 					}
-					num2 = 0;
-					while (num2 < floor.rooms[num].sizeX)
+					x = 0;
+					while (x < floor.rooms[num].sizeX)
 					{
-						num3 = 0;
-						while (num3 < floor.rooms[num].sizeY)
+						y = 0;
+						while (y < floor.rooms[num].sizeY)
 						{
-							if (floor.rooms[num].masterGrid[num2, num3] > 2 || addEnvFeaturesGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY + num3] != 0)
+							if (floor.rooms[num].masterGrid[x, y] > 2 || addEnvFeaturesGrid[floor.rooms[num].originX + x, floor.rooms[num].originY + y] != 0)
 							{
-								array[num2, num3] = true;
+								blockedTiles[x, y] = true;
 							}
-							num3++;
+							y++;
 						}
-						array[num2, 0] = array[num2, 0] || upperGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY - 1] == 1 || noUpperWallGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY - 1] != 0;
-						array[num2, floor.rooms[num].sizeY - 1] = array[num2, floor.rooms[num].sizeY - 1] || upperGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY + floor.rooms[num].sizeY] == 1 || noUpperWallGrid[floor.rooms[num].originX + num2, floor.rooms[num].originY + floor.rooms[num].sizeY] != 0;
-						num2++;
+						blockedTiles[x, 0] = blockedTiles[x, 0] || upperGrid[floor.rooms[num].originX + x, floor.rooms[num].originY - 1] == 1 || noUpperWallGrid[floor.rooms[num].originX + x, floor.rooms[num].originY - 1] != 0;
+						blockedTiles[x, floor.rooms[num].sizeY - 1] = blockedTiles[x, floor.rooms[num].sizeY - 1] || upperGrid[floor.rooms[num].originX + x, floor.rooms[num].originY + floor.rooms[num].sizeY] == 1 || noUpperWallGrid[floor.rooms[num].originX + x, floor.rooms[num].originY + floor.rooms[num].sizeY] != 0;
+						x++;
 					}
-					num3 = 0;
-					while (num3 < floor.rooms[num].sizeY)
+					y = 0;
+					while (y < floor.rooms[num].sizeY)
 					{
-						array[0, num3] = array[0, num3] || upperGrid[floor.rooms[num].originX - 1, floor.rooms[num].originY + num3] == 1 || noUpperWallGrid[floor.rooms[num].originX - 1, floor.rooms[num].originY + num3] != 0;
-						array[floor.rooms[num].sizeX - 1, num3] = array[floor.rooms[num].sizeX - 1, num3] || upperGrid[floor.rooms[num].originX + floor.rooms[num].sizeX, floor.rooms[num].originY + num3] == 1 || noUpperWallGrid[floor.rooms[num].originX + floor.rooms[num].sizeX, floor.rooms[num].originY + num3] != 0;
-						num3++;
+						blockedTiles[0, y] = blockedTiles[0, y] || upperGrid[floor.rooms[num].originX - 1, floor.rooms[num].originY + y] == 1 || noUpperWallGrid[floor.rooms[num].originX - 1, floor.rooms[num].originY + y] != 0;
+						blockedTiles[floor.rooms[num].sizeX - 1, y] = blockedTiles[floor.rooms[num].sizeX - 1, y] || upperGrid[floor.rooms[num].originX + floor.rooms[num].sizeX, floor.rooms[num].originY + y] == 1 || noUpperWallGrid[floor.rooms[num].originX + floor.rooms[num].sizeX, floor.rooms[num].originY + y] != 0;
+						y++;
 					}
-					for (num2 = floor.rooms[num].originX + 1; num2 < floor.rooms[num].originX + floor.rooms[num].sizeX - 1; num2 += 2)
+					for (x = floor.rooms[num].originX + 1; x < floor.rooms[num].originX + floor.rooms[num].sizeX - 1; x += 2)
 					{
-						num3 = floor.rooms[num].originY - 1;
-						if (num3 > 0 && addEnvFeaturesGrid[num2, num3] == 0 && noUpperWallGrid[num2, num3] == 0 && !array[num2 - floor.rooms[num].originX, num3 - floor.rooms[num].originY + 1])
+						y = floor.rooms[num].originY - 1;
+						if (y > 0 && addEnvFeaturesGrid[x, y] == 0 && noUpperWallGrid[x, y] == 0 && !blockedTiles[x - floor.rooms[num].originX, y - floor.rooms[num].originY + 1])
 						{
-							if (flag)
+							if (isMasterRoom)
 							{
-								addEnvFeaturesGrid[num2, num3] = 20;
-								upperGrid[num2, num3] = 1;
-								noUpperWallGrid[num2, num3] = 1;
+								addEnvFeaturesGrid[x, y] = 20;
+								upperGrid[x, y] = 1;
+								noUpperWallGrid[x, y] = 1;
 							}
 							else
 							{
-								addEnvFeaturesGrid[num2, num3] = 10;
+								addEnvFeaturesGrid[x, y] = 10;
 							}
 						}
-						num3 = floor.rooms[num].originY + floor.rooms[num].sizeY;
-						if (num3 < floor.grid.GetLength(1) - 1 && addEnvFeaturesGrid[num2, num3] == 0 && noUpperWallGrid[num2, num3] == 0 && !array[num2 - floor.rooms[num].originX, num3 - floor.rooms[num].originY - 1])
+						y = floor.rooms[num].originY + floor.rooms[num].sizeY;
+						if (y < floor.grid.GetLength(1) - 1 && addEnvFeaturesGrid[x, y] == 0 && noUpperWallGrid[x, y] == 0 && !blockedTiles[x - floor.rooms[num].originX, y - floor.rooms[num].originY - 1])
 						{
-							if (flag)
+							if (isMasterRoom)
 							{
-								addEnvFeaturesGrid[num2, num3] = 22;
-								upperGrid[num2, num3] = 1;
-								noUpperWallGrid[num2, num3] = 3;
+								addEnvFeaturesGrid[x, y] = 22;
+								upperGrid[x, y] = 1;
+								noUpperWallGrid[x, y] = 3;
 							}
 							else
 							{
-								addEnvFeaturesGrid[num2, num3] = 12;
+								addEnvFeaturesGrid[x, y] = 12;
 							}
 						}
 					}
-					for (num3 = floor.rooms[num].originY + 1; num3 < floor.rooms[num].originY + floor.rooms[num].sizeY - 1; num3 += 2)
+					for (y = floor.rooms[num].originY + 1; y < floor.rooms[num].originY + floor.rooms[num].sizeY - 1; y += 2)
 					{
-						num2 = floor.rooms[num].originX - 1;
-						if (num2 > 0 && addEnvFeaturesGrid[num2, num3] == 0 && noUpperWallGrid[num2, num3] == 0 && !array[num2 - floor.rooms[num].originX + 1, num3 - floor.rooms[num].originY])
+						x = floor.rooms[num].originX - 1;
+						if (x > 0 && addEnvFeaturesGrid[x, y] == 0 && noUpperWallGrid[x, y] == 0 && !blockedTiles[x - floor.rooms[num].originX + 1, y - floor.rooms[num].originY])
 						{
-							if (flag)
+							if (isMasterRoom)
 							{
-								addEnvFeaturesGrid[num2, num3] = 21;
-								upperGrid[num2, num3] = 1;
-								noUpperWallGrid[num2, num3] = 2;
+								addEnvFeaturesGrid[x, y] = 21;
+								upperGrid[x, y] = 1;
+								noUpperWallGrid[x, y] = 2;
 							}
 							else
 							{
-								addEnvFeaturesGrid[num2, num3] = 11;
+								addEnvFeaturesGrid[x, y] = 11;
 							}
 						}
-						num2 = floor.rooms[num].originX + floor.rooms[num].sizeX;
-						if (num2 < floor.grid.GetLength(0) - 1 && addEnvFeaturesGrid[num2, num3] == 0 && noUpperWallGrid[num2, num3] == 0 && !array[num2 - floor.rooms[num].originX - 1, num3 - floor.rooms[num].originY])
+						x = floor.rooms[num].originX + floor.rooms[num].sizeX;
+						if (x < floor.grid.GetLength(0) - 1 && addEnvFeaturesGrid[x, y] == 0 && noUpperWallGrid[x, y] == 0 && !blockedTiles[x - floor.rooms[num].originX - 1, y - floor.rooms[num].originY])
 						{
-							if (flag)
+							if (isMasterRoom)
 							{
-								addEnvFeaturesGrid[num2, num3] = 23;
-								upperGrid[num2, num3] = 1;
-								noUpperWallGrid[num2, num3] = 4;
+								addEnvFeaturesGrid[x, y] = 23;
+								upperGrid[x, y] = 1;
+								noUpperWallGrid[x, y] = 4;
 							}
 							else
 							{
-								addEnvFeaturesGrid[num2, num3] = 13;
+								addEnvFeaturesGrid[x, y] = 13;
 							}
 						}
 					}
 				}
 			}
-			int[] array2 = new int[4] { 2, 3, 0, 1 };
+			int[] oppositeDirs = new int[4] { 2, 3, 0, 1 };
 			if (floor.typeIndex == 0)
 			{
-				for (num2 = 1; num2 < floor.grid.GetLength(0) - 1; num2++)
+				for (x = 1; x < floor.grid.GetLength(0) - 1; x++)
 				{
-					for (num3 = 1; num3 < floor.grid.GetLength(1) - 1; num3++)
+					for (y = 1; y < floor.grid.GetLength(1) - 1; y++)
 					{
-						if (floor.grid[num2, num3] != 2 && floor.grid[num2, num3] != 6)
+						if (floor.grid[x, y] != 2 && floor.grid[x, y] != 6)
 						{
 							continue;
 						}
-						if (slopeGrid[num2, num3] != 0)
+						if (slopeGrid[x, y] != 0)
 						{
 							continue;
 						}
-						if (currentIsQuestFaceFloor && num2 == currentQuestFacePosition.x && num3 == currentQuestFacePosition.y)
+						if (currentIsQuestFaceFloor && x == currentQuestFacePosition.x && y == currentQuestFacePosition.y)
 						{
 							continue;
 						}
 						for (num = 0; num < 4; num++)
 						{
-							if ((float)(num2 + dirIncs[num].x) == 0f || (float)(num2 + dirIncs[num].x) == (float)(floor.grid.GetLength(0) - 1))
+							if ((float)(x + dirIncs[num].x) == 0f || (float)(x + dirIncs[num].x) == (float)(floor.grid.GetLength(0) - 1))
 							{
 								continue;
 							}
-							if ((float)(num3 + dirIncs[num].y) == 0f || (float)(num3 + dirIncs[num].y) == (float)(floor.grid.GetLength(0) - 1))
+							if ((float)(y + dirIncs[num].y) == 0f || (float)(y + dirIncs[num].y) == (float)(floor.grid.GetLength(0) - 1))
 							{
 								continue;
 							}
-							if (addEnvFeaturesGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] != 0)
+							if (addEnvFeaturesGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] != 0)
 							{
 								continue;
 							}
-							if (floor.secretPassageGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] != 0)
+							if (floor.secretPassageGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] != 0)
 							{
 								continue;
 							}
-							if (floor.secretEntrance.x == (float)(num2 + dirIncs[num].x) && floor.secretEntrance.y == (float)(num3 + dirIncs[num].y))
+							if (floor.secretEntrance.x == (float)(x + dirIncs[num].x) && floor.secretEntrance.y == (float)(y + dirIncs[num].y))
 							{
 								continue;
 							}
-							if (floor.grid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] != 4)
+							if (floor.grid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] != 4)
 							{
 								continue;
 							}
-							if (groundLevelGrid[num2, num3] == 1)
+							if (groundLevelGrid[x, y] == 1)
 							{
-								if (noUpperWallGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] == 0 && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "corridorAlcoveRate"))))
+								if (noUpperWallGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] == 0 && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "corridorAlcoveRate"))))
 								{
-									addEnvFeaturesGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] = 20 + array2[num];
-									upperGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] = 1;
+									addEnvFeaturesGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] = 20 + oppositeDirs[num];
+									upperGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] = 1;
 								}
 							}
 							else if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "corridorAlcoveRate"))))
 							{
-								addEnvFeaturesGrid[(int)(float)(num2 + dirIncs[num].x), (int)(float)(num3 + dirIncs[num].y)] = 10 + array2[num];
+								addEnvFeaturesGrid[(int)(float)(x + dirIncs[num].x), (int)(float)(y + dirIncs[num].y)] = 10 + oppositeDirs[num];
 							}
 							else
 							{
-								if (floor.cLightGrid[num2, num3] != 0)
+								if (floor.cLightGrid[x, y] != 0)
 								{
 									continue;
 								}
-								if (floor.cLightGrid[num2 + 1, num3] != 0)
+								if (floor.cLightGrid[x + 1, y] != 0)
 								{
 									continue;
 								}
-								if (floor.cLightGrid[num2 - 1, num3] != 0)
+								if (floor.cLightGrid[x - 1, y] != 0)
 								{
 									continue;
 								}
-								if (floor.cLightGrid[num2, num3 + 1] != 0)
+								if (floor.cLightGrid[x, y + 1] != 0)
 								{
 									continue;
 								}
-								if (floor.cLightGrid[num2, num3 - 1] != 0)
+								if (floor.cLightGrid[x, y - 1] != 0)
 								{
 									continue;
 								}
 								if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "corridorCandleRate"))))
 								{
-									addEnvFeaturesGrid[num2, num3] = 3 + num;
+									addEnvFeaturesGrid[x, y] = 3 + num;
 								}
 							}
 						}
@@ -216,10 +216,10 @@ public partial class WorldFunctions : MonoBehaviour
 			return;
 		}
 		Room room = null;
-		int num;
-		for (num = 0; num < floor.rooms.Length; num++)
+		int roomIndex;
+		for (roomIndex = 0; roomIndex < floor.rooms.Length; roomIndex++)
 		{
-			room = floor.rooms[num];
+			room = floor.rooms[roomIndex];
 			if (room.type != RoomType.Special)
 			{
 				if (room.detailType.architectureType == ArchitectureType.MasterRoom || room.detailType.architectureType == ArchitectureType.Arcade || room.detailType.architectureType == ArchitectureType.Library || room.detailType.architectureType == ArchitectureType.Study || room.detailType.architectureType == ArchitectureType.Chasms || room.detailType.architectureType == ArchitectureType.BubbleRoom)
@@ -232,17 +232,17 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 			}
 		}
-		int num2 = default(int);
-		int num3 = default(int);
+		int x = default(int);
+		int y = default(int);
 		if (floor.typeIndex == 0)
 		{
-			for (num2 = 1; num2 < floor.grid.GetLength(0); num2++)
+			for (x = 1; x < floor.grid.GetLength(0); x++)
 			{
-				for (num3 = 1; num3 < floor.grid.GetLength(1); num3++)
+				for (y = 1; y < floor.grid.GetLength(1); y++)
 				{
-					if (floor.grid[num2, num3] == 6 || floor.grid[num2, num3] == 2)
+					if (floor.grid[x, y] == 6 || floor.grid[x, y] == 2)
 					{
-						MakeMagicMossSmallForCorridorTile(floor, num2, num3);
+						MakeMagicMossSmallForCorridorTile(floor, x, y);
 					}
 				}
 			}
@@ -251,13 +251,13 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			return;
 		}
-		for (num2 = 1; num2 < floor.grid.GetLength(0); num2 += 3)
+		for (x = 1; x < floor.grid.GetLength(0); x += 3)
 		{
-			for (num3 = 1; num3 < floor.grid.GetLength(1); num3 += 3)
+			for (y = 1; y < floor.grid.GetLength(1); y += 3)
 			{
-				if (floor.grid[num2, num3] == 2 || floor.grid[num2, num3] == 6)
+				if (floor.grid[x, y] == 2 || floor.grid[x, y] == 6)
 				{
-					MakeMagicMossesForCorridorTile(floor, num2, num3);
+					MakeMagicMossesForCorridorTile(floor, x, y);
 				}
 			}
 		}
@@ -269,14 +269,14 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			return;
 		}
-		int[] array = new int[4] { 3, 4, 1, 2 };
-		int[] array2 = new int[4] { 5, 6, 5, 6 };
-		int num = default(int);
+		int[] counterDirCodes = new int[4] { 3, 4, 1, 2 };
+		int[] axisWallCodes = new int[4] { 5, 6, 5, 6 };
+		int dirIndex = default(int);
 		MossData mossData = null;
-		float num2 = default(float);
-		for (num = 0; num < 4; num++)
+		float mossScale = default(float);
+		for (dirIndex = 0; dirIndex < 4; dirIndex++)
 		{
-			if (floor.grid[(int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)] != 4 || WindowHere((int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)) != 0 || ((floor.secretEntrance.x == (float)(x + genDirs[num].x) && floor.secretEntrance.y == (float)(y + genDirs[num].y)) || (groundLevelGrid[x, y] == 1 && (upperGrid[(int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)] != 0 || noUpperWallGrid[(int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)] == array[num] || noUpperWallGrid[(int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)] == array2[num])) || addEnvFeaturesGrid[(int)(float)(x + genDirs[num].x), (int)(float)(y + genDirs[num].y)] != 0) || UnityEngine.Random.value >= 0.2f)
+			if (floor.grid[(int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)] != 4 || WindowHere((int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)) != 0 || ((floor.secretEntrance.x == (float)(x + genDirs[dirIndex].x) && floor.secretEntrance.y == (float)(y + genDirs[dirIndex].y)) || (groundLevelGrid[x, y] == 1 && (upperGrid[(int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)] != 0 || noUpperWallGrid[(int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)] == counterDirCodes[dirIndex] || noUpperWallGrid[(int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)] == axisWallCodes[dirIndex])) || addEnvFeaturesGrid[(int)(float)(x + genDirs[dirIndex].x), (int)(float)(y + genDirs[dirIndex].y)] != 0) || UnityEngine.Random.value >= 0.2f)
 			{
 				continue;
 			}
@@ -284,12 +284,12 @@ public partial class WorldFunctions : MonoBehaviour
 			mossData.isSmall = true;
 			mossData.structTexCutoff = UnityEngine.Random.Range(smallMossCOMinMax.x, smallMossCOMinMax.y);
 			mossData.position = P(x, y, groundLevelGrid[x, y]);
-			Quaternion rotation = Quaternion.Euler(0f, genOris[num], 0f);
+			Quaternion rotation = Quaternion.Euler(0f, genOris[dirIndex], 0f);
 			MossData mossData2 = mossData;
 			mossData2.rotation = rotation;
 			mossData.subRotation = 0f;
-			num2 = UnityEngine.Random.Range(1.1f, 1.35f);
-			mossData.uV = new Vector4(num2, num2, UnityEngine.Random.value, UnityEngine.Random.value);
+			mossScale = UnityEngine.Random.Range(1.1f, 1.35f);
+			mossData.uV = new Vector4(mossScale, mossScale, UnityEngine.Random.value, UnityEngine.Random.value);
 			mossData.superalphaIndex = UnityEngine.Random.Range(0, magicMossSuperalphas.Length);
 			currentMagicMosses.Push(mossData);
 		}
@@ -297,76 +297,76 @@ public partial class WorldFunctions : MonoBehaviour
 
 	public virtual void MakeMagicMossesForCorridorTile(Floor floor, int startX, int startY)
 	{
-		Vector2[] array = new Vector2[4]
+		Vector2[] stepDirs = new Vector2[4]
 		{
 			new Vector2(0f, 1f),
 			new Vector2(1f, 0f),
 			new Vector2(0f, -1f),
 			new Vector2(-1f, 0f)
 		};
-		Vector2[] array2 = new Vector2[4]
+		Vector2[] wallSideDirs = new Vector2[4]
 		{
 			new Vector2(-1f, 0f),
 			new Vector2(0f, 1f),
 			new Vector2(1f, 0f),
 			new Vector2(0f, -1f)
 		};
-		int[] array3 = new int[4] { 270, 0, 90, 180 };
-		int num = default(int);
-		int num2 = default(int);
-		int num3 = default(int);
-		bool flag = default(bool);
-		int num4 = default(int);
-		int num5 = default(int);
-		int[] array4 = new int[4] { 3, 4, 1, 2 };
-		int[] array5 = new int[4] { 5, 6, 5, 6 };
-		Array array6 = new Array();
+		int[] mossAngles = new int[4] { 270, 0, 90, 180 };
+		int step = default(int);
+		int tileX = default(int);
+		int tileY = default(int);
+		bool blocked = default(bool);
+		int wallX = default(int);
+		int wallY = default(int);
+		int[] counterDirCodes = new int[4] { 3, 4, 1, 2 };
+		int[] axisWallCodes = new int[4] { 5, 6, 5, 6 };
+		Array mossSpots = new Array();
 		for (int i = 0; i < 4; i++)
 		{
-			flag = false;
-			for (num = 0; num < 3; num++)
+			blocked = false;
+			for (step = 0; step < 3; step++)
 			{
-				num2 = (int)(float)(startX + num * array[i].x);
-				num3 = (int)(float)(startY + num * array[i].y);
-				num4 = (int)(float)(num2 + array2[i].x);
-				num5 = (int)(float)(num3 + array2[i].y);
-				if (floor.grid[num2, num3] != 6 && floor.grid[num2, num3] != 2)
+				tileX = (int)(float)(startX + step * stepDirs[i].x);
+				tileY = (int)(float)(startY + step * stepDirs[i].y);
+				wallX = (int)(float)(tileX + wallSideDirs[i].x);
+				wallY = (int)(float)(tileY + wallSideDirs[i].y);
+				if (floor.grid[tileX, tileY] != 6 && floor.grid[tileX, tileY] != 2)
 				{
-					flag = true;
+					blocked = true;
 					break;
 				}
-				if (floor.grid[num4, num5] != 4)
+				if (floor.grid[wallX, wallY] != 4)
 				{
-					flag = true;
+					blocked = true;
 					break;
 				}
-				if (noUpperWallGrid[num4, num5] == array4[i] || noUpperWallGrid[num4, num5] == array5[i])
+				if (noUpperWallGrid[wallX, wallY] == counterDirCodes[i] || noUpperWallGrid[wallX, wallY] == axisWallCodes[i])
 				{
-					flag = true;
+					blocked = true;
 					break;
 				}
-				if (WindowHere(num4, num5) != 0)
+				if (WindowHere(wallX, wallY) != 0)
 				{
-					flag = true;
+					blocked = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!blocked)
 			{
-				array6.Push(new Vector4(startX, startY, array3[i], groundLevelGrid[startX, startY]));
+				mossSpots.Push(new Vector4(startX, startY, mossAngles[i], groundLevelGrid[startX, startY]));
 			}
 		}
 		MossData mossData = null;
-		for (int j = 0; j < array6.length; j++)
+		for (int j = 0; j < mossSpots.length; j++)
 		{
 			mossData = new MossData();
-			mossData.position = P(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array6[j], "x")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array6[j], "y")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array6[j], "w")));
-			Quaternion rotation = Quaternion.Euler(0f, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(array6[j], "z")), 0f);
+			mossData.position = P(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(mossSpots[j], "x")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(mossSpots[j], "y")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(mossSpots[j], "w")));
+			Quaternion rotation = Quaternion.Euler(0f, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(mossSpots[j], "z")), 0f);
 			MossData mossData2 = mossData;
 			mossData2.rotation = rotation;
 			mossData.subRotation = 0f;
-			float num6 = UnityEngine.Random.Range(1.1f, 1.35f);
-			mossData.uV = new Vector4(num6, num6, UnityEngine.Random.value, UnityEngine.Random.value);
+			float mossScale = UnityEngine.Random.Range(1.1f, 1.35f);
+			mossData.uV = new Vector4(mossScale, mossScale, UnityEngine.Random.value, UnityEngine.Random.value);
 			mossData.superalphaIndex = UnityEngine.Random.Range(0, magicMossSuperalphas.Length);
 			currentMagicMosses.Push(mossData);
 		}
@@ -374,107 +374,107 @@ public partial class WorldFunctions : MonoBehaviour
 
 	public virtual void MakeMagicMossesForRoom(Floor floor, Room room)
 	{
-		Array array = new Array();
-		Array array2 = new Array();
-		Array array3 = new Array();
-		Array array4 = new Array();
-		int num = default(int);
-		int num2 = default(int);
-		int num3 = default(int);
-		float num4 = 1f;
-		Vector2 vector = new Vector2(1.5f, 2.1f);
+		Array maxYSpots = new Array();
+		Array maxXSpots = new Array();
+		Array minYSpots = new Array();
+		Array minXSpots = new Array();
+		int x = default(int);
+		int y = default(int);
+		int mossLevel = default(int);
+		float subRotationScale = 1f;
+		Vector2 scaleRange = new Vector2(1.5f, 2.1f);
 		if (floor.typeIndex == 2)
 		{
-			num4 = 0f;
-			vector = new Vector2(1.1f, 1.35f);
+			subRotationScale = 0f;
+			scaleRange = new Vector2(1.1f, 1.35f);
 		}
-		for (num = room.originX + 2; num < room.originX + room.sizeX; num++)
+		for (x = room.originX + 2; x < room.originX + room.sizeX; x++)
 		{
-			num2 = room.originY;
-			num3 = TestMossValidity(floor, num, num2, -1, 0);
-			if (num3 >= 0)
+			y = room.originY;
+			mossLevel = TestMossValidity(floor, x, y, -1, 0);
+			if (mossLevel >= 0)
 			{
-				array3.Push(new Vector4(num, num2, 180f, num3));
+				minYSpots.Push(new Vector4(x, y, 180f, mossLevel));
 			}
 		}
-		for (num = room.originX; num < room.originX + room.sizeX - 2; num++)
+		for (x = room.originX; x < room.originX + room.sizeX - 2; x++)
 		{
-			num2 = room.originY + room.sizeY - 1;
-			num3 = TestMossValidity(floor, num, num2, 1, 0);
-			if (num3 >= 0)
+			y = room.originY + room.sizeY - 1;
+			mossLevel = TestMossValidity(floor, x, y, 1, 0);
+			if (mossLevel >= 0)
 			{
-				array.Push(new Vector4(num, num2, 0f, num3));
+				maxYSpots.Push(new Vector4(x, y, 0f, mossLevel));
 			}
 		}
-		for (num2 = room.originY; num2 < room.originY + room.sizeY - 2; num2++)
+		for (y = room.originY; y < room.originY + room.sizeY - 2; y++)
 		{
-			num = room.originX;
-			num3 = TestMossValidity(floor, num, num2, 0, 1);
-			if (num3 >= 0)
+			x = room.originX;
+			mossLevel = TestMossValidity(floor, x, y, 0, 1);
+			if (mossLevel >= 0)
 			{
-				array4.Push(new Vector4(num, num2, 270f, num3));
+				minXSpots.Push(new Vector4(x, y, 270f, mossLevel));
 			}
 		}
-		for (num2 = room.originY + 2; num2 < room.originY + room.sizeY; num2++)
+		for (y = room.originY + 2; y < room.originY + room.sizeY; y++)
 		{
-			num = room.originX + room.sizeX - 1;
-			num3 = TestMossValidity(floor, num, num2, 0, -1);
-			if (num3 >= 0)
+			x = room.originX + room.sizeX - 1;
+			mossLevel = TestMossValidity(floor, x, y, 0, -1);
+			if (mossLevel >= 0)
 			{
-				array2.Push(new Vector4(num, num2, 90f, num3));
+				maxXSpots.Push(new Vector4(x, y, 90f, mossLevel));
 			}
 		}
-		Array array5 = new Array();
-		if (array.length > 0)
+		Array chosenSpots = new Array();
+		if (maxYSpots.length > 0)
 		{
-			array5.Push(array[UnityEngine.Random.Range(0, array.length)]);
+			chosenSpots.Push(maxYSpots[UnityEngine.Random.Range(0, maxYSpots.length)]);
 		}
-		if (array2.length > 0)
+		if (maxXSpots.length > 0)
 		{
-			array5.Push(array2[UnityEngine.Random.Range(0, array2.length)]);
+			chosenSpots.Push(maxXSpots[UnityEngine.Random.Range(0, maxXSpots.length)]);
 		}
-		if (array3.length > 0)
+		if (minYSpots.length > 0)
 		{
-			array5.Push(array3[UnityEngine.Random.Range(0, array3.length)]);
+			chosenSpots.Push(minYSpots[UnityEngine.Random.Range(0, minYSpots.length)]);
 		}
-		if (array4.length > 0)
+		if (minXSpots.length > 0)
 		{
-			array5.Push(array4[UnityEngine.Random.Range(0, array4.length)]);
+			chosenSpots.Push(minXSpots[UnityEngine.Random.Range(0, minXSpots.length)]);
 		}
-		if (array5.length == 0)
+		if (chosenSpots.length == 0)
 		{
 			return;
 		}
 		MossData mossData = null;
-		float num5 = UnityEngine.Random.value;
-		if (room.sizeX + room.sizeY > 6 && array5.length > 2)
+		float randomValue = UnityEngine.Random.value;
+		if (room.sizeX + room.sizeY > 6 && chosenSpots.length > 2)
 		{
-			if (!(num5 >= 0.5f))
+			if (!(randomValue >= 0.5f))
 			{
-				array5.Pop();
+				chosenSpots.Pop();
 			}
-			else if (array5.length > 3)
+			else if (chosenSpots.length > 3)
 			{
-				array5.Pop();
+				chosenSpots.Pop();
 			}
 		}
 		else
 		{
-			while (array5.length > 2)
+			while (chosenSpots.length > 2)
 			{
-				array5.Pop();
+				chosenSpots.Pop();
 			}
 		}
-		for (int i = 0; i < array5.length; i++)
+		for (int i = 0; i < chosenSpots.length; i++)
 		{
 			mossData = new MossData();
-			mossData.position = P(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array5[i], "x")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array5[i], "y")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(array5[i], "w")));
-			Quaternion rotation = Quaternion.Euler(0f, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(array5[i], "z")), 0f);
+			mossData.position = P(Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(chosenSpots[i], "x")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(chosenSpots[i], "y")), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(chosenSpots[i], "w")));
+			Quaternion rotation = Quaternion.Euler(0f, Boo.Lang.Runtime.RuntimeServices.UnboxSingle(UnityScript.Lang.UnityRuntimeServices.GetProperty(chosenSpots[i], "z")), 0f);
 			MossData mossData2 = mossData;
 			mossData2.rotation = rotation;
-			mossData.subRotation = UnityEngine.Random.Range(-8.5f, 8.5f) * num4;
-			num5 = UnityEngine.Random.Range(vector.x, vector.y);
-			mossData.uV = new Vector4(num5, num5, UnityEngine.Random.value, UnityEngine.Random.value);
+			mossData.subRotation = UnityEngine.Random.Range(-8.5f, 8.5f) * subRotationScale;
+			randomValue = UnityEngine.Random.Range(scaleRange.x, scaleRange.y);
+			mossData.uV = new Vector4(randomValue, randomValue, UnityEngine.Random.value, UnityEngine.Random.value);
 			mossData.superalphaIndex = UnityEngine.Random.Range(0, magicMossSuperalphas.Length);
 			currentMagicMosses.Push(mossData);
 		}
@@ -482,90 +482,90 @@ public partial class WorldFunctions : MonoBehaviour
 
 	public virtual int TestMossValidity(Floor floor, int x, int y, int incX, int incY)
 	{
-		Vector2 vector = default(Vector2);
-		Vector2 vector2 = default(Vector2);
-		int num = 0;
-		int num3 = default(int);
+		Vector2 wallOffset = default(Vector2);
+		Vector2 wallPos = default(Vector2);
+		int mossLevel = 0;
+		int counterDir = default(int);
 		if (incX == 0)
 		{
 			if (incY == 1)
 			{
-				vector = new Vector2(-1f, 0f);
-				num3 = 2;
+				wallOffset = new Vector2(-1f, 0f);
+				counterDir = 2;
 			}
 			else
 			{
-				vector = new Vector2(1f, 0f);
-				num3 = 4;
+				wallOffset = new Vector2(1f, 0f);
+				counterDir = 4;
 			}
 		}
 		else if (incX == 1)
 		{
-			vector = new Vector2(0f, 1f);
-			num3 = 3;
+			wallOffset = new Vector2(0f, 1f);
+			counterDir = 3;
 		}
 		else
 		{
-			vector = new Vector2(0f, -1f);
-			num3 = 1;
+			wallOffset = new Vector2(0f, -1f);
+			counterDir = 1;
 		}
-		int num2 = 0;
+		int levelOffset = 0;
 		if (floor.typeIndex == 2)
 		{
-			num2 = -1;
+			levelOffset = -1;
 		}
-		vector2 = new Vector2((float)x + vector.x, (float)y + vector.y);
-		if (!GroundWallPresent(floor, (int)vector2.x, (int)vector2.y, num3))
+		wallPos = new Vector2((float)x + wallOffset.x, (float)y + wallOffset.y);
+		if (!GroundWallPresent(floor, (int)wallPos.x, (int)wallPos.y, counterDir))
 		{
-			num = 1 + num2;
+			mossLevel = 1 + levelOffset;
 		}
-		if (WindowHere((int)vector2.x, (int)vector2.y) != 0)
-		{
-			return -1;
-		}
-		if (!UpperWallPresent((int)vector2.x, (int)vector2.y, num3))
+		if (WindowHere((int)wallPos.x, (int)wallPos.y) != 0)
 		{
 			return -1;
 		}
-		if (addEnvFeaturesGrid[(int)vector2.x, (int)vector2.y] != 0)
+		if (!UpperWallPresent((int)wallPos.x, (int)wallPos.y, counterDir))
 		{
 			return -1;
 		}
-		vector2 = new Vector2((float)x + vector.x + (float)incX, (float)y + vector.y + (float)incY);
-		if (!GroundWallPresent(floor, (int)vector2.x, (int)vector2.y, num3))
-		{
-			num = 1 + num2;
-		}
-		if (WindowHere((int)vector2.x, (int)vector2.y) != 0)
+		if (addEnvFeaturesGrid[(int)wallPos.x, (int)wallPos.y] != 0)
 		{
 			return -1;
 		}
-		if (!UpperWallPresent((int)vector2.x, (int)vector2.y, num3))
+		wallPos = new Vector2((float)x + wallOffset.x + (float)incX, (float)y + wallOffset.y + (float)incY);
+		if (!GroundWallPresent(floor, (int)wallPos.x, (int)wallPos.y, counterDir))
+		{
+			mossLevel = 1 + levelOffset;
+		}
+		if (WindowHere((int)wallPos.x, (int)wallPos.y) != 0)
 		{
 			return -1;
 		}
-		if (addEnvFeaturesGrid[(int)vector2.x, (int)vector2.y] != 0)
+		if (!UpperWallPresent((int)wallPos.x, (int)wallPos.y, counterDir))
 		{
 			return -1;
 		}
-		vector2 = new Vector2((float)x + vector.x + (float)(incX * 2), (float)y + vector.y + (float)(incY * 2));
-		if (!GroundWallPresent(floor, (int)vector2.x, (int)vector2.y, num3))
-		{
-			num = 1 + num2;
-		}
-		if (WindowHere((int)vector2.x, (int)vector2.y) != 0)
+		if (addEnvFeaturesGrid[(int)wallPos.x, (int)wallPos.y] != 0)
 		{
 			return -1;
 		}
-		if (!UpperWallPresent((int)vector2.x, (int)vector2.y, num3))
+		wallPos = new Vector2((float)x + wallOffset.x + (float)(incX * 2), (float)y + wallOffset.y + (float)(incY * 2));
+		if (!GroundWallPresent(floor, (int)wallPos.x, (int)wallPos.y, counterDir))
+		{
+			mossLevel = 1 + levelOffset;
+		}
+		if (WindowHere((int)wallPos.x, (int)wallPos.y) != 0)
 		{
 			return -1;
 		}
-		if (addEnvFeaturesGrid[(int)vector2.x, (int)vector2.y] != 0)
+		if (!UpperWallPresent((int)wallPos.x, (int)wallPos.y, counterDir))
 		{
 			return -1;
 		}
-		return num;
+		if (addEnvFeaturesGrid[(int)wallPos.x, (int)wallPos.y] != 0)
+		{
+			return -1;
+		}
+		return mossLevel;
 	}
 
 	public virtual bool GroundWallPresent(Floor floor, int x, int y, int counterDir)

@@ -20,7 +20,7 @@ public partial class WorldFunctions : MonoBehaviour
         GameObject someGO = null;
         Vector3 somePosi = new Vector3();
         Quaternion someQuat = new Quaternion();
-        GameObject someGO2 = null;
+        GameObject edgePiecePrefab = null;
         int i = 0;
         int i2 = 0;
         Vector4 incVector = new Vector4();
@@ -41,60 +41,60 @@ public partial class WorldFunctions : MonoBehaviour
         }
         Vector3 somePoz = new Vector3();
         Quaternion someQ = new Quaternion();
-        int no = 0;
-        int i3;
-        float[] floatie;
-        object obj;
-        UnityScript.Lang.Array array;
-        int e;
-        int n;
-        int n2;
-        UnityScript.Lang.Array array2;
-        int n3;
+        int lastRowY = 0;
+        int lightIndex;
+        float[] heightOffsetByFloorType;
+        object stairsCorner;
+        UnityScript.Lang.Array wallColliders;
+        int woiIndex;
+        int nmeMarkerIndex;
+        int boundsMarkerIndex;
+        UnityScript.Lang.Array entrances;
+        int entranceIndex;
         ArchitectureType architectureType;
-        float num;
+        float lightHeight;
         Transform lightTransform;
         Vector3 lightPosition;
         Vector3 lightAngles;
         if (room.detailType.architectureType != ArchitectureType.Cellar)
         {
-            i3 = 0;
-            while (i3 < room.lightWOIs.length)
+            lightIndex = 0;
+            while (lightIndex < room.lightWOIs.length)
             {
                 somePoz = P(
-                    RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x")),
-                    RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y")),
+                    RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x")),
+                    RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y")),
                     0);
                 if (room.detailType.architectureType == ArchitectureType.CellBlock)
                 {
                     if ((room.sizeX + room.sizeY) == 10)
                     {
-                        if (i3 > 1)
+                        if (lightIndex > 1)
                         {
-                            RuntimeServices.SetProperty(room.lightWOIs[i3], "gameObject", new GameObject());
+                            RuntimeServices.SetProperty(room.lightWOIs[lightIndex], "gameObject", new GameObject());
                             break;
                         }
-                        somePoz = (P(room.originX, room.originY, 0) + new Vector3(cellBlockLargeLightPosis[i3].x, (float) 0, cellBlockLargeLightPosis[i3].y));
-                        someQ = Quaternion.Euler(0, cellBlockLargeLightPosis[i3].z, 0);
+                        somePoz = (P(room.originX, room.originY, 0) + new Vector3(cellBlockLargeLightPosis[lightIndex].x, (float) 0, cellBlockLargeLightPosis[lightIndex].y));
+                        someQ = Quaternion.Euler(0, cellBlockLargeLightPosis[lightIndex].z, 0);
                     }
                     else
                     {
                         if ((room.sizeX + room.sizeY) == 8)
                         {
-                            if (i3 > 1)
+                            if (lightIndex > 1)
                             {
-                                RuntimeServices.SetProperty(room.lightWOIs[i3], "gameObject", new GameObject());
+                                RuntimeServices.SetProperty(room.lightWOIs[lightIndex], "gameObject", new GameObject());
                                 break;
                             }
                             if (room.sizeX > room.sizeY)
                                 somePoz = (P(
-                                    ((int) (room.originX + cellBlockLongWLightGridPosis[i3].x)),
-                                    ((int) (room.originY + cellBlockLongWLightGridPosis[i3].y)),
+                                    ((int) (room.originX + cellBlockLongWLightGridPosis[lightIndex].x)),
+                                    ((int) (room.originY + cellBlockLongWLightGridPosis[lightIndex].y)),
                                     0) + cellBlockLightDisplacement);
                             else
                                 somePoz = (P(
-                                    ((int) (room.originX + cellBlockLongNLightGridPosis[i3].x)),
-                                    ((int) (room.originY + cellBlockLongNLightGridPosis[i3].y)),
+                                    ((int) (room.originX + cellBlockLongNLightGridPosis[lightIndex].x)),
+                                    ((int) (room.originY + cellBlockLongNLightGridPosis[lightIndex].y)),
                                     0) + cellBlockLightDisplacement);
                         }
                         else
@@ -106,16 +106,16 @@ public partial class WorldFunctions : MonoBehaviour
                 }
                 else
                 {
-                    someQ = (Quaternion) UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "rotation");
+                    someQ = (Quaternion) UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "rotation");
                     if ((room.detailType.architectureType == ArchitectureType.Chasms) &&
                         (addEnvFeaturesGrid[
-                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x")),
-                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"))] >= 40))
+                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x")),
+                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"))] >= 40))
                         somePoz.y += 50;
                 }
                 if ((room.detailType.architectureType == ArchitectureType.SpikesRoom) && ((room.sizeX + room.sizeY) == 6))
                 {
-                    if (i3 == 0)
+                    if (lightIndex == 0)
                         if (room.arrayIndex == annexedRoomIndex)
                             somePoz.y += 50;
                         else
@@ -125,9 +125,9 @@ public partial class WorldFunctions : MonoBehaviour
                 {
                     if (RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {11}), 1) &&
                         RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {0}),
-                            UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x")) &&
+                            UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x")) &&
                         RuntimeServices.EqualityOperator(RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {1}),
-                            UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y")))
+                            UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y")))
                         somePoz.y += 60;
                     somePoz.y += 25;
                 }
@@ -136,21 +136,21 @@ public partial class WorldFunctions : MonoBehaviour
                     if (room.comboPartners.length > 0)
                     {
                         if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.originX)) &&
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.originX)) &&
                             RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.originY)) &&
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.originY)) &&
                             RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), (room.originX + room.sizeX))) &&
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), (room.originX + room.sizeX))) &&
                             RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), (room.originY + room.sizeY))))
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), (room.originY + room.sizeY))))
                         {
                             if (room.masterGrid != null)
                             {
                                 if (room.masterGrid[
                                     RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.originX)),
+                                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.originX)),
                                     RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.originY))] > 0)
+                                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.originY))] > 0)
                                     somePoz.y += 50;
                                 else if (room.detailType.architectureType == ArchitectureType.BubbleRoom)
                                     somePoz.y += 50;
@@ -158,67 +158,67 @@ public partial class WorldFunctions : MonoBehaviour
                         }
                         else if (room.superMasterGrid != null && (room.superMasterGrid[
                             RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.comboSystemOriginX)),
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.comboSystemOriginX)),
                             RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.comboSystemOriginY))] > 0)) somePoz.y += 70;
+                                UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.comboSystemOriginY))] > 0)) somePoz.y += 70;
                     }
                     else if (room.detailType.architectureType == ArchitectureType.BubbleRoom)
                         somePoz.y += 50;
                 }
-                RuntimeServices.SetProperty(room.lightWOIs[i3], "gameObject",
+                RuntimeServices.SetProperty(room.lightWOIs[lightIndex], "gameObject",
                     UnityEngine.Object.Instantiate(
-                        (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "worldObject"), "prefab"),
+                        (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "worldObject"), "prefab"),
                         somePoz, someQ));
-                lightTransform = (Transform) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "gameObject"), "transform");
+                lightTransform = (Transform) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "gameObject"), "transform");
                 if (room.detailType.architectureType == ArchitectureType.MasterRoom)
                 {
-                    floatie = new float[] {-25f, -25f, 0f};
+                    heightOffsetByFloorType = new float[] {-25f, -25f, 0f};
                     if (room.height > 2)
                     {
                         if (UpperOpeningNear(floor, room,
-                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x")),
-                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"))))
+                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x")),
+                            RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"))))
                         {
-                            num = dungeonOrigin.position.y + ((room.height - 1) * 100) + floatie[floor.typeIndex];
+                            lightHeight = dungeonOrigin.position.y + ((room.height - 1) * 100) + heightOffsetByFloorType[floor.typeIndex];
                             lightPosition = lightTransform.position;
-                            lightPosition.y = num;
+                            lightPosition.y = lightHeight;
                             lightTransform.position = lightPosition;
                         }
                         else if (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual",
                                      RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.originX),
+                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.originX),
                                      0)) &&
                                  RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual",
                                      RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.originY),
+                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.originY),
                                      0)) &&
                                  RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",
                                      RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.originX),
+                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.originX),
                                      room.sizeX)) &&
                                  RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan",
                                      RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.originY),
+                                         UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.originY),
                                      room.sizeY)))
                         {
-                            num = dungeonOrigin.position.y +
-                                  Mathf.Max(100 + floatie[floor.typeIndex],
+                            lightHeight = dungeonOrigin.position.y +
+                                  Mathf.Max(100 + heightOffsetByFloorType[floor.typeIndex],
                                       room.masterGrid[
                                           RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                              UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "x"), room.originX)),
+                                              UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "x"), room.originX)),
                                           RuntimeServices.UnboxInt32(RuntimeServices.InvokeBinaryOperator("op_Subtraction",
-                                              UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "position"), "y"), room.originY))] * 50 +
-                                      floatie[floor.typeIndex]);
+                                              UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "position"), "y"), room.originY))] * 50 +
+                                      heightOffsetByFloorType[floor.typeIndex]);
                             lightPosition = lightTransform.position;
-                            lightPosition.y = num;
+                            lightPosition.y = lightHeight;
                             lightTransform.position = lightPosition;
                         }
                     }
                     else
                     {
-                        num = dungeonOrigin.position.y + ((room.height - 1) * 100) + floatie[floor.typeIndex];
+                        lightHeight = dungeonOrigin.position.y + ((room.height - 1) * 100) + heightOffsetByFloorType[floor.typeIndex];
                         lightPosition = lightTransform.position;
-                        lightPosition.y = num;
+                        lightPosition.y = lightHeight;
                         lightTransform.position = lightPosition;
                     }
                 }
@@ -233,29 +233,29 @@ public partial class WorldFunctions : MonoBehaviour
                             someGO = new GameObject();
                             someGO.transform.parent = room.baseGO.transform;
                             someGO.transform.localPosition = Vector3.zero;
-                            obj = RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {18});
-                            if (RuntimeServices.EqualityOperator(obj, 0))
+                            stairsCorner = RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {18});
+                            if (RuntimeServices.EqualityOperator(stairsCorner, 0))
                             {
                                 someGO.transform.rotation = Quaternion.Euler(0, 180, 0);
                                 i = room.originX;
                                 i2 = room.originY;
                                 incVector = new Vector4(-1, 0, 0, -1);
                             }
-                            else if (RuntimeServices.EqualityOperator(obj, 1))
+                            else if (RuntimeServices.EqualityOperator(stairsCorner, 1))
                             {
                                 someGO.transform.rotation = Quaternion.Euler(0, 270, 0);
                                 i = room.originX;
                                 i2 = (room.originY + 2);
                                 incVector = new Vector4(-1, 0, 0, 1);
                             }
-                            else if (RuntimeServices.EqualityOperator(obj, 2))
+                            else if (RuntimeServices.EqualityOperator(stairsCorner, 2))
                             {
                                 someGO.transform.rotation = Quaternion.Euler(0, 0, 0);
                                 i = (room.originX + 2);
                                 i2 = (room.originY + 2);
                                 incVector = new Vector4(1, 0, 0, 1);
                             }
-                            else if (RuntimeServices.EqualityOperator(obj, 3))
+                            else if (RuntimeServices.EqualityOperator(stairsCorner, 3))
                             {
                                 someGO.transform.rotation = Quaternion.Euler(0, 90, 0);
                                 i = (room.originX + 2);
@@ -264,7 +264,7 @@ public partial class WorldFunctions : MonoBehaviour
                             }
                             if (ConnectorTileNear(floor, i, i2))
                             {
-                                RuntimeServices.SetProperty(room.lightWOIs[i3], "position", new Vector3(i, i2, 1));
+                                RuntimeServices.SetProperty(room.lightWOIs[lightIndex], "position", new Vector3(i, i2, 1));
                                 somePosi = P(i, i2, 1);
                                 lightTransform.position = somePosi;
                                 lightPosition = lightTransform.position;
@@ -334,137 +334,137 @@ public partial class WorldFunctions : MonoBehaviour
                         lightTransform.position = lightPosition;
                     }
                 }
-                if (RuntimeServices.ToBool(UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "gameObject"),
+                if (RuntimeServices.ToBool(UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "gameObject"),
                         "GetComponent", new object[] {typeof(PointToChild)}, typeof(MonoBehaviour))))
                     UnityRuntimeServices.Invoke(
                         UnityRuntimeServices.Invoke(
                             UnityRuntimeServices.GetProperty(
-                                UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(room.lightWOIs[i3], "gameObject"), "GetComponent",
+                                UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(room.lightWOIs[lightIndex], "gameObject"), "GetComponent",
                                     new object[] {typeof(PointToChild)}, typeof(MonoBehaviour)), "thing"), "GetComponent",
                             new object[] {typeof(RangeSpazOut)}, typeof(MonoBehaviour)), "SetBaseRange",
                         new object[] {roomLightsBaseRange}, typeof(MonoBehaviour));
-                i3++;
+                lightIndex++;
             }
         }
-        array = new UnityScript.Lang.Array();
+        wallColliders = new UnityScript.Lang.Array();
         if ((room.type != RoomType.Special) ||
             ((room.detailType.specialRoomType == SpecialRoomType.MMBoss) && (room.type == RoomType.Special)))
         {
-            MakeWallColliders(room, array);
-            for (e = 0; e < room.worldObjectInstances.length; e++)
+            MakeWallColliders(room, wallColliders);
+            for (woiIndex = 0; woiIndex < room.worldObjectInstances.length; woiIndex++)
             {
-                somePosi = ((Vector3) UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "position"));
-                someQuat = ((Quaternion) UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "rotation"));
-                if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "used")))
+                somePosi = ((Vector3) UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "position"));
+                someQuat = ((Quaternion) UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "rotation"));
+                if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "used")))
                 {
                     someGO = (GameObject) UnityEngine.Object.Instantiate(
-                        (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "prefab"),
+                        (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "prefab"),
                         somePosi, someQuat);
                     if ((PointToChild) someGO.GetComponent(typeof(PointToChild)) &&
                         (SecretSwitchBrazier) ((PointToChild) someGO.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(SecretSwitchBrazier)))
                         ((SecretSwitchBrazier) ((PointToChild) someGO.GetComponent(typeof(PointToChild))).thing.GetComponent(typeof(SecretSwitchBrazier))).worldObjectInstance =
-                            (WorldObjectInstance) room.worldObjectInstances[e];
+                            (WorldObjectInstance) room.worldObjectInstances[woiIndex];
                 }
                 else
                 {
                     if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                        UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "emptyPrefab")))
+                        UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "emptyPrefab")))
                         someGO = (GameObject) UnityEngine.Object.Instantiate(
-                            (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "emptyPrefab"),
+                            (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "emptyPrefab"),
                             somePosi, someQuat);
                     else
                         someGO = (GameObject) UnityEngine.Object.Instantiate(emptyGO, somePosi, someQuat);
                 }
-                RuntimeServices.SetProperty(room.worldObjectInstances[e], "gameObject", someGO);
+                RuntimeServices.SetProperty(room.worldObjectInstances[woiIndex], "gameObject", someGO);
                 someGO.transform.parent = room.baseGO.transform;
-                someGO.name = UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "name") + "_" + e;
+                someGO.name = UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "name") + "_" + woiIndex;
                 if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(
-                        UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "oneTimeUse")) &&
-                    !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "used")))
+                        UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "oneTimeUse")) &&
+                    !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "used")))
                 {
                     if (someGO.GetComponent(typeof(Cobweb)))
                     {
-                        ((Cobweb) someGO.GetComponent(typeof(Cobweb))).wOIIndex = e;
+                        ((Cobweb) someGO.GetComponent(typeof(Cobweb))).wOIIndex = woiIndex;
                         ((Cobweb) someGO.GetComponent(typeof(Cobweb))).corridorIndex = room.arrayIndex;
                     }
                     else
                     {
                         if (someGO.GetComponent(typeof(WOIHolder)))
                             ((WOIHolder) someGO.GetComponent(typeof(WOIHolder))).wOI =
-                                (WorldObjectInstance) room.worldObjectInstances[e];
+                                (WorldObjectInstance) room.worldObjectInstances[woiIndex];
                     }
 
                     if (someGO.CompareTag("rldSttn"))
                     {
                         skullReloadStationsByRoom[room.arrayIndex] = someGO;
-                        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "used")))
+                        if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "used")))
                             someGO.tag = "";
                     }
                 }
                 if (someGO.GetComponent(typeof(ChestBaseScript)))
                 {
-                    ((ChestBaseScript) someGO.GetComponent(typeof(ChestBaseScript))).wOIIndex = e;
+                    ((ChestBaseScript) someGO.GetComponent(typeof(ChestBaseScript))).wOIIndex = woiIndex;
                     ((ChestBaseScript) someGO.GetComponent(typeof(ChestBaseScript))).roomIndex = room.arrayIndex;
                 }
                 if (RuntimeServices.EqualityOperator(
-                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "sizeBracket"), 2) ||
+                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "sizeBracket"), 2) ||
                     RuntimeServices.EqualityOperator(
-                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "sizeBracket"), 1) ||
+                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "sizeBracket"), 1) ||
                     RuntimeServices.EqualityOperator(
-                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "sizeBracket"), 5))
+                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "sizeBracket"), 5))
                     if (RuntimeServices.ToBool(
-                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[e], "worldObject"), "carrier")))
-                        SpawnSubObjects((WorldObjectInstance) room.worldObjectInstances[e],
+                        UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldObjectInstances[woiIndex], "worldObject"), "carrier")))
+                        SpawnSubObjects((WorldObjectInstance) room.worldObjectInstances[woiIndex],
                             room.switchoffables.transform);
             }
         }
-        for (n = 0; n < room.worldNMEMarkers.length; n++)
+        for (nmeMarkerIndex = 0; nmeMarkerIndex < room.worldNMEMarkers.length; nmeMarkerIndex++)
         {
-            if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n], "dead")))
+            if (!RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room.worldNMEMarkers[nmeMarkerIndex], "dead")))
             {
-                somePosi = ((Vector3) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n], "position"));
+                somePosi = ((Vector3) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[nmeMarkerIndex], "position"));
                 someQuat = Quaternion.Euler(
-                    ((Vector3) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n], "eulerAngles")));
+                    ((Vector3) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[nmeMarkerIndex], "eulerAngles")));
                 someGO = (GameObject) UnityEngine.Object.Instantiate(
-                    (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n], "enemyType"), "boundsPrefab"),
+                    (UnityEngine.Object) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(room.worldNMEMarkers[nmeMarkerIndex], "enemyType"), "boundsPrefab"),
                     somePosi, someQuat);
-                RuntimeServices.SetProperty(room.worldNMEMarkers[n], "boundsObject", someGO);
-                RuntimeServices.SetProperty(room.worldNMEMarkers[n], "position", someGO.transform.position);
+                RuntimeServices.SetProperty(room.worldNMEMarkers[nmeMarkerIndex], "boundsObject", someGO);
+                RuntimeServices.SetProperty(room.worldNMEMarkers[nmeMarkerIndex], "position", someGO.transform.position);
                 someGO.transform.parent = (Transform) UnityRuntimeServices.GetProperty(
-                    UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n], "enemyType"), "worldParent");
-                unspawnedMarkers.Push(room.worldNMEMarkers[n]);
+                    UnityRuntimeServices.GetProperty(room.worldNMEMarkers[nmeMarkerIndex], "enemyType"), "worldParent");
+                unspawnedMarkers.Push(room.worldNMEMarkers[nmeMarkerIndex]);
             }
         }
-        for (n2 = 0; n2 < room.worldNMEMarkers.length; n2++)
+        for (boundsMarkerIndex = 0; boundsMarkerIndex < room.worldNMEMarkers.length; boundsMarkerIndex++)
         {
-            UnityEngine.Object.Destroy((UnityEngine.Object) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[n2],
+            UnityEngine.Object.Destroy((UnityEngine.Object) UnityRuntimeServices.GetProperty(room.worldNMEMarkers[boundsMarkerIndex],
                 "boundsObject"));
         }
         if (room.type != RoomType.Special)
-            DestroyWallColliders(array);
+            DestroyWallColliders(wallColliders);
         RaiseRoomWalls(room);
         if (room.challengeRoomLevel > 0)
         {
-            array2 = GetEntrancesActual(floor, room);
-            room.connectedScripts = new UnityEngine.Component[array2.length];
-            for (n3 = 0; n3 < array2.length; n3++)
+            entrances = GetEntrancesActual(floor, room);
+            room.connectedScripts = new UnityEngine.Component[entrances.length];
+            for (entranceIndex = 0; entranceIndex < entrances.length; entranceIndex++)
             {
-                if (floor.grid[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "y"))] == 5)
-                    somePosi = P(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "x")),
-                        RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "y")), 0);
+                if (floor.grid[RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "x")), RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "y"))] == 5)
+                    somePosi = P(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "x")),
+                        RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "y")), 0);
                 else
-                    somePosi = P(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "x")),
-                        RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(array2[n3], "y")), 1);
+                    somePosi = P(RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "x")),
+                        RuntimeServices.UnboxInt32(UnityRuntimeServices.GetProperty(entrances[entranceIndex], "y")), 1);
                 someQuat = Quaternion.Euler(0,
                     RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition",
-                        UnityRuntimeServices.GetProperty(array2[n3], "z"), 180)), 0);
+                        UnityRuntimeServices.GetProperty(entrances[entranceIndex], "z"), 180)), 0);
                 someGO = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) floor.type.challengeGate,
                     somePosi, someQuat);
                 someGO.transform.parent = room.baseGO.transform;
                 if (room.challengeRoomLevel == 2)
                     ((ChallengeRoomGate) someGO.GetComponent(typeof(ChallengeRoomGate))).SetOpen();
                 else
-                    room.connectedScripts[n3] = someGO.GetComponent(typeof(ChallengeRoomGate));
+                    room.connectedScripts[entranceIndex] = someGO.GetComponent(typeof(ChallengeRoomGate));
             }
         }
         architectureType = room.detailType.architectureType;
@@ -531,35 +531,35 @@ public partial class WorldFunctions : MonoBehaviour
             if ((room.detailType.architectureType == ArchitectureType.Library) &&
                 RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThan",
                     RuntimeServices.GetSlice(room.auxArray[0], String.Empty, new object[] {((int) 0)}), 0)))
-                someGO2 = ((GameObject) floor.type.secretPassagePrefabs[10]);
+                edgePiecePrefab = ((GameObject) floor.type.secretPassagePrefabs[10]);
             else
-                someGO2 = ((GameObject) floor.type.secretPassagePrefabs[11]);
+                edgePiecePrefab = ((GameObject) floor.type.secretPassagePrefabs[11]);
             if (room.originY + room.sizeY - 1 < floor.grid.GetLength(1) - 2)
             {
-                no = room.originY + room.sizeY - 1;
+                lastRowY = room.originY + room.sizeY - 1;
                 someQuat = Quaternion.identity;
                 i = room.originX;
                 while (i < (room.originX + room.sizeX))
                 {
-                    if (noUpperWallGrid[i, (no + 1)] != 3 && noUpperWallGrid[i, (no + 1)] != 5)
-                        if (floor.grid[i, (no + 1)] != 3)
+                    if (noUpperWallGrid[i, (lastRowY + 1)] != 3 && noUpperWallGrid[i, (lastRowY + 1)] != 5)
+                        if (floor.grid[i, (lastRowY + 1)] != 3)
                         {
-                            somePosi = P(i, no, 1);
-                            someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, someQuat);
+                            somePosi = P(i, lastRowY, 1);
+                            someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, someQuat);
                             someGO.transform.parent = roomArchitecture;
                         }
                         else
                         {
-                            somePosi = P(i, (no + 1), 1);
-                            if (floor.grid[(i - 1), (no + 1)] != 3)
+                            somePosi = P(i, (lastRowY + 1), 1);
+                            if (floor.grid[(i - 1), (lastRowY + 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 270, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 270, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
 
-                            if (floor.grid[(i + 1), (no + 1)] != 3)
+                            if (floor.grid[(i + 1), (lastRowY + 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 90, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 90, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
                         }
@@ -578,7 +578,7 @@ public partial class WorldFunctions : MonoBehaviour
                         if (floor.grid[(i + 1), i2] != 3)
                         {
                             somePosi = P(i, i2, 1);
-                            someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, someQuat);
+                            someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, someQuat);
                             someGO.transform.parent = roomArchitecture;
                         }
                         else
@@ -586,13 +586,13 @@ public partial class WorldFunctions : MonoBehaviour
                             somePosi = P((i + 1), i2, 1);
                             if (floor.grid[(i + 1), (i2 + 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.identity);
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.identity);
                                 someGO.transform.parent = roomArchitecture;
                             }
 
                             if (floor.grid[(i + 1), (i2 - 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 180, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 180, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
                         }
@@ -611,7 +611,7 @@ public partial class WorldFunctions : MonoBehaviour
                         if (floor.grid[i, (i2 - 1)] != 3)
                         {
                             somePosi = P(i, i2, 1);
-                            someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, someQuat);
+                            someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, someQuat);
                             someGO.transform.parent = roomArchitecture;
                         }
                         else
@@ -619,13 +619,13 @@ public partial class WorldFunctions : MonoBehaviour
                             somePosi = P(i, (i2 - 1), 1);
                             if (floor.grid[(i - 1), (i2 - 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 270, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 270, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
 
                             if (floor.grid[(i + 1), (i2 - 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 90, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 90, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
                         }
@@ -644,7 +644,7 @@ public partial class WorldFunctions : MonoBehaviour
                         if (floor.grid[(i - 1), i2] != 3)
                         {
                             somePosi = P(i, i2, 1);
-                            someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, someQuat);
+                            someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, someQuat);
                             someGO.transform.parent = roomArchitecture;
                         }
                         else
@@ -652,13 +652,13 @@ public partial class WorldFunctions : MonoBehaviour
                             somePosi = P((i - 1), i2, 1);
                             if (floor.grid[(i - 1), (i2 + 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.identity);
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.identity);
                                 someGO.transform.parent = roomArchitecture;
                             }
 
                             if (floor.grid[(i - 1), (i2 - 1)] != 3)
                             {
-                                someGO = (GameObject) UnityEngine.Object.Instantiate(someGO2, somePosi, Quaternion.Euler(0, 180, 0));
+                                someGO = (GameObject) UnityEngine.Object.Instantiate(edgePiecePrefab, somePosi, Quaternion.Euler(0, 180, 0));
                                 someGO.transform.parent = roomArchitecture;
                             }
                         }

@@ -9,7 +9,7 @@ public partial class WorldFunctions : MonoBehaviour
         Floor floor, 
         WorldParameters worldParameters
     ) {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array origins = new UnityScript.Lang.Array();
         int j;
         j = default(int);
         int i = 0;
@@ -18,15 +18,15 @@ public partial class WorldFunctions : MonoBehaviour
             j = 0;
             for (; j < auxGrid.GetLength(1); j++) auxGrid[i, j] = floor.grid[i, j];
         }
-        int num = auxGrid.GetLength(0) - 1;
-        UnityEngine.Vector2 vector;
-        vector = default(UnityEngine.Vector2);
+        int maxIndex = auxGrid.GetLength(0) - 1;
+        UnityEngine.Vector2 roomSize;
+        roomSize = default(UnityEngine.Vector2);
         i = 1;
-        for (; i < num; i += 2)
+        for (; i < maxIndex; i += 2)
         {
             j = 1;
-            for (; j < num; j += 2) if (GreenLineNear(i, j, num - 1)) {
-                vector = CheckForObstructions(
+            for (; j < maxIndex; j += 2) if (GreenLineNear(i, j, maxIndex - 1)) {
+                roomSize = CheckForObstructions(
                     floor, 
                     i, 
                     j, 
@@ -36,8 +36,8 @@ public partial class WorldFunctions : MonoBehaviour
                         1
                     }
                 );
-                if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)i, (float)j, vector.x, vector.y)); else {
-                    vector = CheckForObstructions(
+                if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)i, (float)j, roomSize.x, roomSize.y)); else {
+                    roomSize = CheckForObstructions(
                         floor, 
                         i, 
                         j, 
@@ -47,8 +47,8 @@ public partial class WorldFunctions : MonoBehaviour
                             -1
                         }
                     );
-                    if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)i, (float)j - vector.y + 1f, vector.x, vector.y)); else {
-                        vector = CheckForObstructions(
+                    if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)i, (float)j - roomSize.y + 1f, roomSize.x, roomSize.y)); else {
+                        roomSize = CheckForObstructions(
                             floor, 
                             i, 
                             j, 
@@ -58,8 +58,8 @@ public partial class WorldFunctions : MonoBehaviour
                                 -1
                             }
                         );
-                        if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)i - vector.x + 1f, (float)j - vector.y + 1f, vector.x, vector.y)); else {
-                            vector = CheckForObstructions(
+                        if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)i - roomSize.x + 1f, (float)j - roomSize.y + 1f, roomSize.x, roomSize.y)); else {
+                            roomSize = CheckForObstructions(
                                 floor, 
                                 i, 
                                 j, 
@@ -69,13 +69,13 @@ public partial class WorldFunctions : MonoBehaviour
                                     1
                                 }
                             );
-                            if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)i - vector.x + 1f, (float)j, vector.x, vector.y));
+                            if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)i - roomSize.x + 1f, (float)j, roomSize.x, roomSize.y));
                         }
                     }
                 }
             }
         }
-        return array;
+        return origins;
     }
 
     
@@ -93,27 +93,27 @@ public partial class WorldFunctions : MonoBehaviour
         WorldParameters worldParameters,
         bool clearAuxGrid
     ) {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-        int num;
+        UnityScript.Lang.Array origins = new UnityScript.Lang.Array();
+        int x;
         int j;
         if (clearAuxGrid)
         {
-            num = 0;
-            for (; num < auxGrid.GetLength(0); num++)
+            x = 0;
+            for (; x < auxGrid.GetLength(0); x++)
             {
                 j = 0;
-                for (; j < auxGrid.GetLength(1); j++) auxGrid[num, j] = floor.grid[num, j];
+                for (; j < auxGrid.GetLength(1); j++) auxGrid[x, j] = floor.grid[x, j];
             }
         }
-        float single = 0.2f;
-        UnityEngine.Vector2 vector;
-        vector = default(UnityEngine.Vector2);
-        num = 1;
+        float skipChance = 0.2f;
+        UnityEngine.Vector2 roomSize;
+        roomSize = default(UnityEngine.Vector2);
+        x = 1;
         j = 1;
-        for (; j < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; j += 2) if (!(UnityEngine.Random.value <= single)) {
-            vector = CheckForObstructions(
+        for (; j < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; j += 2) if (!(UnityEngine.Random.value <= skipChance)) {
+            roomSize = CheckForObstructions(
                 floor, 
-                num, 
+                x, 
                 j, 
                 worldParameters.roomSizeMin, 
                 new int[] {
@@ -121,14 +121,14 @@ public partial class WorldFunctions : MonoBehaviour
                     1
                 }
             );
-            if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)num, (float)j, vector.x, vector.y));
+            if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)x, (float)j, roomSize.x, roomSize.y));
         }
-        num = auxGrid.GetLength(0) - 2;
+        x = auxGrid.GetLength(0) - 2;
         j = 1;
-        for (; j < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; j += 2) if (!(UnityEngine.Random.value <= single)) {
-            vector = CheckForObstructions(
+        for (; j < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; j += 2) if (!(UnityEngine.Random.value <= skipChance)) {
+            roomSize = CheckForObstructions(
                 floor, 
-                num, 
+                x, 
                 j, 
                 worldParameters.roomSizeMin, 
                 new int[] {
@@ -136,14 +136,14 @@ public partial class WorldFunctions : MonoBehaviour
                     1
                 }
             );
-            if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)num - vector.x + 1f, (float)j, vector.x, vector.y));
+            if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)x - roomSize.x + 1f, (float)j, roomSize.x, roomSize.y));
         }
         j = 1;
-        num = 1;
-        for (; num < auxGrid.GetLength(0) - worldParameters.roomSizeMin - 1; num += 2) if (!(UnityEngine.Random.value <= single)) {
-            vector = CheckForObstructions(
+        x = 1;
+        for (; x < auxGrid.GetLength(0) - worldParameters.roomSizeMin - 1; x += 2) if (!(UnityEngine.Random.value <= skipChance)) {
+            roomSize = CheckForObstructions(
                 floor, 
-                num, 
+                x, 
                 j, 
                 worldParameters.roomSizeMin, 
                 new int[] {
@@ -151,14 +151,14 @@ public partial class WorldFunctions : MonoBehaviour
                     1
                 }
             );
-            if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)num, (float)j, vector.x, vector.y));
+            if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)x, (float)j, roomSize.x, roomSize.y));
         }
         j = auxGrid.GetLength(1) - 2;
-        num = 1;
-        for (; num < auxGrid.GetLength(0) - worldParameters.roomSizeMin - 1; num += 2) if (!(UnityEngine.Random.value <= single)) {
-            vector = CheckForObstructions(
+        x = 1;
+        for (; x < auxGrid.GetLength(0) - worldParameters.roomSizeMin - 1; x += 2) if (!(UnityEngine.Random.value <= skipChance)) {
+            roomSize = CheckForObstructions(
                 floor, 
-                num, 
+                x, 
                 j, 
                 worldParameters.roomSizeMin, 
                 new int[] {
@@ -166,9 +166,9 @@ public partial class WorldFunctions : MonoBehaviour
                     -1
                 }
             );
-            if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)num, (float)j - vector.y + 1f, vector.x, vector.y));
+            if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)x, (float)j - roomSize.y + 1f, roomSize.x, roomSize.y));
         }
-        return array;
+        return origins;
     }
 
     
@@ -176,32 +176,32 @@ public partial class WorldFunctions : MonoBehaviour
         Floor floor,
         WorldParameters worldParameters
     ) {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array origins = new UnityScript.Lang.Array();
         int j;
         j = default(int);
-        int num;
-        num = default(int);
-        UnityEngine.Vector2 vector;
-        vector = default(UnityEngine.Vector2);
+        int y;
+        y = default(int);
+        UnityEngine.Vector2 roomSize;
+        roomSize = default(UnityEngine.Vector2);
         j = 1;
         for (; j < auxGrid.GetLength(0) - worldParameters.roomSizeMin - 1; j += 2)
         {
-            num = 1;
-            for (; num < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; num += 2) {
-                vector = CheckForObstructions(
+            y = 1;
+            for (; y < auxGrid.GetLength(1) - worldParameters.roomSizeMin - 1; y += 2) {
+                roomSize = CheckForObstructions(
                     floor, 
                     j, 
-                    num, 
+                    y, 
                     worldParameters.roomSizeMin, 
                     new int[] {
                         1, 
                         1
                     }
                 );
-                if (!(vector.x <= 0)) array.Push(new UnityEngine.Vector4((float)j, (float)num, vector.x, vector.y));
+                if (!(roomSize.x <= 0)) origins.Push(new UnityEngine.Vector4((float)j, (float)y, roomSize.x, roomSize.y));
             }
         }
-        return array;
+        return origins;
     }
 
     
@@ -215,124 +215,124 @@ public partial class WorldFunctions : MonoBehaviour
         if (auxGrid[x, y] != 0) {
             return new UnityEngine.Vector2(-1f, -1f);
         }
-        bool flag = dualGrid[x, y];
-        bool[] array = new bool[] {
+        bool originDualValue = dualGrid[x, y];
+        bool[] sizeFits = new bool[] {
             true, 
             true, 
             true, 
             true
         };
-        int[] array2 = new int[] {
+        int[] sizeOptionsX = new int[] {
             3, 
             3, 
             5, 
             5
         };
-        int[] array3 = new int[] {
+        int[] sizeOptionsY = new int[] {
             3, 
             5, 
             3, 
             5
         };
-        UnityScript.Lang.Array array4 = new UnityScript.Lang.Array();
+        UnityScript.Lang.Array fittingSizes = new UnityScript.Lang.Array();
         int i = 0;
         int j;
-        int num;
+        int yOffset;
         for (; i < 4; i++)
         {
             j = 0;
-            for (; j < array2[i] && array[i]; j += 2) {
-                num = 0;
-                for (; num < array3[i]; num += 2) {
+            for (; j < sizeOptionsX[i] && sizeFits[i]; j += 2) {
+                yOffset = 0;
+                for (; yOffset < sizeOptionsY[i]; yOffset += 2) {
                     if (x + j * incs[0] > auxGrid.GetLength(0) - 1) {
-                        array[i] = false;
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (y + num * incs[1] > auxGrid.GetLength(1) - 1) {
-                        array[i] = false;
+                    if (y + yOffset * incs[1] > auxGrid.GetLength(1) - 1) {
+                        sizeFits[i] = false;
                         break;
                     }
                     if (x + j * incs[0] <= 0) {
-                        array[i] = false;
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (y + num * incs[1] <= 0) {
-                        array[i] = false;
+                    if (y + yOffset * incs[1] <= 0) {
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (auxGrid[x + j * incs[0], y + num * incs[1]] != 0) {
-                        array[i] = false;
+                    if (auxGrid[x + j * incs[0], y + yOffset * incs[1]] != 0) {
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (auxGrid[x + j * incs[0], y + num * incs[1]] == 3) {
-                        array[i] = false;
+                    if (auxGrid[x + j * incs[0], y + yOffset * incs[1]] == 3) {
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (auxGrid[x + j * incs[0], y + num * incs[1]] == 10) {
-                        array[i] = false;
+                    if (auxGrid[x + j * incs[0], y + yOffset * incs[1]] == 10) {
+                        sizeFits[i] = false;
                         break;
                     }
-                    if (dualGrid[x + j * incs[0], y + num * incs[1]] != flag) {
-                        array[i] = false;
+                    if (dualGrid[x + j * incs[0], y + yOffset * incs[1]] != originDualValue) {
+                        sizeFits[i] = false;
                         break;
                     }
                 }
-                if (!array[i]) {
+                if (!sizeFits[i]) {
                     break;
                 }
             }
-            if (array[i]) array4.Push(i);
+            if (sizeFits[i]) fittingSizes.Push(i);
         }
-        if (array4.length == 0) {
+        if (fittingSizes.length == 0) {
             return new UnityEngine.Vector2(-1f, -1f);
         }
-        UnityScript.Lang.Array array5 = new UnityScript.Lang.Array();
-        float num2;
-        num2 = default(float);
+        UnityScript.Lang.Array weightedSizes = new UnityScript.Lang.Array();
+        float sizeRate;
+        sizeRate = default(float);
         i = 0;
-        for (; i < array4.length; i++)
+        for (; i < fittingSizes.length; i++)
         {
-            object obj = array4[i];
-            if (RuntimeServices.EqualityOperator(obj, 0)) num2 = floor.type.roomSizeRatesBySizeBracket[0];
-            else if (RuntimeServices.EqualityOperator(obj, 1) || RuntimeServices.EqualityOperator(obj, 2)) num2 = floor.type.roomSizeRatesBySizeBracket[1] / 2;
-            else if (RuntimeServices.EqualityOperator(obj, 3)) num2 = floor.type.roomSizeRatesBySizeBracket[2];
-            array5.Push(
+            object sizeIndex = fittingSizes[i];
+            if (RuntimeServices.EqualityOperator(sizeIndex, 0)) sizeRate = floor.type.roomSizeRatesBySizeBracket[0];
+            else if (RuntimeServices.EqualityOperator(sizeIndex, 1) || RuntimeServices.EqualityOperator(sizeIndex, 2)) sizeRate = floor.type.roomSizeRatesBySizeBracket[1] / 2;
+            else if (RuntimeServices.EqualityOperator(sizeIndex, 3)) sizeRate = floor.type.roomSizeRatesBySizeBracket[2];
+            weightedSizes.Push(
                 new UnityEngine.Vector2(
-                    RuntimeServices.UnboxSingle(array4[i]), 
-                    num2
+                    RuntimeServices.UnboxSingle(fittingSizes[i]), 
+                    sizeRate
                 )
             );
         }
-        UnityEngine.Vector2[] array6 = new UnityEngine.Vector2[array5.length];
+        UnityEngine.Vector2[] sortedSizes = new UnityEngine.Vector2[weightedSizes.length];
         i = 0;
-        for (; i < array5.length; i++)
+        for (; i < weightedSizes.length; i++)
         {
-            array6[i] = (UnityEngine.Vector2)array5[i];
+            sortedSizes[i] = (UnityEngine.Vector2)weightedSizes[i];
         }
         Array.Sort(
-            array6, 
+            sortedSizes, 
             new Comparison<UnityEngine.Vector2>(Vector2YCompare)
         );
-        float num3 = 0f;
-        float single = UnityEngine.Random.value;
-        int num4;
-        num4 = default(int);
-        i = array6.Length - 1;
+        float cumulativeRate = 0f;
+        float roll = UnityEngine.Random.value;
+        int chosenSize;
+        chosenSize = default(int);
+        i = sortedSizes.Length - 1;
         for (; i >= 0; i--)
         {
-            num3 += array6[i].y;
-            if (!(single >= num3)) {
-                num4 = (int)array6[i].x;
+            cumulativeRate += sortedSizes[i].y;
+            if (!(roll >= cumulativeRate)) {
+                chosenSize = (int)sortedSizes[i].x;
                 break;
             }
         }
         j = 0;
-        for (; j < array2[num4]; j++)
+        for (; j < sizeOptionsX[chosenSize]; j++)
         {
-            num = 0;
-            for (; num < array3[num4]; num++)
+            yOffset = 0;
+            for (; yOffset < sizeOptionsY[chosenSize]; yOffset++)
             {
-                if (auxGrid[x + j * incs[0], y + num * incs[1]] == 3) {
+                if (auxGrid[x + j * incs[0], y + yOffset * incs[1]] == 3) {
                     print(
                         RuntimeServices.op_Addition(
                             RuntimeServices.op_Addition(
@@ -351,14 +351,14 @@ public partial class WorldFunctions : MonoBehaviour
                                 ), 
                                 ","
                             ), 
-                            y + num * incs[1]
+                            y + yOffset * incs[1]
                         )
                     );
                 }
-                auxGrid[x + j * incs[0], y + num * incs[1]] = 3;
+                auxGrid[x + j * incs[0], y + yOffset * incs[1]] = 3;
             }
         }
-        return new UnityEngine.Vector2(array2[num4], array3[num4]);
+        return new UnityEngine.Vector2(sizeOptionsX[chosenSize], sizeOptionsY[chosenSize]);
     }
 
     
@@ -376,7 +376,7 @@ public partial class WorldFunctions : MonoBehaviour
         room.originY = originY;
         room.sizeX = sizeX;
         room.sizeY = sizeY;
-        bool flag = false;
+        bool isAltarRoom = false;
         if (floor.isAltarFloor && floor.typeIndex == 0 && !floor.altarSet && sizeX == 3 && sizeY == 3) {
             print(
                 RuntimeServices.op_Addition(
@@ -389,19 +389,19 @@ public partial class WorldFunctions : MonoBehaviour
             );
             room.detailTypeIndex = -1;
             room.detailType = floor.type.altarRoomDetailType;
-            flag = true;
+            isAltarRoom = true;
             floor.altarSet = true;
             for (int i = 0; i < 3; i++)
             {
                 for (int j = 0; j < 3; j++) floorPlaneGrid[originX + i, originY + j] = true;
             }
         }
-        if (!flag) {
-            int num;
-            num = default(int);
-            int num2 = sizeX + sizeY;
-            if (num2 == 6) num = 0; else if (num2 == 8) num = 1; else if (num2 == 10) num = 2;
-            room.detailTypeIndex = GetRandomRoomDetailTypeIndex(floor.typeIndex, num);
+        if (!isAltarRoom) {
+            int sizeBracket;
+            sizeBracket = default(int);
+            int sizeSum = sizeX + sizeY;
+            if (sizeSum == 6) sizeBracket = 0; else if (sizeSum == 8) sizeBracket = 1; else if (sizeSum == 10) sizeBracket = 2;
+            room.detailTypeIndex = GetRandomRoomDetailTypeIndex(floor.typeIndex, sizeBracket);
             room.detailType = floor.type.roomDetailTypes[room.detailTypeIndex];
         }
         room.type = RoomType.Room;
@@ -481,16 +481,16 @@ public partial class WorldFunctions : MonoBehaviour
             ) {
                 continue;
             }
-            int num2 = 4;
-            bool flag = false;
+            int workingCorners = 4;
+            bool cornerAssigned = false;
             if (EntranceNear(room.originX, room.originY, floor) || noUpperWallGrid[
                     room.originX - 1, 
                     room.originY
                 ] == 2 || noUpperWallGrid[room.originX - 1, room.originY] == 6 || noUpperWallGrid[
                     room.originX, 
                     room.originY - 1
-                ] == 1 || noUpperWallGrid[room.originX, room.originY - 1] == 5) --num2; else {
-                flag = true;
+                ] == 1 || noUpperWallGrid[room.originX, room.originY - 1] == 5) --workingCorners; else {
+                cornerAssigned = true;
                 RuntimeServices.SetSlice(room.auxArray[0], string.Empty, new object[] {
                     18, 
                     0
@@ -502,8 +502,8 @@ public partial class WorldFunctions : MonoBehaviour
                 ] == 4 || noUpperWallGrid[room.originX + 3, room.originY] == 6 || noUpperWallGrid[
                     room.originX + 2, 
                     room.originY - 1
-                ] == 1 || noUpperWallGrid[room.originX + 2, room.originY - 1] == 5) --num2; else if (!flag) {
-                flag = true;
+                ] == 1 || noUpperWallGrid[room.originX + 2, room.originY - 1] == 5) --workingCorners; else if (!cornerAssigned) {
+                cornerAssigned = true;
                 RuntimeServices.SetSlice(room.auxArray[0], string.Empty, new object[] {
                     18, 
                     3
@@ -518,8 +518,8 @@ public partial class WorldFunctions : MonoBehaviour
                 ] == 6 || noUpperWallGrid[
                     room.originX + 2, 
                     room.originY + 3
-                ] == 3 || noUpperWallGrid[room.originX + 2, room.originY + 3] == 5) --num2; else if (!flag) {
-                flag = true;
+                ] == 3 || noUpperWallGrid[room.originX + 2, room.originY + 3] == 5) --workingCorners; else if (!cornerAssigned) {
+                cornerAssigned = true;
                 RuntimeServices.SetSlice(room.auxArray[0], string.Empty, new object[] {
                     18, 
                     2
@@ -531,14 +531,14 @@ public partial class WorldFunctions : MonoBehaviour
                 ] == 2 || noUpperWallGrid[room.originX - 1, room.originY + 2] == 6 || noUpperWallGrid[
                     room.originX, 
                     room.originY + 3
-                ] == 3 || noUpperWallGrid[room.originX, room.originY + 3] == 5) --num2; else if (!flag) {
-                flag = true;
+                ] == 3 || noUpperWallGrid[room.originX, room.originY + 3] == 5) --workingCorners; else if (!cornerAssigned) {
+                cornerAssigned = true;
                 RuntimeServices.SetSlice(room.auxArray[0], string.Empty, new object[] {
                     18, 
                     1
                 });
             }
-            if (num2 <= 0) {
+            if (workingCorners <= 0) {
                 return false;
             }
         }
@@ -550,23 +550,23 @@ public partial class WorldFunctions : MonoBehaviour
         Floor floor,
         WorldParameters worldParameters
     ) {
-        UnityScript.Lang.Array array = new UnityScript.Lang.Array();
-        int num;
-        num = default(int);
-        num = 0;
-        for (; num < floor.rooms.Length; num++) if (floor.rooms[num].type == RoomType.Room) if (floor.rooms[num].detailType.architectureType == ArchitectureType.MasterRoom) CreateMasterRoom(floor, floor.rooms[num]); else if (floor.rooms[num].detailType.architectureType == ArchitectureType.Chasms) {
-            array.Push(num);
-            CreateChasms(floor, floor.rooms[num]);
+        UnityScript.Lang.Array chasmRoomIndices = new UnityScript.Lang.Array();
+        int i;
+        i = default(int);
+        i = 0;
+        for (; i < floor.rooms.Length; i++) if (floor.rooms[i].type == RoomType.Room) if (floor.rooms[i].detailType.architectureType == ArchitectureType.MasterRoom) CreateMasterRoom(floor, floor.rooms[i]); else if (floor.rooms[i].detailType.architectureType == ArchitectureType.Chasms) {
+            chasmRoomIndices.Push(i);
+            CreateChasms(floor, floor.rooms[i]);
         }
         Room room = null;
-        int num2;
-        num2 = default(int);
-        int num3;
-        num3 = default(int);
-        num = 0;
-        for (; num < array.length; num++)
+        int localX;
+        localX = default(int);
+        int localY;
+        localY = default(int);
+        i = 0;
+        for (; i < chasmRoomIndices.length; i++)
         {
-            room = floor.rooms[RuntimeServices.UnboxInt32(array[num])];
+            room = floor.rooms[RuntimeServices.UnboxInt32(chasmRoomIndices[i])];
             if (room.comboPartners.length > 0) {
                 print(
                     RuntimeServices.op_Addition(
@@ -583,20 +583,20 @@ public partial class WorldFunctions : MonoBehaviour
                         new UnityEngine.Vector2(room.originX, room.originY)
                     )
                 );
-                num2 = 0;
-                for (; num2 < room.sizeX; num2++)
+                localX = 0;
+                for (; localX < room.sizeX; localX++)
                 {
-                    num3 = 0;
-                    for (; num3 < room.sizeY; num3++)
+                    localY = 0;
+                    for (; localY < room.sizeY; localY++)
                     {
                         room.superMasterGrid[
-                            num2 + room.originX - room.comboSystemOriginX, 
-                            num3 + room.originY - room.comboSystemOriginY
-                        ] = room.masterGrid[num2, num3];
+                            localX + room.originX - room.comboSystemOriginX, 
+                            localY + room.originY - room.comboSystemOriginY
+                        ] = room.masterGrid[localX, localY];
                         room.superMasterStairsGrid[
-                            num2 + room.originX - room.comboSystemOriginX, 
-                            num3 + room.originY - room.comboSystemOriginY
-                        ] = room.masterStairsGrid[num2, num3];
+                            localX + room.originX - room.comboSystemOriginX, 
+                            localY + room.originY - room.comboSystemOriginY
+                        ] = room.masterStairsGrid[localX, localY];
                     }
                 }
                 room.height = Mathf.Max(
@@ -607,22 +607,22 @@ public partial class WorldFunctions : MonoBehaviour
                 );
             }
         }
-        num = 0;
-        for (; num < floor.rooms.Length; num++)
+        i = 0;
+        for (; i < floor.rooms.Length; i++)
         {
-            room = floor.rooms[num];
+            room = floor.rooms[i];
             if (room.type == RoomType.Room && room.detailType.architectureType == ArchitectureType.BubbleRoom) {
                 CreateBubbleRoom(floor, room);
                 RearrangeRoomLightsForBubbleRoomMaybe(floor, room);
             }
         }
-        num = 0;
-        for (; num < floor.rooms.Length; num++) if (floor.rooms[num].type == RoomType.Room) {
-            room = floor.rooms[num];
+        i = 0;
+        for (; i < floor.rooms.Length; i++) if (floor.rooms[i].type == RoomType.Room) {
+            room = floor.rooms[i];
             if (room.masterGrid != null && room.detailType.architectureType != ArchitectureType.Cellar && room.detailType.architectureType != ArchitectureType.Library && room.detailType.architectureType != ArchitectureType.Study) AddExtraFeaturesToMasterGrid(floor, room);
         }
-        num = 0;
-        for (; num < floor.rooms.Length; num++) if (floor.rooms[num].type == RoomType.Room) AddObjectsAndEnemiesToRoom(floor, floor.rooms[num], worldParameters);
+        i = 0;
+        for (; i < floor.rooms.Length; i++) if (floor.rooms[i].type == RoomType.Room) AddObjectsAndEnemiesToRoom(floor, floor.rooms[i], worldParameters);
     }
 
 }

@@ -40,30 +40,30 @@ public partial class WorldFunctions : MonoBehaviour
 
 	public virtual UnityScript.Lang.Array GetEntrancesActual(Floor floor, Room room)
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array entrances = new UnityScript.Lang.Array();
 		for (int i = room.originX; i < room.originX + room.sizeX; i++)
 		{
 			if (floor.grid[i, room.originY - 1] == 5 || (this.noUpperWallGrid[i, room.originY - 1] == 5 && room.detailType.canHaveCasualUpperAccess))
 			{
-				array.Push(new Vector3((float)i, (float)(room.originY - 1), 180f));
+				entrances.Push(new Vector3((float)i, (float)(room.originY - 1), 180f));
 			}
 			if (floor.grid[i, room.originY + room.sizeY] == 5 || (this.noUpperWallGrid[i, room.originY + room.sizeY] == 5 && room.detailType.canHaveCasualUpperAccess))
 			{
-				array.Push(new Vector3((float)i, (float)(room.originY + room.sizeY), 0f));
+				entrances.Push(new Vector3((float)i, (float)(room.originY + room.sizeY), 0f));
 			}
 		}
 		for (int j = room.originY; j < room.originY + room.sizeY; j++)
 		{
 			if (floor.grid[room.originX - 1, j] == 5 || (this.noUpperWallGrid[room.originX - 1, j] == 6 && room.detailType.canHaveCasualUpperAccess))
 			{
-				array.Push(new Vector3((float)(room.originX - 1), (float)j, 270f));
+				entrances.Push(new Vector3((float)(room.originX - 1), (float)j, 270f));
 			}
 			if (floor.grid[room.originX + room.sizeX, j] == 5 || (this.noUpperWallGrid[room.originX + room.sizeX, j] == 6 && room.detailType.canHaveCasualUpperAccess))
 			{
-				array.Push(new Vector3((float)(room.originX + room.sizeX), (float)j, 90f));
+				entrances.Push(new Vector3((float)(room.originX + room.sizeX), (float)j, 90f));
 			}
 		}
-		return array;
+		return entrances;
 	}
 
 	public virtual bool PossiblyCreateEnclave(Floor floor)
@@ -71,27 +71,27 @@ public partial class WorldFunctions : MonoBehaviour
 		bool result;
 		if (floor.rooms[1].adjacentRooms.length == 1 && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityEngine.Random.value, UnityScript.Lang.UnityRuntimeServices.GetProperty(globalGameControls, "artificialSecretExitRate"))))
 		{
-			object obj = floor.rooms[1].adjacentRooms[0];
-			if (!(obj is Room))
+			object adjacentRoomObject = floor.rooms[1].adjacentRooms[0];
+			if (!(adjacentRoomObject is Room))
 			{
-				obj = Boo.Lang.Runtime.RuntimeServices.Coerce(obj, typeof(Room));
+				adjacentRoomObject = Boo.Lang.Runtime.RuntimeServices.Coerce(adjacentRoomObject, typeof(Room));
 			}
-			Room room = (Room)obj;
+			Room room = (Room)adjacentRoomObject;
 			UnityScript.Lang.Array entrancesActual = GetEntrancesActual(floor, room);
-			bool flag;
+			bool shouldCreateEnclave;
 			if (floor.exitLocked)
 			{
-				flag = entrancesActual.length == 1;
+				shouldCreateEnclave = entrancesActual.length == 1;
 			}
 			else
 			{
-				flag = entrancesActual.length == 2;
+				shouldCreateEnclave = entrancesActual.length == 2;
 			}
 			if (room.comboPartners.length > 0)
 			{
-				flag = false;
+				shouldCreateEnclave = false;
 			}
-			if (flag)
+			if (shouldCreateEnclave)
 			{
 				MonoBehaviour.print("Creating artificial enclave (Closing off last room before stairsUp).");
 				if (entrancesActual.length == 1) { } //locked exit: the room's one actual entrance is the one to close
@@ -103,20 +103,20 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					entrancesActual.RemoveAt(1);
 				}
-				Vector3 vector = (Vector3)entrancesActual[0];
+				Vector3 closedEntrance = (Vector3)entrancesActual[0];
 				for (int i = 0; i < room.entrances.length; i++)
 				{
-					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.entrances[i], "x"), vector.x) && Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.entrances[i], "y"), vector.y))
+					if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.entrances[i], "x"), closedEntrance.x) && Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.entrances[i], "y"), closedEntrance.y))
 					{
 						room.entrances.RemoveAt(i);
 						break;
 					}
 				}
-				floor.grid[(int)vector.x, (int)vector.y] = 4;
+				floor.grid[(int)closedEntrance.x, (int)closedEntrance.y] = 4;
 				room.exitWalkerThrough = false;
 				room.targetWalkerThrough = true;
-				SetSecretEntrance(floor, vector);
-				result = SetSecretSwitch(floor, vector);
+				SetSecretEntrance(floor, closedEntrance);
+				result = SetSecretSwitch(floor, closedEntrance);
 			}
 			else
 			{
@@ -160,7 +160,7 @@ public partial class WorldFunctions : MonoBehaviour
 		}
 		else
 		{
-			UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+			UnityScript.Lang.Array freeTiles = new UnityScript.Lang.Array();
 			bool[,] occupiedRoomTiles = this.GetOccupiedRoomTiles(room, floor.typeIndex);
 			for (int j = 0; j < occupiedRoomTiles.GetLength(0); j++)
 			{
@@ -168,28 +168,28 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					if (!occupiedRoomTiles[j, k])
 					{
-						array.Push(new Vector2((float)(room.originX + j), (float)(room.originY + k)));
+						freeTiles.Push(new Vector2((float)(room.originX + j), (float)(room.originY + k)));
 					}
 				}
 			}
-			Vector2 vector = default(Vector2);
-			if (array.length > 0)
+			Vector2 chestTile = default(Vector2);
+			if (freeTiles.length > 0)
 			{
-				vector = (Vector2)array[UnityEngine.Random.Range(0, array.length)];
+				chestTile = (Vector2)freeTiles[UnityEngine.Random.Range(0, freeTiles.length)];
 			}
 			else
 			{
-				vector = new Vector2((float)UnityEngine.Random.Range(room.originX, room.originX + room.sizeX - 1), (float)UnityEngine.Random.Range(room.originY, room.originY + room.sizeY - 1));
-				this.ClearWOIsFromRoomTile(room, vector, false);
+				chestTile = new Vector2((float)UnityEngine.Random.Range(room.originX, room.originX + room.sizeX - 1), (float)UnityEngine.Random.Range(room.originY, room.originY + room.sizeY - 1));
+				this.ClearWOIsFromRoomTile(room, chestTile, false);
 			}
-			Vector3 position = this.P((int)vector.x, (int)vector.y, 0);
-			this.AddWorldObjectInstance(room, position, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 360), 0f), floor.type.standardChest, 0, true, vector, null);
+			Vector3 position = this.P((int)chestTile.x, (int)chestTile.y, 0);
+			this.AddWorldObjectInstance(room, position, Quaternion.Euler(0f, (float)UnityEngine.Random.Range(0, 360), 0f), floor.type.standardChest, 0, true, chestTile, null);
 		}
 	}
 
 	public virtual bool[,] GetOccupiedRoomTiles(Room room, int floorTypeIndex)
 	{
-		bool[,] array = new bool[room.sizeX, room.sizeY];
+		bool[,] occupiedTiles = new bool[room.sizeX, room.sizeY];
 		for (int i = 0; i < room.worldObjectInstances.length; i++)
 		{
 			if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "sizeBracket"), 2) || Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "sizeBracket"), 3))
@@ -204,7 +204,7 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				if (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "x"), room.originX), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "y"), room.originY), 0)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "x"), room.originX), room.sizeX)) && Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "y"), room.originY), room.sizeY)))
 				{
-					array[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "x"), room.originX)), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "y"), room.originY))] = true;
+					occupiedTiles[Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "x"), room.originX)), Boo.Lang.Runtime.RuntimeServices.UnboxInt32(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Subtraction", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldObjectInstances[i], "gridPos"), "y"), room.originY))] = true;
 				}
 			}
 		}
@@ -216,7 +216,7 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					if (room.miniMaze[x, y])
 					{
-						array[x, y] = true;
+						occupiedTiles[x, y] = true;
 					}
 				}
 			}
@@ -227,14 +227,14 @@ public partial class WorldFunctions : MonoBehaviour
 			{
 				if (!room.miniMaze[0, 0])
 				{
-					array[1, 1] = true;
+					occupiedTiles[1, 1] = true;
 				}
 			}
 			else if (!room.miniMaze[0, 3])
 			{
 				for (int l = 0; l < 3; l++)
 				{
-					array[1, 1 + l] = room.miniMaze[0, l];
+					occupiedTiles[1, 1 + l] = room.miniMaze[0, l];
 				}
 			}
 		}
@@ -244,7 +244,7 @@ public partial class WorldFunctions : MonoBehaviour
 			{
 				if (this.groundLevelGrid[room.originX + x, room.originY + y] < 0)
 				{
-					array[x, y] = true;
+					occupiedTiles[x, y] = true;
 				}
 			}
 		}
@@ -256,7 +256,7 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					if (room.objectGrid[x, y] == 2)
 					{
-						array[x, y] = true;
+						occupiedTiles[x, y] = true;
 					}
 				}
 			}
@@ -269,7 +269,7 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					if (room.objectGrid[x, y] == 100)
 					{
-						array[x, y] = true;
+						occupiedTiles[x, y] = true;
 					}
 				}
 			}
@@ -277,27 +277,27 @@ public partial class WorldFunctions : MonoBehaviour
 			{
 				if (room.bubbleRoomData.areRoundCorners[0])
 				{
-					array[room.sizeX - 1, room.sizeY - 1] = true;
-					array[room.sizeX - 2, room.sizeY - 1] = true;
-					array[room.sizeX - 1, room.sizeY - 2] = true;
+					occupiedTiles[room.sizeX - 1, room.sizeY - 1] = true;
+					occupiedTiles[room.sizeX - 2, room.sizeY - 1] = true;
+					occupiedTiles[room.sizeX - 1, room.sizeY - 2] = true;
 				}
 				if (room.bubbleRoomData.areRoundCorners[1])
 				{
-					array[room.sizeX - 1, 0] = true;
-					array[room.sizeX - 2, 0] = true;
-					array[room.sizeX - 1, 1] = true;
+					occupiedTiles[room.sizeX - 1, 0] = true;
+					occupiedTiles[room.sizeX - 2, 0] = true;
+					occupiedTiles[room.sizeX - 1, 1] = true;
 				}
 				if (room.bubbleRoomData.areRoundCorners[2])
 				{
-					array[0, 0] = true;
-					array[1, 0] = true;
-					array[0, 1] = true;
+					occupiedTiles[0, 0] = true;
+					occupiedTiles[1, 0] = true;
+					occupiedTiles[0, 1] = true;
 				}
 				if (room.bubbleRoomData.areRoundCorners[3])
 				{
-					array[0, room.sizeY - 1] = true;
-					array[1, room.sizeY - 1] = true;
-					array[0, room.sizeY - 2] = true;
+					occupiedTiles[0, room.sizeY - 1] = true;
+					occupiedTiles[1, room.sizeY - 1] = true;
+					occupiedTiles[0, room.sizeY - 2] = true;
 				}
 			}
 		}
@@ -309,12 +309,12 @@ public partial class WorldFunctions : MonoBehaviour
 				{
 					if (room.masterGrid[x, y] > 0)
 					{
-						array[x, y] = true;
+						occupiedTiles[x, y] = true;
 					}
 				}
 			}
 		}
-		return array;
+		return occupiedTiles;
 	}
 
 	public virtual void SetSecretBookPosition(Floor floor)
@@ -467,21 +467,21 @@ public partial class WorldFunctions : MonoBehaviour
 
 	public virtual void SetSecretCode()
 	{
-		UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+		UnityScript.Lang.Array availableDigits = new UnityScript.Lang.Array();
 		int index = default(int);
 		for (int i = 1; i < 10; i++)
 		{
-			array.Push(i);
+			availableDigits.Push(i);
 		}
-		string text = "<<<<<<<<<<<<<<>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>   Secret Code: ";
+		string codeMessage = "<<<<<<<<<<<<<<>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>   Secret Code: ";
 		this.currentSecretCode = new int[3];
 		for (int j = 0; j < this.currentSecretCode.Length; j++)
 		{
-			index = UnityEngine.Random.Range(0, array.length);
-			this.currentSecretCode[j] = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(array[index]);
-			text = text + array[index].ToString();
-			array.RemoveAt(index);
+			index = UnityEngine.Random.Range(0, availableDigits.length);
+			this.currentSecretCode[j] = Boo.Lang.Runtime.RuntimeServices.UnboxInt32(availableDigits[index]);
+			codeMessage = codeMessage + availableDigits[index].ToString();
+			availableDigits.RemoveAt(index);
 		}
-		MonoBehaviour.print(text);
+		MonoBehaviour.print(codeMessage);
 	}
 }

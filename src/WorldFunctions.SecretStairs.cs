@@ -6,23 +6,23 @@ public partial class WorldFunctions : MonoBehaviour
 {
     public virtual void RotateQuestFaceIfNeedBe(Floor floor, int occupiedOrientation)
     {
-        int num = (int) this.currentQuestFacePosition.x;
-        int num2 = (int) this.currentQuestFacePosition.y;
+        int questFaceX = (int) this.currentQuestFacePosition.x;
+        int questFaceY = (int) this.currentQuestFacePosition.y;
         if (this.currentQuestFacePosition.z == occupiedOrientation)
         {
-            if ((floor.grid[num, num2 + 1] == 4) && ((occupiedOrientation != 0) && (occupiedOrientation != 360)))
+            if ((floor.grid[questFaceX, questFaceY + 1] == 4) && ((occupiedOrientation != 0) && (occupiedOrientation != 360)))
             {
                 this.currentQuestFacePosition.z = 0;
             }
-            else if ((floor.grid[num + 1, num2] == 4) && (occupiedOrientation != 90))
+            else if ((floor.grid[questFaceX + 1, questFaceY] == 4) && (occupiedOrientation != 90))
             {
                 this.currentQuestFacePosition.z = 90;
             }
-            else if ((floor.grid[num, num2 - 1] == 4) && (occupiedOrientation != 180))
+            else if ((floor.grid[questFaceX, questFaceY - 1] == 4) && (occupiedOrientation != 180))
             {
                 this.currentQuestFacePosition.z = 180;
             }
-            else if ((floor.grid[num - 1, num2] == 4) && (occupiedOrientation != 270))
+            else if ((floor.grid[questFaceX - 1, questFaceY] == 4) && (occupiedOrientation != 270))
             {
                 this.currentQuestFacePosition.z = 270;
             }
@@ -42,135 +42,135 @@ public partial class WorldFunctions : MonoBehaviour
 
     public virtual Vector3 TrySecretStairs(Floor floor, Room thisRoom, int x, int y, bool eWT, bool tWT, bool eWTtWTIrrelevant)
     {
-        Vector3 vector = new Vector3(-1f, -1f, -1f);
+        Vector3 notFound = new Vector3(-1f, -1f, -1f);
         if ((x == 0) || (x == (floor.grid.GetLength(0) - 1)))
         {
-            return vector;
+            return notFound;
         }
         if ((y == 0) || (y == (floor.grid.GetLength(1) - 1)))
         {
-            return vector;
+            return notFound;
         }
-        Array array = new Array();
+        Array directions = new Array();
         if ((((x - 1) >= 0) && (floor.grid[x - 1, y] == 4)) && !this.ancGrid[x - 1, y])
         {
-            array.Push(new Vector2(-1f, 0f));
+            directions.Push(new Vector2(-1f, 0f));
         }
         if ((((y - 1) >= 0) && (floor.grid[x, y - 1] == 4)) && !this.ancGrid[x, y - 1])
         {
-            array.Push(new Vector2(0f, -1f));
+            directions.Push(new Vector2(0f, -1f));
         }
         if (((x + 1) < floor.grid.GetLength(0)) && (floor.grid[x + 1, y] == 4))
         {
             if (!this.ancGrid[x + 1, y])
             {
-                array.Push(new Vector2(1f, 0f));
+                directions.Push(new Vector2(1f, 0f));
             }
         }
         if (((y + 1) < floor.grid.GetLength(1)) && (floor.grid[x, y + 1] == 4))
         {
             if (!this.ancGrid[x, y + 1])
             {
-                array.Push(new Vector2(0f, 1f));
+                directions.Push(new Vector2(0f, 1f));
             }
         }
-        Array array2 = new Array();
-        Array array3 = new Array();
-        bool flag = new bool();
+        Array candidates = new Array();
+        Array sameRoomCandidates = new Array();
+        bool blocked = new bool();
         Corridor corridor = null;
         Room room = null;
-        Vector2 vector2 = new Vector2();
-        Vector2 vector3 = new Vector2();
+        Vector2 exitTile = new Vector2();
+        Vector2 direction = new Vector2();
         int index = 0;
-        while (index < array.length)
+        while (index < directions.length)
         {
-            flag = false;
-            vector3 = (Vector2) array[index];
+            blocked = false;
+            direction = (Vector2) directions[index];
             int index2 = 0;
             while (index2 <= 2)
             {
-                if (flag)
+                if (blocked)
                 {
                     break;
                 }
-                if (!(((float) (x + (vector3.x * index2))) < ((float) floor.grid.GetLength(0))))
+                if (!(((float) (x + (direction.x * index2))) < ((float) floor.grid.GetLength(0))))
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (!((((float) (x + (vector3.x * index2))) >= 0f)))
+                if (!((((float) (x + (direction.x * index2))) >= 0f)))
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (!(((float) (y + (vector3.y * index2))) < ((float) floor.grid.GetLength(1))))
+                if (!(((float) (y + (direction.y * index2))) < ((float) floor.grid.GetLength(1))))
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (!((((float) (y + (vector3.y * index2))) >= 0f)))
+                if (!((((float) (y + (direction.y * index2))) >= 0f)))
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (this.ancGrid[(int) (x + (vector3.x * index2)), (int) (y + (vector3.y * index2))])
+                if (this.ancGrid[(int) (x + (direction.x * index2)), (int) (y + (direction.y * index2))])
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (floor.grid[(int) (x + (vector3.x * index2)), (int) (y + (vector3.y * index2))] != 4)
+                if (floor.grid[(int) (x + (direction.x * index2)), (int) (y + (direction.y * index2))] != 4)
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (this.upperGrid[(int) (x + (vector3.x * index2)), (int) (y + (vector3.y * index2))] != 0)
+                if (this.upperGrid[(int) (x + (direction.x * index2)), (int) (y + (direction.y * index2))] != 0)
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
-                if (floor.secretPassageGrid[(int) (x + (vector3.x * index2)), (int) (y + (vector3.y * index2))] != 0)
+                if (floor.secretPassageGrid[(int) (x + (direction.x * index2)), (int) (y + (direction.y * index2))] != 0)
                 {
-                    flag = true;
+                    blocked = true;
                     break;
                 }
                 index2++;
             }
-            if (!flag)
+            if (!blocked)
             {
                 for (int i = -1; i <= 1; i += 2)
                 {
-                    vector2 = new Vector3((float) (x + (vector3.x * 2)) + (vector3.y * i), (float) (y + (vector3.y * 2)) + (vector3.x * i));
-                    if (!(vector2.x < 0f))
+                    exitTile = new Vector3((float) (x + (direction.x * 2)) + (direction.y * i), (float) (y + (direction.y * 2)) + (direction.x * i));
+                    if (!(exitTile.x < 0f))
                     {
-                        if (!(vector2.y < 0f))
+                        if (!(exitTile.y < 0f))
                         {
-                            if (!(vector2.x >= floor.grid.GetLength(0)))
+                            if (!(exitTile.x >= floor.grid.GetLength(0)))
                             {
-                                if (((float) vector2.y) < floor.grid.GetLength(1))
+                                if (((float) exitTile.y) < floor.grid.GetLength(1))
                                 {
-                                    if (floor.grid[(int) vector2.x, (int) vector2.y] == 6)
+                                    if (floor.grid[(int) exitTile.x, (int) exitTile.y] == 6)
                                     {
-                                        corridor = floor.corridors[floor.indexGrid[(int) vector2.x, (int) vector2.y]];
-                                        if (!(this.groundLevelGrid[(int) vector2.x, (int) vector2.y] != 0))
+                                        corridor = floor.corridors[floor.indexGrid[(int) exitTile.x, (int) exitTile.y]];
+                                        if (!(this.groundLevelGrid[(int) exitTile.x, (int) exitTile.y] != 0))
                                         {
                                             if (((corridor.exitWalkerThrough == eWT) && (corridor.targetWalkerThrough == tWT)) || eWTtWTIrrelevant)
                                             {
-                                                array2.Push(new Vector3(vector3.x, vector3.y, (float) i));
+                                                candidates.Push(new Vector3(direction.x, direction.y, (float) i));
                                             }
                                         }
                                     }
-                                    else if (floor.grid[(int) vector2.x, (int) vector2.y] == 3)
+                                    else if (floor.grid[(int) exitTile.x, (int) exitTile.y] == 3)
                                     {
-                                        room = floor.rooms[floor.indexGrid[(int) vector2.x, (int) vector2.y]];
+                                        room = floor.rooms[floor.indexGrid[(int) exitTile.x, (int) exitTile.y]];
                                         if (!RuntimeServices.EqualityOperator(room, thisRoom))
                                         {
                                             if ((room.detailType.architectureType != ArchitectureType.Cave) && (room.detailType.architectureType != ArchitectureType.AltarRoom))
                                             {
                                                 if (room.detailType.architectureType == ArchitectureType.CellBlock)
                                                 {
-                                                    if ((this.addEnvFeaturesGrid[(int) vector2.x, (int) vector2.y] != -1))
+                                                    if ((this.addEnvFeaturesGrid[(int) exitTile.x, (int) exitTile.y] != -1))
                                                     {
-                                                        this.addEnvFeaturesGrid[(int) vector2.x, (int) vector2.y] = -1;
+                                                        this.addEnvFeaturesGrid[(int) exitTile.x, (int) exitTile.y] = -1;
                                                     }
                                                     else
                                                     {
@@ -181,21 +181,21 @@ public partial class WorldFunctions : MonoBehaviour
                                                 {
                                                     if ((room.masterGrid != null))
                                                     {
-                                                        if ((room.masterGrid[(int) (vector2.x - room.originX), (int) (vector2.y - room.originY)] == 0))
+                                                        if ((room.masterGrid[(int) (exitTile.x - room.originX), (int) (exitTile.y - room.originY)] == 0))
                                                         {
-                                                            array2.Push(new Vector3(vector3.x, vector3.y, (float) i));
+                                                            candidates.Push(new Vector3(direction.x, direction.y, (float) i));
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        array2.Push(new Vector3(vector3.x, vector3.y, (float) i));
+                                                        candidates.Push(new Vector3(direction.x, direction.y, (float) i));
                                                     }
                                                 }
                                             }
                                         }
                                         else if (((room.exitWalkerThrough == eWT) && (room.targetWalkerThrough == tWT)) || eWTtWTIrrelevant)
                                         {
-                                            array3.Push(new Vector3(vector3.x, vector3.y, (float) i));
+                                            sameRoomCandidates.Push(new Vector3(direction.x, direction.y, (float) i));
                                         }
                                     }
                                 }
@@ -206,137 +206,137 @@ public partial class WorldFunctions : MonoBehaviour
             }
             index++;
         }
-        return array2.length <= 0 ? array3.length <= 0 ? vector : (Vector3) array3[UnityEngine.Random.Range(0, array3.length)] : (Vector3) array2[UnityEngine.Random.Range(0, array2.length)];
+        return candidates.length <= 0 ? sameRoomCandidates.length <= 0 ? notFound : (Vector3) sameRoomCandidates[UnityEngine.Random.Range(0, sameRoomCandidates.length)] : (Vector3) candidates[UnityEngine.Random.Range(0, candidates.length)];
     }
 
     public virtual Array GetRoomPerimeterTiles(Floor floor, Room room)
     {
-        Array array = new Array();
+        Array perimeterTiles = new Array();
         for (int i = room.originX; i < (room.originX + room.sizeX); i += 2)
         {
             if (floor.grid[i, room.originY - 1] == 4)
             {
-                array.Push(new Vector4((float) i, (float) (room.originY - 1), 0f, 1f));
+                perimeterTiles.Push(new Vector4((float) i, (float) (room.originY - 1), 0f, 1f));
             }
             if (floor.grid[i, room.originY + room.sizeY] == 4)
             {
-                array.Push(new Vector4((float) i, (float) (room.originY + room.sizeY), 0f, -1f));
+                perimeterTiles.Push(new Vector4((float) i, (float) (room.originY + room.sizeY), 0f, -1f));
             }
         }
         for (int j = room.originY; j < (room.originY + room.sizeY); j += 2)
         {
             if (floor.grid[room.originX - 1, j] == 4)
             {
-                array.Push(new Vector4((float) (room.originX - 1), (float) j, 1f, 0f));
+                perimeterTiles.Push(new Vector4((float) (room.originX - 1), (float) j, 1f, 0f));
             }
             if (floor.grid[room.originX + room.sizeX, j] == 4)
             {
-                array.Push(new Vector4((float) (room.originX + room.sizeX), (float) j, -1f, 0f));
+                perimeterTiles.Push(new Vector4((float) (room.originX + room.sizeX), (float) j, -1f, 0f));
             }
         }
-        return array;
+        return perimeterTiles;
     }
 
     public virtual Vector4 TryUpperPassage(Floor floor, int startX, int startY, int level, bool eWT, bool tWT, bool eWTtWTIrrelevant)
     {
-        Vector4 vector = new Vector4(-1f, -1f, -1f, -1f);
+        Vector4 chosenPassage = new Vector4(-1f, -1f, -1f, -1f);
         int length = floor.grid.GetLength(0);
         if (this.ancGrid[startX, startY])
         {
-            return vector;
+            return chosenPassage;
         }
         if ((this.upperGrid[startX, startY] != 0))
         {
-            return vector;
+            return chosenPassage;
         }
-        Array array = new Array();
+        Array directions = new Array();
         if (this.TileWorksForUpperPassage(floor, startX - 1, startY, level))
         {
-            array.Push(new Vector2(-1f, 0f));
+            directions.Push(new Vector2(-1f, 0f));
         }
         if (this.TileWorksForUpperPassage(floor, startX, startY - 1, level))
         {
-            array.Push(new Vector2(0f, -1f));
+            directions.Push(new Vector2(0f, -1f));
         }
         if (this.TileWorksForUpperPassage(floor, startX + 1, startY, level))
         {
-            array.Push(new Vector2(1f, 0f));
+            directions.Push(new Vector2(1f, 0f));
         }
         if (this.TileWorksForUpperPassage(floor, startX, startY + 1, level))
         {
-            array.Push(new Vector2(0f, 1f));
+            directions.Push(new Vector2(0f, 1f));
         }
-        Vector2 vector2 = new Vector2();
-        bool flag = new bool();
-        Vector4 vector3 = new Vector4();
-        Array array2 = new Array();
+        Vector2 direction = new Vector2();
+        bool stopSearch = new bool();
+        Vector4 passage = new Vector4();
+        Array passages = new Array();
         int index = 0;
-        while (index < array.length)
+        while (index < directions.length)
         {
-            vector2 = (Vector2) array[index];
-            flag = false;
-            vector3 = new Vector4(-1f, -1f, -1f, -1f);
+            direction = (Vector2) directions[index];
+            stopSearch = false;
+            passage = new Vector4(-1f, -1f, -1f, -1f);
             int index2 = 0;
             while (index2 < length)
             {
-                if (flag)
+                if (stopSearch)
                 {
                     break;
                 }
-                if (!(this.TileWorksForUpperPassage(floor, (int) (startX + (vector2.x * index2)), (int) (startY + (vector2.y * index2)), level) ? true : false))
+                if (!(this.TileWorksForUpperPassage(floor, (int) (startX + (direction.x * index2)), (int) (startY + (direction.y * index2)), level) ? true : false))
                 {
-                    flag = true;
+                    stopSearch = true;
                     break;
                 }
-                if (!(((startX + (vector2.x * index2)) + vector2.y) >= length))
+                if (!(((startX + (direction.x * index2)) + direction.y) >= length))
                 {
-                    if (!(((startY + (vector2.y * index2)) + vector2.x) >= length))
+                    if (!(((startY + (direction.y * index2)) + direction.x) >= length))
                     {
-                        if (this.UpperPassageWorkingExit(floor, (int) ((startX + (vector2.x * index2)) + vector2.y), (int) ((startY + (vector2.y * index2)) + vector2.x), level, eWT, tWT, eWTtWTIrrelevant))
+                        if (this.UpperPassageWorkingExit(floor, (int) ((startX + (direction.x * index2)) + direction.y), (int) ((startY + (direction.y * index2)) + direction.x), level, eWT, tWT, eWTtWTIrrelevant))
                         {
-                            vector3 = new Vector4(startX + (vector2.x * index2), startY + (vector2.y * index2), this.IncsToOrientation((int) vector2.y, (int) vector2.x), index2 + 1);
-                            flag = true;
+                            passage = new Vector4(startX + (direction.x * index2), startY + (direction.y * index2), this.IncsToOrientation((int) direction.y, (int) direction.x), index2 + 1);
+                            stopSearch = true;
                             break;
                         }
                     }
                 }
-                if (!(((startX + (vector2.x * index2)) - vector2.y) <= 0))
+                if (!(((startX + (direction.x * index2)) - direction.y) <= 0))
                 {
-                    if (!(((startY + (vector2.y * index2)) - vector2.x) <= 0))
+                    if (!(((startY + (direction.y * index2)) - direction.x) <= 0))
                     {
-                        if (this.UpperPassageWorkingExit(floor, (int) ((startX + (vector2.x * index2)) - vector2.y), (int) ((startY + (vector2.y * index2)) - vector2.x), level, eWT, tWT, eWTtWTIrrelevant))
+                        if (this.UpperPassageWorkingExit(floor, (int) ((startX + (direction.x * index2)) - direction.y), (int) ((startY + (direction.y * index2)) - direction.x), level, eWT, tWT, eWTtWTIrrelevant))
                         {
-                            vector3 = new Vector4(startX + (vector2.x * index2), startY + (vector2.y * index2), this.IncsToOrientation((int) (-vector2.y), (int) (-vector2.x)), index2 + 1);
-                            flag = true;
+                            passage = new Vector4(startX + (direction.x * index2), startY + (direction.y * index2), this.IncsToOrientation((int) (-direction.y), (int) (-direction.x)), index2 + 1);
+                            stopSearch = true;
                             break;
                         }
                     }
                 }
-                if (!(((startX + (vector2.x * index2)) + vector2.x) <= 0))
+                if (!(((startX + (direction.x * index2)) + direction.x) <= 0))
                 {
-                    if (!(((startY + (vector2.y * index2)) + vector2.y) <= 0))
+                    if (!(((startY + (direction.y * index2)) + direction.y) <= 0))
                     {
-                        if (this.UpperPassageWorkingExit(floor, (int) (startX + (vector2.x * (index2 + 1))), (int) (startY + (vector2.y * (index2 + 1))), level, eWT, tWT, eWTtWTIrrelevant))
+                        if (this.UpperPassageWorkingExit(floor, (int) (startX + (direction.x * (index2 + 1))), (int) (startY + (direction.y * (index2 + 1))), level, eWT, tWT, eWTtWTIrrelevant))
                         {
-                            vector3 = new Vector4(startX + (vector2.x * index2), startY + (vector2.y * index2), this.IncsToOrientation((int) vector2.x, (int) vector2.y), index2 + 1);
+                            passage = new Vector4(startX + (direction.x * index2), startY + (direction.y * index2), this.IncsToOrientation((int) direction.x, (int) direction.y), index2 + 1);
                             break;
                         }
                     }
                 }
                 index2++;
             }
-            if (vector3.x >= 0)
+            if (passage.x >= 0)
             {
-                array2.Push(new Vector4(vector3.x, vector3.y, vector3.z, vector3.w));
+                passages.Push(new Vector4(passage.x, passage.y, passage.z, passage.w));
             }
             index++;
         }
-        if (array2.length > 0)
+        if (passages.length > 0)
         {
-            int index3 = UnityEngine.Random.Range(0, array2.length);
-            vector = new Vector4(RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(array2[index3], "x")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(array2[index3], "y")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(array2[index3], "z")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(array2[index3], "w")));
+            int index3 = UnityEngine.Random.Range(0, passages.length);
+            chosenPassage = new Vector4(RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(passages[index3], "x")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(passages[index3], "y")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(passages[index3], "z")), RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(passages[index3], "w")));
         }
-        return vector;
+        return chosenPassage;
     }
 
     public virtual bool UpperPassageWorkingExit(Floor floor, int x, int y, int level, bool eWT, bool tWT, bool eWTtWTIrrelevant)
@@ -437,85 +437,85 @@ public partial class WorldFunctions : MonoBehaviour
 
     public virtual Array GetSurroundingCorridorTiles(Floor floor, Room room, bool exitWalkerThrough, bool targetWalkerThrough, bool eWTtWTIrrelevant)
     {
-        Array array = new Array();
+        Array corridorTiles = new Array();
         Corridor corridor = null;
         for (int i = room.originX; i < (room.originX + room.sizeX); i += 2)
         {
-            int num2 = room.originY - 2;
-            if (((num2 > 0) && (floor.grid[i, num2] == 6)) && !this.ancGrid[i, num2 + 1])
+            int tileY = room.originY - 2;
+            if (((tileY > 0) && (floor.grid[i, tileY] == 6)) && !this.ancGrid[i, tileY + 1])
             {
-                corridor = floor.corridors[floor.indexGrid[i, num2]];
+                corridor = floor.corridors[floor.indexGrid[i, tileY]];
                 if (((corridor.targetWalkerThrough == targetWalkerThrough) && (corridor.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                 {
-                    array.Push(new Vector4((float) i, (float) num2, 0f, 1f));
+                    corridorTiles.Push(new Vector4((float) i, (float) tileY, 0f, 1f));
                 }
             }
-            num2 = (room.originY + room.sizeY) + 1;
-            if (((num2 < floor.grid.GetLength(1)) && (floor.grid[i, num2] == 6)) && !this.ancGrid[i, num2 - 1])
+            tileY = (room.originY + room.sizeY) + 1;
+            if (((tileY < floor.grid.GetLength(1)) && (floor.grid[i, tileY] == 6)) && !this.ancGrid[i, tileY - 1])
             {
-                corridor = floor.corridors[floor.indexGrid[i, num2]];
+                corridor = floor.corridors[floor.indexGrid[i, tileY]];
                 if (((corridor.targetWalkerThrough == targetWalkerThrough) && (corridor.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                 {
-                    array.Push(new Vector4((float) i, (float) num2, 0f, -1f));
+                    corridorTiles.Push(new Vector4((float) i, (float) tileY, 0f, -1f));
                 }
             }
         }
         for (int j = room.originY; j < (room.originY + room.sizeY); j += 2)
         {
-            int num5 = room.originX - 2;
-            if (((num5 > 0) && (floor.grid[num5, j] == 6)) && !this.ancGrid[num5 + 1, j])
+            int tileX = room.originX - 2;
+            if (((tileX > 0) && (floor.grid[tileX, j] == 6)) && !this.ancGrid[tileX + 1, j])
             {
-                corridor = floor.corridors[floor.indexGrid[num5, j]];
+                corridor = floor.corridors[floor.indexGrid[tileX, j]];
                 if (((corridor.targetWalkerThrough == targetWalkerThrough) && (corridor.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                 {
-                    array.Push(new Vector4((float) num5, (float) j, 1f, 0f));
+                    corridorTiles.Push(new Vector4((float) tileX, (float) j, 1f, 0f));
                 }
             }
-            num5 = (room.originX + room.sizeX) + 1;
-            if (((num5 < floor.grid.GetLength(0)) && (floor.grid[num5, j] == 6)) && !this.ancGrid[num5 - 1, j])
+            tileX = (room.originX + room.sizeX) + 1;
+            if (((tileX < floor.grid.GetLength(0)) && (floor.grid[tileX, j] == 6)) && !this.ancGrid[tileX - 1, j])
             {
-                corridor = floor.corridors[floor.indexGrid[num5, j]];
+                corridor = floor.corridors[floor.indexGrid[tileX, j]];
                 if (((corridor.targetWalkerThrough == targetWalkerThrough) && (corridor.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                 {
-                    array.Push(new Vector4((float) num5, (float) j, -1f, 0f));
+                    corridorTiles.Push(new Vector4((float) tileX, (float) j, -1f, 0f));
                 }
             }
         }
-        return array;
+        return corridorTiles;
     }
 
     public virtual Array GetSurroundingRoomTilesWithUpperAccess(Floor floor, Room room, bool exitWalkerThrough, bool targetWalkerThrough, bool eWTtWTIrrelevant)
     {
-        Array array = new Array();
-        Room room2 = null;
+        Array roomTiles = new Array();
+        Room adjacentRoom = null;
         for (int i = room.originX; i < (room.originX + room.sizeX); i += 2)
         {
-            int num2 = room.originY - 2;
-            if (((num2 > 0) && (floor.grid[i, num2] == 3)) && !this.ancGrid[i, num2 + 1])
+            int tileY = room.originY - 2;
+            if (((tileY > 0) && (floor.grid[i, tileY] == 3)) && !this.ancGrid[i, tileY + 1])
             {
-                room2 = floor.rooms[floor.indexGrid[i, num2]];
-                if (room2.detailType.architectureType == ArchitectureType.MasterRoom)
+                adjacentRoom = floor.rooms[floor.indexGrid[i, tileY]];
+                if (adjacentRoom.detailType.architectureType == ArchitectureType.MasterRoom)
                 {
-                    if ((room2.masterGrid != null) && this.MasterRoomHasAccess(room2, i, num2, 1))
+                    if ((adjacentRoom.masterGrid != null) && this.MasterRoomHasAccess(adjacentRoom, i, tileY, 1))
                     {
-                        if (((room2.targetWalkerThrough == targetWalkerThrough) && (room2.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
+                        if (((adjacentRoom.targetWalkerThrough == targetWalkerThrough) && (adjacentRoom.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                         {
-                            array.Push(new Vector4((float) i, (float) num2, 0f, 1f));
+                            roomTiles.Push(new Vector4((float) i, (float) tileY, 0f, 1f));
                         }
                     }
                 }
             }
-            num2 = (room.originY + room.sizeY) + 1;
-            if (((num2 < floor.grid.GetLength(1)) && (floor.grid[i, num2] == 3)) && !this.ancGrid[i, num2 - 1])
+            tileY = (room.originY + room.sizeY) + 1;
+            if (((tileY < floor.grid.GetLength(1)) && (floor.grid[i, tileY] == 3)) && !this.ancGrid[i, tileY - 1])
             {
-                room2 = floor.rooms[floor.indexGrid[i, num2]];
-                if (room2.detailType.architectureType == ArchitectureType.MasterRoom)
+                adjacentRoom = floor.rooms[floor.indexGrid[i, tileY]];
+                if (adjacentRoom.detailType.architectureType == ArchitectureType.MasterRoom)
                 {
-                    if ((room2.masterGrid != null) && this.MasterRoomHasAccess(room2, i, num2, 1))
+                    if ((adjacentRoom.masterGrid != null) && this.MasterRoomHasAccess(adjacentRoom, i, tileY, 1))
                     {
-                        if (((room2.targetWalkerThrough == targetWalkerThrough) && (room2.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
+                        if (((adjacentRoom.targetWalkerThrough == targetWalkerThrough) && (adjacentRoom.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                         {
-                            array.Push(new Vector4((float) i, (float) num2, 0f, -1f));
+                            roomTiles.Push(new Vector4((float) i, (float) tileY, 0f, -1f));
                         }
                     }
                 }
@@ -523,38 +523,38 @@ public partial class WorldFunctions : MonoBehaviour
         }
         for (int j = room.originY; j < (room.originY + room.sizeY); j += 2)
         {
-            int num5 = room.originX - 2;
-            if (((num5 > 0) && (floor.grid[num5, j] == 3)) && !this.ancGrid[num5 + 1, j])
+            int tileX = room.originX - 2;
+            if (((tileX > 0) && (floor.grid[tileX, j] == 3)) && !this.ancGrid[tileX + 1, j])
             {
-                room2 = floor.rooms[floor.indexGrid[num5, j]];
-                if (room2.detailType.architectureType == ArchitectureType.MasterRoom)
+                adjacentRoom = floor.rooms[floor.indexGrid[tileX, j]];
+                if (adjacentRoom.detailType.architectureType == ArchitectureType.MasterRoom)
                 {
-                    if ((room2.masterGrid != null) && this.MasterRoomHasAccess(room2, num5, j, 1))
+                    if ((adjacentRoom.masterGrid != null) && this.MasterRoomHasAccess(adjacentRoom, tileX, j, 1))
                     {
-                        if (((room2.targetWalkerThrough == targetWalkerThrough) && (room2.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
+                        if (((adjacentRoom.targetWalkerThrough == targetWalkerThrough) && (adjacentRoom.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                         {
-                            array.Push(new Vector4((float) num5, (float) j, 1f, 0f));
+                            roomTiles.Push(new Vector4((float) tileX, (float) j, 1f, 0f));
                         }
                     }
                 }
             }
-            num5 = (room.originX + room.sizeX) + 1;
-            if (((num5 < floor.grid.GetLength(0)) && (floor.grid[num5, j] == 3)) && !this.ancGrid[num5 - 1, j])
+            tileX = (room.originX + room.sizeX) + 1;
+            if (((tileX < floor.grid.GetLength(0)) && (floor.grid[tileX, j] == 3)) && !this.ancGrid[tileX - 1, j])
             {
-                room2 = floor.rooms[floor.indexGrid[num5, j]];
-                if (room2.detailType.architectureType == ArchitectureType.MasterRoom)
+                adjacentRoom = floor.rooms[floor.indexGrid[tileX, j]];
+                if (adjacentRoom.detailType.architectureType == ArchitectureType.MasterRoom)
                 {
-                    if ((room2.masterGrid != null) && this.MasterRoomHasAccess(room2, num5, j, 1))
+                    if ((adjacentRoom.masterGrid != null) && this.MasterRoomHasAccess(adjacentRoom, tileX, j, 1))
                     {
-                        if (((room2.targetWalkerThrough == targetWalkerThrough) && (room2.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
+                        if (((adjacentRoom.targetWalkerThrough == targetWalkerThrough) && (adjacentRoom.exitWalkerThrough == exitWalkerThrough)) || eWTtWTIrrelevant)
                         {
-                            array.Push(new Vector4((float) num5, (float) j, -1f, 0f));
+                            roomTiles.Push(new Vector4((float) tileX, (float) j, -1f, 0f));
                         }
                     }
                 }
             }
         }
-        return array;
+        return roomTiles;
     }
 
     public virtual bool MasterRoomHasAccess(Room room, int x, int y, int level)
@@ -580,11 +580,11 @@ public partial class WorldFunctions : MonoBehaviour
 
     public virtual Array GetBubbleRoomFuseboxPosition(Floor floor, Room room)
     {
-        Array array = new Array();
+        Array result = new Array();
         BubbleRoomData bubbleRoomData = room.bubbleRoomData;
-        Array array2 = new Array();
-        Vector2[] vectorArray = new Vector2[] { new Vector2((float) ((room.originX + room.sizeX) - 1), (float) ((room.originY + room.sizeY) - 1)), new Vector2((float) ((room.originX + room.sizeX) - 1), (float) room.originY), new Vector2((float) room.originX, (float) room.originY), new Vector2((float) room.originX, (float) ((room.originY + room.sizeY) - 1)) };
-        Vector2[] vectorArray2 = new Vector2[] { new Vector2(-1f, -1f), new Vector2(-1f, 1f), new Vector2(1f, 1f), new Vector2(1f, -1f) };
+        Array candidates = new Array();
+        Vector2[] corners = new Vector2[] { new Vector2((float) ((room.originX + room.sizeX) - 1), (float) ((room.originY + room.sizeY) - 1)), new Vector2((float) ((room.originX + room.sizeX) - 1), (float) room.originY), new Vector2((float) room.originX, (float) room.originY), new Vector2((float) room.originX, (float) ((room.originY + room.sizeY) - 1)) };
+        Vector2[] inwardDirections = new Vector2[] { new Vector2(-1f, -1f), new Vector2(-1f, 1f), new Vector2(1f, 1f), new Vector2(1f, -1f) };
         int x = 0;
         int y = 0;
         for (int i = 0; i < 4; i++)
@@ -595,90 +595,90 @@ public partial class WorldFunctions : MonoBehaviour
             }
             if ((bubbleRoomData.cornerHeight[i] == 1) && bubbleRoomData.cornerHasAccess[i])
             {
-                x = (int) (vectorArray[i].x - vectorArray2[i].x);
-                y = (int) vectorArray[i].y;
+                x = (int) (corners[i].x - inwardDirections[i].x);
+                y = (int) corners[i].y;
                 if ((floor.grid[x, y] == 4) && (this.noUpperWallGrid[x, y] == 0))
                 {
-                    array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y, 1f, (float) this.IncsToOrientation((int) (-vectorArray2[i].x), 0)));
+                    candidates.Push(new Vector4(corners[i].x, corners[i].y, 1f, (float) this.IncsToOrientation((int) (-inwardDirections[i].x), 0)));
                 }
-                x = (int) vectorArray[i].x;
-                y = (int) (vectorArray[i].y - vectorArray2[i].y);
+                x = (int) corners[i].x;
+                y = (int) (corners[i].y - inwardDirections[i].y);
                 if ((floor.grid[x, y] == 4) && (this.noUpperWallGrid[x, y] == 0))
                 {
-                    array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y, 1f, (float) this.IncsToOrientation(0, (int) (-vectorArray2[i].y))));
+                    candidates.Push(new Vector4(corners[i].x, corners[i].y, 1f, (float) this.IncsToOrientation(0, (int) (-inwardDirections[i].y))));
                 }
-                x = (int) (vectorArray[i].x + vectorArray2[i].x);
-                y = (int) (vectorArray[i].y - vectorArray2[i].y);
+                x = (int) (corners[i].x + inwardDirections[i].x);
+                y = (int) (corners[i].y - inwardDirections[i].y);
                 if ((floor.grid[x, y] == 4) && (this.noUpperWallGrid[x, y] == 0))
                 {
-                    array2.Push(new Vector4(vectorArray[i].x + vectorArray2[i].x, vectorArray[i].y, 1f, (float) this.IncsToOrientation(0, (int) (-vectorArray2[i].y))));
+                    candidates.Push(new Vector4(corners[i].x + inwardDirections[i].x, corners[i].y, 1f, (float) this.IncsToOrientation(0, (int) (-inwardDirections[i].y))));
                 }
-                x = (int) (vectorArray[i].x - vectorArray2[i].x);
-                y = (int) (vectorArray[i].y + vectorArray2[i].y);
+                x = (int) (corners[i].x - inwardDirections[i].x);
+                y = (int) (corners[i].y + inwardDirections[i].y);
                 if ((floor.grid[x, y] == 4) && (this.noUpperWallGrid[x, y] == 0))
                 {
-                    array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y + vectorArray2[i].y, 1f, (float) this.IncsToOrientation((int) (-vectorArray2[i].x), 0)));
+                    candidates.Push(new Vector4(corners[i].x, corners[i].y + inwardDirections[i].y, 1f, (float) this.IncsToOrientation((int) (-inwardDirections[i].x), 0)));
                 }
                 continue;
             }
-            x = (int) (vectorArray[i].x - vectorArray2[i].x);
-            y = (int) vectorArray[i].y;
+            x = (int) (corners[i].x - inwardDirections[i].x);
+            y = (int) corners[i].y;
             if ((floor.grid[x, y] == 4) && !this.EntOrSecEntHere(x, y, floor))
             {
-                array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y, 0f, (float) this.IncsToOrientation((int) (-vectorArray2[i].x), 0)));
+                candidates.Push(new Vector4(corners[i].x, corners[i].y, 0f, (float) this.IncsToOrientation((int) (-inwardDirections[i].x), 0)));
             }
-            x = (int) (vectorArray[i].x - vectorArray2[i].x);
-            y = (int) (vectorArray[i].y + vectorArray2[i].y);
+            x = (int) (corners[i].x - inwardDirections[i].x);
+            y = (int) (corners[i].y + inwardDirections[i].y);
             if ((floor.grid[x, y] == 4) && !this.EntOrSecEntHere(x, y, floor))
             {
-                array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y + vectorArray2[i].y, 0f, (float) this.IncsToOrientation((int) (-vectorArray2[i].x), 0)));
+                candidates.Push(new Vector4(corners[i].x, corners[i].y + inwardDirections[i].y, 0f, (float) this.IncsToOrientation((int) (-inwardDirections[i].x), 0)));
             }
-            x = (int) vectorArray[i].x;
-            y = (int) (vectorArray[i].y - vectorArray2[i].y);
+            x = (int) corners[i].x;
+            y = (int) (corners[i].y - inwardDirections[i].y);
             if ((floor.grid[x, y] == 4) && !this.EntOrSecEntHere(x, y, floor))
             {
-                array2.Push(new Vector4(vectorArray[i].x, vectorArray[i].y, 0f, (float) this.IncsToOrientation(0, (int) (-vectorArray2[i].y))));
+                candidates.Push(new Vector4(corners[i].x, corners[i].y, 0f, (float) this.IncsToOrientation(0, (int) (-inwardDirections[i].y))));
             }
-            x = (int) (vectorArray[i].x + vectorArray2[i].x);
-            y = (int) (vectorArray[i].y - vectorArray2[i].y);
+            x = (int) (corners[i].x + inwardDirections[i].x);
+            y = (int) (corners[i].y - inwardDirections[i].y);
             if ((floor.grid[x, y] == 4) && !this.EntOrSecEntHere(x, y, floor))
             {
-                array2.Push(new Vector4(vectorArray[i].x + vectorArray2[i].x, vectorArray[i].y, 0f, (float) this.IncsToOrientation(0, (int) (-vectorArray2[i].y))));
+                candidates.Push(new Vector4(corners[i].x + inwardDirections[i].x, corners[i].y, 0f, (float) this.IncsToOrientation(0, (int) (-inwardDirections[i].y))));
             }
         }
-        if (array2.length == 0)
+        if (candidates.length == 0)
         {
-            return array;
+            return result;
         }
-        Vector4 vector3 = (Vector4) array2[UnityEngine.Random.Range(0, array2.length)];
-        array.Push(this.P((int) vector3.x, (int) vector3.y, (int) vector3.z));
-        array.Push(new Vector3(vector3.x, vector3.y, vector3.w));
-        return array;
+        Vector4 chosen = (Vector4) candidates[UnityEngine.Random.Range(0, candidates.length)];
+        result.Push(this.P((int) chosen.x, (int) chosen.y, (int) chosen.z));
+        result.Push(new Vector3(chosen.x, chosen.y, chosen.w));
+        return result;
     }
 
     public virtual Array GetSpikesRoomFancyFuseboxPositions(Room room, int amount)
     {
-        Array array = new Array();
-        Vector3 vector = this.P(room.originX + Mathf.FloorToInt((float) (room.sizeX / 2)), room.originY, 1);
-        vector.x = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", vector.x, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
-        array.Push(new Vector4(vector.x, vector.y, vector.z, 180f));
-        vector = this.P(room.originX + Mathf.FloorToInt((float) (room.sizeX / 2)), (room.originY + room.sizeY) - 1, 1);
-        vector.x = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", vector.x, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
-        array.Push(new Vector4(vector.x, vector.y, vector.z, 0f));
-        vector = this.P(room.originX, room.originY + Mathf.FloorToInt((float) (room.sizeY / 2)), 1);
-        vector.z = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", vector.z, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
-        array.Push(new Vector4(vector.x, vector.y, vector.z, 270f));
-        vector = this.P((room.originX + room.sizeX) - 1, room.originY + Mathf.FloorToInt((float) (room.sizeY / 2)), 1);
-        vector.z = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", vector.z, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
-        array.Push(new Vector4(vector.x, vector.y, vector.z, 90f));
+        Array positions = new Array();
+        Vector3 position = this.P(room.originX + Mathf.FloorToInt((float) (room.sizeX / 2)), room.originY, 1);
+        position.x = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", position.x, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
+        positions.Push(new Vector4(position.x, position.y, position.z, 180f));
+        position = this.P(room.originX + Mathf.FloorToInt((float) (room.sizeX / 2)), (room.originY + room.sizeY) - 1, 1);
+        position.x = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", position.x, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
+        positions.Push(new Vector4(position.x, position.y, position.z, 0f));
+        position = this.P(room.originX, room.originY + Mathf.FloorToInt((float) (room.sizeY / 2)), 1);
+        position.z = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Subtraction", position.z, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
+        positions.Push(new Vector4(position.x, position.y, position.z, 270f));
+        position = this.P((room.originX + room.sizeX) - 1, room.originY + Mathf.FloorToInt((float) (room.sizeY / 2)), 1);
+        position.z = RuntimeServices.UnboxSingle(RuntimeServices.InvokeBinaryOperator("op_Addition", position.z, RuntimeServices.InvokeBinaryOperator("op_Multiply", UnityRuntimeServices.GetProperty(this.globalGameControls, "boxSize"), 0.5f)));
+        positions.Push(new Vector4(position.x, position.y, position.z, 90f));
         int i = 0;
-        int removeCount = array.length - amount;
-        while ((i < removeCount) && (array.length > 0))
+        int removeCount = positions.length - amount;
+        while ((i < removeCount) && (positions.length > 0))
         {
-            int index = UnityEngine.Random.Range(0, array.length);
-            array.RemoveAt(index);
+            int index = UnityEngine.Random.Range(0, positions.length);
+            positions.RemoveAt(index);
             i++;
         }
-        return array;
+        return positions;
     }
 }

@@ -222,7 +222,7 @@ public partial class WorldFunctions : MonoBehaviour
 		{
 			Vector3 selectedPoint = Vector3.zero;
 			Vector2[] setUpCorners = new Vector2[]{new Vector2( room.originX , room.originY ),new Vector2( room.originX , room.originY + room.sizeY - 1 ),new Vector2( room.originX + room.sizeX - 1 , room.originY + room.sizeY - 1 ),new Vector2( room.originX + room.sizeX - 1 , room.originY ),new Vector2( room.originX + Mathf.FloorToInt( room.sizeX / 2 ) , room.originY + Mathf.FloorToInt( room.sizeY / 2 ) )};
-			bool flag = true;
+			bool noRoofEntry = true;
 			Vector4 roofSetUp = new Vector4( -1 , -1 , -1 , -1 );
 			UnityScript.Lang.Array pointsList = (UnityScript.Lang.Array) null;
 			bool noSolution;
@@ -230,7 +230,7 @@ public partial class WorldFunctions : MonoBehaviour
 			int roofIndex;
 			if ( ( UnityEngine.Random.value < Convert.ToSingle( UnityRuntimeServices.GetProperty( this.globalGameControls , "studyRoofEntryRate" ) ) ) ) 
 			{
-				flag = false;
+				noRoofEntry = false;
 				possibleRoofSides = this.PossibleRoofs( floor , room , room.exitWalkerThrough , room.targetWalkerThrough );
 				pointsList = new UnityScript.Lang.Array();
 				i = 0;
@@ -264,7 +264,7 @@ public partial class WorldFunctions : MonoBehaviour
 				}
 				if ( ( pointsList.length == 0 ) ) 
 				{
-					flag = true;
+					noRoofEntry = true;
 				}
 				else
 				{
@@ -311,7 +311,7 @@ public partial class WorldFunctions : MonoBehaviour
 			Vector2[] vectorsY = new Vector2[]{new Vector2( 1 , 1 ),new Vector2( -1 , 1 ),new Vector2( -1 , -1 ),new Vector2( 1 , -1 ),new Vector2( 1 , 1 )};
 			bool forceSpecialStep = false;
 			UnityScript.Lang.Array possibleSpecialPosition = new UnityScript.Lang.Array();
-			if ( flag ) 
+			if ( noRoofEntry ) 
 			{
 				selectedPoint = (Vector3)( points[UnityEngine.Random.Range( 0 , points.length )] );
 				selectedPoint.y = UnityEngine.Random.Range( 2 , UnityScript.Lang.UnityBuiltins.parseInt( selectedPoint.y + 1 ) );
@@ -367,9 +367,9 @@ public partial class WorldFunctions : MonoBehaviour
 			}
 			UnityEngine.MonoBehaviour.print( ( "ROOMSIZE = [" + room.sizeX + "," + room.sizeY + "]" ) );
 			UnityEngine.MonoBehaviour.print( ( "INNERROOM = " + selectedPoint ) );
-			float objX;
-			float objY;
-			if ( flag ) 
+			float stairDirX;
+			float stairDirY;
+			if ( noRoofEntry ) 
 			{
 				if ( ( selectedPoint.x != 4 ) ) 
 				{
@@ -464,21 +464,21 @@ public partial class WorldFunctions : MonoBehaviour
 							}
 							i = i + 1;
 						}
-						objX = stairSButch.x;
-						if ( objX == 1 ) 
+						stairDirX = stairSButch.x;
+						if ( stairDirX == 1 ) 
 						{
 							stairsAngle = 90;
 						}
-						else if ( objX == -1 ) 
+						else if ( stairDirX == -1 ) 
 						{
 							stairsAngle = 270;
 						}
-						objY = stairSButch.y;
-						if ( objY == 1 ) 
+						stairDirY = stairSButch.y;
+						if ( stairDirY == 1 ) 
 						{
 							stairsAngle = 0;
 						}
-						else if ( objY == -1 ) 
+						else if ( stairDirY == -1 ) 
 						{
 							stairsAngle = 180;
 						}

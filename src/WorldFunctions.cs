@@ -289,8 +289,8 @@ public partial class WorldFunctions : MonoBehaviour
         for (i = 0; i < activeChallengeRoom.connectedScripts.Length; i++)
             UnityScript.Lang.UnityRuntimeServices.Invoke(activeChallengeRoom.connectedScripts[i], "Close", new object[] { }, typeof(MonoBehaviour));
         StartCoroutine(ChallengeRoomFailsafeTimer());
-        int num = 0;
-        Vector3 vector = default(Vector3);
+        int challengeEnemyCount = 0;
+        Vector3 enemyGridPos = default(Vector3);
         for (int j = 0; j < activeChallengeRoom.worldNMEMarkers.length; j++)
         {
             if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance")))
@@ -305,20 +305,20 @@ public partial class WorldFunctions : MonoBehaviour
             {
                 continue;
             }
-            vector = WorldToGrid((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"));
+            enemyGridPos = WorldToGrid((Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"));
             if (!(RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThan", UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "transform"), "position"), "y"), dungeonOrigin.transform.position.y + UnityScript.Lang.UnityBuiltins.parseFloat(50))) || activeChallengeRoom.detailType.canHaveCasualUpperAccess || (RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_GreaterThanOrEqual", UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "typeIndex"), 9)) && RuntimeServices.ToBool(RuntimeServices.InvokeBinaryOperator("op_LessThanOrEqual", UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "typeIndex"), 12)))))
             {
                 continue;
             }
-            if (vector.x < (float)activeChallengeRoom.originX || vector.x >= (float)(activeChallengeRoom.originX + activeChallengeRoom.sizeX) || vector.y < (float)activeChallengeRoom.originY || vector.y >= (float)(activeChallengeRoom.originY + activeChallengeRoom.sizeY))
+            if (enemyGridPos.x < (float)activeChallengeRoom.originX || enemyGridPos.x >= (float)(activeChallengeRoom.originX + activeChallengeRoom.sizeX) || enemyGridPos.y < (float)activeChallengeRoom.originY || enemyGridPos.y >= (float)(activeChallengeRoom.originY + activeChallengeRoom.sizeY))
             {
                 continue;
             }
             RuntimeServices.SetProperty(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), "isChallengeRoomNME", true);
             RuntimeServices.SetProperty(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(activeChallengeRoom.worldNMEMarkers[j], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), "challengeRoomIndex", activeChallengeRoomIndex);
-            num++;
+            challengeEnemyCount++;
         }
-        currentChallengeRoomNMEsAlive = num;
+        currentChallengeRoomNMEsAlive = challengeEnemyCount;
         if (currentChallengeRoomNMEsAlive == 0)
             OpenChallengeRoom();
     }
@@ -332,11 +332,11 @@ public partial class WorldFunctions : MonoBehaviour
     }
     public virtual Array GetEGBsInSameRoom(Vector3 worldPos, EnemyGeneralBehaviour notThis)
     {
-        Array array = new Array();
-        Vector3 vector = WorldToGrid(worldPos);
-        if (activeFloor.grid[(int)vector.x, (int)vector.y] != 3) return array;
-        int num = activeFloor.indexGrid[(int)vector.x, (int)vector.y];
-        Room room = activeFloor.rooms[num];
+        Array sameRoomEnemies = new Array();
+        Vector3 gridPos = WorldToGrid(worldPos);
+        if (activeFloor.grid[(int)gridPos.x, (int)gridPos.y] != 3) return sameRoomEnemies;
+        int roomIndex = activeFloor.indexGrid[(int)gridPos.x, (int)gridPos.y];
+        Room room = activeFloor.rooms[roomIndex];
         for (int i = 0; i < room.worldNMEMarkers.length; i++)
         {
             if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "dead")))
@@ -356,45 +356,45 @@ public partial class WorldFunctions : MonoBehaviour
             else if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), notThis))
                 MonoBehaviour.print("HOW");
             else
-                array.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
+                sameRoomEnemies.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
         }
-        if (room.comboPartners.length <= 0) return array;
-        Room room2 = null;
+        if (room.comboPartners.length <= 0) return sameRoomEnemies;
+        Room partnerRoom = null;
         for (int j = 0; j < room.comboPartners.length; j++)
         {
-            room2 = activeFloor.rooms[RuntimeServices.UnboxInt32(room.comboPartners[j])];
-            for (int i = 0; i < room2.worldNMEMarkers.length; i++)
+            partnerRoom = activeFloor.rooms[RuntimeServices.UnboxInt32(room.comboPartners[j])];
+            for (int i = 0; i < partnerRoom.worldNMEMarkers.length; i++)
             {
-                if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "dead")))
+                if (RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "dead")))
                 {
                     continue;
                 }
-                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "born")))
+                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "born")))
                 {
                     continue;
                 }
-                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject")))
+                if (!RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "nMEInstance"), "gameObject")))
                 {
                     continue;
                 }
-                if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), ((Component)notThis).gameObject))
+                if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "nMEInstance"), "gameObject"), ((Component)notThis).gameObject))
                     MonoBehaviour.print("WHY2");
-                else if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), notThis))
+                else if (RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)), notThis))
                     MonoBehaviour.print("HOW2");
                 else
-                    array.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(room2.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
+                    sameRoomEnemies.Push(UnityScript.Lang.UnityRuntimeServices.Invoke(UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(partnerRoom.worldNMEMarkers[i], "nMEInstance"), "gameObject"), "GetComponent", new object[] { typeof(EnemyGeneralBehaviour) }, typeof(MonoBehaviour)));
             }
         }
-        return array;
+        return sameRoomEnemies;
     }
     public virtual bool IsInSameRoom(Vector3 targetPos, Vector3 thisPos)
     {
-        Vector3 vector = WorldToGrid(targetPos);
-        Vector3 vector2 = WorldToGrid(thisPos);
-        if (activeFloor.grid[(int)vector.x, (int)vector.y] != 3) return activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y];
-        Room room = activeFloor.rooms[activeFloor.indexGrid[(int)vector.x, (int)vector.y]];
-        if (room.comboPartners.length <= 0) return activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y];
-        return (activeFloor.indexGrid[(int)vector.x, (int)vector.y] == activeFloor.indexGrid[(int)vector2.x, (int)vector2.y] || RuntimeServices.EqualityOperator(activeFloor.indexGrid[(int)vector2.x, (int)vector2.y], room.comboPartners[0]));
+        Vector3 targetGridPos = WorldToGrid(targetPos);
+        Vector3 thisGridPos = WorldToGrid(thisPos);
+        if (activeFloor.grid[(int)targetGridPos.x, (int)targetGridPos.y] != 3) return activeFloor.indexGrid[(int)targetGridPos.x, (int)targetGridPos.y] == activeFloor.indexGrid[(int)thisGridPos.x, (int)thisGridPos.y];
+        Room room = activeFloor.rooms[activeFloor.indexGrid[(int)targetGridPos.x, (int)targetGridPos.y]];
+        if (room.comboPartners.length <= 0) return activeFloor.indexGrid[(int)targetGridPos.x, (int)targetGridPos.y] == activeFloor.indexGrid[(int)thisGridPos.x, (int)thisGridPos.y];
+        return (activeFloor.indexGrid[(int)targetGridPos.x, (int)targetGridPos.y] == activeFloor.indexGrid[(int)thisGridPos.x, (int)thisGridPos.y] || RuntimeServices.EqualityOperator(activeFloor.indexGrid[(int)thisGridPos.x, (int)thisGridPos.y], room.comboPartners[0]));
     }
     public virtual void Update()
     {
