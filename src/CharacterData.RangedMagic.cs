@@ -24,51 +24,51 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetMagicDmgMulti(int type)
 	{
-		float num = 1f;
+		float magicDmgMulti = 1f;
 		switch (type)
 		{
 		case 0:
 			if (this.SkillStageReached(1, 1, 1, this.activeCharacter.skills[1].y[1]))
 			{
-				num *= 1f + this.SkillStageValue(1, 1, 1, this.activeCharacter.skills[1].y[1], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 1, 1, this.activeCharacter.skills[1].y[1], 0);
 			}
 			break;
 		case 1:
 			if (this.SkillStageReached(1, 3, 1, this.activeCharacter.skills[1].y[3]))
 			{
-				num *= 1f + this.SkillStageValue(1, 3, 1, this.activeCharacter.skills[1].y[3], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 3, 1, this.activeCharacter.skills[1].y[3], 0);
 			}
 			break;
 		case 2:
 			if (this.SkillStageReached(1, 2, 1, this.activeCharacter.skills[1].y[2]))
 			{
-				num *= 1f + this.SkillStageValue(1, 2, 1, this.activeCharacter.skills[1].y[2], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 2, 1, this.activeCharacter.skills[1].y[2], 0);
 			}
 			break;
 		case 3:
 			if (this.SkillStageReached(1, 6, 2, this.activeCharacter.skills[1].y[6]))
 			{
-				num *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 0);
 			}
 			break;
 		case 4:
 			if (this.SkillStageReached(1, 4, 2, this.activeCharacter.skills[1].y[4]))
 			{
-				num *= 1f + this.SkillStageValue(1, 4, 2, this.activeCharacter.skills[1].y[4], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 4, 2, this.activeCharacter.skills[1].y[4], 0);
 			}
 			break;
 		case 5:
 			if (this.SkillStageReached(1, 5, 1, this.activeCharacter.skills[1].y[5]))
 			{
-				num *= 1f + this.SkillStageValue(1, 5, 1, this.activeCharacter.skills[1].y[5], 0);
+				magicDmgMulti *= 1f + this.SkillStageValue(1, 5, 1, this.activeCharacter.skills[1].y[5], 0);
 			}
 			break;
 		}
 		if (this.activeCharacter.skills[0].y[0] > 0)
 		{
-			num *= this.GetComboMultiDMG();
+			magicDmgMulti *= this.GetComboMultiDMG();
 		}
-		return num;
+		return magicDmgMulti;
 	}
 
 	public virtual bool GetShotIsChargable()
@@ -98,16 +98,16 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetAccuracy()
 	{
-		float num = this.activeCharacter.rangedAcc;
+		float accuracy = this.activeCharacter.rangedAcc;
 		if (this.activeCharacter.skills[1].y[0] > 0)
 		{
-			num *= 1f + this.SkillStageValue(1, 0, 0, this.activeCharacter.skills[1].y[0], 0);
+			accuracy *= 1f + this.SkillStageValue(1, 0, 0, this.activeCharacter.skills[1].y[0], 0);
 		}
 		if (this.activeCharacter.skills[1].y[1] > 0)
 		{
-			num *= 1f + this.SkillStageValue(1, 1, 0, this.activeCharacter.skills[1].y[1], 0);
+			accuracy *= 1f + this.SkillStageValue(1, 1, 0, this.activeCharacter.skills[1].y[1], 0);
 		}
-		return num;
+		return accuracy;
 	}
 
 	public virtual float GetRangedSpeed()
@@ -176,12 +176,12 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetFreezeChance()
 	{
-		float num = 0f;
+		float freezeChance = 0f;
 		if (this.activeCharacter.skills[1].y[5] > 0)
 		{
-			num = this.SkillStageValue(1, 5, 0, this.activeCharacter.skills[1].y[5], 0);
+			freezeChance = this.SkillStageValue(1, 5, 0, this.activeCharacter.skills[1].y[5], 0);
 		}
-		return num;
+		return freezeChance;
 	}
 
 	public virtual float GetFreezeAmount()
@@ -211,12 +211,12 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetFireballSplash()
 	{
-		float num = this.globalGameControls.fireballBaseSplash;
+		float fireballSplash = this.globalGameControls.fireballBaseSplash;
 		if (this.SkillStageReached(1, 6, 2, this.activeCharacter.skills[1].y[6]))
 		{
-			num *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 1);
+			fireballSplash *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 1);
 		}
-		return num;
+		return fireballSplash;
 	}
 
 	public virtual bool CanAltFireball()
@@ -226,44 +226,44 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetBurnChance()
 	{
-		float num = 0f;
+		float burnChance = 0f;
 		if (this.activeCharacter.skills[1].y[6] > 0)
 		{
-			num = this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 0);
+			burnChance = this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 0);
 		}
-		return num;
+		return burnChance;
 	}
 
 	public virtual float GetBurnDmg()
 	{
-		float num = this.GetRangedDmg().dmg[0];
-		num *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
-		return num;
+		float burnDmg = this.GetRangedDmg().dmg[0];
+		burnDmg *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
+		return burnDmg;
 	}
 
 	public virtual float GetBurnDmgMelee()
 	{
-		float num = 0f + UnityEngine.Random.Range(UnityBuiltins.parseFloat(this.activeCharacter.meleeDmgFireMin), UnityBuiltins.parseFloat(this.activeCharacter.meleeDmgFireMax));
+		float burnDmgMelee = 0f + UnityEngine.Random.Range(UnityBuiltins.parseFloat(this.activeCharacter.meleeDmgFireMin), UnityBuiltins.parseFloat(this.activeCharacter.meleeDmgFireMax));
 		if (this.SkillStageReached(1, 6, 2, this.activeCharacter.skills[1].y[6]))
 		{
-			num *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 0);
+			burnDmgMelee *= 1f + this.SkillStageValue(1, 6, 2, this.activeCharacter.skills[1].y[6], 0);
 		}
-		num *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
-		return num;
+		burnDmgMelee *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
+		return burnDmgMelee;
 	}
 
 	public virtual float GetBurnDmgFirewalk()
 	{
-		float num = this.globalGameControls.GetCurveForPlayerLevel(this.globalGameControls.baseFirewalkDmg * 2);
-		num *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
-		return num;
+		float burnDmgFirewalk = this.globalGameControls.GetCurveForPlayerLevel(this.globalGameControls.baseFirewalkDmg * 2);
+		burnDmgFirewalk *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
+		return burnDmgFirewalk;
 	}
 
 	public virtual float GetBurnDmgLava()
 	{
-		float num = this.globalGameControls.GetCurveForPlayerLevel(this.globalGameControls.baseNMELavaDmg * 2);
-		num *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
-		return num;
+		float burnDmgLava = this.globalGameControls.GetCurveForPlayerLevel(this.globalGameControls.baseNMELavaDmg * 2);
+		burnDmgLava *= 1f + this.SkillStageValue(1, 6, 1, this.activeCharacter.skills[1].y[6], 1);
+		return burnDmgLava;
 	}
 
 	public virtual float GetBurnDuration()
@@ -273,32 +273,32 @@ public partial class CharacterData : MonoBehaviour
 
 	public virtual float GetBombSplashMulti()
 	{
-		float num = 1f;
+		float bombSplashMulti = 1f;
 		if (this.SkillStageReached(5, 8, 0, this.activeCharacter.skills[5].y[8]))
 		{
-			num *= 1f + this.SkillStageValue(5, 8, 0, this.activeCharacter.skills[5].y[8], 0);
+			bombSplashMulti *= 1f + this.SkillStageValue(5, 8, 0, this.activeCharacter.skills[5].y[8], 0);
 		}
-		return num;
+		return bombSplashMulti;
 	}
 
 	public virtual float GetBombDmgMulti()
 	{
-		float num = 1f;
+		float bombDmgMulti = 1f;
 		if (this.SkillStageReached(5, 8, 1, this.activeCharacter.skills[5].y[8]))
 		{
-			num *= 1f + this.SkillStageValue(5, 8, 1, this.activeCharacter.skills[5].y[8], 0);
+			bombDmgMulti *= 1f + this.SkillStageValue(5, 8, 1, this.activeCharacter.skills[5].y[8], 0);
 		}
-		return num;
+		return bombDmgMulti;
 	}
 
 	public virtual float GetKineticBlastForce()
 	{
-		float num = this.globalGameControls.kineticBlastBaseForce;
+		float kineticBlastForce = this.globalGameControls.kineticBlastBaseForce;
 		if (this.activeCharacter.skills[1].y[3] > 0)
 		{
-			num *= 1f + this.SkillStageValue(1, 3, 0, this.activeCharacter.skills[1].y[3], 1);
+			kineticBlastForce *= 1f + this.SkillStageValue(1, 3, 0, this.activeCharacter.skills[1].y[3], 1);
 		}
-		return num;
+		return kineticBlastForce;
 	}
 
 	public virtual float GetKineticBlastRange()

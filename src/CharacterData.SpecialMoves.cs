@@ -4,55 +4,55 @@ public partial class CharacterData : MonoBehaviour
 {
     public virtual float GetMaxGrabWeight()
     {
-        float num4;
+        float maxGrabWeight;
         if (activeCharacter.rangedDmgTyp == 1)
         {
-            num4 = (float)globalGameControls.kineticGrabBaseMaxWeight;
+            maxGrabWeight = (float)globalGameControls.kineticGrabBaseMaxWeight;
             if (activeCharacter.skills[1].y[3] > 0)
-                num4 = (float)(num4 * (1 + ((dynamic)skillArrays).trees[1].skills[3].stages[0].GetValue(activeCharacter.skills[1].y[3], 0)));
+                maxGrabWeight = (float)(maxGrabWeight * (1 + ((dynamic)skillArrays).trees[1].skills[3].stages[0].GetValue(activeCharacter.skills[1].y[3], 0)));
         }
         else
         {
-            num4 = -1;
+            maxGrabWeight = -1;
         }
-        return num4;
+        return maxGrabWeight;
     }
 
     public virtual int GetChainLightningJumps(bool isFromChargedWeapon)
     {
-        int num2 = 1;
-        int num3;
+        int jumpCount = 1;
+        int chainLightningJumps;
         if (isFromChargedWeapon)
         {
-            num2 = (int) ((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 1);
+            jumpCount = (int) ((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 1);
             if (activeCharacter.skills[1].y[4] >= ((dynamic)skillArrays).trees[1].skills[4].stages[1].minSkillLevel &&
                 Random.value < GetChainLightningChance())
             {
-                num2 += Mathf.RoundToInt((float)((dynamic)skillArrays).trees[1].skills[4].stages[1].GetValue(
+                jumpCount += Mathf.RoundToInt((float)((dynamic)skillArrays).trees[1].skills[4].stages[1].GetValue(
                     activeCharacter.skills[1].y[4], 0));
             }
-            num3 = num2;
+            chainLightningJumps = jumpCount;
         }
         else
         {
             if (activeCharacter.skills[1].y[4] >= ((dynamic)skillArrays).trees[1].skills[4].stages[1].minSkillLevel)
             {
-                num2 += Mathf.RoundToInt((float)((dynamic)skillArrays).trees[1].skills[4].stages[1].GetValue(
+                jumpCount += Mathf.RoundToInt((float)((dynamic)skillArrays).trees[1].skills[4].stages[1].GetValue(
                     activeCharacter.skills[1].y[4], 0));
             }
-            num3 = num2;
+            chainLightningJumps = jumpCount;
         }
-        return num3;
+        return chainLightningJumps;
     }
 
     public virtual float GetChainLightningChance()
     {
-        float num = 0f;
+        float chainLightningChance = 0f;
         if (activeCharacter.skills[1].y[4] > 0)
         {
-            num = (float)((dynamic)skillArrays).trees[1].skills[4].stages[0].GetValue(activeCharacter.skills[1].y[4], 0);
+            chainLightningChance = (float)((dynamic)skillArrays).trees[1].skills[4].stages[0].GetValue(activeCharacter.skills[1].y[4], 0);
         }
-        return num;
+        return chainLightningChance;
     }
 
     public virtual float GetChainLightningRange()
@@ -62,37 +62,37 @@ public partial class CharacterData : MonoBehaviour
 
     public virtual float GetChainLightningDmgAmount(bool isFromChargedWeapon)
     {
-        float num3;
+        float dmgAmount;
         if (!isFromChargedWeapon)
         {
-            num3 =
+            dmgAmount =
                 (float)((dynamic)skillArrays).trees[1].skills[4].stages[0].GetValue(activeCharacter.skills[1].y[4], 1);
         }
         else if (Random.value < GetChainLightningChance())
         {
-            float num = (float)(1 + ((dynamic)skillArrays).trees[1].skills[4].stages[0].GetValue(
+            float skillDmgMulti = (float)(1 + ((dynamic)skillArrays).trees[1].skills[4].stages[0].GetValue(
                 activeCharacter.skills[1].y[4], 1));
-            num3 = (float)(((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 0)*num);
+            dmgAmount = (float)(((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 0)*skillDmgMulti);
         }
         else
         {
-            num3 = (float)((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 0);
+            dmgAmount = (float)((dynamic)skillArrays).trees[5].skills[9].stages[0].GetValue(1, 0);
         }
-        return num3;
+        return dmgAmount;
     }
 
     public virtual float GetLuck()
     {
-        float num;
-        num = 1f;
-        return num;
+        float luck;
+        luck = 1f;
+        return luck;
     }
 
     public virtual float GetPushForce()
     {
-        float num;
-        num = (float)globalGameControls.playerPhysicsForce;
-        return num;
+        float pushForce;
+        pushForce = (float)globalGameControls.playerPhysicsForce;
+        return pushForce;
     }
 
     public virtual float GetSheatheSpeed()
@@ -124,8 +124,8 @@ public partial class CharacterData : MonoBehaviour
 
     public virtual void UpdateCooldownDisplaySM()
     {
-        float num = 1f - sackSmackCooldown / (float)((dynamic)skillArrays).trees[0].skills[7].cooldown;
-        ((dynamic)cooldownGraphics).SetBar(0, num);
+        float cooldownProgress = 1f - sackSmackCooldown / (float)((dynamic)skillArrays).trees[0].skills[7].cooldown;
+        ((dynamic)cooldownGraphics).SetBar(0, cooldownProgress);
     }
 
     public virtual void SetInventoryEncumbrance()
@@ -210,8 +210,8 @@ public partial class CharacterData : MonoBehaviour
 
     public virtual void UpdateCooldownDisplayL()
     {
-        float num = 1f - lungeCooldown / (float)((dynamic)skillArrays).trees[0].skills[9].cooldown;
-        ((dynamic)cooldownGraphics).SetBar(1, num);
+        float cooldownProgress = 1f - lungeCooldown / (float)((dynamic)skillArrays).trees[0].skills[9].cooldown;
+        ((dynamic)cooldownGraphics).SetBar(1, cooldownProgress);
     }
 
     public virtual void UpdateAllCooldownDisplays()
@@ -258,8 +258,8 @@ public partial class CharacterData : MonoBehaviour
 
     public virtual void UpdateCooldownDisplayWW()
     {
-        float num = 1f - whirlwindCooldown / (float)((dynamic)skillArrays).trees[0].skills[8].cooldown;
-        ((dynamic)cooldownGraphics).SetBar(2, num);
+        float cooldownProgress = 1f - whirlwindCooldown / (float)((dynamic)skillArrays).trees[0].skills[8].cooldown;
+        ((dynamic)cooldownGraphics).SetBar(2, cooldownProgress);
     }
 
     public virtual DmgData GetWhirlwindDmg()
@@ -394,8 +394,8 @@ public partial class CharacterData : MonoBehaviour
 
     public virtual float GetSwingChargeTime()
     {
-        float num;
-        num = (float)globalGameControls.baseSwingChargeTime;
-        return num;
+        float swingChargeTime;
+        swingChargeTime = (float)globalGameControls.baseSwingChargeTime;
+        return swingChargeTime;
     }
 }

@@ -582,92 +582,92 @@ public partial class Inventory : MonoBehaviour
     public virtual int FittingSlot(int type)
     {
         int slot = 100;
-        int num = type;
-        if (num == 0)
+        int itemType = type;
+        if (itemType == 0)
         {
             slot = -1;
         }
         else
         {
-            if ((num == 1) || (num == 2))
+            if ((itemType == 1) || (itemType == 2))
             {
                 slot = 3;
             }
             else
             {
-                if (num == 3)
+                if (itemType == 3)
                 {
                     slot = 3;
                 }
                 else
                 {
-                    if (num == 4)
+                    if (itemType == 4)
                     {
                         slot = 6;
                     }
                     else
                     {
-                        if (num == 5)
+                        if (itemType == 5)
                         {
                             slot = 8;
                         }
                         else
                         {
-                            if (num == 6)
+                            if (itemType == 6)
                             {
                                 slot = 5;
                             }
                             else
                             {
-                                if (num == 7)
+                                if (itemType == 7)
                                 {
                                     slot = 0;
                                 }
                                 else
                                 {
-                                    if (num == 8)
+                                    if (itemType == 8)
                                     {
                                         slot = 1;
                                     }
                                     else
                                     {
-                                        if (num == 9)
+                                        if (itemType == 9)
                                         {
                                             slot = 4;
                                         }
                                         else
                                         {
-                                            if (num == 10)
+                                            if (itemType == 10)
                                             {
                                                 slot = 10;
                                             }
                                             else
                                             {
-                                                if ((((((((((((num == 11) || (num == 12)) || (num == 13)) || (num == 14)) || (num == 15)) || (num == 20)) || (num == 21)) || (num == 22)) || (num == 23)) || (num == 24)) || (num == 25)))
+                                                if ((((((((((((itemType == 11) || (itemType == 12)) || (itemType == 13)) || (itemType == 14)) || (itemType == 15)) || (itemType == 20)) || (itemType == 21)) || (itemType == 22)) || (itemType == 23)) || (itemType == 24)) || (itemType == 25)))
                                                 {
                                                     slot = -1;
                                                 }
                                                 else
                                                 {
-                                                    if (num == 16)
+                                                    if (itemType == 16)
                                                     {
                                                         slot = 3;
                                                     }
                                                     else
                                                     {
-                                                        if (num == 17)
+                                                        if (itemType == 17)
                                                         {
                                                             slot = 2;
                                                         }
                                                         else
                                                         {
-                                                            if (num == 18)
+                                                            if (itemType == 18)
                                                             {
                                                                 slot = 7;
                                                             }
                                                             else
                                                             {
-                                                                if (num == 19)
+                                                                if (itemType == 19)
                                                                 {
                                                                     slot = -1;
                                                                 }

@@ -274,7 +274,7 @@ public partial class Inventory : MonoBehaviour
             Modifier newMod = this.itemFunctions.GetBasicAttributeModifierScaled(basicModConvert);
             newMod.change = this.currentEnchantmentItem.modifiers[0].change;
             UnityRuntimeServices.Invoke((object)this.popUpScroll, "SetUpEnchFXForMo", new object[] { (object)newMod.attEnum }, typeof(MonoBehaviour));
-            UnityScript.Lang.Array array = new UnityScript.Lang.Array();
+            UnityScript.Lang.Array newModifiers = new UnityScript.Lang.Array();
             bool chosenToBeAdded = false;
             for (i = 0; i < temp.item.modifiers.Length; i++)
             {
@@ -285,17 +285,17 @@ public partial class Inventory : MonoBehaviour
                     break;
                 }
 
-                array.Push((object)temp.item.modifiers[i].Clone());
+                newModifiers.Push((object)temp.item.modifiers[i].Clone());
             }
 
             if (!chosenToBeAdded == true)
             {
-                array.Push((object)newMod.Clone());
-                temp.item.modifiers = new Modifier[array.length];
-                for (i = 0; i < array.length; i++)
+                newModifiers.Push((object)newMod.Clone());
+                temp.item.modifiers = new Modifier[newModifiers.length];
+                for (i = 0; i < newModifiers.length; i++)
                 {
                     temp.item.modifiers[i] = (Modifier)RuntimeServices.Coerce(
-                        RuntimeServices.Invoke(array[i], "Clone", new object[0]), typeof(Modifier));
+                        RuntimeServices.Invoke(newModifiers[i], "Clone", new object[0]), typeof(Modifier));
                 }
             }
 
