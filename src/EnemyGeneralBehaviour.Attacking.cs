@@ -10,15 +10,15 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
     public virtual bool PlayerInSight() {
         if (blind) return false;
         bool inSight = false;
-        Vector3 vector;
-        vector = default(Vector3);
-        if (!isBlob && !pouncer) vector = headColliderObject.transform.position + ((BoxCollider)headColliderObject.GetComponent(typeof(BoxCollider))).center; else vector = headColliderObject.transform.position;
-        Vector3 direction = player.transform.position - vector;
-        float n = instance.enemyType.sightRadius;
-        if (playerInRange >= 2) n = 140;
+        Vector3 eyePosition;
+        eyePosition = default(Vector3);
+        if (!isBlob && !pouncer) eyePosition = headColliderObject.transform.position + ((BoxCollider)headColliderObject.GetComponent(typeof(BoxCollider))).center; else eyePosition = headColliderObject.transform.position;
+        Vector3 direction = player.transform.position - eyePosition;
+        float sightAngle = instance.enemyType.sightRadius;
+        if (playerInRange >= 2) sightAngle = 140;
         RaycastHit hit;
         hit = default(RaycastHit);
-        if (Physics.Raycast(vector, direction, out hit, instance.enemyType.sightRange, layerMask) && hit.collider.gameObject.layer == 9 && !(Vector3.Angle(transform.forward, player.transform.position - transform.position) >= n)) inSight = true;
+        if (Physics.Raycast(eyePosition, direction, out hit, instance.enemyType.sightRange, layerMask) && hit.collider.gameObject.layer == 9 && !(Vector3.Angle(transform.forward, player.transform.position - transform.position) >= sightAngle)) inSight = true;
         return inSight;
     }
     public virtual bool PlayerHasLOS(Vector3 hitPos) {
@@ -82,7 +82,7 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
         UnityRuntimeServices.Invoke(characterData, "DecAggroedNMEs", new object[0], typeof(MonoBehaviour));
     }
     public virtual void GroupAggro() {
-        ArrayList array = new ArrayList();
+        ArrayList enemiesToAggro = new ArrayList();
         Collider[] nMEColliders = Physics.OverlapSphere(transform.position, RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(globalGameControls, "nMECallRadius")), nmesLayerMask);
         Component ec = null;
         Vector3 toTarget;
@@ -104,11 +104,11 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
                             if (Physics.Raycast(player.transform.position, toTarget, out hit, RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(globalGameControls, "nMECallRadius")), 134299648) || RuntimeServices.ToBool(UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "IsInSameWPAreaAsPlayer", new object[0], typeof(MonoBehaviour)))) {
                                 if (hit.collider == nMEColliders[i] && !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "noGroupAggro"))) {
                                     UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "GivePlayerLocation", new object[0], typeof(MonoBehaviour));
-                                    array.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
+                                    enemiesToAggro.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
                                 }
                             } else if (isMage || isSentry) if (waypointArea >= 0 && !RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "noGroupAggro"))) {
                                 UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "GivePlayerLocation", new object[0], typeof(MonoBehaviour));
-                                array.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
+                                enemiesToAggro.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
                             }
                         }
                     } else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "isMage"))) if (RuntimeServices.ToBool(UnityRuntimeServices.Invoke(worldFunctions, "IsInSameRoom", new object[] {
@@ -117,14 +117,14 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour {
                     }, typeof(MonoBehaviour)))) {
                         print(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "gameObject"), "name") + " IS IN SAME ROOM");
                         UnityRuntimeServices.Invoke(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "GivePlayerLocation", new object[0], typeof(MonoBehaviour));
-                        array.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
+                        enemiesToAggro.Add(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"));
                     } else print(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(ec, "enemyGeneralBehaviour"), "gameObject"), "name") + " is NOT in same room");
                 }
             }
         }
         {
             int i_1 = 0;
-            for (; i_1 < array.Count; i_1++) UnityRuntimeServices.Invoke(array[i_1], "StartAggroNoGroup", new object[0], typeof(MonoBehaviour));
+            for (; i_1 < enemiesToAggro.Count; i_1++) UnityRuntimeServices.Invoke(enemiesToAggro[i_1], "StartAggroNoGroup", new object[0], typeof(MonoBehaviour));
         }
     }
     public virtual void GivePlayerLocation() {

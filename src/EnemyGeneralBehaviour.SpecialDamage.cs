@@ -39,11 +39,11 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 
 	public virtual void TakeDeadlyRangedHit(Vector3 pos, DmgData dmgData)
 	{
-		DmgData dmgData2 = dmgData;
-		dmgData2.dmg[0] = instance.hP;
+		DmgData lethalDmgData = dmgData;
+		lethalDmgData.dmg[0] = instance.hP;
 		dyingFromDeadlyRanged = true;
 		deadlyRangedKnockbackDir = dmgData.knockback * (pos - transform.position).normalized * (float)10;
-		TakeRangedHit(pos, (pos - transform.position).normalized, dmgData2, true);
+		TakeRangedHit(pos, (pos - transform.position).normalized, lethalDmgData, true);
 	}
 
 	public virtual void TakeSackSmack(Vector3 position)
@@ -351,13 +351,13 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 			if ((attachedRigidbody == null || attachedRigidbody.isKinematic || !attachedRigidbody.useGravity)) return;
 			if (!((double)hit.moveDirection.y < (double)-0.3f)) {
 				float x = hit.moveDirection.x;
-				float single_lol = 0;
+				float flatY = 0;
 				Vector3 moveDirection = hit.moveDirection;
-				Vector3 vector = new Vector3(x, single_lol, moveDirection.z);
-				float num = (Convert.ToSingle(GetDynamicProperty(globalGameControls, "playerPhysicsForce")) - attachedRigidbody.mass) * (float)2;
-				if ((num < 0)) num = 0;
-				if ((instance.enemyType.prowler && instance.aggro == 0)) num = 0;
-				attachedRigidbody.velocity = vector * num;
+				Vector3 pushDirection = new Vector3(x, flatY, moveDirection.z);
+				float pushForce = (Convert.ToSingle(GetDynamicProperty(globalGameControls, "playerPhysicsForce")) - attachedRigidbody.mass) * (float)2;
+				if ((pushForce < 0)) pushForce = 0;
+				if ((instance.enemyType.prowler && instance.aggro == 0)) pushForce = 0;
+				attachedRigidbody.velocity = pushDirection * pushForce;
 				if ((!dying && (PhysicsSound)(object)attachedRigidbody.gameObject.GetComponent(typeof(PhysicsSound)))) {
 					pSoundOfObjBeingPushed = (PhysicsSound)(object)attachedRigidbody.gameObject.GetComponent(typeof(PhysicsSound));
 					StartCoroutine(pSoundOfObjBeingPushed.DoPushSound());
@@ -374,8 +374,8 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 		if ((dying)) return;
 		if (Vector3.Angle(v, transform.forward) >= 90) {
 			beingPushed = true;
-			Vector3 normalized = (transform.position - player.transform.position).normalized;
-			pushVector = new Vector3(normalized.x, (float)0, normalized.z) * pushSpeed * pushSpeedMulti;
+			Vector3 awayFromPlayer = (transform.position - player.transform.position).normalized;
+			pushVector = new Vector3(awayFromPlayer.x, (float)0, awayFromPlayer.z) * pushSpeed * pushSpeedMulti;
 			StartCoroutine(StartAggro());
 		}
 	}
@@ -410,20 +410,20 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 				if ((!(CharacterController)(object)collider.gameObject.GetComponent(typeof(CharacterController)))) {
 					RaycastHit hitInfo = default(RaycastHit);
 					if ((collider.Raycast(new Ray(transform.position, (collision.contacts[0].point - transform.position).normalized), out hitInfo, (float)500))) {
-						Vector3 vector2;
-						float single1 = default(float);
+						Vector3 deflectDirection;
+						float wallAngle = default(float);
 						Vector3 normal = hitInfo.normal;
 						float x = normal.x;
-						float single_lol = 0;
+						float flatY = 0;
 						normal = hitInfo.normal;
-						Vector3 vector3 = new Vector3(x, single_lol, normal.z);
-						single1 = Vector3.Angle(vector3, -transform.forward);
-						if (single1 > chargerMaxCollideAngle) {
-							vector2 = Vector3.Cross(vector3, Vector3.up).normalized;
-							if (!(Vector3.Angle(vector2, transform.forward) <= Vector3.Angle(-vector2, transform.forward))) vector2 = -vector2;
-							Debug.DrawRay(hitInfo.point, vector2, Color.blue, (float)300);
-							Debug.DrawRay(hitInfo.point, vector3, Color.white, (float)300);
-							currentMoveInDir = vector2;
+						Vector3 wallNormal = new Vector3(x, flatY, normal.z);
+						wallAngle = Vector3.Angle(wallNormal, -transform.forward);
+						if (wallAngle > chargerMaxCollideAngle) {
+							deflectDirection = Vector3.Cross(wallNormal, Vector3.up).normalized;
+							if (!(Vector3.Angle(deflectDirection, transform.forward) <= Vector3.Angle(-deflectDirection, transform.forward))) deflectDirection = -deflectDirection;
+							Debug.DrawRay(hitInfo.point, deflectDirection, Color.blue, (float)300);
+							Debug.DrawRay(hitInfo.point, wallNormal, Color.white, (float)300);
+							currentMoveInDir = deflectDirection;
 							LookInDirection(currentMoveInDir);
 						}
 						else if ((collider.gameObject.CompareTag("spikes"))) TakeSpikeDamage(hitInfo.point, -transform.forward);

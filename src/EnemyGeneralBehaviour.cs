@@ -808,27 +808,27 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 
 	public virtual void SetWeapon()
 	{
-		GameObject gameObject;
+		GameObject staffObject;
 		if (mageType >= 0)
 		{
-			gameObject = (GameObject)(UnityEngine.Object)Instantiate((UnityEngine.Object)RuntimeServices.GetSlice(globalGameControls, "mageStaffPrefabs", new object[] { mageType }), staffStructure.transform.position, staffStructure.transform.rotation);
-			gameObject.transform.parent = staffStructure.transform;
-			gameObject.transform.localScale = Vector3.one;
+			staffObject = (GameObject)(UnityEngine.Object)Instantiate((UnityEngine.Object)RuntimeServices.GetSlice(globalGameControls, "mageStaffPrefabs", new object[] { mageType }), staffStructure.transform.position, staffStructure.transform.rotation);
+			staffObject.transform.parent = staffStructure.transform;
+			staffObject.transform.localScale = Vector3.one;
 			staffFX = new GameObject[2];
-			staffFX[0] = ((PointToChildren)gameObject.GetComponent(typeof(PointToChildren))).things[0];
-			staffFX[1] = ((PointToChildren)gameObject.GetComponent(typeof(PointToChildren))).things[1];
+			staffFX[0] = ((PointToChildren)staffObject.GetComponent(typeof(PointToChildren))).things[0];
+			staffFX[1] = ((PointToChildren)staffObject.GetComponent(typeof(PointToChildren))).things[1];
 			staffFX[0].SetActive(false);
 			staffFX[1].SetActive(false);
 		}
 		object item = null;
-		int num;
+		int weaponIndex;
 		if (armedRight)
 		{
-			num = 0;
-			while (num < weaponObjects.Length)
+			weaponIndex = 0;
+			while (weaponIndex < weaponObjects.Length)
 			{
-				weaponObjects[num].SetActive(false);
-				num++;
+				weaponObjects[weaponIndex].SetActive(false);
+				weaponIndex++;
 			}
 			item = UnityRuntimeServices.Invoke(itemArrays, "FindWorldItem", new object[] { instance.weaponID }, typeof(MonoBehaviour));
 			switch (((Item)item).type)
@@ -888,11 +888,11 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 		{
 			if (armedLeft)
 			{
-				num = 0;
-				while (num < weaponObjectsL.Length)
+				weaponIndex = 0;
+				while (weaponIndex < weaponObjectsL.Length)
 				{
-					weaponObjectsL[num].SetActive(false);
-					num++;
+					weaponObjectsL[weaponIndex].SetActive(false);
+					weaponIndex++;
 				}
 				item = UnityRuntimeServices.Invoke(itemArrays, "FindWorldItem", new object[] { instance.weapon2ID }, typeof(MonoBehaviour));
 				if (item == null)
@@ -952,21 +952,21 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 				}
 				return;
 			}
-			num = 0;
-			while (num < weaponObjectsL.Length)
+			weaponIndex = 0;
+			while (weaponIndex < weaponObjectsL.Length)
 			{
-				weaponObjectsL[num].SetActive(false);
-				num++;
+				weaponObjectsL[weaponIndex].SetActive(false);
+				weaponIndex++;
 			}
 			UnityRuntimeServices.Invoke(orcCombatBehaviour, "GoIdleUnarmedLeft", new object[0], typeof(MonoBehaviour));
 		}
 		else
 		{
-			num = 0;
-			while (num < weaponObjectsL.Length)
+			weaponIndex = 0;
+			while (weaponIndex < weaponObjectsL.Length)
 			{
-				weaponObjectsL[num].SetActive(false);
-				num++;
+				weaponObjectsL[weaponIndex].SetActive(false);
+				weaponIndex++;
 			}
 			UnityRuntimeServices.Invoke(orcCombatBehaviour, "GoIdleUnarmedLeft", new object[0], typeof(MonoBehaviour));
 		}
@@ -1121,8 +1121,8 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 		else
 		{
 			isInPitCollider = true;
-			Vector3 normalized = (transform.position - pitColl.ClosestPointOnBounds(transform.position)).normalized;
-			safeItemDropPos = transform.position + normalized * 20f;
+			Vector3 awayFromPit = (transform.position - pitColl.ClosestPointOnBounds(transform.position)).normalized;
+			safeItemDropPos = transform.position + awayFromPit * 20f;
 		}
 	}
 
@@ -1160,8 +1160,8 @@ public partial class EnemyGeneralBehaviour : MonoBehaviour
 
 	public virtual void TakeFloorSpikeDmg()
 	{
-		float num = RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(globalGameControls, "GetCurveAt", new object[] { UnityRuntimeServices.GetProperty(globalGameControls, "baseNMEFloorSpikeDmg") }, typeof(MonoBehaviour)));
-		TakeAcidDmg(num, 1, false);
+		float spikeDamage = RuntimeServices.UnboxSingle(UnityRuntimeServices.Invoke(globalGameControls, "GetCurveAt", new object[] { UnityRuntimeServices.GetProperty(globalGameControls, "baseNMEFloorSpikeDmg") }, typeof(MonoBehaviour)));
+		TakeAcidDmg(spikeDamage, 1, false);
 	}
 
 	public virtual int GetAttacksUntilSpellcast()

@@ -88,12 +88,12 @@ public class EnemyInstance
 		if (isRareMob)
 		{
 			EnemyInstance enemyInstance2 = enemyInstance;
-			object obj = UnityRuntimeServices.GetProperty(enemyArrays, "goldBlob");
-			if (!(obj is EnemyType))
+			object goldBlobType = UnityRuntimeServices.GetProperty(enemyArrays, "goldBlob");
+			if (!(goldBlobType is EnemyType))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(EnemyType));
+				goldBlobType = RuntimeServices.Coerce(goldBlobType, typeof(EnemyType));
 			}
-			enemyInstance2.enemyType = (EnemyType)obj;
+			enemyInstance2.enemyType = (EnemyType)goldBlobType;
 		}
 		else
 		{

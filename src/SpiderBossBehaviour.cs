@@ -513,13 +513,13 @@ public class SpiderBossBehaviour : MonoBehaviour
 	public virtual IEnumerator SpawnFloorGoop(Vector3 pos, float inSeconds, float timeMulti)
 	{
 		GameObject gO;
-		Animator a;
+		Animator goopAnimator;
 		SelfDestructTimed sDT;
 		yield return new WaitForSeconds(inSeconds);
 		gO = (GameObject)Instantiate(eggSpawnFloorGoopPrefab, pos, Quaternion.Euler(0, UnityEngine.Random.Range(0, 360), 0));
-		a = (Animator)gO.GetComponent(typeof(Animator));
+		goopAnimator = (Animator)gO.GetComponent(typeof(Animator));
 		sDT = (SelfDestructTimed)gO.GetComponent(typeof(SelfDestructTimed));
-		a.speed = 1.0f / timeMulti;
+		goopAnimator.speed = 1.0f / timeMulti;
 		sDT.timeToLive = timeMulti + 0.2f;
 	}
 
@@ -679,8 +679,8 @@ public class SpiderBossBehaviour : MonoBehaviour
 		LoseHP(dmg);
 		Vector2 pos;
 		pos = default(Vector2);
-		Vector3 vector = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 30, 0));
-		pos = new Vector2(vector.x, vector.y);
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 30, 0));
+		pos = new Vector2(screenPoint.x, screenPoint.y);
 		messageText.SpawnJumpingText(pos, 0.001f, dmg.ToString("#0.0"), txtType, false, 100);
 		if (!(hP > 0))
 			StartCoroutine(Die());
@@ -755,51 +755,51 @@ public class SpiderBossBehaviour : MonoBehaviour
 	{
 		if (!(characterData.activeCharacter.specialModifiers[0].x <= 0) && !characterData.activeCharacter.permanentFirewalking && !(UnityEngine.Random.value >= characterData.activeCharacter.specialModifiers[0].x))
 			StartCoroutine(characterData.StartFirewalking(characterData.activeCharacter.specialModifiers[0].y));
-		DmgData val = null;
+		DmgData chainLightningDmg = null;
 		if (characterData.HasChargedWeapon())
 		{
 			if (!armMove.hitSomeoneThisSwing)
 			{
-				val = new DmgData();
-				val.dmg = new float[1] { dmgData.dmg[0] };
-				val.type = new int[1] { 4 };
-				val.crit = new bool[1] { dmgData.crit[0] };
-				StartCoroutine(CharacterData.magicShooter.ChainLightning(transform.position + Vector3.up * 20, instance.iD, val, characterData.HasChargedWeapon()));
+				chainLightningDmg = new DmgData();
+				chainLightningDmg.dmg = new float[1] { dmgData.dmg[0] };
+				chainLightningDmg.type = new int[1] { 4 };
+				chainLightningDmg.crit = new bool[1] { dmgData.crit[0] };
+				StartCoroutine(CharacterData.magicShooter.ChainLightning(transform.position + Vector3.up * 20, instance.iD, chainLightningDmg, characterData.HasChargedWeapon()));
 			}
 		}
 		else if (dmgData.dmg.Length > 3 && dmgData.type[3] == 4 && !(UnityEngine.Random.value >= characterData.GetChainLightningChance()))
 		{
-			val = new DmgData();
-			val.dmg = new float[1] { dmgData.dmg[3] };
-			val.type = new int[1] { 4 };
-			val.crit = new bool[1] { dmgData.crit[3] };
-			StartCoroutine(CharacterData.magicShooter.ChainLightning(transform.position + Vector3.up * 20, instance.iD, val, characterData.HasChargedWeapon()));
+			chainLightningDmg = new DmgData();
+			chainLightningDmg.dmg = new float[1] { dmgData.dmg[3] };
+			chainLightningDmg.type = new int[1] { 4 };
+			chainLightningDmg.crit = new bool[1] { dmgData.crit[3] };
+			StartCoroutine(CharacterData.magicShooter.ChainLightning(transform.position + Vector3.up * 20, instance.iD, chainLightningDmg, characterData.HasChargedWeapon()));
 		}
 		characterData.DoChanceOnHitProcsMelee(this, dmgData);
 	}
 
 	public virtual void DoLifestealHere(DmgData dmgData)
 	{
-		float num = 0;
+		float totalDmg = 0;
 		for (int i = 0; i < dmgData.dmg.Length; i++)
-			num += dmgData.dmg[i];
-		characterData.DoLifesteal(num, dmgData.crit[0]);
+			totalDmg += dmgData.dmg[i];
+		characterData.DoLifesteal(totalDmg, dmgData.crit[0]);
 	}
 
 	public virtual void DoTakeMeleeHitStuff() => armMove.hitSomeoneThisSwing = true;
 
 	public virtual IEnumerator SetTookIceDmgTrue()
 	{
-		Vector3 vector;
-		Vector2 vector2;
+		Vector3 screenPoint;
+		Vector2 textPos;
 		if (!tookIceDmgThisFrame)
 		{
 			tookIceDmgThisFrame = true;
 			yield return new WaitForEndOfFrame();
 			tookIceDmgThisFrame = false;
-			vector = Camera.main.WorldToScreenPoint(transform.position);
-			vector2 = new Vector2(vector.x, vector.y);
-			messageText.SpawnJumpingText(vector2, 0.001f, iceDmgTakenThisFrame.ToString("#0.0"), 4, iceDmgCritThisFrame, 200);
+			screenPoint = Camera.main.WorldToScreenPoint(transform.position);
+			textPos = new Vector2(screenPoint.x, screenPoint.y);
+			messageText.SpawnJumpingText(textPos, 0.001f, iceDmgTakenThisFrame.ToString("#0.0"), 4, iceDmgCritThisFrame, 200);
 			iceDmgTakenThisFrame = 0;
 			iceDmgCritThisFrame = false;
 		}
@@ -809,30 +809,30 @@ public class SpiderBossBehaviour : MonoBehaviour
 	{
 		if (!dying)
 		{
-			float num = dmgData.dmg[0];
+			float dmgTaken = dmgData.dmg[0];
 			if (head)
-				num *= characterData.activeCharacter.meleeHeadshotMultiplier;
+				dmgTaken *= characterData.activeCharacter.meleeHeadshotMultiplier;
 			Vector2 pos = default(Vector2);
 			Vector3 temp = Camera.main.WorldToScreenPoint(position);
 			pos = new Vector2(temp.x, temp.y);
 			switch (dmgData.type[0])
 			{
 				case 0:
-					messageText.SpawnJumpingText(pos, 0.001f, num.ToString("#0.0"), 1, dmgData.crit[0], 200);
+					messageText.SpawnJumpingText(pos, 0.001f, dmgTaken.ToString("#0.0"), 1, dmgData.crit[0], 200);
 					SpawnBloodSpatter(position, normal);
 					break;
 				case 1:
-					messageText.SpawnJumpingText(pos, 0.001f, num.ToString("#0.0"), 1, dmgData.crit[0], 200);
+					messageText.SpawnJumpingText(pos, 0.001f, dmgTaken.ToString("#0.0"), 1, dmgData.crit[0], 200);
 					break;
 				case 2:
-					messageText.SpawnJumpingText(pos, 0.001f, num.ToString("#0.0"), 6, dmgData.crit[0], 200);
+					messageText.SpawnJumpingText(pos, 0.001f, dmgTaken.ToString("#0.0"), 6, dmgData.crit[0], 200);
 					SpawnBloodSpatter(position, normal);
 					break;
 				default:
 					switch (dmgData.type[0])
 					{
 						case 4:
-							messageText.SpawnJumpingText(pos, 0.001f, num.ToString("#0.0"), 5, dmgData.crit[0], 200);
+							messageText.SpawnJumpingText(pos, 0.001f, dmgTaken.ToString("#0.0"), 5, dmgData.crit[0], 200);
 							break;
 						case 5:
 							iceDmgTakenThisFrame += dmgData.dmg[0];
@@ -844,7 +844,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 					}
 					break;
 			}
-			LoseHP(num);
+			LoseHP(dmgTaken);
 			if (!(hP > 0))
 				StartCoroutine(Die());
 			else
@@ -890,18 +890,18 @@ public class SpiderBossBehaviour : MonoBehaviour
 	{
 		animatLegs.ResetTrigger("tAttack");
 		animatBody.ResetTrigger("tAttack");
-		float num = 1.0f;
+		float headshotMulti = 1.0f;
 		if (headshot)
-			num = characterData.activeCharacter.meleeHeadshotMultiplier;
-		for (int num2 = 0; num2 < dmgData.dmg.Length; num2++)
+			headshotMulti = characterData.activeCharacter.meleeHeadshotMultiplier;
+		for (int dmgIndex = 0; dmgIndex < dmgData.dmg.Length; dmgIndex++)
 		{
-			LoseHP(dmgData.dmg[num2] * num);
-			if (dmgData.type[num2] == 5)
+			LoseHP(dmgData.dmg[dmgIndex] * headshotMulti);
+			if (dmgData.type[dmgIndex] == 5)
 			{
 				if (!(UnityEngine.Random.value >= characterData.GetFreezeChance()))
 					Freeze();
 			}
-			else if (dmgData.type[num2] == 3 && !(UnityEngine.Random.value >= characterData.GetBurnChance()))
+			else if (dmgData.type[dmgIndex] == 3 && !(UnityEngine.Random.value >= characterData.GetBurnChance()))
 				SetOnFire(characterData.GetBurnDuration(), characterData.GetBurnDmgMelee());
 		}
 		Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
@@ -921,7 +921,7 @@ public class SpiderBossBehaviour : MonoBehaviour
 
 	public virtual void DropLoot()
 	{
-		int num;
+		int xpGained;
 		characterData.IncComboLevel();
 		UnityRuntimeServices.Invoke(GlobalGameControls.itemFunctions, "SpawnRandomCluster", new object[4]
 		{
@@ -936,20 +936,20 @@ public class SpiderBossBehaviour : MonoBehaviour
 				transform.TransformDirection(Vector3.forward + Vector3.up)
 		}, typeof(MonoBehaviour));
 		Vector3 temp = Camera.main.WorldToScreenPoint(transform.position);
-		num = characterData.AddXP((int)gGC.GetXPYield(baseXP * gGC.nMEXPMulti));
-		messageText.SpawnRisingText(new Vector2(temp.x, temp.y - Screen.height * 0.06f), "+" + num.ToString("#") + " XP", 7, false, 80);
+		xpGained = characterData.AddXP((int)gGC.GetXPYield(baseXP * gGC.nMEXPMulti));
+		messageText.SpawnRisingText(new Vector2(temp.x, temp.y - Screen.height * 0.06f), "+" + xpGained.ToString("#") + " XP", 7, false, 80);
 	}
 
 	public virtual void Freeze()
 	{
 		IEnumerator enumerator;
-		float num = characterData.GetFreezeDuration();
-		float num2 = characterData.GetFreezeAmount();
+		float freezeDuration = characterData.GetFreezeDuration();
+		float freezeAmount = characterData.GetFreezeAmount();
 		if (!(currentFreezeDuration > 0))
 		{
-			currentMovementSpeed *= 1 - Mathf.Clamp01(num2);
-			meleeInterval *= 1 + num2;
-			rangedInterval *= 1 + num2;
+			currentMovementSpeed *= 1 - Mathf.Clamp01(freezeAmount);
+			meleeInterval *= 1 + freezeAmount;
+			rangedInterval *= 1 + freezeAmount;
 			var animSpeedMulti = SpeedToLength(currentMovementSpeed / baseMovementSpeed, runAnimTime, 0.01f * runAnimTime, 10 * runAnimTime, 0.01f, 10);
 			animatLegs.SetFloat("movementSpeedMulti", animSpeedMulti);
 			animSpeedMulti = SpeedToLength(currentMovementSpeed / baseMovementSpeed, meleeAnimTime, 0.01f * meleeAnimTime, 10 * meleeAnimTime, 0.01f, 10);
@@ -967,16 +967,16 @@ public class SpiderBossBehaviour : MonoBehaviour
 			object current = enumerator.Current;
 			if (!(current is Transform))
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-			Transform transform = (Transform)current;
-			if (!((ParticleSystem)transform.GetComponent(typeof(ParticleSystem))).loop)
+			Transform childTransform = (Transform)current;
+			if (!((ParticleSystem)childTransform.GetComponent(typeof(ParticleSystem))).loop)
 			{
-				((ParticleSystem)transform.GetComponent(typeof(ParticleSystem))).startLifetime = num;
-				UnityRuntimeServices.Update(enumerator, transform);
+				((ParticleSystem)childTransform.GetComponent(typeof(ParticleSystem))).startLifetime = freezeDuration;
+				UnityRuntimeServices.Update(enumerator, childTransform);
 			}
-			((ParticleSystem)transform.GetComponent(typeof(ParticleSystem))).Play();
-			UnityRuntimeServices.Update(enumerator, transform);
+			((ParticleSystem)childTransform.GetComponent(typeof(ParticleSystem))).Play();
+			UnityRuntimeServices.Update(enumerator, childTransform);
 		}
-		currentFreezeDuration = num;
+		currentFreezeDuration = freezeDuration;
 	}
 
 	public virtual void Unfreeze()
@@ -992,9 +992,9 @@ public class SpiderBossBehaviour : MonoBehaviour
 			object current = enumerator.Current;
 			if (!(current is Transform))
 				current = Boo.Lang.Runtime.RuntimeServices.Coerce(current, typeof(Transform));
-			Transform transform = (Transform)current;
-			((ParticleSystem)transform.GetComponent(typeof(ParticleSystem))).Stop();
-			UnityRuntimeServices.Update(enumerator, transform);
+			Transform childTransform = (Transform)current;
+			((ParticleSystem)childTransform.GetComponent(typeof(ParticleSystem))).Stop();
+			UnityRuntimeServices.Update(enumerator, childTransform);
 		}
 		frozenParticles.SetActive(false);
 		var animSpeedMulti = SpeedToLength(1, runAnimTime, 0.01f * runAnimTime, 10 * runAnimTime, 0.01f, 10);
@@ -1009,12 +1009,12 @@ public class SpiderBossBehaviour : MonoBehaviour
 
 	public virtual float SpeedToLength(float parameter, float clipLength, float speedA, float speedB, float thresholdA, float thresholdB)
 	{
-		float num = clipLength / speedA;
-		float num2 = clipLength / speedB;
+		float lengthAtSpeedA = clipLength / speedA;
+		float lengthAtSpeedB = clipLength / speedB;
 		float amount = (parameter - thresholdA) / (thresholdB - thresholdA);
-		float num3 = Mathf.Lerp(speedA, speedB, amount);
-		float num4 = clipLength / num3;
-		return Mathf.InverseLerp(num, num2, num4) * (thresholdB - thresholdA);
+		float interpolatedSpeed = Mathf.Lerp(speedA, speedB, amount);
+		float interpolatedLength = clipLength / interpolatedSpeed;
+		return Mathf.InverseLerp(lengthAtSpeedA, lengthAtSpeedB, interpolatedLength) * (thresholdB - thresholdA);
 	}
 
 	public virtual void SetOnFire(float duration, float dmg)
@@ -1030,8 +1030,8 @@ public class SpiderBossBehaviour : MonoBehaviour
 		LoseHP(currentBurnDamage);
 		Vector2 pos;
 		pos = default(Vector2);
-		Vector3 vector = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 30, 0));
-		pos = new Vector2(vector.x, vector.y);
+		Vector3 screenPoint = Camera.main.WorldToScreenPoint(transform.position + new Vector3(0, 30, 0));
+		pos = new Vector2(screenPoint.x, screenPoint.y);
 		messageText.SpawnJumpingText(pos, 0.001f, currentBurnDamage.ToString("#0.0"), 3, false, 100);
 		if (!(hP > 0))
 		{

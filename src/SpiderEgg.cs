@@ -59,19 +59,19 @@ public class SpiderEgg : MonoBehaviour
 
 	public virtual void PopToAcid()
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(acidPoolPrefab, base.transform.position, Quaternion.identity);
-		gameObject.transform.parent = base.transform.parent;
-		gameObject.transform.localScale = Vector3.one * (1.9f + 1f * (acidLevel / 1f));
-		Vector3 d = gameObject.transform.localScale;
-		d.y = 1f;
-		gameObject.transform.localScale = d;
+		GameObject acidPool = (GameObject)UnityEngine.Object.Instantiate(acidPoolPrefab, base.transform.position, Quaternion.identity);
+		acidPool.transform.parent = base.transform.parent;
+		acidPool.transform.localScale = Vector3.one * (1.9f + 1f * (acidLevel / 1f));
+		Vector3 poolScale = acidPool.transform.localScale;
+		poolScale.y = 1f;
+		acidPool.transform.localScale = poolScale;
 		sBB.DecreaseEggCount();
 	}
 
 	public virtual void PopToSpider()
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(popToSpiderParticlesPrefab, base.transform.position - Vector3.up * 30f, Quaternion.identity);
-		gameObject.transform.parent = base.transform.parent;
+		GameObject popParticles = (GameObject)UnityEngine.Object.Instantiate(popToSpiderParticlesPrefab, base.transform.position - Vector3.up * 30f, Quaternion.identity);
+		popParticles.transform.parent = base.transform.parent;
 		UnityRuntimeServices.Invoke(GlobalGameControls.enemyFunctions, "SpawnSpiderling", new object[] { base.transform.position, UnityEngine.Random.Range(0, 360) }, typeof(MonoBehaviour));
 		sBB.IncreaseSpiderlingCount();
 		UnityEngine.Object.Destroy(base.gameObject);
