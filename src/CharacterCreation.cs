@@ -498,9 +498,9 @@ public class CharacterCreation : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject;
-				gameObject = hitObject;
-				if (gameObject == this.buttonStart)
+				GameObject clickedButton;
+				clickedButton = hitObject;
+				if (clickedButton == this.buttonStart)
 				{
 					if (!RuntimeServices.ToBool(RuntimeServices.GetSlice(this.globalGameControls, "racesUnlocked", new object[]{this.currentCharData.raceIndex})))
 					{
@@ -521,24 +521,24 @@ public class CharacterCreation : MonoBehaviour
 					Camera.main.gameObject.audio.PlayOneShot((AudioClip) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.globalGameControls, "sounds"), "menuButton"));
 					UnityRuntimeServices.Invoke(this.mainMenuFunctions, "StartGame", new object[]{this.currentCharData.Clone()}, typeof(MonoBehaviour));
 				}
-				else if (gameObject == this.buttonRandom)
+				else if (clickedButton == this.buttonRandom)
 				{
 					this.Randomize(false);
 					Camera.main.gameObject.audio.PlayOneShot((AudioClip) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.globalGameControls, "sounds"), "menuButton"));
 					UnityRuntimeServices.Invoke(this.globalGameControls, "DoClickSparks", new object[0], typeof(MonoBehaviour));
 				}
-				else if (gameObject == this.buttonBack)
+				else if (clickedButton == this.buttonBack)
 				{
 					RuntimeServices.SetProperty(this.globalGameControls, "doingVeteranStart", false);
 					UnityRuntimeServices.Invoke(this.mainMenuFunctions, "HideCharacterCreation", new object[0], typeof(MonoBehaviour));
 					Camera.main.gameObject.audio.PlayOneShot((AudioClip) UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(this.globalGameControls, "sounds"), "menuButton"));
 					UnityRuntimeServices.Invoke(this.globalGameControls, "DoClickSparks", new object[0], typeof(MonoBehaviour));
 				}
-				else if (gameObject == this.checkboxPermadeath)
+				else if (clickedButton == this.checkboxPermadeath)
 				{
 					this.TogglePermadeath();
 				}
-				else if (gameObject == this.checkboxEZ)
+				else if (clickedButton == this.checkboxEZ)
 				{
 					this.ToggleEZMode();
 				}

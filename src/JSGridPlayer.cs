@@ -14,17 +14,17 @@ public class JSGridPlayer : JSPath
 	{
 		if (Index < Path.Length - 1)
 		{
-			Vector3 vector = Path[Index];
-			vector.y = 0f;
-			Vector3 normalized = (vector - base.transform.position).normalized;
-			base.transform.position = Vector3.MoveTowards(base.transform.position, base.transform.position + normalized, Time.deltaTime * 14f);
-			if (!(base.transform.position.x >= vector.x + 0.4f))
+			Vector3 waypoint = Path[Index];
+			waypoint.y = 0f;
+			Vector3 moveDirection = (waypoint - base.transform.position).normalized;
+			base.transform.position = Vector3.MoveTowards(base.transform.position, base.transform.position + moveDirection, Time.deltaTime * 14f);
+			if (!(base.transform.position.x >= waypoint.x + 0.4f))
 			{
-				if (!(base.transform.position.x <= vector.x - 0.4f))
+				if (!(base.transform.position.x <= waypoint.x - 0.4f))
 				{
-					if (!(base.transform.position.z <= vector.z - 0.4f))
+					if (!(base.transform.position.z <= waypoint.z - 0.4f))
 					{
-						if (!(base.transform.position.z >= vector.z + 0.4f))
+						if (!(base.transform.position.z >= waypoint.z + 0.4f))
 						{
 							Index++;
 						}

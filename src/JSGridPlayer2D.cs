@@ -14,9 +14,9 @@ public class JSGridPlayer2D : JSPath
 	{
 		if (Index < Path.Length - 1)
 		{
-			Vector3 vector = Path[Index];
-			vector.y = 0f;
-			Vector3 normalized = (vector - base.transform.position).normalized;
+			Vector3 waypoint = Path[Index];
+			waypoint.y = 0f;
+			Vector3 moveDirection = (waypoint - base.transform.position).normalized;
 			base.transform.position = Vector3.MoveTowards(base.transform.position, Path[Index], Time.deltaTime * 14f);
 			if (!(Vector3.Distance(base.transform.position, Path[Index]) >= 0.4f))
 			{

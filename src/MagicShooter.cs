@@ -166,8 +166,8 @@ public class MagicShooter : MonoBehaviour
 	
 	public virtual void ThrowGrenade(Item item){
 		int enumNumber = Mathf.Clamp((int)item.modifiers[0].attEnum - 20, 0, grenadePrefabs.Length - 1);
-		GameObject g = grenadePrefabs[enumNumber];
-		GameObject newBomb = (GameObject) Object.Instantiate(g, Camera.main.transform.TransformPoint(grenThrowPosFromCam), Camera.main.transform.rotation);
+		GameObject grenadePrefab = grenadePrefabs[enumNumber];
+		GameObject newBomb = (GameObject) Object.Instantiate(grenadePrefab, Camera.main.transform.TransformPoint(grenThrowPosFromCam), Camera.main.transform.rotation);
 		DmgData data = new DmgData();
 		float dmgNum = globalGameControls.GetCurveAt(item.damageMin);
 		float knockbackNum = grenKnockback[enumNumber];
@@ -177,14 +177,14 @@ public class MagicShooter : MonoBehaviour
 		data.knockback = knockbackNum;
 		data.dmg[0] *= characterData.GetBombDmgMulti();
 		data.directedKnockback = true;
-		FireballPayload a = (FireballPayload) newBomb.GetComponent(typeof(FireballPayload));
-		a.dmgData = data;
+		FireballPayload bombPayload = (FireballPayload) newBomb.GetComponent(typeof(FireballPayload));
+		bombPayload.dmgData = data;
 		if(enumNumber == 2)
-			a.splashRadius = globalGameControls.fireballBaseSplash * 2;
+			bombPayload.splashRadius = globalGameControls.fireballBaseSplash * 2;
 		else
-			a.splashRadius = globalGameControls.fireballBaseSplash * 1.5f;
-		a.splashRadius *= characterData.GetBombSplashMulti();
-		a.lifetime = 2.2f;
+			bombPayload.splashRadius = globalGameControls.fireballBaseSplash * 1.5f;
+		bombPayload.splashRadius *= characterData.GetBombSplashMulti();
+		bombPayload.lifetime = 2.2f;
 		newBomb.rigidbody.velocity = Camera.main.transform.forward * grenThrowForce[enumNumber];
 		PlaySoundThrow();
 	}
@@ -372,26 +372,26 @@ public class MagicShooter : MonoBehaviour
 			GameObject lookPoint = new GameObject();	
 			lookPoint.transform.position = hit.point;
 			
-			GameObject a = (GameObject) Object.Instantiate(shotPrefabs[5], wandMuzzle.position, Camera.main.transform.rotation);	
-			a.transform.LookAt(lookPoint.transform);
+			GameObject icicleProjectile = (GameObject) Object.Instantiate(shotPrefabs[5], wandMuzzle.position, Camera.main.transform.rotation);	
+			icicleProjectile.transform.LookAt(lookPoint.transform);
 			Object.Destroy(lookPoint);
 			
 			Vector3 velocity = hit.point - wandMuzzle.position;
 			velocity.Normalize();
 			velocity *= characterData.GetIcicleSpeed();
-			ProjectilePayload payload = (ProjectilePayload) a.GetComponent(typeof(ProjectilePayload));
+			ProjectilePayload payload = (ProjectilePayload) icicleProjectile.GetComponent(typeof(ProjectilePayload));
 			payload.dmgData = characterData.GetRangedDmg();
 			payload.magicShooter = this;
-			a.rigidbody.velocity = velocity;
+			icicleProjectile.rigidbody.velocity = velocity;
 			
 			Vector3 projTorque = player.transform.TransformDirection(Vector3.right) * characterData.GetIcicleTorque();
-			a.rigidbody.AddTorque(projTorque);
+			icicleProjectile.rigidbody.AddTorque(projTorque);
 		}
 	}
 
 	public virtual void IcicleShotgun() {
 		if(Physics.Raycast(Camera.main.transform.position, Camera.main.transform.forward, out hit, Mathf.Infinity, layerMask)) {
-			GameObject a;
+			GameObject icicleProjectile;
 			Vector3 velocity;
 			ProjectilePayload icicleProjComponent;
 			var icicleAmount = characterData.GetIcicleAmount();
@@ -409,19 +409,19 @@ public class MagicShooter : MonoBehaviour
 				lookCam.transform.rotation = Camera.main.transform.rotation;
 				lookCam.transform.Rotate(new Vector3(0, 0, Random.Range(0, 360)), Space.Self);
 				lookCam.transform.Rotate(new Vector3(Random.Range(0f, maxSpread), 0, 0), Space.Self);
-				Vector3 vector = lookCam.transform.forward;
+				Vector3 icicleDirection = lookCam.transform.forward;
 			
-				if(Physics.Raycast(Camera.main.transform.position, vector, out testHit, Mathf.Infinity, layerMask)) {
+				if(Physics.Raycast(Camera.main.transform.position, icicleDirection, out testHit, Mathf.Infinity, layerMask)) {
 					if(testHit.transform.gameObject.layer == 16) {
-						EnemyColliderScript a1 = (EnemyColliderScript) testHit.transform.gameObject.GetComponent(typeof(EnemyColliderScript));
-						if(a1.head)
-							a1.enemyGeneralBehaviour.TakeRangedHeadshot(testHit.point, -vector, dmgNums);
+						EnemyColliderScript enemyCollider = (EnemyColliderScript) testHit.transform.gameObject.GetComponent(typeof(EnemyColliderScript));
+						if(enemyCollider.head)
+							enemyCollider.enemyGeneralBehaviour.TakeRangedHeadshot(testHit.point, -icicleDirection, dmgNums);
 						else
-							a1.enemyGeneralBehaviour.TakeRangedHit(testHit.point, -vector, dmgNums, true);
+							enemyCollider.enemyGeneralBehaviour.TakeRangedHit(testHit.point, -icicleDirection, dmgNums, true);
 					}
-					rot = Quaternion.FromToRotation(Camera.main.transform.forward, vector);
-					a = (GameObject) Object.Instantiate(shotPrefabs[5], wandMuzzle.position, rot);
-					icicleProjComponent = (ProjectilePayload) a.GetComponent(typeof(ProjectilePayload));
+					rot = Quaternion.FromToRotation(Camera.main.transform.forward, icicleDirection);
+					icicleProjectile = (GameObject) Object.Instantiate(shotPrefabs[5], wandMuzzle.position, rot);
+					icicleProjComponent = (ProjectilePayload) icicleProjectile.GetComponent(typeof(ProjectilePayload));
 					icicleProjComponent.dmgData = characterData.GetRangedDmg();
 					icicleProjComponent.dmgData.dmg[0] = dmgNums.dmg[0];
 					icicleProjComponent.magicShooter = this;
@@ -430,8 +430,8 @@ public class MagicShooter : MonoBehaviour
 					} else {
 						icicleProjComponent.projectedImpactPoint = testHit.point;
 					}
-					velocity = vector * icicleSpeed;
-					a.rigidbody.velocity = velocity;
+					velocity = icicleDirection * icicleSpeed;
+					icicleProjectile.rigidbody.velocity = velocity;
 					
 				}
 			}
@@ -525,7 +525,7 @@ public class MagicShooter : MonoBehaviour
 	
 	public virtual void Starburst(Vector3 pos, float dmg) {
 		int numOfShots = 10;
-		GameObject a;
+		GameObject starProjectile;
 		ProjectilePayload sProjComponent;
 		Vector3 direc;
 		RaycastHit hit1;
@@ -541,8 +541,8 @@ public class MagicShooter : MonoBehaviour
 		for(int i = 0; i < numOfShots; i ++) {
 			direc = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f));
 			if(Physics.Raycast(pos, direc, out hit1, Mathf.Infinity, layerMask)){
-				a = (GameObject) Object.Instantiate(shotPrefabs[2], pos, Quaternion.identity);	
-				sProjComponent = (ProjectilePayload) a.GetComponent(typeof(ProjectilePayload));
+				starProjectile = (GameObject) Object.Instantiate(shotPrefabs[2], pos, Quaternion.identity);	
+				sProjComponent = (ProjectilePayload) starProjectile.GetComponent(typeof(ProjectilePayload));
 				sProjComponent.dmgData = new DmgData();
 				sProjComponent.dmgData.dmg = new float[1];
 				sProjComponent.dmgData.dmg[0] = dmg/numOfShots * characterData.GetMagicDmgMulti(2);
@@ -560,10 +560,10 @@ public class MagicShooter : MonoBehaviour
 					sProjComponent.projectedImpactPoint = hit1.point;
 				velocity = direc * characterData.GetArcaneProjectileSpeed();
 				
-				fire = (ParticleSystem) a.transform.FindChild("Particle System").GetComponent(typeof(ParticleSystem));
+				fire = (ParticleSystem) starProjectile.transform.FindChild("Particle System").GetComponent(typeof(ParticleSystem));
 				fire.Play();
 				
-				a.rigidbody.velocity = velocity;
+				starProjectile.rigidbody.velocity = velocity;
 			}
 		}
 	}
@@ -575,17 +575,17 @@ public class MagicShooter : MonoBehaviour
 			currentMuzzlePosition = new GameObject("Current Muzzle Position");
 			currentMuzzlePosition.transform.position = wandMuzzle.transform.position;
 			
-			GameObject a;
-			a = (GameObject) Object.Instantiate(shotPrefabs[type], 
+			GameObject shotProjectile;
+			shotProjectile = (GameObject) Object.Instantiate(shotPrefabs[type], 
 												currentMuzzlePosition.transform.position,
 												Quaternion.identity);
 			
 			GameObject lookPoint = new GameObject();	
 			lookPoint.transform.position = hit.point;
-			a.transform.LookAt(lookPoint.transform);
+			shotProjectile.transform.LookAt(lookPoint.transform);
 			Object.Destroy(lookPoint);
 			ProjectilePayload sProjComponent;
-			sProjComponent = (ProjectilePayload) a.GetComponent(typeof(ProjectilePayload));
+			sProjComponent = (ProjectilePayload) shotProjectile.GetComponent(typeof(ProjectilePayload));
 			sProjComponent.dmgData = characterData.GetRangedDmg();
 			sProjComponent.dmgData.dmg[0] *= characterData.GetArcaneCharge(framesCharged);
 			sProjComponent.projectedImpactPoint = hit.rigidbody ? hit.collider.transform.InverseTransformPoint(hit.point) : hit.point;
@@ -597,16 +597,16 @@ public class MagicShooter : MonoBehaviour
 			} else if(type == 2) {
 				velocity = (hit.point - wandMuzzle.transform.position).normalized * characterData.GetArcaneProjectileSpeed();
 				
-				ParticleSystem fire = (ParticleSystem) a.transform.FindChild("Particle System").GetComponent(typeof(ParticleSystem));
+				ParticleSystem fire = (ParticleSystem) shotProjectile.transform.FindChild("Particle System").GetComponent(typeof(ParticleSystem));
 				fire.startSize = shotSize;	
 				fire.startRotation = starAngularVelocity;
 				fire.Stop();
 				fire.Clear();
 				fire.Play();
 				
-				((TrailRenderer) a.GetComponent(typeof(TrailRenderer))).startWidth = shotSize;
+				((TrailRenderer) shotProjectile.GetComponent(typeof(TrailRenderer))).startWidth = shotSize;
 			}
-			a.rigidbody.velocity = velocity;
+			shotProjectile.rigidbody.velocity = velocity;
 		}
 	}
 	
@@ -688,9 +688,9 @@ public class MagicShooter : MonoBehaviour
 			
 			foreach(Transform pfChild in lightningBolt.transform) {
 				float uvOffSetter = generatedRangeDist / 100f * 1.7f;
-				Vector2 vector = pfChild.gameObject.renderer.material.mainTextureScale;
-				vector.y = uvOffSetter;
-				pfChild.gameObject.renderer.material.mainTextureScale = vector;
+				Vector2 boltTextureScale = pfChild.gameObject.renderer.material.mainTextureScale;
+				boltTextureScale.y = uvOffSetter;
+				pfChild.gameObject.renderer.material.mainTextureScale = boltTextureScale;
 				break;
 			}
 		}
@@ -891,23 +891,23 @@ public class MagicShooter : MonoBehaviour
 			}
 			
 			if(crosshairThingTop.transform.localPosition.y > crosshairThingTopOriginal + crosshairMaxSpread) {
-				float a = crosshairThingTopOriginal + crosshairMaxSpread;
-				crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, a, crosshairThingTop.transform.localPosition.z);
-				float b = crosshairThingBottomOriginal - crosshairMaxSpread;
-				crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, b, crosshairThingBottom.transform.localPosition.z);
-				float c = crosshairThingLeftOriginal - crosshairMaxSpread;
-				crosshairThingLeft.transform.localPosition = new Vector3(c, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
-				float d = crosshairThingRightOriginal + crosshairMaxSpread;
-				crosshairThingRight.transform.localPosition = new Vector3(d, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
+				float maxTopY = crosshairThingTopOriginal + crosshairMaxSpread;
+				crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, maxTopY, crosshairThingTop.transform.localPosition.z);
+				float maxBottomY = crosshairThingBottomOriginal - crosshairMaxSpread;
+				crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, maxBottomY, crosshairThingBottom.transform.localPosition.z);
+				float maxLeftX = crosshairThingLeftOriginal - crosshairMaxSpread;
+				crosshairThingLeft.transform.localPosition = new Vector3(maxLeftX, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
+				float maxRightX = crosshairThingRightOriginal + crosshairMaxSpread;
+				crosshairThingRight.transform.localPosition = new Vector3(maxRightX, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 			} else {
-				float e = crosshairAmounts.x + amountOfSpread;
-				crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, e, crosshairThingTop.transform.localPosition.z);
-				float f = crosshairAmounts.y - amountOfSpread;
-				crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, f, crosshairThingBottom.transform.localPosition.z);
-				float g = crosshairAmounts.z - amountOfSpread;
-				crosshairThingLeft.transform.localPosition = new Vector3(g, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
-				float h = crosshairAmounts.w + amountOfSpread;
-				crosshairThingRight.transform.localPosition = new Vector3(h, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
+				float spreadTopY = crosshairAmounts.x + amountOfSpread;
+				crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, spreadTopY, crosshairThingTop.transform.localPosition.z);
+				float spreadBottomY = crosshairAmounts.y - amountOfSpread;
+				crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, spreadBottomY, crosshairThingBottom.transform.localPosition.z);
+				float spreadLeftX = crosshairAmounts.z - amountOfSpread;
+				crosshairThingLeft.transform.localPosition = new Vector3(spreadLeftX, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
+				float spreadRightX = crosshairAmounts.w + amountOfSpread;
+				crosshairThingRight.transform.localPosition = new Vector3(spreadRightX, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 			}
 			
 			crosshairSpreading = false;
@@ -935,14 +935,14 @@ public class MagicShooter : MonoBehaviour
 					float progAmm3 = crosshairThingRightOriginal + crosshairMaxSpread;
 					crosshairThingRight.transform.localPosition = new Vector3(progAmm3, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 				} else {
-					float a = crosshairAmounts.x + amountOfSpread;
-					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, a, crosshairThingTop.transform.localPosition.z);
-					float b = crosshairAmounts.y - amountOfSpread;
-					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, b, crosshairThingBottom.transform.localPosition.z);
-					float c = crosshairAmounts.z - amountOfSpread;
-					crosshairThingLeft.transform.localPosition = new Vector3(c, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
-					float d = crosshairAmounts.w + amountOfSpread;
-					crosshairThingRight.transform.localPosition = new Vector3(d, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
+					float spreadTopY = crosshairAmounts.x + amountOfSpread;
+					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, spreadTopY, crosshairThingTop.transform.localPosition.z);
+					float spreadBottomY = crosshairAmounts.y - amountOfSpread;
+					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, spreadBottomY, crosshairThingBottom.transform.localPosition.z);
+					float spreadLeftX = crosshairAmounts.z - amountOfSpread;
+					crosshairThingLeft.transform.localPosition = new Vector3(spreadLeftX, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
+					float spreadRightX = crosshairAmounts.w + amountOfSpread;
+					crosshairThingRight.transform.localPosition = new Vector3(spreadRightX, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 				}
 			}
 		}
@@ -1024,25 +1024,25 @@ public class MagicShooter : MonoBehaviour
 				}
 			else
 				if(crosshairThingTop.transform.localPosition.y > crosshairThingTopOriginal && !crosshairSpreading) {	
-					float a = crosshairThingTop.transform.localPosition.y - recoil.y * crosshairMaxSpread;
-					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, a, crosshairThingTop.transform.localPosition.z);
-					float b = crosshairThingBottom.transform.localPosition.y + recoil.y * crosshairMaxSpread;
-					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, b, crosshairThingBottom.transform.localPosition.z);
-					float c = crosshairThingLeft.transform.localPosition.x + recoil.y * crosshairMaxSpread;
-					crosshairThingLeft.transform.localPosition = new Vector3(c, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
-					float d = crosshairThingRight.transform.localPosition.x - recoil.y * crosshairMaxSpread;
-					crosshairThingRight.transform.localPosition = new Vector3(d, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
+					float recoveredTopY = crosshairThingTop.transform.localPosition.y - recoil.y * crosshairMaxSpread;
+					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, recoveredTopY, crosshairThingTop.transform.localPosition.z);
+					float recoveredBottomY = crosshairThingBottom.transform.localPosition.y + recoil.y * crosshairMaxSpread;
+					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, recoveredBottomY, crosshairThingBottom.transform.localPosition.z);
+					float recoveredLeftX = crosshairThingLeft.transform.localPosition.x + recoil.y * crosshairMaxSpread;
+					crosshairThingLeft.transform.localPosition = new Vector3(recoveredLeftX, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
+					float recoveredRightX = crosshairThingRight.transform.localPosition.x - recoil.y * crosshairMaxSpread;
+					crosshairThingRight.transform.localPosition = new Vector3(recoveredRightX, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 					currentAccuracy -= recoil.y;
 				}
 				else {
-					float e = crosshairThingTopOriginal;
-					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, e, crosshairThingTop.transform.localPosition.z);
-					float f = crosshairThingBottomOriginal;
-					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, f, crosshairThingBottom.transform.localPosition.z);
-					float g = crosshairThingLeftOriginal;
-					crosshairThingLeft.transform.localPosition = new Vector3(g, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
-					float h = crosshairThingRightOriginal;
-					crosshairThingRight.transform.localPosition = new Vector3(h, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
+					float resetTopY = crosshairThingTopOriginal;
+					crosshairThingTop.transform.localPosition = new Vector3(crosshairThingTop.transform.localPosition.x, resetTopY, crosshairThingTop.transform.localPosition.z);
+					float resetBottomY = crosshairThingBottomOriginal;
+					crosshairThingBottom.transform.localPosition = new Vector3(crosshairThingBottom.transform.localPosition.x, resetBottomY, crosshairThingBottom.transform.localPosition.z);
+					float resetLeftX = crosshairThingLeftOriginal;
+					crosshairThingLeft.transform.localPosition = new Vector3(resetLeftX, crosshairThingLeft.transform.localPosition.y, crosshairThingLeft.transform.localPosition.z);
+					float resetRightX = crosshairThingRightOriginal;
+					crosshairThingRight.transform.localPosition = new Vector3(resetRightX, crosshairThingRight.transform.localPosition.y, crosshairThingRight.transform.localPosition.z);
 					currentAccuracy = 0;
 				}
 		}

@@ -393,7 +393,7 @@ public class Minimap : MonoBehaviour
     }
     public virtual int GetFlags(int x, int y)
     {
-        int flag = 0;
+        int walkableFlags = 0;
 
         int upperLeftFlag = 0;
         if(Walkable(x -1,y + 1))
@@ -427,11 +427,11 @@ public class Minimap : MonoBehaviour
         if(Walkable(x - 1,y))
             leftFlag = 1;
 
-        flag = upperLeftFlag | upFlag | upperRightFlag
+        walkableFlags = upperLeftFlag | upFlag | upperRightFlag
              | rightFlag | lowerRightFlag | downFlag
              | lowerLeftFlag | leftFlag;
 
-        return flag;
+        return walkableFlags;
     }
     public virtual bool Walkable(int x, int y)
     {
