@@ -7,11 +7,11 @@ using UnityEngine;
 using UnityScript.Lang;
 public partial class ArmMove : MonoBehaviour
 {
-    internal sealed partial class jr : GenericGenerator<WaitForEndOfFrame>
+    internal sealed partial class StartSSAnimatActualGenerator : GenericGenerator<WaitForEndOfFrame>
     {
         internal ArmMove owner;
 
-        public jr(ArmMove self_)
+        public StartSSAnimatActualGenerator(ArmMove self_)
         {
             owner = self_;
         }
@@ -347,11 +347,11 @@ public partial class ArmMove : MonoBehaviour
         }
     }
     [System.Serializable]
-    internal sealed class jt : GenericGenerator<WaitForEndOfFrame>
+    internal sealed class StartSimpleSwingGenerator : GenericGenerator<WaitForEndOfFrame>
     {
         internal ArmMove owner;
         
-        public jt(ArmMove self_)
+        public StartSimpleSwingGenerator(ArmMove self_)
         {
             owner = self_;
         }
