@@ -24,14 +24,16 @@ public class AcidTouch : MonoBehaviour
         }
     }
 
-    public virtual void OnTriggerExit()
+    public virtual void OnTriggerExit(Collider other)
     {
-        playerIsIn = false;
+        if (other.gameObject.layer == 9) //Player
+            playerIsIn = false;
     }
 
-    public virtual void OnTriggerEnter()
+    public virtual void OnTriggerEnter(Collider other)
     {
-        playerIsIn = true;
+        if (other.gameObject.layer == 9) //Player
+            playerIsIn = true;
     }
 
     public virtual void Main()

@@ -12,11 +12,13 @@ public class PrisonerChuteStandHere : MonoBehaviour
 	
 	public virtual void OnTriggerEnter(Collider other)
 	{
-		GlobalGameControls.isOnPrisonerChuteTrapdoor = true;
+		if (other.gameObject.layer == 9) //Player
+			GlobalGameControls.isOnPrisonerChuteTrapdoor = true;
 	}
 
 	public virtual void OnTriggerExit(Collider other)
 	{	
-		GlobalGameControls.isOnPrisonerChuteTrapdoor = false;
+		if (other.gameObject.layer == 9) //Player
+			GlobalGameControls.isOnPrisonerChuteTrapdoor = false;
 	}
 }

@@ -551,7 +551,7 @@ public partial class WorldFunctions : MonoBehaviour
 		
 		else
 			{
-			floor.deadEnds.Push (new Vector2 (x, y));
+			floor.deadEnds.Push (new Vector3 (x, y, IncsToOrientation ((int)lastIncs.x, (int)lastIncs.y)));
 			}
 		}
 	}
